@@ -1,0 +1,36 @@
+using Pelneto.Util;
+using System;
+namespace Pelneto.Converter
+{
+    public class HumanReadableIEC
+    {
+        private readonly string[] _suffix;
+
+        public HumanReadableIEC()
+        {
+            _suffix = new [] { "B", "KiB", "MiB", "GiB", "TiB", "PiB", "EiB" }; // Longs run out around EB
+        }
+
+        public string UnitToString(string v, IEC inputUnit = IEC.B)
+        {
+            long in_v;
+            if (!long.TryParse(v, out in_v))
+                return v;
+            return UnitToString(in_v, inputUnit);
+        }
+
+        public string UnitToString(long inputSize, IEC inputUnit = IEC.B)
+        {
+            // Zero needs its own branch because Log(0) is negative infinity.
+            if (inputSize == 0)
+                return "0" + _suffix[(int)inputUnit];
+
+            long absolute_i = Math.Abs(inputSize);
+            // Example: 1536 gives log base 1024 ≈ 1.06, place 1, num 1.5, so "1.5KiB" when the
+            // input unit is B.
+            int place = Convert.ToInt32(Math.Floor(Math.Log(absolute_i, 1024)));
+            double num = Math.Round(absolute_i / Math.Pow(1024, place), 2);
+            return (Math.Sign(inputSize) * num) + _suffix[place + (int)inputUnit];
+        }
+    }
+}

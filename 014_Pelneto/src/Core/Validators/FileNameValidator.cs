@@ -1,0 +1,34 @@
+using System;
+using System.Text.RegularExpressions;
+using Pelneto.Extensions;
+
+namespace Pelneto.Core.Validators
+{
+	/// <summary>
+	/// Validates LIKE expression
+	/// </summary>
+	public class FileNameValidator : RegularExpressionValidator
+	{
+		public FileNameValidator(string expression) : this(expression, RegexOptions.Compiled) {}
+		public FileNameValidator(string expression, RegexOptions options)
+				:base(string.Empty, RegexOptions.Compiled)
+		{
+			Preconditions.CheckNotNull(expression, nameof(expression));
+			
+			// Backslashes are doubled first so the escapes added afterwards are not escaped again.
+			string s = expression.Replace("\\", "\\\\");
+			s = s.Replace(".", "\\.");
+			// The dot is escaped before "?" becomes "." so that the wildcard dot stays unescaped;
+			// "a?.txt" becomes ^a.\.txt$.
+			s = s.Replace("?", ".");
+			s = s.Replace("*", ".*");
+
+			// Anchored at both ends so the whole name must match, not just a part of it.
+			Expression = "^" + s + "$";
+
+			// Uses the options argument; the base receives an empty expression and so builds no
+			// regex.
+			RegexRule = new Regex(Expression, options);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+#nullable enable
+
+using aj = Pelneto.Core;
+
+namespace SyreLia.Services
+{
+	internal interface IServiceRequireManager
+	{
+		/// <summary>
+		/// The secrets file prefix is passed per call, so different programs can use different
+		/// secret files.
+		/// </summary>
+		StartRequirement RequiresSatisfied(string programName, aj.StartRequirementEnum requires, string secretsFilePrefix);
+		Pelneto.Core.Property.SlimLockedProperty<int> SmartCardMaxRetry { get; set; }
+
+	}
+}

@@ -1,0 +1,36 @@
+using Pelneto.Core;
+using Pelneto.JaldenoClient.StartUp;
+
+namespace Pelneto.JaldenoClient
+{
+	internal static class Program
+	{
+		private static async System.Threading.Tasks.Task Main(string[] args)
+		{
+			// ovo je VAŽNO za igincard-gateway i njegov 'Na kartici nije evidentiran dokument - NID002' bug
+			System.AppContext.SetSwitch("Switch.System.IdentityModel.DisableCngCertificates", true);
+			// ovo je VAŽNO za igincard-gateway SMART CARD issues
+			System.AppContext.SetSwitch("Switch.System.Security.Cryptography.Xml.UseInsecureHashAlgorithms", true);
+			// ovo je VAŽNO za igincard-gateway suptilne i providne probleme s XmlDsig algoritmima
+			System.AppContext.SetSwitch("Switch.System.Security.Cryptography.Pkcs.UseInsecureHashAlgorithms", true);
+			// Installed before parsing so failures in the rest of startup are handled too, exiting
+			// the process.
+			UnhandledExceptionHandler.AddHandler(program: "TelriVia", legion: Legion.Erecept, exitOnException: true, schemaId: "BAE4A83B-20E3-4530-9FDA-189F12A09E0F");
+			var context = new CytaviaJaldenoContext();
+			var result = context.ParseCli( args );
+			// The worker runs only when parsing succeeds; otherwise the parse status becomes the
+			// exit code.
+			if ( result == CytaviaExitStatus.Success ) {
+				// Disposed before logging and exiting.
+				using ( var callCentre = new CallCentre( context ) ) {
+					result = await callCentre.CallCentreRunAsync().ConfigureAwait( continueOnCapturedContext: false );
+				}
+			}
+			System.Environment.ExitCode = (int)result;
+			context.Logger.LogInfo( $"TelriVia kraj {result}" );
+			// Exits explicitly with the stored code, ending the process without relying on Main
+			// returning.
+			System.Environment.Exit( System.Environment.ExitCode );
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// ReSharper disable InconsistentNaming
+
+namespace JalroNex.CytaviaStore
+{
+    // payload for packet_details
+    public class PacketDTO
+    {
+        public string StationId { get; set; }
+        public string MachineGuid { get; set; }
+        public string ReviewId { get; set; }
+
+        public string Name {get;set;}
+        public string CurrentVersion { get; set; }
+        public string DeployTechnology { get; set; }
+    }
+}
