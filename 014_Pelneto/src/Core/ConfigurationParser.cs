@@ -1,4 +1,5 @@
 using System;
+using Pelneto.Core.Types;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Pelneto.CezihSupport;

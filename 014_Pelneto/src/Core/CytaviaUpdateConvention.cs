@@ -82,7 +82,7 @@ namespace Pelneto.Core {
 			return CytaviaUpdatePacket.None;
 		}
 
-		public static bool IsSideBySidePacketFromProgramName( string programName )
+		public static bool IsSideBySidePacketFromProgramName( this string programName )
 			=> ( Enum.TryParse( programName, out CytaviaUpdatePacket res ) ) && CytaviaUpdateDefinition.TryGetValue( res, out CytaviaUpdateType upd ) && upd == CytaviaUpdateType.SideBySide;
 
 

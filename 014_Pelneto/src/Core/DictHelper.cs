@@ -11,7 +11,7 @@ namespace Pelneto.Core {
 		/// <param name="valueStart">String koji dodajemo na početak vrijednosti</param>
 		/// <param name="valueStop">String koji dodajemo na do kraja vrijednosti</param>
 		/// <returns></returns>
-		public static string Dict2str( Dictionary<string, string> d, string kvSeparator = "=", string itemSeparator = "\n"
+		public static string Dict2str( this Dictionary<string, string> d, string kvSeparator = "=", string itemSeparator = "\n"
 			, string valueStart = "", string valueStop = "" ) {
 			if ( d == null )
 				return string.Empty;

@@ -261,7 +261,7 @@ namespace Pelneto.Core
     /// <param name="fromVersion">Version from where we compute, if empty, every version up to "toVersion"</param>
     /// <param name="toVersion">Last version for computation, if empty, every version from "fromVersion" up</param>
     /// <returns>An ReadOnlyCollection of string representations of CalVer numbers, between "fromVerstion" and "toVersion", starting with the lowest</returns>
-    public ReadOnlyCollection<string> GetVersions(string fromVersion, string toVersion)
+    public ReadOnlyCollection<string> GetVersions(string fromVersion = "", string toVersion = "")
     {
       List<string> returnValue = new List<string>();
 

@@ -55,9 +55,9 @@ namespace Pelneto.FileSystem
             return Fs.FileMove(sourceFile, destinationFile);
         } // FileMove
 
-        public static Result FileDelete(string fullPath, bool failIfNotExists = false)
+        public static Result FileDelete(string fullPath, bool throwIfNotFound = false)
         {
-            return Fs.FileDelete(fullPath, failIfNotExists);
+            return Fs.FileDelete(fullPath, throwIfNotFound);
         } // FileDelete
 
         public static Result FilesDelete(FileSystemFolder fsf)
@@ -123,16 +123,16 @@ namespace Pelneto.FileSystem
             }
         } // ReadAllLines
 
-        public static Result WriteAllText(string filename, string content)
+        public static Result WriteAllText(string path, string text)
         {
             try
             {
-                FileEx.WriteAllText(filename, content);
+                FileEx.WriteAllText(path, text);
                 return Result.Ok();
             }
             catch (Exception)
             {
-                return Result.Fail($"WriteAllText({filename})");
+                return Result.Fail($"WriteAllText({path})");
             }
         } // WriteAllText
 

@@ -127,7 +127,7 @@ namespace Pelneto.FileSystem
             return result.AsReadOnly();
         } // GetFilesStartingWith
 
-        public static ReadOnlyCollection<FileInfo> GetFilesEndingWith(string folder, string fileNameEndsWith)
+        public static ReadOnlyCollection<FileInfo> GetFilesEndingWith(this string folder, string fileNameEndsWith)
         {
             var result = new List<FileInfo>();
             var dir = new DirectoryInfo(folder);
@@ -157,7 +157,7 @@ namespace Pelneto.FileSystem
             return files;
         } // GetSpecialFolders
 
-        public static string ReplaceSpecialFolders(string s)
+        public static string ReplaceSpecialFolders(this string s)
         {
             // A null or blank input gives an empty string, not the input itself.
             if (string.IsNullOrWhiteSpace(s)) return string.Empty;
@@ -172,7 +172,7 @@ namespace Pelneto.FileSystem
             return s;
         } // ReplaceSpecialFolders
 
-        public static string GetParentPath(string path)
+        public static string GetParentPath(this string path)
         {
             // ovo vraća file-path  (cijeli fle-path za parent folder path)
             if (string.IsNullOrWhiteSpace(path)) return string.Empty;
@@ -180,7 +180,7 @@ namespace Pelneto.FileSystem
             return Path.GetFullPath(Path.Combine(path, ".."));
         } // GetParentPath
 
-        public static string GetFullPathIfFileExists(string fpath)
+        public static string GetFullPathIfFileExists(this string fpath)
         {
             // provjeraj postojanje filename-a sa ili bez full-path-a
             if (string.IsNullOrWhiteSpace(fpath)) return string.Empty;

@@ -63,7 +63,7 @@ namespace Pelneto.Storage
             return foundFiles.AsReadOnly();
         }
 
-        public static Result<int> DeleteDatabaseFiles(string inputFile, bool skipDb = false)
+        public static Result<int> DeleteDatabaseFiles(string inputFile, bool preserveBaseFile = false)
         {
             string folder = Path.GetDirectoryName(inputFile)!;
             string baseFileName = Path.GetFileNameWithoutExtension(Path.GetFileName(inputFile));
@@ -74,7 +74,7 @@ namespace Pelneto.Storage
                 var files = DirectoryEx.EnumerateFiles(folder, referenceName, SearchOption.TopDirectoryOnly);
                 foreach (string fileName in files)
                 {
-                    if (!skipDb || fileName != inputFile)
+                    if (!preserveBaseFile || fileName != inputFile)
                     {
                         var result = FileSystemWrapper.FileDelete(fileName);
                         if (result.Failure)

@@ -140,7 +140,7 @@ namespace Pelneto.Storage
         {
 
             string name = $"{RepoName}.{nameof(OpenNewIntervalIfNeeded)} (forDate={forDate})";
-            DateInterval di = new DateInterval(forDate: forDate, interval: PartitionInterval);
+            DateInterval di = new DateInterval(forDate: forDate, dateSpan: PartitionInterval);
             if (CurrentIsoInterval != di.IsoFormat)
             {
                 SetInterval(di);

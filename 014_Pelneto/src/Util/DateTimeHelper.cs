@@ -185,7 +185,7 @@ namespace Pelneto.Util
 		/// <param name="actualDateTime"></param>
 		/// <param name="format"></param>
 		/// <returns>system.DateTime.UtcNow as a string in ISO format (i.e. 20190315092224)</returns>
-		public static string IsoDateTime(DateTime actualDateTime, string format = ISODateTimeFormatWoDelimiters)
+		public static string IsoDateTime(this DateTime actualDateTime, string format = ISODateTimeFormatWoDelimiters)
 		{
 			return actualDateTime.ToString(format, CultureInfo.InvariantCulture);
 		}
@@ -609,7 +609,7 @@ namespace Pelneto.Util
 		/// <param name="extended">if true .ffffff will be added</param>
 		/// <remarks>add Z as zone if actualDate is UTC.Now - to indicate UTC zone - or sent actualDate.ToUniversalTime()</remarks>
 		/// <returns>e.g. 2012-12-31 16:30:00 zone</returns>
-		public static string HumanIsoDateTime(DateTime actualDate, string zone = "", bool extended = false)
+		public static string HumanIsoDateTime(this DateTime actualDate, string zone = "", bool extended = false)
 		{
 			if (!extended)
 			{
@@ -625,7 +625,7 @@ namespace Pelneto.Util
 		/// <param name="extended">for sql server - human readable datetime with ticks (millisec not enough)</param>
 		/// <remarks>appends Z to the end of converted date - indicating UTC zone Zulu time</remarks>
 		/// <returns>e.g. 2012-12-31 16:30:00Z</returns>
-		public static string HumanIsoDateTimeZulu(DateTime actualDate, bool extended = false)
+		public static string HumanIsoDateTimeZulu(this DateTime actualDate, bool extended = false)
 		{
 			if (!extended)
 			{

@@ -39,7 +39,7 @@ namespace Pelneto.Util
 		/// <summary>
 		/// Logs each inner exception of an AggregateException on its own entry.
 		/// </summary>
-		public static void SaveException(Exception ex, ILogger logger, string what = "")
+		public static void SaveException(this Exception ex, ILogger logger, string what = "")
 		{
 			if (ex is AggregateException exceptions)
 			{
@@ -98,7 +98,7 @@ namespace Pelneto.Util
 			return xml2.ToString();
 		}
 
-		public static bool IsSecureChannelException(Exception ex)
+		public static bool IsSecureChannelException(this Exception ex)
 		{
 			// Matches the exact English message text, so a localised runtime message would not
 			// match.

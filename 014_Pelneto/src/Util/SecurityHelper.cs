@@ -3,13 +3,9 @@ using Pelneto.Extensions;
 
 namespace Pelneto.Util
 {
-	public sealed class SecurityHelper
+	public static class SecurityHelper
 	{
-		SecurityHelper()
-		{
-		}
-
-		public static SecureString MakeSecureString(string original)
+		public static SecureString MakeSecureString(this string original)
 		{
 			// A null input throws instead of returning an empty SecureString.
 			Preconditions.CheckNotNull(original, "original");

@@ -88,7 +88,7 @@ namespace Pelneto.Core.Alm
         }
 
         public Result<string> WriteAlmReport(Exception ex, 
-            AlmCategory categories,
+            AlmCategory categories = default,
             string? reportId = "", 
             string userInfo = "",
             string description = "",
@@ -109,7 +109,7 @@ namespace Pelneto.Core.Alm
 
         public Result<string> WriteAlmReport(
             string content,
-            AlmCategory categories,
+            AlmCategory categories = default,
             string? reportId = "",
             string userInfo = "",
             string description = "",

@@ -15,13 +15,13 @@ namespace Pelneto.Core.Alm
         /// A default reportTs or null data lets the handler supply its own; content reports default
         /// to problem.
         /// </summary>
-        Result<string> WriteAlmReport(string content, AlmCategory categories, string reportId = "", string userInfo = "", string description = "",
+        Result<string> WriteAlmReport(string content, AlmCategory categories = default, string reportId = "", string userInfo = "", string description = "",
             DateTimeOffset reportTs = default(DateTimeOffset), Dictionary<string, string> data = null, AlmReportEnum reportType = AlmReportEnum.problem);
 
         /// <summary>
         /// Exception reports default to the exception type.
         /// </summary>
-        Result<string> WriteAlmReport(Exception ex, AlmCategory categories, string reportId = "", string userInfo = "", string description = "",
+        Result<string> WriteAlmReport(Exception ex, AlmCategory categories = default, string reportId = "", string userInfo = "", string description = "",
             DateTimeOffset reportTs = default(DateTimeOffset), Dictionary<string, string> data = null, AlmReportEnum reportType = AlmReportEnum.exception);
 
         Result<string> RawReadAlmReport(string fileName);

@@ -1,0 +1,7 @@
+namespace Pelneto.Core.Validators
+{
+  public interface IValidator
+  {
+    bool IsValid(string value);
+  }
+}

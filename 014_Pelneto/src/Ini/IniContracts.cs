@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.IO;
+using Pelneto.FailureHandling;
+
+
+namespace Pelneto.Ini
+{
+  public interface IIniReader
+  {
+    string FileName { get; }
+    string GetValue(string sectionType, string key, string defaultValue = "", string sectionName = "");
+    CompoundSection GetNamedSubSections(string sectionType, List<string> sectionNames = null);
+    void Read(string fileName);
+    Result MergeIni(string sourceText, string fileName = "", List<string> useOnlySections = null);
+    Result MergeIni(TextReader sourceText, string fileName = "", List<string> useOnlySections = null);
+  }
+
+
+  public interface IIniModifier
+  {
+    Result SimpleModifyIni(string fileName, Dictionary<SectionDefinition, Dictionary<string, string>> valuesToSet);
+    Result<string> SimpleModifyString(string inText, Dictionary<SectionDefinition, Dictionary<string, string>> valuesToSet);
+  }
+}
