@@ -69,6 +69,8 @@ namespace Pelneto.AkdSHCard
     /// </summary>
     public enum AcquireDisconnectedContextResult : int
     {
+        success = Success, // ispred Success da Enum.ToString() vraća "Success"
+
         /// <summary>
         /// Operacija uspješna.
         /// </summary>
@@ -97,6 +99,16 @@ namespace Pelneto.AkdSHCard
         /// <summary>
         /// Nepoznata greška.
         /// </summary>
-        UnknownError = -6
+        UnknownError = -6,
+
+        /// <summary>
+        /// Čitač nije dostupan (ponovi).
+        /// </summary>
+        readerNotAvailable = -7,
+
+        /// <summary>
+        /// AKD.SHCard cardlet nije dostupan (ponovi).
+        /// </summary>
+        akdShCardletNotAvailable = -8
     }
 }

@@ -9,6 +9,7 @@ namespace Pelneto.AkdSHCard
     [PublicAPI]
     public enum EnumerateCardsResult
     {
+        success = Success, // ispred Success da Enum.ToString() vraća "Success"
         Success = 0,
         InvalidAKDSHCardContext = -2,
         InvalidReaderIdSizeParameter = -3,
@@ -20,6 +21,8 @@ namespace Pelneto.AkdSHCard
         MutexFailure =-9,
         WindowsAPIFailure = -10,
         NotEnoughMemory = -11,
-        UnknownError = -12
+        UnknownError = -12,
+        dataAccessFailure = -13,
+        smartCardServiceNotRunning = -14
     }
 }

@@ -311,7 +311,9 @@ namespace Pelneto.OldCezihCard
         MutexFailure = -9,
         WindowsApiFailure = -10,
         NotEnoughMemory = -11,
-        UnknownError = -12
+        UnknownError = -12,
+        CommunicationFailure = -13,
+        BufferNotBigEnough = -14
     }
 
     /// <summary>

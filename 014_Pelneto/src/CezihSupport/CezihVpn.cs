@@ -5,7 +5,10 @@ namespace Pelneto.CezihSupport
     /// </summary>
     public enum CezihVpn
     {
-        Unknown,
+        // bez VPN provjere (GetVpnCheck "I" / CezihVpnIgnore daju Unknown); ispred Unknown da
+        // Enum.ToString() i dalje vraća "Unknown"
+        no = Unknown,
+        Unknown = 0,
         CiscoVPN,
         AnyConnect
     }

@@ -20,10 +20,17 @@ namespace Pelneto.Converter
     /// <summary>
     /// Binary size units, 1024 per step; B is 0, KiB is 1, and so on.
     /// </summary>
+    /// <remarks>
+    /// Decimal/Binary (015 CytaviaReview) are input units for HumanReadableIEC, an index into its
+    /// suffix list, so they must stay within 0..6: Decimal = a value in bytes (disk sizes),
+    /// Binary = a value in KiB (WMI memory figures).
+    /// </remarks>
     public enum IEC
     {
-        B, // bytes
+        Decimal = B,
+        B = 0, // bytes
         KiB, // kibibyte
+        Binary = KiB,
         MiB, // mebibyte
         GiB, // gibibyte
         TiB, // tebibyte

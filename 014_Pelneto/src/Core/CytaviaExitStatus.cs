@@ -11,6 +11,13 @@ namespace Pelneto.Core
         /// </summary>
         None = -9999,
 
+        // Sinonimi za OK koji stoje ispred njega: tim redoslijedom Enum.ToString(0) vraća "OK"
+        // (017 broji pokretanja čiji je Result "OK"). Ostali sinonimi su na kraju.
+        Ok = OK,
+        ok = OK,
+        AllOk = OK,
+        NoError = OK,
+        Success = OK,
         OK = 0,
 
         /// <summary>
@@ -123,7 +130,189 @@ namespace Pelneto.Core
         RestartRequired = -9001,
         
         // neznani exit code za kojeg program ne zna značenje
-        UnknownStatus = -9998
+        UnknownStatus = -9998,
 
+        // --- novi kodovi koje koriste pozivatelji (noviji Pelneto.Core) ---
+        // -11XX command line
+        InvalidCommandline = -1103, // CommandLineParser nije mogao parsirati argumente
+        COMMAND_LINE_SPECIAL = -1106, // ispis CLI parsera (LogExitWithConsoleMessage u DisplayHelp)
+        ExitProgramAndDeleteDllIfPossible = -1107,
+        ForceloadConfigurationChange = -1108,
+
+        // -12XX pokretanje programa (SyreLia)
+        ErrCoreProgramExeNotFound = -1202,
+        NORUN = -1203,
+
+        // -21XX datoteke
+        UPDATE_FILE_SYSTEM_ACCESS_FAILURE = -2102,
+
+        // -30XX update
+        UPDATE_TIMEOUT = -3008,
+        JalronexCannotCopyFromOldVersion = -3017,
+        EC_PROCESS_MANIFEST_FAILED = -3104,
+        EC_MANIFEST_FILE_CHANGED = -3105,
+
+        // -33XX assets
+        DOWNLOAD_ASSET_NULL = -3301,
+        SERVER_CALL_FAILED = -3302,
+        DOWNLOAD_ERROR_ASSET = -3303,
+        ASSET_UPDATE_NEW_FILENAME_ERROR = -3304,
+        ALM_FILE_SIZE_EXCEPTION = -3305,
+
+        // certifikati
+        CezihCertificateNotFound = -4009,
+        CertificateNotSelected = -4010,
+
+        // rmq
+        RmqSendProblem = -5007, // ready/verzija preko Rmq nije prošla
+
+        // lokalni servis
+        RecoveryRunError = -7002,
+
+        // --- sinonimi: isto stanje, ista vrijednost ---
+        // OK (Ok, ok, AllOk, NoError, Success su gore, ispred OK)
+        Completed = OK,
+        EX_OK = OK,
+        EC_SUCCESS = OK,
+        ReadyToStart = OK,
+
+        undefined = None,
+
+        // help/version zatražen (program se ne smije nastaviti)
+        CliHelp = HelpRequest,
+        HelpShown = HelpRequest,
+        HelpAndExit = HelpRequest,
+        DisplayHelpAndVersion = HelpRequest,
+        ShowHelpOrVersionInfoOnly = HelpRequest,
+        CommandLineParserHelpRequest = HelpRequest,
+        ParsingCommandLineArgumentsSucceded = HelpRequest,
+        APPLICATION_END = HelpRequest,
+        Version = HelpRequest,
+        CommandLineVerbMissing = HelpRequest,
+        WrinClineArguments = HelpRequest,
+
+        // ispis CLI parsera
+        DebugReport = COMMAND_LINE_SPECIAL,
+        Dry_SRequested = COMMAND_LINE_SPECIAL,
+        ExitProgram = COMMAND_LINE_SPECIAL,
+        CommandLineParserErrorLoop = COMMAND_LINE_SPECIAL,
+
+        // greška parsiranja command linea
+        InvalidArguments = InvalidCommandline,
+        COMMAND_LINE_ERROR = InvalidCommandline,
+        CliParsingFailed = InvalidCommandline,
+        CommandLineSyntaxError = InvalidCommandline,
+        BadCommandlineArguments = InvalidCommandline,
+        CommandLineParserError = InvalidCommandline,
+        CliParseError = InvalidCommandline,
+        CLIParamsCorrupted = InvalidCommandline,
+        ParsingCommandLineArgumentsFailed = InvalidCommandline,
+
+        // nedostaje/krivi parametar konfiguracije (-s, -m, rmq, ...)
+        InvalidIniFile = BadConfig,
+        COMMAND_LINE_PARSING_ERROR = BadConfig,
+        DirtyCrash = BadConfig,
+        CliWrongParameter = BadConfig,
+        MissingRequiredPath = BadConfig,
+        CommandLineParserProblem = BadConfig,
+        Configuration_file_not_found = BadConfig,
+        BadCommandline = BadConfig,
+        AppliManagerConfigurationInvalid = BadConfig,
+        ElmeNexurationInvalid = BadConfig,
+        LocalConfigIniError = BadConfigMissingStationId,
+        MachineGuidCreationError = CreateNewMachineGuidFailure,
+        ErrorCreatingMachineGuid = CreateNewMachineGuidFailure,
+        CantCreateTemporaryStationId = CreateNewStationIdFailure,
+
+        // prekid
+        CancelationRequested = CancellationRequested,
+        Cancelled = CancellationRequested,
+        REQUEST_CANCELLED = CancellationRequested,
+        KilledByCancelled = CancellationRequested,
+        Stopped = CancellationRequested,
+        ErrProcessingCancel = CancellationRequested,
+
+        ProgramIsBlocked = Blocked,
+        ProcessIsRunning = ProgramAlreadyStarted,
+
+        // exceptioni
+        EXCEPTION = Exception,
+        ExceptionCaught = Exception,
+        KilledByException = Exception,
+        RuntimeErr_UnexpectedException = Exception,
+        FileException = Exception,
+        StartupHandledException = Exception,
+        UnexpectedExceptionInMethodExecute = Exception,
+        ErrProcessingUnhandled = UnhandledException,
+        ERROR1 = ExternalProgramError,
+
+        // lokalni folderi
+        ApplistnoCannotCreateFolder = CantMakeFolder,
+        EC_DIRECTORY_CREATE_FAILED = CantMakeFolder,
+        ApplistnoCannotDeleteFolder = CantDeleteFolder,
+        ApplistnoCannotRenameFolder = CantRenameFolder,
+
+        // update
+        ALM_FILE_SIZE_NOT_VALID = InvalidSizeInfo,
+        UPDATE_DOWNLOAD_FILE_SIZE_MISSMATCH = InvalidSizeInfo,
+        ALM_FILE_HASH_NOT_VALID = InvalidHashInfo,
+        UPDATE_DOWNLOAD_HASH_MISSMATCH = InvalidHashInfo,
+        EC_EXTRACT_PACKAGE_FAILED = CantExtractNewVersion,
+        EC_FILE_COPY_FAILED = JalronexCannotCopyFromOldVersion,
+        ReviewSendServerException = CytaviaStoreCommunication,
+        CytaviaStoreResponseWithUnkownError = CytaviaStoreCommunication,
+        RemotePacketsConfig = CytaviaStoreCommunication,
+        UPDATE_HTTP_POST_FAILURE = CytaviaStoreDownload,
+        UPDATE_UNEXPECTED_ANSWER = CytaviaStoreAnswerParserError,
+        UPDATE_INVALID_ANSWER = CytaviaStoreInvalidAnswer,
+        UPDATE_NO_NEW_UPDATE_AVAILABLE = CytaviaStoreNoNewVersion,
+        CytaviaUpdatNoNewVersion = CytaviaStoreNoNewVersion,
+        UPDATE_DOWNLOAD_FILE_MISSING = CheckDownoloadedFileProblem,
+        ErrProcessing = BeforeRunRequestsProblem,
+        EC_READ_MANIFEST_FAILED = CantReadManifest,
+        EC_MANIFEST_FORMAT_FAILED = BadManifest,
+
+        // smart card
+        SmartCardProblem = SmartcardProblem,
+        SmartCardError = SmartcardProblem,
+        SMARTCARD_ERROR = SmartcardProblem,
+        SmartCardReadError = SmartcardProblem,
+        SmartCardE10 = SmartcardProblem,
+        SmartCardInfoFailed = SmartcardProblem,
+        SmartCardChanged = SmartcardChanged,
+        KilledBySmartCardChanged = SmartcardChanged,
+        RuntimeErr_SmartcardChanged = SmartcardChanged,
+
+        // certifikati
+        KilledByCertificateException = CertificateProblem,
+        RuntimeErr_SmartcardCertNotFound = CertificateProblem,
+        SuppliedCertificateFailure = CertificateProblem,
+
+        // rmq / OE (Odoo)
+        RmqConnectionProblem = RabbitCannotConnect,
+        CantConnectToMessageServer = RabbitCannotConnect,
+        StartupErr_ConnectFailed = RabbitCannotConnect,
+        RabbitMqInitProblem = RabbitCannotConnect,
+        RmqCezdlihRequestDispatcherProblem = RabbitMessageBusProblem,
+        CantConsumeRmqRequests = RabbitMessageBusProblem,
+        CantReceiveJaldenoSVersion = RmqSendProblem,
+        RmqLoginProblem = OdooCannotLogin, // "ne mogu se logirati na oe"
+        CantToSendRmqLogin = OdooCannotLogin,
+        LoginProblem = OdooCannotLogin,
+        CantLoginToOe = OdooCannotLogin,
+        StartupErr_LoginFailed = OdooCannotLogin,
+        RabbitMqError = OdooCannotLogin,
+
+        // lokalni storage
+        StorageFailure = LocalStorageProblem,
+        RuntimeWarningLocalStorageInit = LocalStorageProblem,
+        DataFolderError = LocalStorageProblem,
+
+        // nepoznato
+        UnknownError = UnknownStatus,
+        UnkownError = UnknownStatus,
+        Unknown = UnknownStatus,
+        UNKNOWN = UnknownStatus,
+        CytaviaReviewException = UnknownStatus
     }
 }

@@ -13,6 +13,10 @@ namespace Pelneto.Core
         /// <summary>
         /// koristi build heuristiku za odabir dlla (.net40, .45, .net48)
         /// </summary>
-        BestMatch
+        BestMatch,
+        /// <summary>
+        /// bilo koji .net framework build
+        /// </summary>
+        AnyFramework = 3
     }
 }

@@ -3,6 +3,8 @@ namespace Pelneto.Core
     /// <summary>
     /// Numbers are fixed per packet: 1 to 14 for services, 101 up for other components, 201 data,
     /// 301 ActiveX; new entries must not reuse a value.
+    /// The program name is ToString(), so synonyms are declared in ascending value order next to the
+    /// original name, placed so that ToString() still returns it.
     /// </summary>
     public enum CytaviaUpdatePacket
     {
@@ -15,6 +17,9 @@ namespace Pelneto.Core
         CytaviaPrint = 6,
         VallaNia = 7,
         JalroNex = 8,
+        JALRONEX_CORE = JalroNex,
+        SYRELIA = SyreLia,
+        CytaviaAgent = SyreLia, // manager; nakon instalacije treba restart
         SyreLia = 9,
         ElmeNex = 10,
         FenmeNexCard = 11,
@@ -27,6 +32,7 @@ namespace Pelneto.Core
         ieKartona = 103,
         CytaviaActiveXReg = 104,
         Config = 105,
+        CytaviaBookmarkUpdater = 106, // zakazani posao (ScheduledJobConfig: ime programa je ToString())
 
 
         AwOrdData = 201,

@@ -6,12 +6,17 @@ namespace Pelneto.Core
     /// </summary>
     public enum DeployTechnology
     {
-        Unknown,
+        None = Unknown,
+        Unknown = 0,
         net45,
         net461,
         net47,
         net48,
         net481 = 8,
         net80 = 6,
+
+        // sinonim: DeployTechnologyDetector sve .NET Framework >= 4.5 buildove vraća kao net45
+        // (deklariran iza net45 da Enum.ToString() i dalje vraća "net45", koji ide u -B parametar)
+        DotNetFramework = net45,
     }
 }
