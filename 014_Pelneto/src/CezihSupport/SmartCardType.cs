@@ -9,6 +9,7 @@ namespace Pelneto.CezihSupport
         Unknown,
         None = 0,
         OldCezihCard,
-        AkdshCard
+        AkdshCard,
+        Akd = AkdshCard
     }
 }

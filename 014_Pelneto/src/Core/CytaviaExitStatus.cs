@@ -123,7 +123,14 @@ namespace Pelneto.Core
         RestartRequired = -9001,
         
         // neznani exit code za kojeg program ne zna značenje
-        UnknownStatus = -9998
+        UnknownStatus = -9998,
+
+        // names CytaviaReview (015) uses for the codes above
+        ok = OK,
+        FileException = Exception,
+        ReviewSendServerException = CytaviaStoreCommunication,
+        DataFolderError = LocalStorageProblem,
+        CytaviaReviewException = UnknownStatus
 
     }
 }

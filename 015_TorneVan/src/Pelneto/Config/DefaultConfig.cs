@@ -1,5 +1,4 @@
 using Pelneto.FileSystem;
-using Pelneto.FileSystem.Win;
 using Pelneto.Log;
 using Pelneto.Util;
 using TorneVan.Info;
@@ -7,7 +6,6 @@ using TorneVan.RunWin;
 using TorneVan.Wmi;
 using System;
 using System.ServiceProcess;
-using static Pelneto.Core.F;
 
 namespace Pelneto.Config
 {
