@@ -97,6 +97,13 @@ namespace Pelneto.AkdSHCard
         /// <summary>
         /// Nepoznata greška.
         /// </summary>
-        UnknownError = -6
+        UnknownError = -6,
+
+        // Names CezihCard.EstablishDisconnectedContext uses. success is Success; the two
+        // "not available" codes are not in this list, so they take the next free numbers and no
+        // code above changes its meaning.
+        success = Success,
+        readerNotAvailable = -7,
+        akdShCardletNotAvailable = -8
     }
 }

@@ -20,6 +20,11 @@ namespace Pelneto.AkdSHCard
         MutexFailure =-9,
         WindowsAPIFailure = -10,
         NotEnoughMemory = -11,
-        UnknownError = -12
+        UnknownError = -12,
+        // Names CezihCard.EnumerateCards uses. success is Success; the two failures it retries
+        // are not in this list, so they take the next free numbers.
+        success = Success,
+        dataAccessFailure = -13,
+        smartCardServiceNotRunning = -14
     }
 }

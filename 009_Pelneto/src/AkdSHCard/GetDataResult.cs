@@ -30,6 +30,7 @@ namespace Pelneto.AkdSHCard
         internalUIError = -19,
         windowsAPIFailure = -20,
         notEnoughMemory = -21,
-        unknownError = -22
+        unknownError = -22,
+        invalidContext = invalidAKDSHCardContext
     }
 }

@@ -9,11 +9,8 @@ using System.Threading;
 using Pelneto.CezihSupport;
 using Pelneto.Exceptions;
 using Pelneto.Extensions;
-// ReSharper disable once RedundantUsingDirective
-using Pelneto.Libs;
 using Pelneto.Log;
 using Pelneto.Util;
-using MethodResult = Pelneto.CezihSupport.CezihCardMethodResult;
 using SimpleResult = Pelneto.CezihSupport.CezihCardSimpleResult;
 
 

@@ -311,7 +311,11 @@ namespace Pelneto.OldCezihCard
         MutexFailure = -9,
         WindowsApiFailure = -10,
         NotEnoughMemory = -11,
-        UnknownError = -12
+        UnknownError = -12,
+        // Names CezihCard.EnumerateCards retries on. Neither names one code of this list, so they
+        // take the next free numbers and no code above changes its meaning.
+        CommunicationFailure = -13,
+        BufferNotBigEnough = -14
     }
 
     /// <summary>

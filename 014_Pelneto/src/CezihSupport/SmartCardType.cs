@@ -10,6 +10,8 @@ namespace Pelneto.CezihSupport
         None = 0,
         OldCezihCard,
         AkdshCard,
-        Akd = AkdshCard
+        Akd = AkdshCard,
+        AkdShCard = AkdshCard,
+        Cezih = OldCezihCard
     }
 }
