@@ -1,3 +1,4 @@
+using Pelneto.Core;
 using Pelneto.Extensions;
 using System.Globalization;
 using System.IO;
@@ -36,8 +37,9 @@ namespace Pelneto.Hash
         }
 
         /// <summary>
-        /// Same hex output as the string overload. The argument checks run outside the try block,
-        /// so a null array is reported by Preconditions instead of becoming an empty string.
+        /// Same hex output as the string overload (Sha1TextBase64Url gives base64url instead). The
+        /// argument checks run outside the try block, so a null array is reported by Preconditions
+        /// instead of becoming an empty string.
         /// </summary>
         public static string ComputeHash(this byte[] inputBytes, HashType hashType)
         {
@@ -47,6 +49,9 @@ namespace Pelneto.Hash
             try
             {
                 byte[] hash = GetHash(inputBytes, hashType);
+                // SHA-1 written as base64url without padding, so it can stand in a URI
+                if (hashType == HashType.Sha1TextBase64Url)
+                    return hash.UrlSafe64Encode(true).Value;
                 StringBuilder stringBuilder = new StringBuilder();
 
                 for (int i = 0; i < hash.Length; i++)
@@ -82,6 +87,7 @@ namespace Pelneto.Hash
                         return md5Hash.ComputeHash(inputBytes);
 
                 case HashType.SHA1:
+                case HashType.Sha1TextBase64Url:
                     using (SHA1 sha1Hash = SHA1.Create())
                         return sha1Hash.ComputeHash(inputBytes);
 
