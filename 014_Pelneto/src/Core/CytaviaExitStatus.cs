@@ -10,8 +10,10 @@ namespace Pelneto.Core
         /// None is -9999, so 0 always means OK and an unset status is never taken for success.
         /// </summary>
         None = -9999,
+        undefined = None,
 
         OK = 0,
+        Ok = OK,
 
         /// <summary>
         /// The only positive code; every failure is negative.

@@ -14,6 +14,7 @@ namespace Pelneto.Core
         VallaNia,
         SolriVik,
         TelriVia,
-        CytaviaAlmClient
+        CytaviaAlmClient,
+        UNDEFINED
     }
 }

@@ -63,5 +63,21 @@ namespace Pelneto.Extensions
         {
            return dt = dt - dt.TimeOfDay;
         }
+
+        /// <summary>
+        /// Extension form of DateTimeOffsetHelper.HumanIsoDateTime
+        /// </summary>
+        public static string HumanIsoDateTime(this DateTimeOffset actualDate, string zone = "", bool extended = false)
+        {
+            return Pelneto.Util.DateTimeOffsetHelper.HumanIsoDateTime(actualDate, zone, extended);
+        }
+
+        /// <summary>
+        /// Extension form of DateTimeOffsetHelper.IsoDateTime
+        /// </summary>
+        public static string IsoDateTime(this DateTimeOffset actualDateTime)
+        {
+            return Pelneto.Util.DateTimeOffsetHelper.IsoDateTime(actualDateTime);
+        }
     }
 }

@@ -16,10 +16,10 @@ namespace Pelneto.Tpl
         /// <param name="duration">Duration in milliseconds before task is stopped (-1 means infinity)</param>
         /// <param name="maxIterations">Maximum number iterations of task (-1 more or less means infinity)</param>
         /// <param name="synchronous">if set to <c>true</c> [synchronous].</param>
-        /// <param name="periodicTaskCreationOptions">Allows the user to indicate which TaskCreationOptions he wants to use. This can be for example TaskCreationOptions.LongRunning</param>
+        /// <param name="taskCreationOptions">Allows the user to indicate which TaskCreationOptions he wants to use. This can be for example TaskCreationOptions.LongRunning</param>
         /// <param name="cancelToken">Cancellation token</param>
         /// <returns>Task</returns>
-        public static Task Start(Action action, int intervalInMilliseconds = -1, int delayInMilliseconds = 0, int duration = -1, int maxIterations = -1, bool synchronous = false, TaskCreationOptions periodicTaskCreationOptions = TaskCreationOptions.None, CancellationToken cancelToken = new CancellationToken())
+        public static Task Start(Action action, int intervalInMilliseconds = -1, int delayInMilliseconds = 0, int duration = -1, int maxIterations = -1, bool synchronous = false, TaskCreationOptions taskCreationOptions = TaskCreationOptions.None, CancellationToken cancelToken = new CancellationToken())
         {
             // Only time spent in the synchronous wait and in the interval wait is counted, so
             // duration measures those waits, not the full wall-clock time.
@@ -35,7 +35,7 @@ namespace Pelneto.Tpl
                         cancelToken.ThrowIfCancellationRequested();
 
                         action();
-                    }, periodicTaskCreationOptions, cancelToken);
+                    }, taskCreationOptions, cancelToken);
                 },
                 cancelToken, 
                 TaskCreationOptions.LongRunning, 

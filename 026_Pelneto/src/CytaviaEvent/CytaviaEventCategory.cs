@@ -12,7 +12,13 @@ namespace Pelneto.CytaviaEvent
 		StartStop = 1 << 0,
 		NewVersion = 1 << 1,
 		Info = 1 << 2,
-		Error = 1 << 3
+		Error = 1 << 3,
+		Asset = 1 << 4,
+		File = 1 << 5,
+		Operation = 1 << 6,
+		PROCESIRANJE = 1 << 7,
+		PacketUpdate = 1 << 8,
+		RacunId = 1 << 9
 	}
 
 	/// <summary>
@@ -28,11 +34,16 @@ namespace Pelneto.CytaviaEvent
 		NewVersionInstalled = 16,
 		NewVersionError = 17,
 		GetPacketsInfo = 18,
+		UpdateExecuted = 19,
+		UpdateFailed = 20,
+		ReturnRemotePacketsConfig = 21,
 		CardChanged = 33,
 		CardProblem = 34,
 		CardInserted = 36,
 		NewAssetInstalled = 65,
 		NewAssetError = 66,
+		AssetDownloadSuccess = 67,
+		AssetDownloadError = 68,
 
 		SentMessageToHzzoWs = 257,
 		SentIkMessage = 513,
@@ -42,12 +53,17 @@ namespace Pelneto.CytaviaEvent
 		SentMessageToCezihWs = 1025,
 		SentFileToOdoo = 1026,
 		ReceivedFileFromOdoo = 1028,
+		CezihWsRequest = 1029,
+		CezihWsReceiveFromOe = 1030,
+		CezihWsSendToOe = 1031,
 		ReceivedRacIzvFromOdoo = 1041,
 		SentRacIzvToOdoo = 1042,
 		SignedDocument = 2049,
+		ReceivedFileToOdoo = 2050,
 		//CEZDLIH
 		CezdlihMessageSent = 769,
 		CezdlihAnswerSentToOdoo = 770,
+		STATISTIKA_CEKANJE = 771,
 		//
 
 		// JALDENO
@@ -56,5 +72,6 @@ namespace Pelneto.CytaviaEvent
 		//
 
         PrintedDocument = 3841,
+        PrintWaitElapsed = 3842,
 	}
 }

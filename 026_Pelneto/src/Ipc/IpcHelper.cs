@@ -11,7 +11,7 @@ namespace Pelneto.Ipc
         /// <summary>
         /// Vraća adresu servera za NetMQ na zadanom portu
         /// </summary>
-        public static string GetNetMqAdress(string port, string host = "127.0.0.1")
+        public static string GetNetMqAdress(this string port, string host = "127.0.0.1")
         {
             return "tcp://" + host + ":" + port;
         }
@@ -19,7 +19,7 @@ namespace Pelneto.Ipc
         /// <summary>
         /// Ako address nema :// ispred, mozda je samo locka i port
         /// </summary>
-        public static string PrepareTcpAddress(string address)
+        public static string PrepareTcpAddress(this string address)
         {
             Preconditions.CheckNotNull(address, nameof(address));
             if (!address.Contains("://"))
@@ -31,7 +31,7 @@ namespace Pelneto.Ipc
         /// <summary>
         /// Return prefered port, none is not prefered port
         /// </summary>
-        public static int GetPreferedPort(string myNetMqAddress)
+        public static int GetPreferedPort(this string myNetMqAddress)
         {
             Preconditions.CheckNotNull(myNetMqAddress, nameof(myNetMqAddress));
             // ako je zadan port od prošlog puta, probaj njime

@@ -318,7 +318,10 @@ namespace Pelneto.IpcClient
 			{
 				info.Add(i.ToString(CultureInfo.InvariantCulture), msg[i]);
 			}
-			return SendWithAbout(IpcConvention.ClientMessageInfoForUser, info).Content[IpcConvention.UserAnswer];
+			// The manager acks at once and sets no Answer; a missing answer gives null.
+			string userAnswer = null;
+			SendWithAbout(IpcConvention.ClientMessageInfoForUser, info)?.Content?.TryGetValue(IpcConvention.UserAnswer, out userAnswer);
+			return userAnswer;
 		}
 		public void StopPingTaskRequest()
 		{
