@@ -323,6 +323,10 @@ public class CytaviaScheduler : ICytaviaScheduler, IDisposable
                     _logger.LogDebug("CancellationRequested");
                     break;
                 }
+                // A job change (ResetScheduler) wakes the wait early: plan again instead of
+                // running the jobs before their time.
+                if (_dateTimeOffset.UtcNow < nextOccurrence)
+                    continue;
 
                 ICytaviaSchedulerJob[] scheduledTasksToRun;
                 _lock.EnterReadLock();
