@@ -25,11 +25,12 @@ namespace Pelneto.IpcClient
         CytaviaAnswer SendProblem( string msg );
         CytaviaAnswer SendCardOk();
         /// <summary>
-        /// Timestamp is in UTC; last is the duration of the reported event.
+        /// Timestamp is in UTC; elapsed is the duration of the reported event; param1..param4 are
+        /// the request, result, note and server id.
         /// </summary>
-        CytaviaAnswer SendCytaviaEvent( CytaviaEvent.CytaviaEventCategory category, CytaviaEvent.CytaviaEventType cytaviaEventType,
-                                  DateTime tsUtc, TimeSpan last, CytaviaExitStatus exitStatus = CytaviaExitStatus.undefined,
-                                  string request = "", string result = "", string note = "", string serverId = "" );
+        CytaviaAnswer SendCytaviaEvent( CytaviaEvent.CytaviaEventCategory category, CytaviaEvent.CytaviaEventType type,
+                                  DateTime startTimeUtc, TimeSpan elapsed, CytaviaExitStatus exitCode = CytaviaExitStatus.undefined,
+                                  string param1 = "", string param2 = "", string param3 = "", string param4 = "" );
         /// <summary>
         /// Keeps the manager aware the helper is alive until a stop is requested.
         /// </summary>
