@@ -89,9 +89,12 @@ namespace Pelneto.Services.Common.Tests
       Assert.True(registered.LastSeen > seenAtStart);
       client.StopPingTaskRequest();
 
-      // The manager asks the service for its last event and tells it to quit.
+      // The manager asks the service for its last event (read as a UTC DateTimeOffset) and tells it to quit.
+      serviceHub.Publish(new LogEventMessage());
       var lastEvent = manager.GetLastEvent(CytaviaService.SolteVex);
       Assert.Equal(pid.ToString(), lastEvent.ProgramPid);
+      Assert.Equal(DateTimeKind.Utc, lastEvent.LastEventTs.Kind);
+      Assert.InRange(DateTimeOffset.UtcNow - (DateTimeOffset)lastEvent.LastEventTs, TimeSpan.Zero, TimeSpan.FromSeconds(3));
       Assert.Equal(serviceServer.MyAddress, lastEvent.MyAddress);
       manager.SendStop(new HashSet<CytaviaService> { CytaviaService.SolteVex });
       Assert.NotNull(WaitFor(serviceMessages, m => m.MsgType == IpcConvention.ServerMessageQuit && m.Name == "SyreLia"));
@@ -122,6 +125,7 @@ namespace Pelneto.Services.Common.Tests
       var before = DateTime.UtcNow.AddSeconds(-2);
       Assert.NotNull(client.SendCardOk());
       var card = WaitFor(cards, c => true);
+      Assert.Equal(DateTimeKind.Utc, card.CardTested.Kind);
       Assert.InRange(card.CardTested, before, DateTime.UtcNow.AddSeconds(2));
       Assert.Null(WaitFor(messages, m => m.MsgType == "card", 200));
 

@@ -52,7 +52,9 @@ namespace Pelneto.Ipc
             }
 
             // This can still throw on a malformed timestamp even after the key checks have passed.
-            LastEventTs = DateTimeHelper.IsoStringToDateTime(eventDateTimeStr, false);
+            // The service sends its UTC clock without a zone; marked UTC so a DateTimeOffset made
+            // from it keeps that time.
+            LastEventTs = DateTime.SpecifyKind(DateTimeHelper.IsoStringToDateTime(eventDateTimeStr, false), DateTimeKind.Utc);
             ProgramVersion = answer.Content["Version"];
             CurrentRunId = answer.Content["Id"];
             ProgramStarted = answer.Content["Started"];

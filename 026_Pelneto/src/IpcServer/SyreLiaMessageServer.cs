@@ -553,7 +553,7 @@ namespace Pelneto.IpcServer
                         CardOk ok;
                         try
                         {
-                            ok = new CardOk{CardTested = Util.DateTimeHelper.IsoStringToDateTime(cardMessageTs,false)};
+                            ok = new CardOk{CardTested = DateTime.SpecifyKind(Util.DateTimeHelper.IsoStringToDateTime(cardMessageTs,false), DateTimeKind.Utc)};
                         }
                         catch (Exception e)
                         {
