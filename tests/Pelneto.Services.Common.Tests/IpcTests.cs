@@ -134,7 +134,7 @@ namespace Pelneto.Services.Common.Tests
         TimeSpan.FromSeconds(2), CytaviaExitStatus.Ok, "a.pdf", "0");
       var ev = new CytaviaEventMessage(WaitFor(messages, m => m.MsgType == "event"));
       Assert.Equal("PrintWaitElapsed", ev.CytaviaEventType);
-      Assert.Equal(ts, ev.EventTs.DateTime);
+      Assert.Equal(new DateTimeOffset(ts), ev.EventTs);
       Assert.Equal("a.pdf", ev.Request);
       Assert.Equal("run-s", ev.RunId);
 

@@ -49,7 +49,8 @@ namespace Pelneto.InternalMessages
 			message.CheckNotNull(nameof(message));
 			var content = message.Content;
 			var ts = DateTimeHelper.IsoStringToDateTime(Parse(IpcConvention.CytaviaEventTs, ref content), false);
-			EventTs = ts;
+			// The client sends its UTC time without a zone.
+			EventTs = DateTime.SpecifyKind(ts, DateTimeKind.Utc);
 			Category = Parse(IpcConvention.CytaviaEventCategory, ref content);
 			CytaviaEventType = Parse(IpcConvention.CytaviaEventType, ref content);
 			Last = Parse(IpcConvention.CytaviaEventLast, ref content);
