@@ -4,7 +4,6 @@ using Pelneto.Config;
 using Pelneto.Core;
 using Pelneto.Core.Alm;
 using Pelneto.Extensions;
-using Pelneto.Threading;
 using Pelneto.Util;
 using CommandLine;
 
