@@ -12,6 +12,10 @@ namespace Pelneto.Core
         None = -9999,
 
         OK = 0,
+        // JalroNex (024) names success three ways; all are 0.
+        Ok = OK,
+        Success = OK,
+        EC_SUCCESS = OK,
 
         /// <summary>
         /// The only positive code; every failure is negative.
@@ -122,6 +126,35 @@ namespace Pelneto.Core
         // za cytavia.net, upozorenje da je potreban restart
         RestartRequired = -9001,
         
+        // JalroNex (024): command line, configuration, store answers, download and install steps
+        // -32XX
+        ParsingCommandLineArgumentsSucceded = -3200,
+        ParsingCommandLineArgumentsFailed = -3201,
+        ElmeNexurationInvalid = -3202,
+        AppliManagerConfigurationInvalid = -3203,
+        UnexpectedExceptionInMethodExecute = -3204,
+        CytaviaStoreResponseWithUnkownError = -3205,
+        UPDATE_HTTP_POST_FAILURE = -3210,
+        UPDATE_FILE_SYSTEM_ACCESS_FAILURE = -3211,
+        UPDATE_DOWNLOAD_FILE_MISSING = -3212,
+        UPDATE_DOWNLOAD_FILE_SIZE_MISSMATCH = -3213,
+        UPDATE_DOWNLOAD_HASH_MISSMATCH = -3214,
+        UPDATE_TIMEOUT = -3215,
+        UPDATE_INVALID_ANSWER = -3216,
+        UPDATE_UNEXPECTED_ANSWER = -3217,
+        UPDATE_NO_NEW_UPDATE_AVAILABLE = -3218,
+        EC_DIRECTORY_CREATE_FAILED = -3220,
+        EC_EXTRACT_PACKAGE_FAILED = -3221,
+        EC_FILE_COPY_FAILED = -3222,
+        EC_MANIFEST_FILE_CHANGED = -3223,
+        EC_MANIFEST_FORMAT_FAILED = -3224,
+        EC_PROCESS_MANIFEST_FAILED = -3225,
+        EC_READ_MANIFEST_FAILED = -3226,
+        ApplistnoCannotCreateFolder = -3230,
+        ApplistnoCannotDeleteFolder = -3231,
+        ApplistnoCannotRenameFolder = -3232,
+        JalronexCannotCopyFromOldVersion = -3233,
+
         // neznani exit code za kojeg program ne zna značenje
         UnknownStatus = -9998
 

@@ -7,6 +7,16 @@ namespace Pelneto.Core
     {
         None,        
         SideBySide,
-        InPlace
+        InPlace,
+
+        // JalroNex (024) names: a new version folder beside the old ones, or the program folder
+        // itself; an unknown program gives None.
+        f = SideBySide,
+        PelnetoFolder = SideBySide,
+        MultipleExe = SideBySide,
+        fv = InPlace,
+        PelnetoSubFolder = InPlace,
+        SingleExe = InPlace,
+        InvalidDeployTechnology = None
     }
 }

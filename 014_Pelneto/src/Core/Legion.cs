@@ -7,6 +7,7 @@ namespace Pelneto.Core
     {
         unknown,
         cytavia,
-        alaska
+        alaska,
+        Pelneto
     }
 }
