@@ -229,7 +229,7 @@ namespace JalroNex
 						{
 							if (DirectoryEx.Exists(pathForDelete))
 							{
-								DirectoryEx.Delete(pathForDelete);
+								DirectoryEx.Delete(pathForDelete, true);
 							}
 							else
 							{
@@ -237,7 +237,7 @@ namespace JalroNex
 								var x = pathForDelete + ".0";
 								if (DirectoryEx.Exists(x))
 								{
-									DirectoryEx.Delete(x);
+									DirectoryEx.Delete(x, true);
 								}
 							}
 
@@ -359,6 +359,13 @@ namespace JalroNex
 						
 						packageFileName = cacheReply.PackageFileName;
 						packageDetails = cacheReply.PackageUpdateData;
+
+						// do never make the update if both version numbers are the same
+						if (packageDetails.NewVersion == packageDetails.CurrentVersion)
+						{
+							_logger.LogInfo("Aktualna verzija za " + _packageInstaller.ProgramName + " je " + packageDetails.NewVersion + ". OK.");
+							return CytaviaExitStatus.Ok;
+						}
 					}
 					else
 					{

@@ -80,6 +80,12 @@ namespace JalroNex.CytaviaStore
             }
 
             IPackageDetails pud = rp.Value;
+            if (pud.NewVersion == pud.CurrentVersion)
+            {
+                // nema novije verzije: ništa se ne preuzima niti kopira
+                return new PackageDataDTO() { PackageUpdateData = pud, ErrorMessage = string.Empty };
+            }
+
             var cacheFile = Path.Combine(RootFolder, pud.FileName);
             // The file name comes from the store response, so it is rejected if it would resolve
             // outside the cache folder, for example through "..".
