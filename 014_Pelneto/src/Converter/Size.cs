@@ -35,11 +35,7 @@ namespace Pelneto.Converter
         GiB, // gibibyte
         TiB, // tebibyte
         PiB, // pebibyte
-        EiB, //exbibyte
-        // input units CytaviaReview (015) passes to HumanReadableIEC: disk sizes come from WMI in
-        // bytes, memory sizes in kibibytes
-        Decimal = B,
-        Binary = KiB
+        EiB //exbibyte
     }
 
 }

@@ -10,7 +10,6 @@ namespace Pelneto.Core
         /// None is -9999, so 0 always means OK and an unset status is never taken for success.
         /// </summary>
         None = -9999,
-        undefined = None,
 
         // Sinonimi za OK koji stoje ispred njega: tim redoslijedom Enum.ToString(0) vraća "OK"
         // (017 broji pokretanja čiji je Result "OK"). Ostali sinonimi su na kraju.
@@ -20,7 +19,6 @@ namespace Pelneto.Core
         NoError = OK,
         Success = OK,
         OK = 0,
-        Ok = OK,
 
         /// <summary>
         /// The only positive code; every failure is negative.
