@@ -17,8 +17,9 @@ namespace Pelneto.Util
 		{
 			var windows = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
 
-			// Gives the root of the Windows folder's drive, for example "C:\".
-			var partitionRoot = Path.GetPathRoot(windows);
+			// Gives the root of the Windows folder's drive, for example "C:\"; where there is no
+			// Windows folder (Mono on Linux) there is no drive either and the result is empty.
+			var partitionRoot = string.IsNullOrEmpty(windows) ? string.Empty : Path.GetPathRoot(windows);
 
 			return partitionRoot;
 		}
