@@ -3,6 +3,7 @@ using Pelneto.FileSystem;
 using Pelneto.Log;
 using Pelneto.Security.Dl3;
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 
@@ -62,6 +63,7 @@ namespace ElmeNex.CliExportDl3
         return;
       }
 
+      var rows = new List<string> { ExportDl3ToCsvConventions.SmartCardsTopRow };
       foreach (var v in files)
       {
         var file = Path.GetFileName(v);
@@ -120,7 +122,12 @@ namespace ElmeNex.CliExportDl3
                          sm_name + "," +
                          sm_surname + "," +
                          ExportDl3ToCsvConventions.UnknownCardHzzoNumber;
+        rows.Add(csv_row);
       }
+
+      var csvFile = Path.Combine(OutputPath, runFolder, ExportDl3ToCsvConventions.SmartCardsFileName);
+      File.WriteAllLines(csvFile, rows);
+      _logger.LogInfo($"{met} napravljena {csvFile}");
 
       return;
     }

@@ -111,10 +111,8 @@ namespace ElmeNex.Startup
     public string UserId { get; set; }
   }
 
-  /// <summary>
-  /// Abstract, so the parser cannot create it as a verb.
-  /// </summary>
-  public abstract class ExportDl3SubOptions : CommonOptions
+  [Verb("export_dl3", HelpText = "Export dl3 datoteka u smartcards.csv.")]
+  public class ExportDl3SubOptions : CommonOptions
   {
     [Option('D', "dl3-path", Default = "", HelpText = "folder s dl3 datotekama")]
     public string Dl3Path { get; set; }

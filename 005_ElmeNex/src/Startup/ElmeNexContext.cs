@@ -29,10 +29,6 @@ namespace ElmeNex.Startup
     {
     }
 
-    /// <summary>
-    /// Only the first three verb types are handed to the parser, so only change, refresh_dl3 and
-    /// set_dl3 can be selected here.
-    /// </summary>
     public void ParseCli(string[] args)
     {
       // Option names are case sensitive because both short options 'M' and 'n' and 'N' are used by
@@ -48,7 +44,7 @@ namespace ElmeNex.Startup
         with.AutoVersion = true;
       }))
       {
-        var result = parser.ParseArguments<ChangeDl3SubOptions, RefreshDl3SubOptions,SetDl3SubOptions>(args);
+        var result = parser.ParseArguments<ChangeDl3SubOptions, RefreshDl3SubOptions,SetDl3SubOptions, ExportDl3SubOptions>(args);
         result
           .WithParsed<ChangeDl3SubOptions>(options => CheckChangeDl3SubOptions(options))
           .WithParsed<RefreshDl3SubOptions>(options => CheckRefreshDl3SubOptions(options))
