@@ -599,8 +599,23 @@ namespace Pelneto.WinForms
 
         private static class NativeMethods
         {
-            [DllImport("user32.dll", CharSet = CharSet.Auto)]
-            internal static extern bool MessageBeep(uint type);
+            /// <summary>
+            /// Where user32 has no MessageBeep (Mono on Linux) the box closes without the beep.
+            /// </summary>
+            internal static bool MessageBeep(uint type)
+            {
+                try
+                {
+                    return MessageBeepUser32(type);
+                }
+                catch (TypeLoadException)
+                {
+                    return false;
+                }
+            }
+
+            [DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "MessageBeep")]
+            private static extern bool MessageBeepUser32(uint type);
         }
     }
 
