@@ -30,24 +30,25 @@ namespace ElmeNex.Presentation.WinForms
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             StartPosition = FormStartPosition.CenterScreen;
 
-            var table = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Dock = DockStyle.Top };
+            var table = new TableLayoutPanel { ColumnCount = 2, AutoSize = true };
             foreach (var key in Dl3Secrets.Keys())
             {
                 // DLVER is written into the file header by Dl3FileHandler, so it is only shown.
                 var textBox = new TextBox { Name = key, Width = 320, ReadOnly = key == Dl3SecretConvention.DlVersion };
-                table.Controls.Add(new Label { Text = key, AutoSize = true, Anchor = AnchorStyles.Left });
+                table.Controls.Add(new Label { Text = key, AutoSize = true, Anchor = AnchorStyles.Left, UseCompatibleTextRendering = true });
                 table.Controls.Add(textBox);
                 _fields[key] = textBox;
             }
 
-            _lblFile = new Label { Name = "lblFile", AutoSize = true, Dock = DockStyle.Top };
-            var btnSpremi = new Button { Name = "btnSpremi", Text = "Spremi", Dock = DockStyle.Top };
+            _lblFile = new Label { Name = "lblFile", AutoSize = true, UseCompatibleTextRendering = true };
+            var btnSpremi = new Button { Name = "btnSpremi", Text = "Spremi" };
             btnSpremi.Click += (sender, e) => Spremi();
 
-            // Docked Top controls stack in reverse order of adding: table, file name, button.
-            Controls.Add(btnSpremi);
-            Controls.Add(_lblFile);
-            Controls.Add(table);
+            var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true };
+            panel.Controls.Add(table);
+            panel.Controls.Add(_lblFile);
+            panel.Controls.Add(btnSpremi);
+            Controls.Add(panel);
 
             if (string.IsNullOrWhiteSpace(path))
                 SetDefaults(string.Empty);
