@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+
+namespace Pelneto.Repository
+{
+  /// <summary>
+  /// A folder of content files with a folder for the removed ones (FilesystemRepository).
+  /// </summary>
+  public interface IFileRepository
+  {
+    bool IsRepositoryStructureOk();
+    bool MoveFileTo(string filename);
+    bool Remove(string source);
+    ReadOnlyCollection<string> GetContentIdList();
+    Queue<string> GetContentIdLike(string pattern);
+    Queue<string> GetContentIdLike(string pattern, ExcludeContentFilter ignoreContent);
+    string GetLastContentIdLike(string pattern);
+    bool CheckConsistency();
+    bool RemoveFromDeletedFoder(DateTime olderThan, IDateDiscloser dateDiscloser);
+  }
+
+
+  public interface IFilenameComparer
+  {
+    int Compare(string x, string y);
+  }
+
+
+  public interface IFileCompressor
+  {
+    bool Compress(string fileName);
+  }
+
+
+  /// <summary>
+  /// Reads a date out of a file name: Disclose says whether it found one, Date holds it.
+  /// </summary>
+  public interface IDateDiscloser
+  {
+    bool Disclose(string fileName);
+    DateTime Date { get; }
+  }
+
+
+  public delegate bool ExcludeContentFilter(string fileName);
+}
