@@ -5,6 +5,7 @@ using Pelneto.Core.Alm;
 using Pelneto.Core;
 using Pelneto.Log;
 using Pelneto.FailureHandling;
+using Pelneto.Review;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;

@@ -43,7 +43,7 @@ namespace VallaNia.DiskCleaner
 			DateTime timeAgo = new DateTime(now.Year, now.Month, 1); // prvi u mjesecu
 			// No extensions are excluded here, so no file type under the company folder is spared
 			// by the cutoff.
-			sdc.SimpleDeleteFiles(_context.CompanyFolder, "*.*", false, inclusiveModifiedTimeIsLaterThanDate: timeAgo);
+			sdc.SimpleDeleteFiles(_context.CompanyFolder, "*.*", false, olderThan: timeAgo);
 			sdc.SimpleDeleteEmptyFoldersSubTree(_context.CompanyFolder);
 
 
@@ -59,8 +59,8 @@ namespace VallaNia.DiskCleaner
 			}
 			// The cutoff is the first of the month, or 30 days earlier on days 1 to 4. Only log
 			// and janitor history are compressed.
-			sdc.Compress(ld.HistoryRootFolder, timeAgo, "", extension: "7z", deleteOriginal: true);
-			sdc.Compress(jd.HistoryRootFolder, timeAgo, "", extension: "7z", deleteOriginal: true);
+			sdc.Compress(ld.HistoryRootFolder, timeAgo, "", suffix: "7z", removeUnCompressed: true);
+			sdc.Compress(jd.HistoryRootFolder, timeAgo, "", suffix: "7z", removeUnCompressed: true);
 		}
 	}
 }

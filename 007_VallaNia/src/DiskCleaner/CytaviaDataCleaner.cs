@@ -75,16 +75,16 @@ namespace VallaNia.DiskCleaner
 			}
 			// During the first four days of a month the cutoff moves back 30 days. For example, on
 			// 3 March of a non-leap year it is 30 January, not 1 March.
-			sdc.Compress(ld.HistoryRootFolder, timeAgo, "", extension: "7z", deleteOriginal: true);
-			sdc.Compress(jd.HistoryRootFolder, timeAgo, "", extension: "7z", deleteOriginal: true);
-			sdc.Compress(md.HistoryRootFolder, timeAgo, "", extension: "7z", deleteOriginal: true);
+			sdc.Compress(ld.HistoryRootFolder, timeAgo, "", suffix: "7z", removeUnCompressed: true);
+			sdc.Compress(jd.HistoryRootFolder, timeAgo, "", suffix: "7z", removeUnCompressed: true);
+			sdc.Compress(md.HistoryRootFolder, timeAgo, "", suffix: "7z", removeUnCompressed: true);
 
 
 			// brise se od 1 godine prvo compressed
 			string historyRootFolder = Path.Combine(_context.DataFolder, "history");
 			// Archives and dated data folders older than 365 days are deleted before empty folders
 			// under history are pruned.
-			sdc.DeleteFilesWhereBaseEndsWithDateTime(historyRootFolder, DateTime.UtcNow.AddDays(-365), "*.7z");
+			sdc.DeleteFilesWhereBaseEndsWithDateTime(historyRootFolder, DateTime.UtcNow.AddDays(-365), "*.7z", false);
 			string historyDataRootFolder = Path.Combine(_context.DataFolder, "history", "data");
 			sdc.DeleteFoldersWhereBasenameStartsWithDateTime(historyDataRootFolder, DateTime.UtcNow.AddDays(-365));
 			sdc.SimpleDeleteEmptyFoldersSubTree(historyRootFolder);

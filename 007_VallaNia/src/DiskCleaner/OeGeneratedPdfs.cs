@@ -1,6 +1,5 @@
 using Pelneto.Log;
 using Pelneto.FileSystem;
-using Pelneto.Win;
 
 namespace VallaNia.DiskCleaner
 {
