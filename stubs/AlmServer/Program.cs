@@ -1,8 +1,9 @@
 // Stand-in for the ALM server / package store, for runs and tests on this machine.
 //   mono AlmServer.exe [--port N] [--packets DIR] [--data DIR]
 // --port 0 (the default) takes a free port; the first line printed is the base URL to give the
-// programs (JalroNex -t). --packets holds the .apf packages (default: current folder); --data is
-// where reports are recorded (default: the packets folder). Stops on Ctrl+C or SIGTERM.
+// programs (JalroNex -t, VallaNia -Q). --packets holds the .apf packages (default: current folder);
+// --data is where reports and reviews are recorded (default: the packets folder). Stops on Ctrl+C
+// or SIGTERM.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -34,6 +35,7 @@ namespace AlmServer
             using (var server = new AlmHttpServer(port, Console.Out))
             {
                 new PacketStore(packets, data ?? packets).Register(server);
+                new ReviewStore(data ?? packets).Register(server);
                 server.Start();
                 Console.WriteLine(server.BaseUri);
                 Console.Out.Flush();
