@@ -311,8 +311,15 @@ public class CytaviaScheduler : ICytaviaScheduler, IDisposable
                                     + $" --> timeToWait: {timeToWaitUntilNextSchedule}{Environment.NewLine}"
                                     + $" --> taskIds ({jobsToRun.Count}): {string.Join(", ", jobsToRun.Select(name => name ?? ""))}");
                 }
+                // Read under the lock: a job change cancels the token and installs a new one in one
+                // step, and only a token still cancelled after that step means a stop.
                 bool hasBeenCancelled = await TaskHelper.LongDelay(_dateTimeOffset, timeToWaitUntilNextSchedule, _ct)
-                    .ContinueWith((_) => _ct.IsCancellationRequested);
+                    .ContinueWith((_) =>
+                    {
+                        _lock.EnterReadLock();
+                        try { return _ct.IsCancellationRequested; }
+                        finally { _lock.ExitReadLock(); }
+                    });
                 // Stop cancels the token and clears IsRunning, so this check ends the run with Ok
                 // rather than going through the cancellation branch.
                 if (!IsRunning)

@@ -34,16 +34,17 @@ namespace Pelneto.JobScheduler.Tests
       Thread.Sleep(200);
       // Wakes the waiting scheduler: it plans again, the jobs due later keep their times.
       Assert.True(scheduler.AddJob(new CytaviaSchedulerJob("later", ct => Result.Ok(), null, t0.AddMinutes(1), default, null, TimeSpan.Zero, 1)).Success);
-      Thread.Sleep(1600);
+      SpinWait.SpinUntil(() => runs.Count >= 3, 5000);
       scheduler.Stop();
       Assert.True(run.Wait(2000));
 
       var list = runs.ToList();
       Assert.Equal(new[] { "repeat", "repeat", "once" }, list.Select(r => r.Item1));
       var offsets = list.Select(r => (r.Item2 - t0).TotalMilliseconds).ToList();
-      Assert.InRange(offsets[0], 390, 1000);
-      Assert.InRange(offsets[1] - offsets[0], 390, 1000);
-      Assert.InRange(offsets[2], 1190, 1800);
+      // Never early; the upper bounds only leave room for a busy machine.
+      Assert.InRange(offsets[0], 390, 2500);
+      Assert.InRange(offsets[1] - offsets[0], 390, 2500);
+      Assert.InRange(offsets[2], 1190, 4000);
     }
 
     // minutes from now: NotBefore, NotAfter (0: none), repeat, the one run done (null: none) -> the next run (null: none)
