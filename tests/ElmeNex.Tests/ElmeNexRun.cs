@@ -12,18 +12,16 @@ using Xunit;
 namespace ElmeNex.Tests
 {
   /// <summary>
-  /// An X display for the tests: WinForms under Mono needs one (ElmeNex's message boxes, its window and the
-  /// Application.Exit that ends Main). The DISPLAY given is used; without one an Xvfb is started for the run.
+  /// An X display of the tests' own (an Xvfb): WinForms under Mono needs one (ElmeNex's message boxes, its window
+  /// and the Application.Exit that ends Main), and the keys pressed to close message boxes stay on it.
   /// </summary>
   public sealed class XDisplay : IDisposable
   {
     private readonly Process _xvfb;
+    private readonly string _display = Environment.GetEnvironmentVariable("DISPLAY");
 
     public XDisplay()
     {
-      if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-        return;
-
       _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1280x1024x24")
       {
         UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
@@ -35,11 +33,9 @@ namespace ElmeNex.Tests
 
     public void Dispose()
     {
-      if (_xvfb == null)
-        return;
       _xvfb.Kill();
       _xvfb.WaitForExit();
-      Environment.SetEnvironmentVariable("DISPLAY", null);
+      Environment.SetEnvironmentVariable("DISPLAY", _display);
     }
   }
 
