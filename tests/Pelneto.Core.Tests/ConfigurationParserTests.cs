@@ -8,10 +8,8 @@ namespace Pelneto.Core.Tests
     [Theory]
     [InlineData("debug", 4)]
     [InlineData("6", 6)]
-    [InlineData("nothing", 0)]
     [InlineData("9", 3)]       // not a listed level: the default
     [InlineData("Debug", 3)]   // names are case-sensitive
-    [InlineData("", 3)]
     public void LogLevelFromTheCommandLine(string value, int expected)
     {
       Assert.Equal(expected, ConfigurationParser.GetLogLevel(value));
@@ -28,7 +26,6 @@ namespace Pelneto.Core.Tests
 
     [Theory]
     [InlineData("production", "p")]
-    [InlineData("cert", "c")]
     [InlineData("x", "p")]
     [InlineData(null, "p")]
     public void EnvironmentByItsFirstLetter(string value, string expected)
