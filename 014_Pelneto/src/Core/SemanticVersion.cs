@@ -5,45 +5,21 @@ using System.Text.RegularExpressions;
 namespace Pelneto.Core
 {
   /// <summary>
-  /// A program version read from a folder name (Major.Minor.Patch with an optional pre-release
-  /// label). It compares by number and keeps the text it was read from, so ToString gives back
-  /// the folder name.
+  /// A program version read from a folder name. It is ordered as the CalVer of its numbers and
+  /// keeps the text it was read from, so ToString gives back the folder name.
   /// </summary>
   public sealed class SemanticVersion : IComparable, IComparable<SemanticVersion>, IEquatable<SemanticVersion>
   {
     private readonly string _text;
+    private readonly CalVer _order;
 
-    public SemanticVersion(string text, int major, int minor, int patch, string prerelease)
+    public SemanticVersion(string text, CalVer order)
     {
       _text = text;
-      Major = major;
-      Minor = minor;
-      Patch = patch;
-      Prerelease = prerelease ?? "";
+      _order = order;
     }
 
-    public int Major { get; }
-    public int Minor { get; }
-    public int Patch { get; }
-    public string Prerelease { get; }
-
-    public int CompareTo(SemanticVersion other)
-    {
-      if (other is null) {
-        return 1;
-      }
-      int c = Major.CompareTo(other.Major);
-      if (c == 0) c = Minor.CompareTo(other.Minor);
-      if (c == 0) c = Patch.CompareTo(other.Patch);
-      if (c != 0) {
-        return c;
-      }
-      // A version with a pre-release label comes before the same version without one.
-      if (Prerelease.Length == 0 || other.Prerelease.Length == 0) {
-        return other.Prerelease.Length.CompareTo(Prerelease.Length);
-      }
-      return string.CompareOrdinal(Prerelease, other.Prerelease);
-    }
+    public int CompareTo(SemanticVersion other) => other is null ? 1 : _order.CompareTo(other._order);
 
     public int CompareTo(object obj) => CompareTo(obj as SemanticVersion);
 
@@ -51,7 +27,7 @@ namespace Pelneto.Core
 
     public override bool Equals(object obj) => Equals(obj as SemanticVersion);
 
-    public override int GetHashCode() => (Major * 397 ^ Minor) * 397 ^ Patch ^ Prerelease.GetHashCode();
+    public override int GetHashCode() => _order.GetHashCode();
 
     public override string ToString() => _text;
   }
@@ -59,12 +35,11 @@ namespace Pelneto.Core
 
   public static class SemanticVersionConverter
   {
-    private static readonly Regex s_strict = new Regex(@"^(\d+)\.(\d+)\.(\d+)(?:-([0-9A-Za-z\-\.]+))?(?:\+[0-9A-Za-z\-\.]+)?$");
-    private static readonly Regex s_loose = new Regex(@"^[vV]?(\d+)(?:\.(\d+))?(?:\.(\d+))?(?:\.\d+)?(?:-([0-9A-Za-z\-\.]+))?(?:\+[0-9A-Za-z\-\.]+)?$");
+    private static readonly Regex s_loose = new Regex(@"^[vV]?(\d+)(?:\.(\d+))?(?:\.(\d+))?(?:\.\d+)?(-[0-9A-Za-z\-\.]+)?(?:\+[0-9A-Za-z\-\.]+)?$");
 
     /// <summary>
-    /// Null when the text is no version. Strict asks for exactly Major.Minor.Patch; otherwise one
-    /// to four numbers and a leading 'v' are read, missing parts counting as 0.
+    /// Null when the text is no version. Strict asks for a CalVer (Major.Minor.Patch); otherwise
+    /// one to four numbers and a leading 'v' are read, missing parts counting as 0.
     /// </summary>
     public static SemanticVersion GuessSemanticVersion(string text, bool strict)
     {
@@ -72,12 +47,17 @@ namespace Pelneto.Core
         return null;
       }
       string trimmed = text.Trim();
-      Match m = (strict ? s_strict : s_loose).Match(trimmed);
-      if (!m.Success) {
-        return null;
+      string calVer = trimmed;
+      if (!strict) {
+        Match m = s_loose.Match(trimmed);
+        if (!m.Success) {
+          return null;
+        }
+        string Part(int i) => m.Groups[i].Success ? m.Groups[i].Value : "0";
+        calVer = $"{Part(1)}.{Part(2)}.{Part(3)}{m.Groups[4].Value}";
       }
-      int Part(int i) => m.Groups[i].Success ? int.Parse(m.Groups[i].Value) : 0;
-      return new SemanticVersion(trimmed, Part(1), Part(2), Part(3), m.Groups[4].Value);
+      var order = CalVer.Create(calVer);
+      return order.Success ? new SemanticVersion(trimmed, order.Value) : null;
     }
   }
 }
