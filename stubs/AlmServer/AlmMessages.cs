@@ -2,6 +2,8 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace AlmServer
 {
@@ -13,6 +15,29 @@ namespace AlmServer
         public NameValueCollection Query { get; set; }
         public string Body { get; set; }
         public string RemoteAddress { get; set; }
+
+        /// <summary>
+        /// Reads the body of a JSON POST; gives the answer to send instead (405 or 400) when the
+        /// request is no POST or its body no JSON object, else null.
+        /// </summary>
+        public AlmResponse ReadJsonPost(out JObject body)
+        {
+            body = null;
+            if (Method != "POST")
+            {
+                return AlmResponse.Text(405, "POST");
+            }
+
+            try
+            {
+                body = JObject.Parse(Body);
+                return null;
+            }
+            catch (JsonException e)
+            {
+                return AlmResponse.Text(400, e.Message);
+            }
+        }
     }
 
     /// <summary>The answer a resource handler gives; the server writes it out.</summary>

@@ -48,19 +48,10 @@ namespace AlmServer
         /// <summary>POST PacketDTO {StationId, MachineGuid, ReviewId, Name, CurrentVersion, DeployTechnology}.</summary>
         public AlmResponse Details(AlmRequest request)
         {
-            if (request.Method != "POST")
+            var refused = request.ReadJsonPost(out JObject dto);
+            if (refused != null)
             {
-                return AlmResponse.Text(405, "POST");
-            }
-
-            JObject dto;
-            try
-            {
-                dto = JObject.Parse(request.Body);
-            }
-            catch (JsonException e)
-            {
-                return AlmResponse.Text(400, e.Message);
+                return refused;
             }
 
             var name = (string)dto["Name"] ?? string.Empty;
@@ -121,19 +112,10 @@ namespace AlmServer
         /// <summary>POST PacketUpdateOkDTO {..., Name, CurrentVersion, DeployTechnology, FromVersion}; answers "id=&lt;n&gt;".</summary>
         public AlmResponse UpdateOk(AlmRequest request)
         {
-            if (request.Method != "POST")
+            var refused = request.ReadJsonPost(out JObject dto);
+            if (refused != null)
             {
-                return AlmResponse.Text(405, "POST");
-            }
-
-            JObject dto;
-            try
-            {
-                dto = JObject.Parse(request.Body);
-            }
-            catch (JsonException e)
-            {
-                return AlmResponse.Text(400, e.Message);
+                return refused;
             }
 
             if (string.IsNullOrWhiteSpace((string)dto["Name"]) || string.IsNullOrWhiteSpace((string)dto["CurrentVersion"]))

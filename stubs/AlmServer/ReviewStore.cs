@@ -27,19 +27,10 @@ namespace AlmServer
 
         public AlmResponse Review(AlmRequest request)
         {
-            if (request.Method != "POST")
+            var refused = request.ReadJsonPost(out JObject review);
+            if (refused != null)
             {
-                return AlmResponse.Text(405, "POST");
-            }
-
-            JObject review;
-            try
-            {
-                review = JObject.Parse(request.Body);
-            }
-            catch (JsonException e)
-            {
-                return AlmResponse.Text(400, e.Message);
+                return refused;
             }
 
             var reviewId = (string)review["ReviewId"] ?? string.Empty;
