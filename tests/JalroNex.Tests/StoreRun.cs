@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using AlmServer;
 using Newtonsoft.Json.Linq;
 using Pelneto.Core;
+using Tests.Shared;
 
 namespace JalroNex.Tests
 {
@@ -95,30 +95,7 @@ namespace JalroNex.Tests
       try { Directory.Delete(Root, true); } catch (IOException) { }
     }
 
-    private (int, string) Start(string file, string args)
-    {
-      var psi = new ProcessStartInfo(file, args)
-      {
-        UseShellExecute = false,
-        RedirectStandardOutput = true,
-        RedirectStandardError = true,
-        WorkingDirectory = Root,
-      };
-      psi.EnvironmentVariables["CytaviaLegionLocation"] = Path.Combine(Root, "APLIK");
-      psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-      using (var p = Process.Start(psi))
-      {
-        var output = p.StandardOutput.ReadToEndAsync();
-        var error = p.StandardError.ReadToEndAsync();
-        if (!p.WaitForExit(60000))
-        {
-          p.Kill();
-          throw new TimeoutException(file + " " + args);
-        }
-
-        return (p.ExitCode, output.Result + error.Result);
-      }
-    }
+    private (int, string) Start(string file, string args) => ProgramRun.Start(Root, file, args);
 
     private static string RepoRoot()
     {

@@ -1,8 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using SevenZip;
+using Tests.Shared;
 
 namespace VallaNia.Tests
 {
@@ -63,28 +63,9 @@ namespace VallaNia.Tests
       }
 
       var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VallaNia.exe");
-      var psi = new ProcessStartInfo("mono", $"\"{exe}\" {verb} -s station01 -n 4 -l \"{Logs}\" -d \"{Data}\" -P \"{Downloads}\" {extraArgs}")
-      {
-        UseShellExecute = false,
-        RedirectStandardOutput = true,
-        RedirectStandardError = true,
-        WorkingDirectory = Root,
-      };
-      psi.EnvironmentVariables["CytaviaLegionLocation"] = Path.Combine(Root, "APLIK");
-      psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-      using (var p = Process.Start(psi))
-      {
-        var output = p.StandardOutput.ReadToEndAsync();
-        var error = p.StandardError.ReadToEndAsync();
-        if (!p.WaitForExit(60000))
-        {
-          p.Kill();
-          throw new TimeoutException(psi.Arguments);
-        }
-
-        Output = output.Result + error.Result;
-        return p.ExitCode;
-      }
+      var (code, output) = ProgramRun.Start(Root, "mono", $"\"{exe}\" {verb} -s station01 -n 4 -l \"{Logs}\" -d \"{Data}\" -P \"{Downloads}\" {extraArgs}");
+      Output = output;
+      return code;
     }
 
     public void Dispose()
