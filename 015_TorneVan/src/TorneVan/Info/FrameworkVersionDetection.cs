@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Win32;
 
 namespace TorneVan.Info
 {
@@ -17,27 +16,17 @@ namespace TorneVan.Info
         /// </summary>
         public static string LatestInstalledHumanReadable()
         {
-            int? release = null;
+            string release = null;
             try
             {
-                using (var key = Registry.LocalMachine.OpenSubKey(NdpFullSubKey))
-                {
-                    if (key?.GetValue("Release") is int value)
-                    {
-                        release = value;
-                    }
-                }
+                release = RegistryWrapper.GetHKLMvalue(NdpFullSubKey, "Release");
             }
             catch (Exception)
             {
                 // no registry access: fall back to the runtime version
             }
 
-            if (release == null)
-            {
-                return Environment.Version.ToString();
-            }
-            return ReleaseToVersion(release.Value);
+            return int.TryParse(release, out int value) ? ReleaseToVersion(value) : Environment.Version.ToString();
         }
 
         /// <summary>
