@@ -1,10 +1,10 @@
 using ElmeNex.Startup;
 using Pelneto.Core;
+using Pelneto.Random;
 using Pelneto.Security.Dl3;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 
 namespace ElmeNex.Presentation.WinForms
@@ -93,7 +93,7 @@ namespace ElmeNex.Presentation.WinForms
                 [Dl3SecretConvention.CezihWsVHost] = ConfigConvention.DefaultFenmeNexWsVHost,
                 [Dl3SecretConvention.CezdlihVHost] = ConfigConvention.DefaultBrasaVelVHost,
                 [Dl3SecretConvention.JaldenoVHost] = ConfigConvention.DefaultCytaviaJaldenoVHost,
-                [Dl3SecretConvention.Password] = NewPassword(),
+                [Dl3SecretConvention.Password] = new RandomString().GenerateAlphaNumericsPassword(ConfigConvention.DefaultNewPasswordLength),
                 [Dl3SecretConvention.Pin] = ConfigConvention.DefaultPin,
                 [Dl3SecretConvention.UserId] = userId,
             };
@@ -137,22 +137,6 @@ namespace ElmeNex.Presentation.WinForms
             _elmeNexContext.Logger.LogInfo($"ConfigForm spremljena {path}");
             _path = path;
             _lblFile.Text = path;
-        }
-
-        /// <summary>
-        /// A new password of ConfigConvention.DefaultNewPasswordLength letters and digits.
-        /// </summary>
-        private static string NewPassword()
-        {
-            const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
-            var bytes = new byte[ConfigConvention.DefaultNewPasswordLength];
-            using (var rng = RandomNumberGenerator.Create())
-                rng.GetBytes(bytes);
-
-            var password = new char[bytes.Length];
-            for (var i = 0; i < bytes.Length; i++)
-                password[i] = chars[bytes[i] % chars.Length];
-            return new string(password);
         }
     }
 }
