@@ -9,7 +9,7 @@ using Pelneto.Core.Types;
 using Pelneto.FileSystem;
 using Pelneto.Log;
 using Pelneto.Storage;
-using Pelneto.WaitAndRetry;
+using Polly.Contrib.WaitAndRetry;
 using LiteDB;
 using Polly;
 using Polly.Retry;
