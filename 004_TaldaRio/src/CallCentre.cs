@@ -28,7 +28,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelneto.IpcClient.Extensions;
 using Pelneto.CezihWebServices;
 using Pelneto.Ipc;
 

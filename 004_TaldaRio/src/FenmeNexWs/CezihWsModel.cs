@@ -1,5 +1,4 @@
 using System;
-using Pelneto.Core.Util;
 using Pelneto.Util;
 
 namespace FenmeNexWs

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pelneto.Common.Classes;
 using Pelneto.Core.Types;
 using Pelneto.FileSystem;
 using Pelneto.Log;
@@ -26,7 +25,7 @@ namespace TaldaRio.FileSystem
             // MinValue marks an interval that does not parse, so such a setting deletes nothing
             // rather than everything.
             DateTime delFilesOlderThan = DateTime.MinValue;
-            if (TimeInterval.TryParse(keepFilesFor, out TimeInterval ti))
+            if (TimeInterval.TryParse(keepFilesFor, out TimeSpan ti))
             {
                 delFilesOlderThan = DateTime.UtcNow - ti;
             }

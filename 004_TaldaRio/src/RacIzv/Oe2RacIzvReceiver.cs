@@ -55,7 +55,7 @@ namespace TaldaRio.RacIzv
 
             var forward = RacIzvOpConverter.FromString(header.RacIzvOp);
 
-            if (forward == RacIzvOp.Unknown)
+            if (forward == RacIzvOp.None)
             {
                 var message = $"{op} nepoznati request (RacIzvOp). Ignoriram.";
                 _rmqAckSender.SendRacIzvHeaderAck(header.UserId, header.Id, header.RacIzvOp, "ERR_UNKNOWN_REQUEST", message);

@@ -114,9 +114,7 @@ public class RacIzvSender : IRacIzvSender, System.IDisposable
                             result = _racIzvWsClient.ZaprimanjeIzvjestaja(assembledFileContents);
                             break;
                         case RacIzvOp.StatusIzvjestaja:
-                            // The report status request goes through StatusRacuna with the report
-                            // id, the same call used for invoice status.
-                            result = _racIzvWsClient.StatusRacuna(request.IzvjestajId);
+                            result = _racIzvWsClient.StatusIzvjestaja(request.IzvjestajId);
                             break;
                         case RacIzvOp.PromjenaPostojecegIzvjestaja:
                             result = _racIzvWsClient.PromjenaPostojecegIzvjestaja(assembledFileContents);

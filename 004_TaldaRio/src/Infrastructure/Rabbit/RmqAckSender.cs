@@ -44,7 +44,7 @@ public class RmqAckSender : IRmqAckSender
             _rmqConventions.ToServerMessageExchangeName, 
             _rmqConventions.ToServerMessageRoutingKey, 
             _rmqConventions.ToServerMessageExpirationTimeout,
-            durable: _rmqConventions.ToServerMessageExchangeDurable);
+            exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable);
 
         // A failed send is logged and returned to the caller; it is not retried here.
         if (rezultat.Failure)
@@ -79,7 +79,7 @@ public class RmqAckSender : IRmqAckSender
             _rmqConventions.ToServerMessageExchangeName,
             _rmqConventions.ToServerMessageRoutingKey,
             _rmqConventions.ToServerMessageExpirationTimeout,
-            durable: _rmqConventions.ToServerMessageExchangeDurable);
+            exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable);
 
         if (rezultat.Failure)
         {
@@ -113,7 +113,7 @@ public class RmqAckSender : IRmqAckSender
             _rmqConventions.ToServerMessageExchangeName,
             _rmqConventions.ToServerMessageRoutingKey,
             _rmqConventions.ToServerMessageExpirationTimeout,
-            durable: _rmqConventions.ToServerMessageExchangeDurable);
+            exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable);
 
         if (rezultat.Failure)
         {
@@ -148,7 +148,7 @@ public class RmqAckSender : IRmqAckSender
             _rmqConventions.ToServerMessageExchangeName,
             _rmqConventions.ToServerMessageRoutingKey,
             _rmqConventions.ToServerMessageExpirationTimeout,
-            durable: _rmqConventions.ToServerMessageExchangeDurable);
+            exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable);
 
         if (rezultat.Failure)
         {

@@ -1,6 +1,5 @@
 using Pelneto.Core.Alm;
 using Pelneto.FileSystem;
-using Pelneto.FileSystem.Extensions;
 using Pelneto.Hash;
 using Pelneto.Log;
 using Pelneto.Util;

@@ -5,24 +5,25 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelneto.ErrorLogWriter;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using Pelneto.InternalMessages;
 using Pelneto.Log;
-using Pelneto.Services.ServiceExecutor.WatchDog;
 using TaldaRio.StartUp;
 using EasyNetQ;
 using EasyNetQ.Consumer;
-using EasyNetQ.DI;
-using EasyNetQ.Events;
-using Polly;
-using RabbitMQ.Client;
+using EasyNetQ.Persistent;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace TaldaRio.Infrastructure.Rabbit
 {
+    /// <summary>
+    /// Ported to EasyNetQ 8: the bus comes from AddEasyNetQ and the broker calls are the
+    /// asynchronous ones, awaited in place.
+    /// </summary>
     public class RmqWrapper : IRmqWrapper, IDisposable
     {
+        private ServiceProvider _services;
         private IBus _bus;
         private bool disposed;
         private readonly IRmqConventions _rmqConventions;
@@ -32,7 +33,7 @@ namespace TaldaRio.Infrastructure.Rabbit
         private readonly Func<object, X509Certificate, X509Chain, SslPolicyErrors, bool> _remoteCertificateValidator;
         private readonly Easy.MessageHub.IMessageHub _messageHub;
 
-        public IDisposable Consume(EasyNetQ.Topology.Queue queue, Action<IHandlerRegistration> addHandlers) => _bus.Advanced.Consume(queue, addHandlers);
+        public IDisposable Consume(EasyNetQ.Topology.Queue queue, Action<IHandlerRegistration> addHandlers) => new Consumer(_bus.Advanced.ConsumeAsync(queue, addHandlers).GetAwaiter().GetResult());
 
         public RmqWrapper(
             IFenmeNexWsContext context, 
@@ -52,11 +53,7 @@ namespace TaldaRio.Infrastructure.Rabbit
 
         private ConnectionConfiguration CreateConnectionConfiguration()
         {
-            HostConfiguration hc = new HostConfiguration
-            {
-                Host = _context.RmqConnectionParams.RmqServer, 
-                Port = _context.RmqConnectionParams.RmqPort
-            };
+            HostConfiguration hc = new HostConfiguration(_context.RmqConnectionParams.RmqServer, _context.RmqConnectionParams.RmqPort);
             hc.Ssl.Enabled = _context.RmqConnectionParams.RmqTlsEnabled;
             // The TLS server name is the broker host name, so the certificate must match
             // RmqServer; the callback hands the check to the injected validator.
@@ -78,9 +75,8 @@ namespace TaldaRio.Infrastructure.Rabbit
                 PublisherConfirms = _rmqConventions.PublisherConfirms,
                 PersistentMessages = _rmqConventions.PersistentMessages,
                 Platform = _rmqConventions.StationId,
-
-                Hosts = new List<HostConfiguration> { hc }
             };
+            cc.Hosts.Add(hc);
 
             return cc;
         }
@@ -150,17 +146,17 @@ namespace TaldaRio.Infrastructure.Rabbit
                 try
                 {
                     // test serializer
-                    ISerializer serializer = bus.Container.Resolve<ISerializer>();
+                    ISerializer serializer = _services.GetRequiredService<ISerializer>();
                     if (_ct.IsCancellationRequested)
                     {
                         return Result.Fail("CancellationRequested");
                     }
                     // Each attempt serialises the message again, so a retry after a reconnect
-                    // publishes a fresh body; the resolved serializer above is not used here.
-                    IMemoryOwner<byte> body = new JsonSerializer().MessageToBytes(typeof(T), mesage);
+                    // publishes a fresh body.
+                    IMemoryOwner<byte> body = serializer.MessageToBytes(typeof(T), mesage);
                     // Passing true as the mandatory flag asks the broker to return a message that
                     // no queue binding matches.
-                    bus.Publish(ex, routingKey, true, mp, body.Memory);
+                    bus.PublishAsync(ex, routingKey, true, mp, body.Memory, _ct).GetAwaiter().GetResult();
                     _logger.LogDebug($"{funcName}: exchange={exchangeName} routingKey={routingKey} sent");
                     return Result.Ok();
                 }
@@ -203,7 +199,7 @@ namespace TaldaRio.Infrastructure.Rabbit
                     {
                         return Result.Fail<EasyNetQ.Topology.Queue>("CancellationRequested");
                     }
-                    EasyNetQ.Topology.Exchange ex = bus.ExchangeDeclare(exchangeName, ExchangeType.Topic, exchangeDurable, false);
+                    EasyNetQ.Topology.Exchange ex = bus.ExchangeDeclareAsync(exchangeName, ExchangeType.Topic, exchangeDurable, false, null, _ct).GetAwaiter().GetResult();
                     if (_ct.IsCancellationRequested)
                     {
                         return Result.Fail<EasyNetQ.Topology.Queue>("CancellationRequested");
@@ -214,16 +210,16 @@ namespace TaldaRio.Infrastructure.Rabbit
                     if (perQueueTtl > 0)
                     {
                         TimeSpan ttl = TimeSpan.FromSeconds(perQueueTtl);
-                        qu = bus.QueueDeclare(queueName, c =>
+                        qu = bus.QueueDeclareAsync(queueName, c =>
                         {
                             c.WithMessageTtl(ttl);
                             c.AsDurable(queueDurable);
                             c.AsAutoDelete(queueAutoDelete);
-                        });
+                        }, _ct).GetAwaiter().GetResult();
                     }
                     else
                     {
-                        qu = bus.QueueDeclare(queueName, c => { c.AsDurable(queueDurable); c.AsAutoDelete(queueAutoDelete); });
+                        qu = bus.QueueDeclareAsync(queueName, c => { c.AsDurable(queueDurable); c.AsAutoDelete(queueAutoDelete); }, _ct).GetAwaiter().GetResult();
                     }
                     if (_ct.IsCancellationRequested)
                     {
@@ -233,13 +229,13 @@ namespace TaldaRio.Infrastructure.Rabbit
                     // an earlier run are dropped before new routing starts.
                     if (purge)
                     {
-                        bus.QueuePurge(queueName);
+                        bus.QueuePurgeAsync(queueName, _ct).GetAwaiter().GetResult();
                     }
                     if (_ct.IsCancellationRequested)
                     {
                         return Result.Fail<EasyNetQ.Topology.Queue>("CancellationRequested");
                     }
-                    bus.Bind(ex, qu, routingKey);
+                    bus.BindAsync(ex, qu, routingKey, _ct).GetAwaiter().GetResult();
                     return Result.Ok(qu);
                 }
                 catch (AggregateException ae)
@@ -306,8 +302,8 @@ namespace TaldaRio.Infrastructure.Rabbit
         {
             try
             {
-                await _bus.Advanced.ConnectAsync(cancellationToken);
-                if (_bus.Advanced.IsConnected)
+                await _bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer, cancellationToken);
+                if (_bus.Advanced.GetConnectionStatus(PersistentConnectionType.Producer).State == PersistentConnectionState.Connected)
                 {
                     return Result.Ok();
                 }
@@ -344,14 +340,11 @@ namespace TaldaRio.Infrastructure.Rabbit
             MessageProperties mp = new MessageProperties
             {
                 Type = messageType,
-                DeliveryMode = (byte)MessageDeliveryMode.NonPersistent,
+                DeliveryMode = MessageDeliveryMode.NonPersistent,
                 AppId = _rmqConventions.ProductName,
-                Timestamp = DateTime.UtcNow.Ticks
+                Timestamp = DateTime.UtcNow.Ticks,
+                Expiration = expirationTimeout > 0 ? TimeSpan.FromMilliseconds(expirationTimeout) : (TimeSpan?)null
             };
-            if (expirationTimeout > 0)
-            {
-                mp.Expiration = TimeSpan.FromMilliseconds(expirationTimeout);
-            }
             return mp;
         }
 
@@ -374,7 +367,7 @@ namespace TaldaRio.Infrastructure.Rabbit
                     {
                         return Result.Fail<EasyNetQ.Topology.Exchange>("CancellationRequested");
                     }
-                    EasyNetQ.Topology.Exchange ex = bus.ExchangeDeclare(exchangeName, ExchangeType.Topic, exchangeDurable, false);
+                    EasyNetQ.Topology.Exchange ex = bus.ExchangeDeclareAsync(exchangeName, ExchangeType.Topic, exchangeDurable, false, null, _ct).GetAwaiter().GetResult();
                     // A queue is declared and bound only when both queueName and routingKey are
                     // set; otherwise only the topic exchange is declared and returned.
                     if (!string.IsNullOrWhiteSpace(queueName) && !string.IsNullOrWhiteSpace(routingKey))
@@ -387,22 +380,22 @@ namespace TaldaRio.Infrastructure.Rabbit
                         if (perQueueTtl > 0)
                         {
                             TimeSpan ttl = TimeSpan.FromSeconds(perQueueTtl);
-                            qu = bus.QueueDeclare(queueName, c =>
+                            qu = bus.QueueDeclareAsync(queueName, c =>
                             {
                                 c.WithMessageTtl(ttl);
                                 c.AsDurable(queueDurable);
                                 c.AsAutoDelete(queueAutoDelete);
-                            });
+                            }, _ct).GetAwaiter().GetResult();
                         }
                         else
                         {
-                            qu = bus.QueueDeclare(queueName, c => { c.AsDurable(queueDurable); c.AsAutoDelete(queueAutoDelete); });
+                            qu = bus.QueueDeclareAsync(queueName, c => { c.AsDurable(queueDurable); c.AsAutoDelete(queueAutoDelete); }, _ct).GetAwaiter().GetResult();
                         }
                         if (_ct.IsCancellationRequested)
                         {
                             return Result.Fail<EasyNetQ.Topology.Exchange>("CancellationRequested");
                         }
-                        bus.Bind(ex, qu, routingKey);
+                        bus.BindAsync(ex, qu, routingKey, _ct).GetAwaiter().GetResult();
                     }
                   
                     return Result.Ok(ex);
@@ -460,10 +453,13 @@ namespace TaldaRio.Infrastructure.Rabbit
         {
             if (_bus == null || createNew)
             {
-                _bus = RabbitHutch.CreateBus(
-                    CreateConnectionConfiguration(),
-                    x => x.EnableLegacyConventions()
-                );
+                _services = new ServiceCollection()
+                    .AddEasyNetQ(_ => CreateConnectionConfiguration())
+                    .UseSystemTextJson()
+                    .Services
+                    .AddSingleton<ITypeNameSerializer, PlainTypeNameSerializer>()
+                    .BuildServiceProvider();
+                _bus = _services.GetRequiredService<IBus>();
 
             }
             return _bus;
@@ -484,14 +480,39 @@ namespace TaldaRio.Infrastructure.Rabbit
             {
                 return;
             }
-            if (_bus != null)
+            if (_services != null)
             {
-                _bus.GuardedDispose();
+                _services.GuardedDispose();
+                _services = null;
                 _bus = null;
             }
 
             disposed = true;
             _logger.LogInfo("RmqWrapper.Dispose finished");
-        }         
+        }
+
+        /// <summary>
+        /// EasyNetQ 8 hands back an IAsyncDisposable consumer; Dispose stops it.
+        /// </summary>
+        private sealed class Consumer : IDisposable
+        {
+            private readonly IAsyncDisposable _consumer;
+
+            public Consumer(IAsyncDisposable consumer) => _consumer = consumer;
+
+            public void Dispose() => _consumer.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// The AMQP type on the wire is the plain class name of a FenmeNexWs message, both ways, as
+        /// MakeMessageProperties stamps it.
+        /// </summary>
+        private sealed class PlainTypeNameSerializer : ITypeNameSerializer
+        {
+            public string Serialize(Type type) => type.Name;
+
+            public Type Deserialize(string typeName) =>
+                typeof(FenmeNexWs.CezihWsRequest).Assembly.GetType("FenmeNexWs." + typeName, true);
+        }
     }
 }
