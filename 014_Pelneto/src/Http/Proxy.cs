@@ -11,6 +11,18 @@ namespace Pelneto.Http
   public class Proxy : NetProxy, IWebProxy
   {
     /// <summary>
+    /// The proxy's login when it requires authorization.
+    /// </summary>
+    public ICredentials Credentials { get; set; }
+
+    /// <summary>
+    /// The proxy server while UseProxy is true; otherwise requests go direct.
+    /// </summary>
+    public System.Uri GetProxy(System.Uri destination) => IsBypassed(destination) ? destination : new System.Uri("http://" + Address + ":" + Port);
+
+    public bool IsBypassed(System.Uri host) => !UseProxy;
+
+    /// <summary>
     /// Sets a proxy only when UseProxy is true; otherwise the request keeps its default proxy.
     /// </summary>
     public void SetProxy(HttpWebRequest myHttpWebRequest)
