@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 using Pelneto.FailureHandling;
 using Pelneto.Scheduler;
 
@@ -12,11 +10,8 @@ namespace Pelneto.JobScheduler;
 /// </summary>
 public interface ICytaviaScheduler : IDisposable
 {
-    bool IsRunning { get; }
     Result AddJob(ICytaviaSchedulerJob scheduledJob);
     Result RemoveJobs(List<string> names);
     ICytaviaSchedulerJob? GetJobByName(string name);
     IEnumerable<ICytaviaSchedulerJob> GetJobs();
-    Task<Result> RunAsync(CancellationToken ct = default);
-    void Stop();
 }

@@ -38,10 +38,6 @@ namespace Pelneto.FileSystem
 
   public interface IFileSystemTransaction
   {
-    bool FileCopy(string sourceFile, string destinationFile);
-    bool FileMove(string sourceFile, string destinationFile);
-    bool FileDelete(string fullPath);
-    bool FilesDelete(FileSystemFolder fsf);
   }
 
 

@@ -18,7 +18,5 @@ namespace Pelneto.Ini
 
   public interface IIniModifier
   {
-    Result SimpleModifyIni(string fileName, Dictionary<SectionDefinition, Dictionary<string, string>> valuesToSet);
-    Result<string> SimpleModifyString(string inText, Dictionary<SectionDefinition, Dictionary<string, string>> valuesToSet);
   }
 }

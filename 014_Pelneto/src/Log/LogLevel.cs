@@ -42,8 +42,5 @@ namespace Pelneto.Log
 
   public interface IFileLogger : IDisposable
   {
-    string LogFilename { get; }
-    long LastSize { get; }
-    void WriteLine(string line);
   }
 }

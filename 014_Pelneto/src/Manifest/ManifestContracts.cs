@@ -27,9 +27,5 @@ namespace Pelneto.Manifest
 
   public interface IManifestManager
   {
-    List<string> MissingFiles { get; }
-    List<string> WrongHash { get; }
-    Dictionary<string, PackagedFile> PackagedFiles { get; }
-    bool ReadFile(string folderName, string programName, string manifestFile = "");
   }
 }

@@ -10,15 +10,6 @@ namespace Pelneto.Repository
   /// </summary>
   public interface IFileRepository
   {
-    bool IsRepositoryStructureOk();
-    bool MoveFileTo(string filename);
-    bool Remove(string source);
-    ReadOnlyCollection<string> GetContentIdList();
-    Queue<string> GetContentIdLike(string pattern);
-    Queue<string> GetContentIdLike(string pattern, ExcludeContentFilter ignoreContent);
-    string GetLastContentIdLike(string pattern);
-    bool CheckConsistency();
-    bool RemoveFromDeletedFoder(DateTime olderThan, IDateDiscloser dateDiscloser);
   }
 
 

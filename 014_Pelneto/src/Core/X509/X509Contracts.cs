@@ -15,6 +15,5 @@ namespace Pelneto.Core.X509
 
   public interface ICertificateAdvanced
   {
-    Result<X509Certificate2> GetFromStoreBySerialNumber(string serialNumber, StoreName storeName = StoreName.My, StoreLocation storeLocation = StoreLocation.CurrentUser, bool returnsOnlyValid = false, System.DateTimeOffset currentDateTime = new System.DateTimeOffset());
   }
 }
