@@ -126,7 +126,7 @@ namespace ElmeNex.CliExportDl3
       }
 
       var csvFile = Path.Combine(OutputPath, runFolder, ExportDl3ToCsvConventions.SmartCardsFileName);
-      File.WriteAllLines(csvFile, rows);
+      FileEx.WriteAllLines(csvFile, rows.ToArray());
       _logger.LogInfo($"{met} napravljena {csvFile}");
 
       return;

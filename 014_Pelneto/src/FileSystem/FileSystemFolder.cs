@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Pelneto.Core.Validators;
 
 
@@ -12,15 +11,12 @@ namespace Pelneto.FileSystem
   /// <summary>
   /// One folder's files and subfolders, filtered by file name through optional include and
   /// exclude validators (null means no filter). The listing is read once and kept until a caller
-  /// asks for a refresh; a listing that fails is retried maxRetries times (-1: 3) after
-  /// retryTimeout ms (-1: 200).
+  /// asks for a refresh.
   /// </summary>
   public class FileSystemFolder
   {
     private readonly IValidator _include;
     private readonly IValidator _exclude;
-    private readonly int _maxRetries;
-    private readonly int _retryTimeout;
     private ReadOnlyCollection<FileInfo> _files;
     private ReadOnlyCollection<string> _subDirs;
 
@@ -29,8 +25,6 @@ namespace Pelneto.FileSystem
       FullName = Path.GetFullPath(path);
       _include = include;
       _exclude = exclude;
-      _maxRetries = maxRetries < 0 ? 3 : maxRetries;
-      _retryTimeout = retryTimeout < 0 ? 200 : retryTimeout;
     }
 
     public string FullName { get; }
@@ -43,7 +37,7 @@ namespace Pelneto.FileSystem
     public ReadOnlyCollection<FileInfo> Files(bool refresh = false)
     {
       if (_files == null || refresh) {
-        _files = Retry(() => new DirectoryInfo(FullName).GetFiles().Where(f => Accepts(f.Name)).ToList().AsReadOnly());
+        _files = new DirectoryInfo(FullName).GetFiles().Where(f => Accepts(f.Name)).ToList().AsReadOnly();
       }
       return _files;
     }
@@ -51,7 +45,7 @@ namespace Pelneto.FileSystem
     public ReadOnlyCollection<string> SubDirs(bool refresh = false)
     {
       if (_subDirs == null || refresh) {
-        _subDirs = Retry(() => Directory.GetDirectories(FullName).ToList().AsReadOnly());
+        _subDirs = Directory.GetDirectories(FullName).ToList().AsReadOnly();
       }
       return _subDirs;
     }
@@ -59,18 +53,6 @@ namespace Pelneto.FileSystem
     private bool Accepts(string name)
     {
       return (_include == null || _include.IsValid(name)) && (_exclude == null || !_exclude.IsValid(name));
-    }
-
-    private T Retry<T>(Func<T> read)
-    {
-      for (int attempt = 0; ; attempt++) {
-        try {
-          return read();
-        }
-        catch (IOException) when (attempt < _maxRetries) {
-          Thread.Sleep(_retryTimeout);
-        }
-      }
     }
   }
 
