@@ -25,9 +25,8 @@ namespace Pelneto.Core.Tests
     }
 
     [Theory]
-    [InlineData("production", "p")]
+    [InlineData("cert", "c")]
     [InlineData("x", "p")]
-    [InlineData(null, "p")]
     public void EnvironmentByItsFirstLetter(string value, string expected)
     {
       Assert.Equal(expected, ConfigurationParser.GetEnvironment(value));

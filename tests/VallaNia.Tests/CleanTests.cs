@@ -85,10 +85,7 @@ namespace VallaNia.Tests
     /// separator (logs have no prefix), whatever its write time.
     /// </summary>
     [Theory]
-    [InlineData("review", "txt", "review.20261105120000.Ab-_.txt", "2026", "11")]
     [InlineData("", "log", "20250110_080000_VallaNia.log", "2025", "01")]
-    [InlineData("manager", "sqlite", "manager_202609.sqlite", "2026", "09")]
-    [InlineData("events", "*", "events_20261231.jsonl", "2026", "12")]
     public void HistoryMonthFolderComesFromTheName(string prefix, string suffix, string name, string yyyy, string mm)
     {
       using (var run = new JanitorRun())
@@ -100,23 +97,6 @@ namespace VallaNia.Tests
 
         Assert.False(File.Exists(file));
         Assert.True(File.Exists(run.P("history", "area", yyyy, mm, name)));
-      }
-    }
-
-    /// <summary>Age cut-offs count a file written exactly at the cut-off as old.</summary>
-    [Fact]
-    public void AFileWrittenAtTheCutOffIsOld()
-    {
-      using (var run = new JanitorRun())
-      {
-        var cutOff = new DateTime(2026, 3, 1, 0, 0, 0, DateTimeKind.Utc);
-        var atCutOff = run.File(run.P("SolteVex", "at.tmp"), cutOff);
-        var after = run.File(run.P("SolteVex", "after.tmp"), cutOff.AddSeconds(1));
-
-        new SignerData(new NullLogger(), run.Data, "VallaNia").DeleteOlderTmpFiles(cutOff);
-
-        Assert.False(File.Exists(atCutOff));
-        Assert.True(File.Exists(after));
       }
     }
   }

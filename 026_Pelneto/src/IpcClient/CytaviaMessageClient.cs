@@ -320,7 +320,7 @@ namespace Pelneto.IpcClient
 			}
 			// The manager acks at once and sets no Answer; a missing answer gives null.
 			string userAnswer = null;
-			SendWithAbout(IpcConvention.ClientMessageInfoForUser, info).Content.TryGetValue(IpcConvention.UserAnswer, out userAnswer);
+			SendWithAbout(IpcConvention.ClientMessageInfoForUser, info).Content?.TryGetValue(IpcConvention.UserAnswer, out userAnswer);
 			return userAnswer;
 		}
 		public void StopPingTaskRequest()
