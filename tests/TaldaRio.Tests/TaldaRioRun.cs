@@ -97,7 +97,10 @@ namespace TaldaRio.Tests
       if (_program != null && !_program.IsCompleted)
       {
         _manager.SendStop(new HashSet<CytaviaService> { CytaviaService.TaldaRio });
-        _program.Wait(30000);
+        if (_program.Wait(30000))
+        {
+          File.WriteAllText(Path.Combine(Root, "output.txt"), _program.Result.Item2);
+        }
       }
 
       Office?.Dispose();

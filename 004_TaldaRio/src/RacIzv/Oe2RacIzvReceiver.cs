@@ -174,16 +174,14 @@ namespace TaldaRio.RacIzv
 
             var fileBase = GetFileBase(header.RacIzvOp, header.Id);
             var extensionLength = totalPartsInt.ToString(CultureInfo.InvariantCulture).Length;
-            string assembledFileName;
+            // The parts are joined into the op's file; the header's data is part 1 of them.
+            string assembledFileName = Path.Combine(messageFolder, header.RacIzvOp);
+            string firstPartFileName = assembledFileName;
 
-            if (totalPartsInt == 1)
-            {
-                assembledFileName = Path.Combine(messageFolder, header.RacIzvOp);
-            }
-            else
+            if (totalPartsInt > 1)
             {
                 var fileName = GetFileName(fileBase, 1, extensionLength);
-                assembledFileName = Path.Combine(messageFolder, fileName);
+                firstPartFileName = Path.Combine(messageFolder, fileName);
             }
 
             var racIzvRequest = new RacIzvRequest
@@ -203,7 +201,7 @@ namespace TaldaRio.RacIzv
 
             if (!string.IsNullOrWhiteSpace(header.Data))
             {
-                if (!WriteB64toFile(assembledFileName, header.Data, header.Hash, header.Id, header.RacIzvOp, op))
+                if (!WriteB64toFile(firstPartFileName, header.Data, header.Hash, header.Id, header.RacIzvOp, op))
                 {
                     return;
                 }

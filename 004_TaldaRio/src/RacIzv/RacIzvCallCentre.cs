@@ -130,6 +130,12 @@ namespace TaldaRio.RacIzv
         /// <returns></returns>
         private Result EnqueueRequest(RacIzvRequest request)
         {
+            // The storage keeps the whole request, so a request sent in parts is joined first.
+            if (request.TotalParts > 1 && !new FilePartsJoiner(_logger).AssembleFile(request.MessageFolder, request.FileBase, request.AssembledFileName))
+            {
+                return Result.Fail($"{nameof(RacIzvCallCentre)}.{nameof(EnqueueRequest)} ne mogu sastaviti request {request.Id}");
+            }
+
             // The request is queued for CEZIH only if the storage write succeeded.
             return _storage.WriteRequest(RacIzvStorageAdapter.CreateStorageRequest(request))
                 .OnSuccess(() => _racIzvSender.EnqueueRequest(request))
@@ -215,9 +221,11 @@ namespace TaldaRio.RacIzv
 
                     Response storageResponse = responseFind.Value;
 
-                    // The loop runs until the repository returns a record with an empty Id or a
-                    // lookup fails.
-                    while (!string.IsNullOrWhiteSpace(storageResponse.Id))
+                    // The loop runs until the repository returns a record with an empty Id, a
+                    // lookup fails, or it returns an answer already queued: the oldest unsent answer
+                    // is found again until the office acks it, and each is queued once.
+                    var queuedIds = new HashSet<string>();
+                    while (!string.IsNullOrWhiteSpace(storageResponse.Id) && queuedIds.Add(storageResponse.Id))
                     {
 
                         _racIzv2OeSender.EnqueueResponse(RacIzvStorageAdapter.CreateRacIzvResponse(storageResponse))

@@ -24,7 +24,7 @@ namespace HealthServices
 
         public override void Handle(HealthRequest request, HealthResponse response)
         {
-            var body = XDocument.Parse(request.BodyText).Root.Element(Soap + "Body").Elements().First();
+            var body = XDocument.Load(new MemoryStream(request.Body)).Root.Element(Soap + "Body").Elements().First();
             string Field(string name) => (string)body.Element(Types + name) ?? string.Empty;
             object answer;
             try

@@ -3,7 +3,8 @@
 //   racuni/<id>.json       invoices received by ZaprimanjeRacuna, each given a new id
 //   izvjestaji/<id>.json   reports received by ZaprimanjeIzvjestaja, replaced by PromjenaPostojecegIzvjestaja
 //                          (which leaves izvjestaji/<id>.changed)
-// StatusRacuna(sifraUstanove) lists the invoices received whose "sifraUstanove" is that code;
+// StatusRacuna(sifraUstanove) lists the invoices received whose "sifraUstanove" is that code, each
+// with its id, state and the invoice as received;
 // StatusIzvjestaja(id) answers the state of that report. An unknown report id is a SOAP fault.
 using System;
 using System.IO;
@@ -24,7 +25,7 @@ namespace HealthServices
 
         public override void Handle(HealthRequest request, HealthResponse response)
         {
-            var body = XDocument.Parse(request.BodyText).Root.Element(Soap + "Body").Elements().First();
+            var body = XDocument.Load(new MemoryStream(request.Body)).Root.Element(Soap + "Body").Elements().First();
             var op = body.Name.LocalName;
             XElement answer;
             try
@@ -92,7 +93,7 @@ namespace HealthServices
             var rows = Directory.GetFiles(Folder("racuni"), "*.json")
                 .Where(f => (string)Parse(System.IO.File.ReadAllText(f)).Element("sifraUstanove") == sifraUstanove)
                 .OrderBy(System.IO.File.GetLastWriteTimeUtc)
-                .Select(f => $"{{\"id\":\"{System.IO.Path.GetFileNameWithoutExtension(f)}\",\"status\":\"ZAPRIMLJEN\"}}");
+                .Select(f => $"{{\"id\":\"{System.IO.Path.GetFileNameWithoutExtension(f)}\",\"status\":\"ZAPRIMLJEN\",\"racun\":{System.IO.File.ReadAllText(f)}}}");
             return "[" + string.Join(",", rows) + "]";
         }
 

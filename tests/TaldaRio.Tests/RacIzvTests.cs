@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using FenmeNexWs;
+using Pelneto.CezihWsStorage;
+using Pelneto.Log;
+using Xunit;
+
+namespace TaldaRio.Tests
+{
+  public class RacIzvTests
+  {
+    private const string Ts = "2026-01-01T00:00:00Z";
+
+    /// <summary>
+    /// T3: the five RacIzv operations are stored, sent to the RacIzv service, answered in parts of
+    /// -X KB with acks (the invoice itself arrives in two parts, joined in order) and marked sent;
+    /// an answer the office did not ack is sent again at the next start, before Ready.
+    /// </summary>
+    [Fact]
+    public void OperationsAreStoredSentAnsweredInPartsAndUnsentAnswersResent()
+    {
+      using (var run = new TaldaRioRun())
+      {
+        run.Start("-X 1");
+        var invoice = "{\"sifraUstanove\":\"S1\",\"stavke\":[" +
+                      string.Join(",", Enumerable.Range(1, 40).Select(i => $"{{\"rb\":{i},\"opis\":\"usluga {i}\"}}")) + "]}";
+        var received = Ask(run.Office, "r1", "ZaprimanjeRacuna", invoice, 700);
+        var racunId = JsonDocument.Parse(received).RootElement.S("id");
+        Assert.Equal(invoice, File.ReadAllText(Path.Combine(run.HealthData("racizv"), "racuni", racunId + ".json")));
+
+        var status = Ask(run.Office, "s1", "StatusRacuna", "S1");
+        Assert.True(status.Length > 1024);
+        Assert.Equal(racunId, JsonDocument.Parse(status).RootElement[0].S("id"));
+
+        var report = JsonDocument.Parse(Ask(run.Office, "z1", "ZaprimanjeIzvjestaja", "{\"godina\":2026}", 700)).RootElement.S("id");
+        Ask(run.Office, "p1", "PromjenaPostojecegIzvjestaja", $"{{\"id\":\"{report}\",\"godina\":2027}}", 700);
+        Assert.Equal("PROMIJENJEN", JsonDocument.Parse(Ask(run.Office, "i1", "StatusIzvjestaja", report)).RootElement.S("status"));
+
+        // The office takes this answer's header but never acks it: it stays unsent.
+        run.Office.Send(Header("i2", "StatusIzvjestaja", report));
+        Assert.Equal("", run.Office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+        Assert.Equal("i2", run.Office.Next("RacIzv2oeHeader").S("Id"));
+        System.Threading.Thread.Sleep(6000);
+        run.Quit();
+
+        run.Start("-X 1");
+        var again = run.Office.Next("RacIzv2oeHeader");
+        Assert.Equal("i2", again.S("Id"));
+        Assert.Contains("PROMIJENJEN", again.S("Data"));
+        run.Office.Send(new RacIzv2oeHeaderAck { Id = "i2", UserId = TaldaRioRun.UserId, RacIzvOp = "StatusIzvjestaja" });
+        run.Office.Next("Ready");
+        run.Quit();
+        Assert.Throws<Xunit.Sdk.XunitException>(() => run.Office.Next("RacIzv2oeHeader", 500));
+
+        var storage = new CezihWsRepository(new NullLogger(), "", "1M", 3, Path.Combine(run.Data, "TaldaRio", TaldaRioRun.UserId),
+          "CezihWsStorage", true, true, null, null);
+        Assert.True(storage.Init().Success);
+        Assert.True(storage.FindUnsentResponse().Failure);
+        foreach (var id in new[] { "r1", "s1", "z1", "p1", "i1", "i2" })
+        {
+          Assert.NotEqual(StorageConventions.NotSentMark, storage.FindResponseById(id).Value.SentToOeTs);
+          Assert.Equal(id, storage.FindRequestById(id).Value.Id);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Sends one RacIzv request as the office does (a JSON body in parts of partSize bytes, the first
+    /// in the header; a status request carries its argument in the header) and reads the answer back
+    /// part by part with acks, checking each part's hash.
+    /// </summary>
+    private static string Ask(Office office, string id, string op, string data, int partSize = 0)
+    {
+      if (partSize == 0)
+      {
+        office.Send(Header(id, op, data));
+        Assert.Equal("", office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+      }
+      else
+      {
+        var bytes = Encoding.UTF8.GetBytes(data);
+        var parts = Enumerable.Range(0, (bytes.Length + partSize - 1) / partSize).Select(i => bytes.Skip(i * partSize).Take(partSize).ToArray()).ToArray();
+        office.Send(new Oe2RacIzvHeader { Id = id, RacIzvOp = op, UserId = TaldaRioRun.UserId, CurrentTs = Ts, Size = bytes.Length.ToString(),
+          PartSize = partSize.ToString(), Data = Convert.ToBase64String(parts[0]), Hash = Sha256(parts[0]) });
+        Assert.Equal("", office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+        for (var no = 2; no <= parts.Length; no++)
+        {
+          office.Send(new Oe2RacIzvContent { Id = id, Part = no.ToString(), Data = Convert.ToBase64String(parts[no - 1]), Hash = Sha256(parts[no - 1]) });
+          Assert.Equal("", office.Next("Oe2RacIzvContentAck").S("ErrorCode"));
+        }
+      }
+
+      var header = office.Next("RacIzv2oeHeader", 30000);
+      Assert.Equal(id, header.S("Id"));
+      Assert.Equal(Sha512(header.S("Data")), header.S("Hash"));
+      var answer = new StringBuilder(header.S("Data"));
+      office.Send(new RacIzv2oeHeaderAck { Id = id, UserId = TaldaRioRun.UserId, RacIzvOp = op });
+      while (answer.Length < int.Parse(header.S("Size")))
+      {
+        var part = office.Next("RacIzv2oeContent");
+        Assert.Equal(Sha512(part.S("Data")), part.S("Hash"));
+        answer.Append(part.S("Data"));
+        office.Send(new RacIzv2oeContentAck { Id = id, UserId = TaldaRioRun.UserId, Part = part.S("Part") });
+      }
+
+      return answer.ToString();
+    }
+
+    private static Oe2RacIzvHeader Header(string id, string op, string data) =>
+      new Oe2RacIzvHeader { Id = id, RacIzvOp = op, UserId = TaldaRioRun.UserId, CurrentTs = Ts, Data = data };
+
+    private static string Sha256(byte[] data)
+    {
+      using (var sha = SHA256.Create())
+      {
+        return Convert.ToBase64String(sha.ComputeHash(data));
+      }
+    }
+
+    private static string Sha512(string data)
+    {
+      using (var sha = SHA512.Create())
+      {
+        return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(data)).Select(b => b.ToString("x2")));
+      }
+    }
+  }
+}
