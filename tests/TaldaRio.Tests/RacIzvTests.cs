@@ -52,14 +52,17 @@ namespace TaldaRio.Tests
         Assert.Equal("i2", again.S("Id"));
         Assert.Contains("PROMIJENJEN", again.S("Data"));
         run.Office.Send(new RacIzv2oeHeaderAck { Id = "i2", UserId = TaldaRioRun.UserId, RacIzvOp = "StatusIzvjestaja" });
-        run.Office.Next("Ready");
+        // Answers go out one at a time: once the next is answered, i2 is marked sent.
+        Ask(run.Office, "i3", "StatusIzvjestaja", report);
         run.Quit();
         Assert.Throws<Xunit.Sdk.XunitException>(() => run.Office.Next("RacIzv2oeHeader", 500));
 
         var storage = new CezihWsRepository(new NullLogger(), "", "1M", 3, Path.Combine(run.Data, "TaldaRio", TaldaRioRun.UserId),
           "CezihWsStorage", true, true, null, null);
-        Assert.True(storage.Init().Success);
-        Assert.True(storage.FindUnsentResponse().Failure);
+        var init = storage.Init();
+        Assert.True(init.Success, init.Error);
+        var unsent = storage.FindUnsentResponse();
+        Assert.True(unsent.Failure || unsent.Value.Id == "i3");
         foreach (var id in new[] { "r1", "s1", "z1", "p1", "i1", "i2" })
         {
           Assert.NotEqual(StorageConventions.NotSentMark, storage.FindResponseById(id).Value.SentToOeTs);

@@ -70,7 +70,7 @@ namespace TaldaRio.Tests
 
     public string HealthData(string service) => Path.Combine(Services, service);
 
-    /// <summary>Starts TaldaRio.exe as SyreLia does (-P: no ping) and waits for its Login.</summary>
+    /// <summary>Starts TaldaRio.exe as SyreLia does (-P: no ping) and waits for its Login and Ready.</summary>
     public JsonElement Start(string extraArgs = "")
     {
       Office?.Dispose();
@@ -80,7 +80,9 @@ namespace TaldaRio.Tests
                  $"-u {Health.BaseUri}cezihws -r {Health.BaseUri}racizv -a 127.0.0.1:{FreePort()} " +
                  $"-m {_manager.MyAddress.Replace("tcp://", string.Empty)} -P -n 5 {extraArgs}";
       _program = Task.Run(() => ProgramRun.Start(Root, "mono", args));
-      return Office.Next("Login", 40000);
+      var login = Office.Next("Login", 40000);
+      Office.Next("Ready");
+      return login;
     }
 
     /// <summary>SyreLia's IPC quit; the program sends Logout and ends. Its exit code and output.</summary>
