@@ -36,6 +36,8 @@ namespace TaldaRio.Tests
         Assert.False(Directory.Exists(Path.GetDirectoryName(oldInFolder)));
         Assert.True(File.Exists(kept));
         Assert.True(File.Exists(keptInFolder));
+        run.Office.Send(new FenmeNexWs.CezihWsRequest { Id = "e1", Op = "Echo", Params = "ping", UserId = TaldaRioRun.UserId, CurrentTs = "2026-01-01T00:00:00Z" });
+        Assert.Equal("ping", run.Office.Next("CezihWsResponse").S("Result"));
         run.Quit();
       }
     }

@@ -16,7 +16,8 @@ namespace TaldaRio.Tests
     private const string Ts = "2026-01-01T00:00:00Z";
 
     /// <summary>
-    /// T3: the five RacIzv operations are stored, sent to the RacIzv service, answered in parts of
+    /// T3: the five RacIzv operations are stored, sent to the RacIzv service (SOAP 1.2 over HTTPS with
+    /// the user's client certificate), answered in parts of
     /// -X KB with acks (the invoice itself arrives in two parts, joined in order) and marked sent;
     /// an answer the office did not ack is sent again at the next start, before Ready.
     /// </summary>
@@ -30,6 +31,7 @@ namespace TaldaRio.Tests
                       string.Join(",", Enumerable.Range(1, 40).Select(i => $"{{\"rb\":{i},\"opis\":\"usluga {i}\"}}")) + "]}";
         var received = Ask(run.Office, "r1", "ZaprimanjeRacuna", invoice, 700);
         var racunId = JsonDocument.Parse(received).RootElement.S("id");
+        Assert.Contains(TaldaRioRun.UserId, run.Https.LastClientCertificate);
         Assert.Equal(invoice, File.ReadAllText(Path.Combine(run.HealthData("racizv"), "racuni", racunId + ".json")));
 
         var status = Ask(run.Office, "s1", "StatusRacuna", "S1");

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,7 +24,8 @@ namespace TaldaRio.Tests
 {
   /// <summary>
   /// One TaldaRio.exe run in a temp root: its own RabbitMQ vhost and login (written to the .dl3),
-  /// the user's certificate in Mono's store (-M), the HealthServices stand-in for -u/-r, and
+  /// the user's certificate in Mono's store (-M), the HealthServices stand-in for -u (HTTP) and -r
+  /// (HTTPS, asking for the client certificate), and
   /// SyreLia's IPC server for -m. The test plays the office software through Office.
   /// </summary>
   internal sealed class TaldaRioRun : IDisposable
@@ -31,6 +33,29 @@ namespace TaldaRio.Tests
     public const string UserId = "98765432109";
     private static readonly Lazy<bool> Certificate = new Lazy<bool>(() =>
       TestCertificate.Install("CN=TaldaRio Test " + UserId + ", SERIALNUMBER=" + UserId) != null);
+
+    /// <summary>
+    /// The stand-in's HTTPS certificate (CN=localhost), made once in the temp folder and added to
+    /// Mono's user trust stores (the legacy one by certmgr, the BTLS one as a hashed PEM file) so that
+    /// the program's own certificate check passes.
+    /// </summary>
+    private static readonly Lazy<X509Certificate2> ServerCertificate = new Lazy<X509Certificate2>(() =>
+    {
+      var folder = Path.Combine(Path.GetTempPath(), "taldario-tls");
+      var pem = Path.Combine(folder, "c.pem");
+      if (!File.Exists(Path.Combine(folder, "c.pfx")))
+      {
+        Directory.CreateDirectory(folder);
+        Tool.Run("openssl", $"req -x509 -newkey rsa:2048 -sha256 -days 3650 -nodes -keyout {folder}/k.pem -out {pem} -subj \"/CN=localhost/O=TaldaRio Tests\"");
+        Tool.Run("openssl", $"pkcs12 -export -out {folder}/c.pfx -inkey {folder}/k.pem -in {pem} -passout pass:x -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+        Assert.Equal(0, Tool.Run("certmgr", $"-add -c Trust {pem}").Item1);
+        var btls = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust");
+        Directory.CreateDirectory(btls);
+        File.Copy(pem, Path.Combine(btls, Tool.Run("openssl", $"x509 -in {pem} -noout -subject_hash").Item2.Trim() + ".0"), true);
+      }
+
+      return new X509Certificate2(Path.Combine(folder, "c.pfx"), "x");
+    });
 
     private readonly string _vhost = "taldario-" + Guid.NewGuid().ToString("N");
     private readonly CancellationTokenSource _cts = new CancellationTokenSource();
@@ -42,6 +67,7 @@ namespace TaldaRio.Tests
     public string Cache => Path.Combine(Data, "TaldaRio", UserId, "cache");
     public string Services => Path.Combine(Root, "services");
     public HealthServer Health { get; }
+    public HttpsFront Https { get; }
     public Office Office { get; private set; }
 
     public TaldaRioRun()
@@ -63,6 +89,7 @@ namespace TaldaRio.Tests
       Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(Data, "taldario-" + UserId + ".dl3"), dl3).Success);
       Health = new HealthServer(0, Services);
       Health.Start();
+      Https = new HttpsFront(ServerCertificate.Value, Health.Port);
       _manager = new SyreLiaMessageServer(new MessageHub(), new NullLogger(), "SyreLia", "run-m",
         System.Diagnostics.Process.GetCurrentProcess().Id, FreePort(), _cts.Token);
       _manager.Start();
@@ -77,7 +104,7 @@ namespace TaldaRio.Tests
       Office = new Office(_vhost, UserId);
       var exe = new Uri(typeof(TaldaRio.CallCentre).Assembly.CodeBase).LocalPath;
       var args = $"\"{exe}\" -s test-station -M {UserId} -c taldario -d \"{Data}\" -l \"{Path.Combine(Root, "logs")}\" " +
-                 $"-u {Health.BaseUri}cezihws -r {Health.BaseUri}racizv -a 127.0.0.1:{FreePort()} " +
+                 $"-u {Health.BaseUri}cezihws -r https://localhost:{Https.Port}/racizv -a 127.0.0.1:{FreePort()} " +
                  $"-m {_manager.MyAddress.Replace("tcp://", string.Empty)} -P -n 5 {extraArgs}";
       _program = Task.Run(() => ProgramRun.Start(Root, "mono", args));
       var login = Office.Next("Login", 40000);
@@ -108,6 +135,7 @@ namespace TaldaRio.Tests
       Office?.Dispose();
       _cts.Cancel();
       _manager.Dispose();
+      Https.Dispose();
       Health.Dispose();
     }
 
