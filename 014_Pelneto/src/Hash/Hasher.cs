@@ -37,7 +37,7 @@ namespace Pelneto.Hash
         }
 
         /// <summary>
-        /// Same hex output as the string overload (Sha1TextBase64Url gives base64url instead). The
+        /// Same hex output as the string overload (Sha1TextBase64Url gives base64url, SHA256_B64 base64). The
         /// argument checks run outside the try block, so a null array is reported by Preconditions
         /// instead of becoming an empty string.
         /// </summary>
@@ -52,6 +52,8 @@ namespace Pelneto.Hash
                 // SHA-1 written as base64url without padding, so it can stand in a URI
                 if (hashType == HashType.Sha1TextBase64Url)
                     return hash.UrlSafe64Encode(true).Value;
+                if (hashType == HashType.SHA256_B64)
+                    return System.Convert.ToBase64String(hash);
                 StringBuilder stringBuilder = new StringBuilder();
 
                 for (int i = 0; i < hash.Length; i++)
@@ -92,6 +94,7 @@ namespace Pelneto.Hash
                         return sha1Hash.ComputeHash(inputBytes);
 
                 case HashType.SHA256:
+                case HashType.SHA256_B64:
                     using (SHA256 sha256Hash = SHA256.Create())
                         return sha256Hash.ComputeHash(inputBytes);
 
