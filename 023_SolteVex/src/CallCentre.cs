@@ -1,9 +1,7 @@
 using Pelneto.Config;
 using Pelneto.Core;
 using Pelneto.Core.Alm;
-using Pelneto.CrossPlatformSupport;
 using Pelneto.CezihSupport;
-using Pelneto.EnumSupport;
 using Pelneto.Exceptions;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
@@ -11,11 +9,8 @@ using Pelneto.FileSystem;
 using Pelneto.InternalMessages;
 using Pelneto.Ipc;
 using Pelneto.IpcClient;
-using Pelneto.Json;
 using Pelneto.Log;
-using Pelneto.SendReceiveData;
 using Pelneto.Security;
-using Pelneto.VersionControl;
 using Pelneto.Signature;
 using SolteVex.Infrastructure;
 using SolteVex.Infrastructure.RabbitMq;
@@ -288,7 +283,8 @@ namespace SolteVex
             _rmqConnector.RegisterSignRequestAction(_rmqRequestReceiver.RequestHeaderAction);
             _rmqConnector.RegisterSignContentAction(_rmqRequestReceiver.RequestContentAction);
             _rmqConnector.RegisterSignedHeaderAckAction(_rmqResponseSender.SignedHeaderAckAction);
-            _rmqConnector.RegisterSignedContentAckAction(_rmqResponseSender.SignedContentAckAction);            
+            _rmqConnector.RegisterSignedContentAckAction(_rmqResponseSender.SignedContentAckAction);
+            _rmqConnector.RegisterActionRequestAction(RabbitConnector_ActionRequest);
 
             if (_context.MainCancellationToken.IsCancellationRequested
                 || _stopStarted)

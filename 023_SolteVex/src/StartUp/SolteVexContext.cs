@@ -155,7 +155,7 @@ namespace SolteVex.StartUp
             var mainExitStatus = AnalyzeCmdLineOptions(cliOptions);
             if (mainExitStatus != CytaviaExitStatus.Success) return mainExitStatus;
 
-            DefaultConfigSimple.ConfigureThreadPool(Logger, maxWorker: 20, maxCompletionPort: 20);
+            DefaultConfigSimple.ConfigureThreadPool(Logger, 20, 20);
 
             // Per-user folder, for example DataFolder\SolteVex\<UserId>; it needs UserId, so it
             // must come after the card or certificate step.
@@ -195,7 +195,7 @@ namespace SolteVex.StartUp
                     if (string.IsNullOrWhiteSpace(pin))
                     {
                         AlmReporter.WriteAlmReport("SECRET STORAGE: nije upisan pin kartice.",
-                                                   AlmCategory.InvalidInput, categoryText: dl3.Value.SecretsFileName);
+                                                   AlmCategory.InvalidInput, description: dl3.Value.SecretsFileName);
                         return CytaviaExitStatus.BadCommandline;
                     }
 
