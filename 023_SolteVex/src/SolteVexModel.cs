@@ -90,11 +90,6 @@ namespace SolteVex
         public string ErrorCode { get; set; }
         public string ErrorMessage { get; set; }
     }
-}
-
-namespace SolteVex.Infrastructure.RabbitMq
-{
-    // Control messages (CommandLine has its own Error, so these stand apart from the file messages).
 
     public class ActionRequest
     {
@@ -104,6 +99,11 @@ namespace SolteVex.Infrastructure.RabbitMq
         public string Data { get; set; }
         public string UserId { get; set; }
     }
+}
+
+namespace SolteVex.Infrastructure.RabbitMq
+{
+    // Control messages SolteVex sends (CommandLine has its own Error, so these stand apart).
 
     public class Login
     {
