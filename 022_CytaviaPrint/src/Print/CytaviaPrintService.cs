@@ -22,7 +22,6 @@ using CytaviaPrint.StartUp;
 using Easy.MessageHub;
 using CytaviaPrint.Infrastructure.PrintProvider;
 using System.Security.AccessControl;
-using CytaviaPrint.HeartBeat;
 using CytaviaPrint.Stats;
 using Newtonsoft.Json;
 using CytaviaPrint.Infrastructure;
@@ -91,6 +90,50 @@ namespace CytaviaPrint.Print
 				printProvider = new PdfiumPrint(_logger);
 			}
 			return new PrintRequestQueue(printQueueDefinition.PrinterName, printProvider, _messageHub, _logger, _context.AlmReporter, _context.MainCancellationToken);
+		}
+
+		/// <summary>
+		/// Prints the PDFs dropped in the watched folder until an IPC quit, a failed ping or the main
+		/// cancellation; printed documents are swept every DeletePrintedDocumentsInterval.
+		/// </summary>
+		public CytaviaExitStatus Run()
+		{
+			const string op = nameof(CytaviaPrintService) + "." + nameof(Run);
+			var ct = _context.MainCancellationToken;
+
+			_ipcMessageServer = new CytaviaServiceMessageServer(_messageHub, _logger, _context.CurrentRunId, _context.ProgramStarted,
+				_context.ApplicationVersion, _context.CurrentProcessId, ct, _ipcPreferedPort);
+			_ipcMessageServer.Start();
+			_ipcClient = new CytaviaMessageClient(_messageHub, _logger, _context.CurrentRunId, _context.ProgramStarted, _context.ManagerAddress,
+				_ipcMessageServer.MyAddress, _context.ApplicationName, _context.ApplicationVersion, _context.CurrentProcessId, ct);
+			_subscriptions.Add(_messageHub.Subscribe<CytaviaMessage>(IpcMessageServer_MessageReceived));
+			_subscriptions.Add(_messageHub.Subscribe<PingFailed>(IpcClient_PingFailed));
+			_subscriptions.Add(_messageHub.Subscribe<PrintResultMessage>(PrintResultMessageReceived));
+
+			CleanFilesAtStart();
+			_printTaskDispatcher.RunConsumers();
+			_fsController.Run();
+
+			SendIpcMessage("start", op, _ipcClient.SendStart);
+			SendIpcMessage("ready", op, _ipcClient.SendReady);
+			if (_context.PingManagerEnabled)
+			{
+				_ipcClient.StartPingTask();
+			}
+
+			using (var deleteTimer = new System.Timers.Timer(_context.DeletePrintedDocumentsInterval.TotalMilliseconds))
+			{
+				deleteTimer.Elapsed += (s, e) => DeletePrintedDocuments();
+				deleteTimer.Start();
+				_logger.LogStatus($"{op} nadgledam '{_context.DocumentPath}'");
+				WaitHandle.WaitAny(new[] { _programEnd, ct.WaitHandle });
+				deleteTimer.Stop();
+			}
+
+			LogStats(_printTaskDispatcher.ReportStats());
+			SendIpcMessage("stop", op, () => _ipcClient.SendStop(CytaviaExitStatus.Success));
+			_runFinished.Set();
+			return CytaviaExitStatus.Success;
 		}
 
 		#region Dispose

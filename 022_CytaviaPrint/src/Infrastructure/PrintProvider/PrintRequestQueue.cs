@@ -166,7 +166,7 @@ namespace CytaviaPrint.Infrastructure.PrintProvider
       try
       {
         // Any orientation other than landscape prints as portrait.
-        var landscape = request.PageOrientation == PageOrientation.landscape;
+        var landscape = request.PageOrientation == PageOrientation.Landscape;
         var printResult = _printProvider.Print(request.FileInfo, request.ReportType, _queueName, request.PaperName,
           landscape, request.PaperSourceName
         );
