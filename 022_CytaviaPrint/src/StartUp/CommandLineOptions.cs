@@ -5,12 +5,12 @@ namespace CytaviaPrint.StartUp
    public sealed class CommandLineOptions
    {
       /// <summary>
-      /// Required together with a default means the default fills in when the option is left out.
+      /// Left out (SyreLia gives -a only), the default fills in.
       /// </summary>
-      [Option('a', "address", Required = true,  Default = "127.0.0.1:20141",  HelpText = "za rpc")]
+      [Option('a', "address", Default = "127.0.0.1:20141",  HelpText = "za rpc")]
       public string MyNetMqAddress { get; set; }
 
-      [Option('m', "manager-address", Required = true,  Default = "127.0.0.1:20140",  HelpText = "rpc adresa SyreLiaa")]
+      [Option('m', "manager-address", Default = "127.0.0.1:20140",  HelpText = "rpc adresa SyreLiaa")]
       public string ManagerAddress { get; set; }
 
       [Option('D', "docs-path", HelpText = "folder koji se nadgleda")]
