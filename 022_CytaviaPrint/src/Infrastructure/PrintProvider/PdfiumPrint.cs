@@ -10,13 +10,13 @@ using Pelneto.Extensions;
 namespace CytaviaPrint.Infrastructure.PrintProvider
 {
     /// <summary>
-    /// Prints one PDF at a time per instance through PdfiumViewer and keeps timing statistics per
-    /// report type.
+    /// Prints one PDF at a time, across all queues, through PdfiumViewer and keeps timing statistics
+    /// per report type.
     /// </summary>
     public class PdfiumPrint : IPrintProvider
     {
         readonly ILogger _logger;
-        readonly object _requestInProcess;
+        static readonly object _requestInProcess = new object();
 
         /// <summary>
         /// Print indexes this by report type both on success and in the catch block, so every
@@ -30,7 +30,6 @@ namespace CytaviaPrint.Infrastructure.PrintProvider
         {
             _logger = logger;
             ReportStats = StatsUtil.CreateReportStats();
-            _requestInProcess = new object();
         }
 
         /// <summary>
@@ -59,9 +58,8 @@ namespace CytaviaPrint.Infrastructure.PrintProvider
                 //u tom trenutku će se još izvršavati prva instanca ove funkcije i pelneto će pogunuti, jer nemamo dovoljno resursa za dvije instance printa
                 lock (_requestInProcess)
                 {
-                    // The lock is per instance, so only calls on the same PdfiumPrint wait for
-                    // each other. Timing starts after the lock is taken, so time spent waiting is
-                    // not counted.
+                    // One print at a time for all queues. Timing starts after the lock is taken, so
+                    // time spent waiting is not counted.
                     stw.Restart();
                     PrinterSettings printerSettings = new PrinterSettings() { PrinterName = printerName, Copies = 1 };
                     PageSettings pageSettings = new PageSettings(printerSettings) { Margins = new Margins(0, 0, 0, 0), Landscape = landscape };
