@@ -5,8 +5,8 @@
 //   <Project>[.<tech>].<new>_<current>.diff.apf      the files that changed from <current> to <new>
 // The store offers the newest version it holds for the project and technology: a diff from the
 // client's version if there is one, else the full package; with nothing newer it describes the
-// client's own version (server_version == client_version). Reports of packet_update_ok are appended
-// to packet_update_ok.jsonl in the data folder.
+// client's own version (server_version == client_version), whichever package kind holds it.
+// Reports of packet_update_ok are appended to packet_update_ok.jsonl in the data folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -77,7 +77,9 @@ namespace AlmServer
             {
                 var bytes = File.ReadAllBytes(package.FullPath);
                 answer["server_version"] = package.NewVersion;
-                answer["packet_name"] = package.FileName;
+                // a station that has the newest version gets that version's own details, whichever package kind holds it
+                answer["packet_name"] = package.NewVersion != current ? package.FileName
+                    : name + (package.Technology.Length > 0 ? "." + package.Technology : string.Empty) + "." + current + ".full.apf";
                 answer["file_date"] = new DateTimeOffset(File.GetLastWriteTimeUtc(package.FullPath)).ToString("o", CultureInfo.InvariantCulture);
                 answer["file_size"] = bytes.Length.ToString(CultureInfo.InvariantCulture);
                 answer["md5"] = Hex(MD5.Create(), bytes);
@@ -162,13 +164,11 @@ namespace AlmServer
             // a package for this technology before one for any technology
             var candidates = packages.Where(p => p.NewVersion == newest).OrderBy(p => p.Technology.Length == 0).ToList();
             var package = newest == current
-                ? candidates.FirstOrDefault(p => !p.IsDiff)
+                ? candidates.FirstOrDefault(p => !p.IsDiff) ?? candidates.First()
                 : candidates.FirstOrDefault(p => p.IsDiff && p.FromVersion == current) ?? candidates.FirstOrDefault(p => !p.IsDiff);
             if (package == null)
             {
-                error = newest == current
-                    ? "Nema paketa novijeg od " + current + " za " + name + "." + technology
-                    : "Nema paketa " + name + "." + technology + " " + newest + " za verziju " + current;
+                error = "Nema paketa " + name + "." + technology + " " + newest + " za verziju " + current;
             }
 
             return package;

@@ -77,7 +77,7 @@ namespace JalroNex.Tests
         run.Install("25.01.01");
         run.Install("25.02.01");
         run.Install("25.03.01");
-        run.Package("25.03.01");
+        run.Package("25.03.01", "25.02.01");
 
         Assert.Equal(0, run.Run());
 
