@@ -9,12 +9,12 @@ namespace SolteVex.StartUp
     public sealed class CommandLineOptions
     {
         /// <summary>
-        /// Marked required but also given a default, so an absent -a still gets the default value.
+        /// Left out (SyreLia gives -a only), the default fills in.
         /// </summary>
-        [Option('a', "address", Required = true, Default = "127.0.0.1:20144", HelpText = "za rpc")]
+        [Option('a', "address", Default = "127.0.0.1:20144", HelpText = "za rpc")]
         public string MyNetMqAddress { get; set; }
 
-        [Option('m', "manager-address", Required = true, Default = "127.0.0.1:20140",
+        [Option('m', "manager-address", Default = "127.0.0.1:20140",
                 HelpText = "rpc adresa SyreLiaa")]
         public string ManagerAddress { get; set; }
 
