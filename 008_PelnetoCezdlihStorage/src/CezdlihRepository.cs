@@ -4,7 +4,7 @@ using Pelneto.Storage;
 using Pelneto.FileSystem;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
-using Pelneto.WaitAndRetry;
+using Polly.Contrib.WaitAndRetry;
 using LiteDB;
 using Polly;
 using System;
