@@ -5,7 +5,6 @@ using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
 using Pelneto.Security;
-using Pelneto.Utils;
 using System;
 using System.Collections.Generic;
 using System.Net;

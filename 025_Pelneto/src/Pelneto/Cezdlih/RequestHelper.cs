@@ -1,4 +1,3 @@
-using CezdlihContracts;
 
 using CezdlihServiceReference;
 

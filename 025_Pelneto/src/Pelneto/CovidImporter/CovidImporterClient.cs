@@ -1,6 +1,6 @@
 using Pelneto.Cezih;
 using Pelneto.Cezdlih;
-using Pelneto.CovidImporter.CovidImporterServiceReference;
+using CovidImporterServiceReference;
 using Pelneto.Core.Alm;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
