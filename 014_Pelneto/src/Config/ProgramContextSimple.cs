@@ -36,10 +36,10 @@ namespace Pelneto.Config
         /// Kod unit/izolacionih i bilo koji drugih testova bit će potrebno kreirati instancu da preko klase ProgramContextSimple je bude dostupna u kodu
         /// unit testova. Running... i PosLog servirsi upravo takvu instancu i predaju kroz DI u Program.Run metodu.
         /// </summary>
-        public ProgramContextSimple(string internalName, string appVersion, string semver, Legion thisProgramLegion)
+        public ProgramContextSimple(string name, string version, string semver, Legion thisProgramLegion)
         {
-            this.ApplicationName = internalName;
-            this.ApplicationVersion = appVersion;
+            this.ApplicationName = name;
+            this.ApplicationVersion = version;
             this.ApplicationSemver = semver;
             this.BuildTechnologyName = "net48";
             this.DeployTechnologyName = "net45";
@@ -64,9 +64,9 @@ namespace Pelneto.Config
 
             // Only CytaviaLoader has no version subfolder. Example: InstallFolder C:\X, name App,
             // version 1.2 gives C:\X\App\1.2, while CytaviaLoader gives C:\X\CytaviaLoader.
-            this.WorkingFolder = internalName == "CytaviaLoader"
-                                    ? Path.Combine(this.InstallFolder, internalName ?? string.Empty)
-                                    : Path.Combine(this.InstallFolder, internalName ?? string.Empty, appVersion ?? string.Empty);
+            this.WorkingFolder = name == "CytaviaLoader"
+                                    ? Path.Combine(this.InstallFolder, name ?? string.Empty)
+                                    : Path.Combine(this.InstallFolder, name ?? string.Empty, version ?? string.Empty);
 
             this.CurrentRunId = Guid.NewGuid().ToString();
 
@@ -190,6 +190,12 @@ namespace Pelneto.Config
 
             return result;
         }
+        /// <summary>
+        /// Reads the program's command line into the context; a program with options of its own
+        /// overrides it. Nothing to read here.
+        /// </summary>
+        public virtual CytaviaExitStatus ParseCli(string[] args) => CytaviaExitStatus.Ok;
+
         /// <summary>
         /// A zero interval, the default, cancels at once, and any other interval schedules the
         /// cancellation. An already disposed source is ignored. A negative interval other than

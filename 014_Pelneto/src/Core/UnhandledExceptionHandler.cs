@@ -48,13 +48,13 @@ namespace Pelneto.Core
         /// s_logger is passed to the exit path as it stands at this point, so SetLogger must come
         /// first for a duplicate-copy exit to reach that logger.
         /// </summary>
-        public static void AddHandler(string internalName, Legion legion = Legion.cytavia, bool useSingleInstance = false, string myGuid = null, bool globalMutex = false)
+        public static void AddHandler(string internalName, Legion legion = Legion.cytavia, bool configure = false, string myGuid = null, bool globalMutex = false)
         {
             DefaultConfigSimple.SetDefaultCurrentThreadName("main");
             s_internalName = internalName;
             s_legion = legion;
             s_myGuid = myGuid;
-            s_useSingleInstance = useSingleInstance;
+            s_useSingleInstance = configure;
             if (s_useSingleInstance)
             {
                 s_singleInstance = new SimpleSingleInstance(s_myGuid, globalMutex);
