@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Pelneto.Core;
 using SolriVik.Cezdlih;
-using TaldaRio;
 
 namespace SolriVik
 {

@@ -87,7 +87,7 @@ namespace SolriVik
             if (res.Failure)
             {
                 var extendedMsg = $"Certificate issuer: {certificate.Issuer} subject: {certificate.Subject} Errors: {sslPolicyErrors}";
-                _context.AlmReporter.WriteAlmReport(res.Error, AlmCategory.CertificateError, customData2: extendedMsg);
+                _context.AlmReporter.WriteAlmReport(res.Error, AlmCategory.CertificateError, description: extendedMsg);
                 _logger.LogError($"RemoteCertificateValidation Error={res.Error}\n{extendedMsg}");
                 return false;
             }
@@ -126,7 +126,7 @@ namespace SolriVik
                 var err = $"{op} {res.Error} {_context.RmqConnectionParams.RmqServer}:{_context.RmqConnectionParams.RmqPort} vhost='{_context.RmqConnectionParams.RmqVHost}'";
                 _context.Logger.LogFatal(err);
                 _ipcClient.SendStop(CytaviaExitStatus.RmqConnectionProblem, res.Error);
-                _context.AlmReporter.WriteAlmReport(err, AlmCategory.StationRegistration, aktivnost: AlmReportEnum.Alm);
+                _context.AlmReporter.WriteAlmReport(err, AlmCategory.StationRegistration, reportType: AlmReportEnum.Alm);
                 return CytaviaExitStatus.RmqConnectionProblem;
             }
             if (_ct.IsCancellationRequested)
@@ -138,7 +138,7 @@ namespace SolriVik
                 var err = $"{op} {"ne mogu se logirati na oe"} {_context.RmqConnectionParams.RmqServer}:{_context.RmqConnectionParams.RmqPort} vhost='{_context.RmqConnectionParams.RmqVHost}'";
                 _context.Logger.LogFatal(err);
                 _ipcClient.SendStop(CytaviaExitStatus.RmqLoginProblem, login.Error);
-                _context.AlmReporter.WriteAlmReport(err, AlmCategory.StationRegistration, aktivnost: AlmReportEnum.Alm);
+                _context.AlmReporter.WriteAlmReport(err, AlmCategory.StationRegistration, reportType: AlmReportEnum.Alm);
                 _logger.LogFatal(err);
                 return CytaviaExitStatus.LoginProblem;
             }
@@ -147,7 +147,7 @@ namespace SolriVik
 
             // Storage must be initialised before the response and request handlers are built,
             // because both receive it.
-            _storageHandler = new CezdlihRepository(alm: _context.AlmReporter, logger: _logger, size: "1M", retries: 3, rootPath: _context.DataPath, "CezdlihStorage", "messages", encPwd: "<storage-encryption-password>");
+            _storageHandler = new CezdlihRepository(almReporter: _context.AlmReporter, logger: _logger, partitionInterval: "1M", keepMaxPartitions: 3, dataFolder: _context.DataPath, "CezdlihStorage", "messages", password: "<storage-encryption-password>");
             res = _storageHandler.Init();
             if (res.Failure)
             {
@@ -216,21 +216,21 @@ namespace SolriVik
             {
                 errorString = cgce.Message;
                 exitReason = CytaviaExitStatus.SmartCardReadError;
-                _context.AlmReporter.WriteAlmReport(cgce, category: AlmCategory.SmartCardError, aktivnost: AlmReportEnum.Exception);
+                _context.AlmReporter.WriteAlmReport(cgce, categories: AlmCategory.SmartCardError, reportType: AlmReportEnum.Exception);
                 _logger.LogError(cgce.Message);
             }
             catch (SmartCardChangedException sce)
             {
                 errorString = sce.Message;
                 exitReason = CytaviaExitStatus.SmartCardChanged;
-                _context.AlmReporter.WriteAlmReport(sce, category: AlmCategory.SmartCardError, aktivnost: AlmReportEnum.Exception);
+                _context.AlmReporter.WriteAlmReport(sce, categories: AlmCategory.SmartCardError, reportType: AlmReportEnum.Exception);
                 _logger.LogError(sce.Message);
             }
             catch (SmartCardException scx)
             {
                 errorString = scx.Message;
                 exitReason = CytaviaExitStatus.SmartCardReadError;
-                _context.AlmReporter.WriteAlmReport(scx, category: AlmCategory.SmartCardError, aktivnost: AlmReportEnum.Exception);
+                _context.AlmReporter.WriteAlmReport(scx, categories: AlmCategory.SmartCardError, reportType: AlmReportEnum.Exception);
                 _logger.LogException(op, scx);
             }
             catch (OperationCanceledException oce)
@@ -241,7 +241,7 @@ namespace SolriVik
             }
             catch (Exception ex)
             {
-                _context.AlmReporter.WriteAlmReport(ex, aktivnost: AlmReportEnum.Exception);
+                _context.AlmReporter.WriteAlmReport(ex, reportType: AlmReportEnum.Exception);
                 exitReason = CytaviaExitStatus.UnhandledException;
                 // When an inner exception exists, its message is reported instead of the
                 // wrapper's.
@@ -400,7 +400,7 @@ namespace SolriVik
 
             // With no smart card, the configured user certificate must be present; otherwise the
             // card must be. The ! operators assume this.
-            var x509 = _context.SmartCardType == ESmartCard.None ? X509CertificateData.ReadCertificate(_context.UserCertificate!) : X509CertificateData.ReadCertificate(_context.SmartCard!);
+            var x509 = _context.SmartCardType == Pelneto.CezihSupport.SmartCardType.None ? X509CertificateData.ReadCertificate(_context.UserCertificate!) : X509CertificateData.ReadCertificate(_context.SmartCard!);
             if (x509.Failure)
             {
                 // Publishing NeedRestart triggers a quit through the handler subscribed in

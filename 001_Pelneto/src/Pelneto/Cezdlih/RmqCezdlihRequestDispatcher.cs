@@ -11,8 +11,6 @@ using Pelneto.Rabbit;
 using Pelneto.Util;
 using SolriVik.Infrastructure;
 using FenmeNexWs;
-using CezdlihModel.RmqModels.BusinessRequests;
-using CezdlihModel.RmqModels.BusinessResponses;
 using Easy.MessageHub;
 using EasyNetQ;
 using EasyNetQ.Consumer;
@@ -87,10 +85,10 @@ namespace Pelneto.Cezdlih
             // consuming. Durability is taken from the to-server exchange setting, not from a
             // to-client one.
             var queueResult = await _rmqWrapper.EnsureConsumeInfrastructureAsync(
-                queue: _rmqConventions.ToClientMessageQueueName,
-                exchange: _rmqConventions.ToClientMessageExchangeName,
-                bindingKey: _rmqConventions.ToClientMessageRoutingKey,
-                durable: _rmqConventions.ToServerMessageExchangeDurable)
+                queueName: _rmqConventions.ToClientMessageQueueName,
+                exchangeName: _rmqConventions.ToClientMessageExchangeName,
+                routingKey: _rmqConventions.ToClientMessageRoutingKey,
+                exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable)
                 .ConfigureAwait(false);
             // If the infrastructure cannot be ensured, no consumer is registered and the error
             // goes back to the caller.
@@ -126,11 +124,11 @@ namespace Pelneto.Cezdlih
                                 // A failed handler result drops the message rather than requeueing
                                 // it. This prevents an endless redelivery loop, but the request is
                                 // lost to this queue.
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
 
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<NarudzbaRequest> body, MessageReceivedInfo properties, CancellationToken messageInfo)
@@ -143,10 +141,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<ObavijestOCijepljenjuRequest> body,
@@ -160,10 +158,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 }).Add(async (IMessage<ObavijestONedolazakNaCijepljenjeRequest> body,
                         MessageReceivedInfo properties, CancellationToken messageInfo)
@@ -176,10 +174,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<OtpisRequest> body, MessageReceivedInfo properties,
@@ -193,10 +191,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<OtpremnicaRequest> body, MessageReceivedInfo properties,
@@ -210,10 +208,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PreuzimanjeOtpremniceRequest> body,
@@ -227,10 +225,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PreuzimanjePlanaImunizacijeRequest> body,
@@ -244,10 +242,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PrijavaNuspojaveCijepljenjaRequest> body,
@@ -261,10 +259,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PrimkaRequest> body, MessageReceivedInfo properties,
@@ -278,10 +276,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<SlanjePlanaImunizacijeRequest> body,
@@ -295,10 +293,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<UpitOCijepnomKartonuOsobeRequest> body,
@@ -312,10 +310,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<OtkazivanjeObavijestOCijepljenjeRequest> body,
@@ -329,10 +327,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<EnarucivanjeListaNarucenihRequest> body,
@@ -346,10 +344,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<CovidImporter.CovidImporterRequest> body, 
@@ -361,11 +359,11 @@ namespace Pelneto.Cezdlih
                                                         .ConfigureAwait(false);
                                 if (result.Failure)
                                 {
-                                    return AckStrategies.NackWithoutRequeue;
+                                    return AckStrategies.NackWithoutRequeueAsync;
                                 }
                             }
 
-                            return AckStrategies.Ack;
+                            return AckStrategies.AckAsync;
                         })
                 .Add(async (IMessage<FenmeNexWs.ActionRequest> body, 
                         MessageReceivedInfo properties, CancellationToken messageInfo)
@@ -380,7 +378,7 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                         }
 
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 });
             });
@@ -498,12 +496,12 @@ namespace Pelneto.Cezdlih
         /// is set, an ERR_UNKNOWN_ACTION problem is reported to the server. It always acks, even on
         /// exception, so a bad command is never redelivered.
         /// </summary>
-        private async Task<AckStrategy> ActionRequestExecuteAsync(ActionRequest actionRequest)
+        private async Task<AckStrategyAsync> ActionRequestExecuteAsync(ActionRequest actionRequest)
         {
             // During shutdown the command is acked and ignored.
             if (_ct.IsCancellationRequested)
             {
-                return AckStrategies.Ack;
+                return AckStrategies.AckAsync;
             }
             try
             {
@@ -532,7 +530,7 @@ namespace Pelneto.Cezdlih
 
                     _messageHub.Publish(new QuitRequest(quitWaitTime));
 
-                    return AckStrategies.Ack;
+                    return AckStrategies.AckAsync;
                 }
 
                 if (actionRequest.Action == "Login")
@@ -540,7 +538,7 @@ namespace Pelneto.Cezdlih
                     await _rmqConnector
                         .SendLoginAsync()
                         .ConfigureAwait(false);
-                    return AckStrategies.Ack;
+                    return AckStrategies.AckAsync;
                 }
 
                 if (_onActionRequest != null)
@@ -562,7 +560,7 @@ namespace Pelneto.Cezdlih
                 ExceptionHelper.SaveException(e, _logger, nameof(ActionRequest));
             }
 
-            return AckStrategies.Ack;
+            return AckStrategies.AckAsync;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Pelneto.Log;
 using Pelneto.Rabbit;
-using CezdlihModel.RmqModels.BusinessResponses;
 
 using System.Threading.Tasks;
 
@@ -39,14 +38,14 @@ namespace Pelneto.Cezdlih
             // Sends to the to-server exchange with priority 0 and no expiry (expireTimeout 0). The
             // queue named by ToServerMessageQueueName is passed for creation. The wrapper's Result
             // is returned unchanged to the caller.
-            return await _rmqWrapper.SendMessageAsync(message: message,
+            return await _rmqWrapper.SendMessageAsync(mesage: message,
                     exchangeName: _rmqConventions.ToServerMessageExchangeName,
 					routingKey: _rmqConventions.ToServerMessageRoutingKey, 
-					priority: 0,
-					mandatory: 3,
+					expirationTimeout: 0,
+					retryCount: 3,
 					exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable,
-					queueToCreate: _rmqConventions.ToServerMessageQueueName, 
-                    expireTimeout: 0)
+					queueName: _rmqConventions.ToServerMessageQueueName, 
+                    perQueueTtl: 0)
                 .ConfigureAwait(false);
         }
         #endregion

@@ -107,7 +107,7 @@ namespace Pelneto.CovidImporter
                     
                     _logger.LogDebug($"{op} prije {nameof(_covidImporterClient.ImportTestaAsync)}");
                     importTestaAsync = await _covidImporterClient
-                        .ImportTestaAsync(requestDTO, useSavedCert: true)
+                        .ImportTestaAsync(requestDTO, logXml: true)
                         .ConfigureAwait(false);
                     
                     if (importTestaAsync.Success)
@@ -172,9 +172,9 @@ namespace Pelneto.CovidImporter
             return await _rmqWrapper.SendMessageAsync(response,
                 _rmqConventions.ToServerMessageExchangeName,
                 _rmqConventions.ToServerMessageRoutingKey,
-                priority: 0, maxPriority:3,
-                durable: _rmqConventions.ToServerMessageExchangeDurable,
-                audit: _rmqConventions.ToServerMessageQueueName).ConfigureAwait(false);
+                expirationTimeout: 0, retryCount:3,
+                exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable,
+                queueName: _rmqConventions.ToServerMessageQueueName).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -183,9 +183,9 @@ namespace Pelneto.Enarucivanje
             return await _rmqWrapper.SendMessageAsync(response,
                 _rmqConventions.ToServerMessageExchangeName,
                 _rmqConventions.ToServerMessageRoutingKey,
-                priority: 0, maxPriority:3,
-                durable: _rmqConventions.ToServerMessageExchangeDurable,
-                audit: _rmqConventions.ToServerMessageQueueName).ConfigureAwait(false);
+                expirationTimeout: 0, retryCount:3,
+                exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable,
+                queueName: _rmqConventions.ToServerMessageQueueName).ConfigureAwait(false);
         }
 
         /// <summary>

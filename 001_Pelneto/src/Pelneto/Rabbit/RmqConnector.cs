@@ -69,8 +69,8 @@ namespace Pelneto.Rabbit
             return await _rmqWrapper.SendMessageAsync(login,
                 _rmqConventions.ToServerControlExchangeName,
                 _rmqConventions.ToServerControlRoutingKey,
-                exchangeType: 0,
-                messageExpirationTimeout: 3,
+                expirationTimeout: 0,
+                retryCount: 3,
                 exchangeDurable: _rmqConventions.ToServerControlExchangeDurable,
                 queueName: _rmqConventions.ToServerControlQueueName).ConfigureAwait(false);
         }
@@ -87,8 +87,8 @@ namespace Pelneto.Rabbit
             return await _rmqWrapper.SendMessageAsync(ready,
                 _rmqConventions.ToServerControlExchangeName,
                 _rmqConventions.ToServerControlRoutingKey,
-                exchangeType: 0,
-                messageExpirationTimeout: 3,
+                expirationTimeout: 0,
+                retryCount: 3,
                 exchangeDurable: _rmqConventions.ToServerControlExchangeDurable,
                 queueName: _rmqConventions.ToServerControlQueueName).ConfigureAwait(false);
         }
@@ -105,8 +105,8 @@ namespace Pelneto.Rabbit
             return await _rmqWrapper.SendMessageAsync(logout,
                 _rmqConventions.ToServerControlExchangeName,
                 _rmqConventions.ToServerControlRoutingKey,
-                exchangeType: 0,
-                messageExpirationTimeout: 3,
+                expirationTimeout: 0,
+                retryCount: 3,
                 exchangeDurable: _rmqConventions.ToServerControlExchangeDurable,
                 queueName: _rmqConventions.ToServerControlQueueName).ConfigureAwait(false);
         }
@@ -130,8 +130,8 @@ namespace Pelneto.Rabbit
             return await _rmqWrapper.SendMessageAsync(problem,
                 _rmqConventions.ToServerControlExchangeName,
                 _rmqConventions.ToServerControlRoutingKey,
-                exchangeType: 0,
-                messageExpirationTimeout: 3,
+                expirationTimeout: 0,
+                retryCount: 3,
                 exchangeDurable: _rmqConventions.ToServerControlExchangeDurable,
                 queueName: _rmqConventions.ToServerControlQueueName).ConfigureAwait(false);
         }

@@ -36,6 +36,6 @@ namespace SolriVik.Cezdlih
         Task<Result> SendPreuzimanjeOtpremniceAsync(PreuzimanjeOtpremniceRequest message);
         Task<Result> SendPreuzimanjePlanaImunizacijeAsync(PreuzimanjePlanaImunizacijeRequest message);
         Task<Result> SendUpitOCijepnomKartonuOsobeAsync(UpitOCijepnomKartonuOsobeRequest message);
-        Task<Result> SendOtkazivanjeObavijestOCijepljeAsync(OtkazivanjeObavijestOCijepljenjeRequest message);
+        Task<Result> SendOtkazivanjeObavijestOCijepljenjeAsync(OtkazivanjeObavijestOCijepljenjeRequest message);
     }
 }

@@ -1,5 +1,4 @@
 using Pelneto.Cezdlih;
-using Pelneto.Cezih.Auth;
 using Pelneto.Config;
 using Pelneto.CezihSupport;
 using Pelneto.Core;
@@ -181,7 +180,7 @@ namespace SolriVik.StartUp
                     if (string.IsNullOrWhiteSpace(cardPin))
                     {
                         AlmReporter.WriteAlmReport("SECRET STORAGE: nije upisan pin kartice.", AlmCategory.Conventions | AlmCategory.Application | AlmCategory.IO,
-                            nameOfFileAffected: dlc3.SecretsFileName);
+                            description: dlc3.SecretsFileName);
                         return CytaviaExitStatus.InvalidIniFile;
                     }
                     SmartCard.Initialize(cardPin);

@@ -26,6 +26,29 @@ public enum CezdlihRequest
     PreuzimanjePlanaImunizacije,
     SlanjePlanaImunizacije,
     OtkazivanjeObavijestOCijepljenje,
+
+    // SolriVik's operation-stats keys (the names above it also counts under)
+    SlanjeLagera,
+    SlanjeNarudzbenice,
+    ObavijestOCijepljenjuRequest,
+    SlanjeOtpremnice,
+    SlanjePrimke,
+    ObavijestOPovratuOtpisuCjepiva,
+
+    // the tags SolriVik stores and sends back in StandardResponse.CezdlihRequest
+    PRIMKA_LAGER_RESPONSE,
+    PRIMKA_NARUDZBA_RESPONSE,
+    PRIMKA_OTPREMNICA_RESPONSE,
+    CEZDLIH_RESPONSE,
+    PRIMKA_OTPIS_RESPONSE,
+    PRIMKA_ODUSTAO_OD_CIJEPLJENJA_RESPONSE,
+    PRIJAVA_NUSPOJAVA_CIJEPLJENJA_RESPONSE,
+    SLANJE_PLANA_IMUNIZACIJE_RESPONSE,
+    PREUZIMANJE_OTPREMNICA_RESPONSE_WS,
+    PREUZIMANJE_PLANA_IMUNIZACIJE_RESPONSE,
+    SLANJE_OBAVIJESTI_O_CIJEPLJENJU_RESPONSE,
+    OTKAZIVANJE_OBAVIJESTI_O_CIJEPLJENJU_RESPONSE,
+    UPIT_CIJEPNI_KARTON_OSOBE_REQUEST_WS,
 }
 
 /// <summary>
