@@ -82,13 +82,16 @@ namespace Pelneto.Cezdlih
             // Prefix used in this method's log lines.
             var operation = $@"{nameof(RmqCezdlihRequestDispatcher)}.{nameof(ConsumeAsync)}";
             // Declares the queue and exchange and binds them with the routing key before
-            // consuming. Durability is taken from the to-server exchange setting, not from a
-            // to-client one.
+            // consuming. The exchange's durability is taken from the to-server exchange setting;
+            // the queue is durable and kept as the to-client conventions say, so requests sent
+            // while the program is down wait for it.
             var queueResult = await _rmqWrapper.EnsureConsumeInfrastructureAsync(
                 queueName: _rmqConventions.ToClientMessageQueueName,
                 exchangeName: _rmqConventions.ToClientMessageExchangeName,
                 routingKey: _rmqConventions.ToClientMessageRoutingKey,
-                exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable)
+                exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable,
+                queueDurable: _rmqConventions.ToClientMessageQueueDurable,
+                queueAutoDelete: _rmqConventions.ToClientMessageQueueAutoDelete)
                 .ConfigureAwait(false);
             // If the infrastructure cannot be ensured, no consumer is registered and the error
             // goes back to the caller.

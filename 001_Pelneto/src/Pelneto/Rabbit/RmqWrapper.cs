@@ -413,13 +413,14 @@ namespace Pelneto.Rabbit
         }
 
         /// <summary>
-        /// Disposing stops the consumer.
+        /// Disposing stops the consumer without waiting for it: the dispatcher stops consuming from
+        /// inside a delivery (Quit), and EasyNetQ's consumer waits for its deliveries to end.
         /// </summary>
         private sealed class ConsumerHandle : IDisposable
         {
             private readonly IAsyncDisposable _consumer;
             public ConsumerHandle(IAsyncDisposable consumer) => _consumer = consumer;
-            public void Dispose() => _consumer.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            public void Dispose() => Task.Run(() => _consumer.DisposeAsync().AsTask());
         }
     } //~RmqWrapper
 
