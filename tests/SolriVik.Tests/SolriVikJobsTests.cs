@@ -1,3 +1,8 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Pelneto.CezdlihStorage;
 using System.Net;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -62,6 +67,90 @@ namespace SolriVik.Tests
         Assert.Equal(0, run.Exit().Item1);
         Assert.NotNull(run.Receive("from_csharp", "Logout"));
         Assert.NotNull(run.WaitFor(m => m.MsgType == "stop"));
+      }
+    }
+
+    /// <summary>
+    /// S3 as it runs under Mono: the test reaches the importer, which checks and keeps it, but
+    /// Mono's WCF cannot read the importer's ImportTestaResponse (it looks for a wrapper named after
+    /// the Task method, ImportTestaAsyncResponse), so the call counts as failed: three tries, 2 s and
+    /// 4 s apart, then the answer carries Greska with the last error.
+    /// </summary>
+    [Fact]
+    public void S3_CovidTestImportReachesTheImporterAndIsAnsweredAfterThreeTries()
+    {
+      using (var run = new SolriVikRun(https: true))
+      {
+        run.Start();
+        run.Send("CovidImporterRequest", new
+        {
+          ServerId = "s3-1", SifraUstanove = "U1", OznakaTesta = "T-100", VrijemeTesta = "2026-03-02T08:00:00", DatumRezultata = "2026-03-02",
+          Mbo = "123456789", Oib = "12345678903", Ime = "Ana", Prezime = "Horvat", DatRodjenja = "1980-02-03", DrzavaPrebivalista = "HR",
+          RezultatTesta = 1, VrstaTesta = 2, TestId = 3,
+        });
+        var answer = run.Receive(run.Replies, "CovidImporterResponse");
+        Assert.Equal("s3-1", (string)answer["ServerId"]);
+        Assert.Equal(run.UserId, (string)answer["UserId"]);
+        Assert.True((bool)answer["Greska"]);
+        Assert.NotEmpty((string)answer["Poruka"]);
+        var test = XDocument.Load(Path.Combine(run.HealthData("COVID-19_Importer.asmx"), "T-100.xml")).Root;
+        Assert.Equal("123456789", test.Elements().Single(e => e.Name.LocalName == "osmbo").Value);
+        Assert.True(3 == Regex.Matches(run.HealthCalls, "POST /COVID-19/Importer.asmx -> 200").Count, run.HealthCalls);
+      }
+    }
+
+    /// <summary>
+    /// S1 as it runs under Mono: a CEZDLIH (Lager) and an eVac (ObavijestOCijepljenju) request are
+    /// stored, but the signed binding cannot be built (Mono's SecurityBindingElement has no
+    /// EnableUnsecuredResponse), so nothing reaches the service, the request stays marked unsent
+    /// and no StandardResponse goes out.
+    /// </summary>
+    [Fact]
+    public void S1_CezdlihAndEVacRequestsAreStoredAndNotAnsweredWhenTheCallFails()
+    {
+      using (var run = new SolriVikRun(https: true))
+      {
+        run.Start();
+        run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
+          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
+        run.Send("ObavijestOCijepljenjuRequest", new { ServerId = "s1-2", PorukaId = "p-2", ServerTs = "20260302080001", UserId = run.UserId });
+        Assert.Null(run.Receive(run.Replies, "StandardResponse", 15000));
+        run.Send("ActionRequest", new { Action = "Quit", Data = "0" });
+        run.Exit();
+
+        var storage = run.Storage();
+        var lager = storage.FindRequestById("s1-1").Value;
+        Assert.Equal("p-1", lager.PorukaId);
+        Assert.Equal("PRIMKA_LAGER_RESPONSE", lager.CezdlihRequest);
+        Assert.Equal("0", lager.RequestSentTs);
+        Assert.Equal("SLANJE_OBAVIJESTI_O_CIJEPLJENJU_RESPONSE", storage.FindRequestById("s1-2").Value.CezdlihRequest);
+        Assert.True(storage.FindResponseById("s1-1").Failure);
+        Assert.DoesNotContain("cezdlih", run.HealthCalls);
+        Assert.DoesNotContain("evac", run.HealthCalls);
+      }
+    }
+
+    [Fact]
+    public void S4_AnAnswerStoredButNotDeliveredIsSentAgainAtStart()
+    {
+      using (var run = new SolriVikRun())
+      {
+        var storage = run.Storage();
+        Assert.True(storage.WriteResponse(new StorageResponseDTO
+        {
+          Id = "s4-1", PorukaId = "p-41", ResponseReceivedTs = "20260302080000", SentToOeTs = "0", CezdlihRequest = "PRIMKA_NARUDZBA_RESPONSE",
+          UserId = run.UserId, ResultJson = "{'StatusOdgovora':'OK'}",
+        }).Success);
+        run.Start();
+
+        var answer = run.Receive(run.Replies, "StandardResponse");
+        Assert.Equal("s4-1", (string)answer["ServerId"]);
+        Assert.Equal("p-41", (string)answer["PorukaId"]);
+        Assert.Equal("PRIMKA_NARUDZBA_RESPONSE", (string)answer["CezdlihRequest"]);
+        Assert.Equal("{'StatusOdgovora':'OK'}", (string)answer["ResultJson"]);
+        run.Send("ActionRequest", new { Action = "Quit", Data = "0" });
+        run.Exit();
+        Assert.NotEqual("0", run.Storage().FindResponseById("s4-1").Value.SentToOeTs);
       }
     }
   }

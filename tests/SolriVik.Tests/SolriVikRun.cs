@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Easy.MessageHub;
 using HealthServices;
+using Pelneto.CezdlihStorage;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Pelneto.Ipc;
@@ -40,8 +41,22 @@ namespace SolriVik.Tests
     public string UserId { get; } = "8" + new Random().Next(100000000, 999999999) + "1";
     public Uri HealthUri => _health.BaseUri;
     public BlockingCollection<CytaviaMessage> ManagerMessages { get; } = new BlockingCollection<CytaviaMessage>();
+    private readonly StringWriter _healthLog = new StringWriter();
+    private readonly TextWriter _healthLogSync;
+    /// <summary>One line per call the stand-in served: "METHOD /path?query -> status".</summary>
+    public string HealthCalls { get { lock (_healthLogSync) return _healthLog.ToString(); } }
 
-    public SolriVikRun()
+    /// <summary>SolriVik's own store (LiteDB) in its data folder, opened as the program opens it.</summary>
+    public CezdlihRepository Storage()
+    {
+      var storage = new CezdlihRepository(null, new NullLogger(),
+        "1M", 3, Path.Combine(Data, "SolriVik", UserId), "CezdlihStorage", "messages", "<storage-encryption-password>");
+      Assert.True(storage.Init().Success);
+      return storage;
+    }
+
+    /// <summary>https: the stand-in serves HTTPS with a certificate of its own (CN under home.arpa, a name the program's validator takes).</summary>
+    public SolriVikRun(bool https = false)
     {
       Directory.CreateDirectory(Data);
       var vhost = "solrivik.test-" + UserId;
@@ -50,7 +65,7 @@ namespace SolriVik.Tests
       TestCertificate.Install("CN=Test Lijecnik, SERIALNUMBER=" + UserId);
       Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(Data, UserId), "127.0.0.1", Rabbit.Port.ToString(), "false", "", "", "",
         "", "", "", "", vhost, "", user, "pw" + UserId, "", "", "Test Lijecnik", UserId).Success);
-      _health = new HealthServer(0, Path.Combine(Root, "health"));
+      _health = new HealthServer(0, Path.Combine(Root, "health"), _healthLogSync = TextWriter.Synchronized(_healthLog), https ? TestCertificate.Install("CN=healthservices.home.arpa") : null);
       _health.Start();
       var hub = new MessageHub();
       hub.Subscribe<CytaviaMessage>(ManagerMessages.Add);
@@ -76,7 +91,7 @@ namespace SolriVik.Tests
       _program = Task.Run(() => ProgramRun.Start(Root, "mono",
         $"\"{exe}\" -s station01 -n 4 -M {UserId} -d \"{Data}\" -l \"{Path.Combine(Root, "logs")}\" -P " +
         $"-a 127.0.0.1:{FreePort()} -m {_manager.MyAddress.Replace("tcp://", "")} -r {HealthUri}cezdlih -R {HealthUri}evac " +
-        $"-E {HealthUri}DohvatListeNarucenihPacijenata -C {HealthUri}Importer.asmx"));
+        $"-E {HealthUri}DohvatListeNarucenihPacijenata -C {HealthUri}COVID-19/Importer.asmx"));
       var ready = WaitFor(m => m.MsgType == "ready" || m.MsgType == "stop", 60000);
       Assert.True(ready?.MsgType == "ready", "not ready: " + (_program.IsCompleted ? _program.Result.Item2 : ready?.MsgType));
     }
