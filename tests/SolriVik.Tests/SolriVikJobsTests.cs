@@ -1,8 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Pelneto.CezdlihStorage;
+using Tests.Shared;
 using System.Net;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -110,10 +112,16 @@ namespace SolriVik.Tests
     {
       using (var run = new SolriVikRun(https: true))
       {
+        // The service's certificate where the binding looks for it: Root store, DN "O=cezih, C=hr".
+        var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+        root.Open(OpenFlags.ReadWrite);
+        root.Add(new X509Certificate2(TestCertificate.Install("O=cezih, C=hr").RawData));
+        root.Close();
         run.Start();
         run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
           LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
-        run.Send("ObavijestOCijepljenjuRequest", new { ServerId = "s1-2", PorukaId = "p-2", ServerTs = "20260302080001", UserId = run.UserId });
+        run.Send("ObavijestOCijepljenjuRequest", new { ServerId = "s1-2", PorukaId = "p-2", ServerTs = "20260302080001", UserId = run.UserId,
+          OznakaCijepljenja = 7, Oboljenja = "[]", Alergije = "[]", PodaciOLijeku = "[]", PreparatReakcija = "[]", Reakcije = "[]" });
         Assert.Null(run.Receive(run.Replies, "StandardResponse", 15000));
         run.Send("ActionRequest", new { Action = "Quit", Data = "0" });
         run.Exit();
