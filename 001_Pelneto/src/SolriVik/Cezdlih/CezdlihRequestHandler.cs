@@ -1407,7 +1407,7 @@ namespace SolriVik.Cezdlih
                     stopWatch.Stop();
                     if (result.Success)
                     {
-                        _messageStats[CezdlihRequest.PrijavaNuspojaveCijepljenja].AddCall(stopWatch.Elapsed);
+                        _messageStats[CezdlihRequest.OtkazivanjeObavijestOCijepljenje].AddCall(stopWatch.Elapsed);
                         //zapiši kad skinuh zahtjev
                         storageRequest.RequestSentTs = Pelneto.Util.DateTimeHelper.IsoDateTimeUtcNow();
                         // Update failures are only logged, and the reply is still forwarded.
@@ -1423,7 +1423,7 @@ namespace SolriVik.Cezdlih
                         return await _cezdlihResponseHandler.SendStandardResponseAsync(messageBody, op, stopWatch.Elapsed, true).ConfigureAwait(false);
                     }
 
-                    _messageStats[CezdlihRequest.PrijavaNuspojaveCijepljenja].AddError();
+                    _messageStats[CezdlihRequest.OtkazivanjeObavijestOCijepljenje].AddError();
                     if (--retries <= 0) break;
                     if (IsStopRequested)
                     {
