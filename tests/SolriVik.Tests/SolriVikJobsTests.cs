@@ -43,6 +43,11 @@ namespace SolriVik.Tests
         answer = run.Receive(run.Replies, "EnarucivanjeListaNarucenihResponse");
         Assert.Equal("s2-2", (string)answer["ServerId"]);
         Assert.StartsWith("apiKey", (string)answer["ErrorMessage"]);
+
+        // SyreLia's IPC quit ends the run as the Quit action does: Logout, stop, exit 0.
+        run.QuitFromManager();
+        Assert.Equal(0, run.Exit().Item1);
+        Assert.NotNull(run.Receive("from_csharp", "Logout"));
       }
     }
 

@@ -125,6 +125,9 @@ namespace SolriVik.Tests
 
     public string Replies => "from_user-" + UserId;
 
+    /// <summary>SyreLia's "quit" over IPC to the services that told it they started.</summary>
+    public void QuitFromManager() => _manager.RequestStop();
+
     /// <summary>Waits for the program to end; its exit code and output.</summary>
     public (int, string) Exit()
     {
