@@ -34,5 +34,12 @@ namespace Pelneto.Jaldeno
         IReadOnlyDictionary<JaldenoRequest, ITimeOperationStat> GetMessageStats();
         //for debug
         IReadOnlyDictionary<string, DateTime> GetMessageInProcess();
+
+        /// <summary>
+        /// Ready when the sender has a certificate and no stop was requested; otherwise
+        /// errorDescription (and GetLastJaldenoNotifyText) says why not.
+        /// </summary>
+        bool IsJaldenoReady(bool logIt, out string errorDescription);
+        string GetLastJaldenoNotifyText();
     }
 }

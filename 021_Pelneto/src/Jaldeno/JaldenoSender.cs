@@ -95,6 +95,19 @@ namespace Pelneto.Jaldeno
             return _messageInProcess;
         }
 
+        private string _lastJaldenoNotifyText = string.Empty;
+
+        public bool IsJaldenoReady(bool logIt, out string errorDescription)
+        {
+            errorDescription = _cert == null ? "nema certifikata" : _cts.IsCancellationRequested ? "StopRequested" : string.Empty;
+            _lastJaldenoNotifyText = errorDescription;
+            if (logIt && errorDescription.Length > 0)
+                _logger.LogInfo($"JaldenoSender.IsJaldenoReady: {errorDescription}");
+            return errorDescription.Length == 0;
+        }
+
+        public string GetLastJaldenoNotifyText() => _lastJaldenoNotifyText;
+
         public void StopRequest()
         {
             _cts.Cancel();

@@ -67,10 +67,10 @@ namespace Pelneto.Jaldeno
 				.EnsureConsumeInfrastructureAsync(_rmqConventions.ToClientMessageQueueName, 
 					_rmqConventions.ToClientMessageExchangeName,
 					_rmqConventions.ToClientMessageRoutingKey,
-					queueMessagesTimeout: 0, 
-					deleteQueueIfExists: true,
+					0, 
+					true,
 					exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable, 
-					deleteExchangeIfExists: false)
+					false)
 				.ConfigureAwait(false);
 
 			if (initRes.Failure)
@@ -101,11 +101,11 @@ namespace Pelneto.Jaldeno
 							{
 								// A failed request is dropped rather than requeued, so it cannot
 								// be redelivered over and over.
-								return AckStrategies.NackWithoutRequeue;
+								return AckStrategies.NackWithoutRequeueAsync;
 							}
 						}
 
-						return AckStrategies.Ack;
+						return AckStrategies.AckAsync;
 					})
 					.Add<JaldenoITI41Request>(async (body, properties, messageInfo) =>
 					{
@@ -114,11 +114,11 @@ namespace Pelneto.Jaldeno
 							var res = await _onJaldenoITI41Request(body.Body).ConfigureAwait(false);
 							if (res.Failure)
 							{
-								return AckStrategies.NackWithoutRequeue;
+								return AckStrategies.NackWithoutRequeueAsync;
 							}
 						}
 
-						return AckStrategies.Ack;
+						return AckStrategies.AckAsync;
 					})
 					.Add<JaldenoITI43Request>(async (body, properties, messageInfo) =>
 					{
@@ -127,11 +127,11 @@ namespace Pelneto.Jaldeno
 							var res = await _onJaldenoITI43Request(body.Body).ConfigureAwait(false);
 							if (res.Failure)
 							{
-								return AckStrategies.NackWithoutRequeue;
+								return AckStrategies.NackWithoutRequeueAsync;
 							}
 						}
 
-						return AckStrategies.Ack;
+						return AckStrategies.AckAsync;
 					})
 					.Add<JaldenoITI57Request>(async (body, properties, messageInfo) =>
 					{
@@ -140,11 +140,11 @@ namespace Pelneto.Jaldeno
 							var res = await _onJaldenoITI57Request(body.Body).ConfigureAwait(false);
 							if (res.Failure)
 							{
-								return AckStrategies.NackWithoutRequeue;
+								return AckStrategies.NackWithoutRequeueAsync;
 							}
 						}
 
-						return AckStrategies.Ack;
+						return AckStrategies.AckAsync;
 					})
 					.Add<ActionRequest>(async (body, properties, messageInfo) =>
 					{
@@ -153,7 +153,7 @@ namespace Pelneto.Jaldeno
 							return await ActionRequestExecuteAsync(body.Body).ConfigureAwait(false);
 						}
 
-						return AckStrategies.Ack;
+						return AckStrategies.AckAsync;
 					}));
 
 			_logger.LogInfo($"{op} queue={this._rmqConventions.ToClientMessageQueueName} " +
@@ -225,11 +225,11 @@ namespace Pelneto.Jaldeno
 		/// Always returns Ack, even on cancellation or exception, so action messages are never
 		/// redelivered.
 		/// </summary>
-		async Task<AckStrategy> ActionRequestExecuteAsync(ActionRequest actionRequest)
+		async Task<AckStrategyAsync> ActionRequestExecuteAsync(ActionRequest actionRequest)
 		{
 			if (_ct.IsCancellationRequested)
 			{
-				return AckStrategies.Ack;
+				return AckStrategies.AckAsync;
 			}
 			
 			try
@@ -260,13 +260,13 @@ namespace Pelneto.Jaldeno
 					StopConsuming();
 
 					_messageHub.Publish(new QuitRequest(maxWaitForCezdlihResponse));
-					return AckStrategies.Ack;
+					return AckStrategies.AckAsync;
 				}
 
 				if (actionRequest.Action == "Login")
 				{
 					await _rmqConnector.SendLoginAsync().ConfigureAwait(false);
-					return AckStrategies.Ack;
+					return AckStrategies.AckAsync;
 				}
 
 				// Actions other than Quit and Login go to the registered callback. Without one,
@@ -288,7 +288,7 @@ namespace Pelneto.Jaldeno
 				ExceptionHelper.SaveException(e, _logger, "ActionRequest");
 			}
 
-			return AckStrategies.Ack;
+			return AckStrategies.AckAsync;
 		}
 
 		protected virtual void Dispose(bool disposing)

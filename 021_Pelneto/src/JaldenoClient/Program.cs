@@ -15,7 +15,7 @@ namespace Pelneto.JaldenoClient
 			System.AppContext.SetSwitch("Switch.System.Security.Cryptography.Pkcs.UseInsecureHashAlgorithms", true);
 			// Installed before parsing so failures in the rest of startup are handled too, exiting
 			// the process.
-			UnhandledExceptionHandler.AddHandler(program: "TelriVia", legion: Legion.Erecept, exitOnException: true, schemaId: "BAE4A83B-20E3-4530-9FDA-189F12A09E0F");
+			UnhandledExceptionHandler.AddHandler("TelriVia", Legion.Erecept, true, "BAE4A83B-20E3-4530-9FDA-189F12A09E0F");
 			var context = new CytaviaJaldenoContext();
 			var result = context.ParseCli( args );
 			// The worker runs only when parsing succeeds; otherwise the parse status becomes the

@@ -81,13 +81,13 @@ namespace Pelneto.Rabbit
             message,
             _rmqConventions.ToServerControlExchangeName,
             _rmqConventions.ToServerControlRoutingKey,
-            timeToLive: 0,
-            priority: 3,
+            0,
+            3,
             _rmqConventions.ToServerControlExchangeDurable,
             _rmqConventions.ToServerControlQueueName,
-            priorityMessageQueue: 0,
-            autoAck: false,
-            exclusive: false).ConfigureAwait(false);
+            0,
+            false,
+            false).ConfigureAwait(false);
         }
         /// <summary>
         /// Ready carries only the timestamp, station and user.
@@ -106,13 +106,13 @@ namespace Pelneto.Rabbit
             message,
             _rmqConventions.ToServerControlExchangeName,
             _rmqConventions.ToServerControlRoutingKey,
-            timeToLive: 0,
-            priority: 3,
+            0,
+            3,
             _rmqConventions.ToServerControlExchangeDurable,
             _rmqConventions.ToServerControlQueueName,
-            priorityMessageQueue: 0,
-            autoAck: false,
-            exclusive: false).ConfigureAwait(false);
+            0,
+            false,
+            false).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -133,13 +133,13 @@ namespace Pelneto.Rabbit
             message,
             _rmqConventions.ToServerControlExchangeName,
             _rmqConventions.ToServerControlRoutingKey,
-            timeToLive: 0,
-            priority: 3,
+            0,
+            3,
             _rmqConventions.ToServerControlExchangeDurable,
             _rmqConventions.ToServerControlQueueName,
-            priorityMessageQueue: 0,
-            autoAck: false,
-            exclusive: false).ConfigureAwait(false);
+            0,
+            false,
+            false).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -165,13 +165,13 @@ namespace Pelneto.Rabbit
             message,
             _rmqConventions.ToServerControlExchangeName,
             _rmqConventions.ToServerControlRoutingKey,
-            timeToLive: 0,
-            priority: 3,
+            0,
+            3,
             _rmqConventions.ToServerControlExchangeDurable,
             _rmqConventions.ToServerControlQueueName,
-            priorityMessageQueue: 0,
-            autoAck: false,
-            exclusive: false).ConfigureAwait(false);
+            0,
+            false,
+            false).ConfigureAwait(false);
         }
 
     }

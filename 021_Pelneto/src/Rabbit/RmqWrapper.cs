@@ -14,6 +14,10 @@ using System.Threading.Tasks;
 using Pelneto.FailureHandling;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using EasyNetQ.Persistent;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
 
 namespace Pelneto.Rabbit
 {
@@ -24,6 +28,7 @@ namespace Pelneto.Rabbit
     public class RmqWrapper : IRmqWrapper, IDisposable
     {
         private IBus _bus;
+        private ServiceProvider _busProvider;
         private bool _disposed;
 
         private readonly IRabbitConnectionParams _rmqConnectionParams;
@@ -40,9 +45,19 @@ namespace Pelneto.Rabbit
         /// <summary>
         /// OpenBus must be called first; before that _bus is null and this throws.
         /// </summary>
-        public bool IsConnected => _bus.Advanced.IsConnected;
+        public bool IsConnected => _bus.Advanced.GetConnectionStatus(PersistentConnectionType.Producer).State == PersistentConnectionState.Connected;
 
-        public IDisposable Consume(Queue queue, Action<IHandlerRegistration> addHandlers) => _bus.Advanced.Consume(queue, addHandlers);
+        public IDisposable Consume(Queue queue, Action<IHandlerRegistration> addHandlers) => new AsyncConsumer(_bus.Advanced.ConsumeAsync(queue, addHandlers).GetAwaiter().GetResult());
+
+        /// <summary>
+        /// EasyNetQ 8 hands back an IAsyncDisposable consumer; disposing this stops it.
+        /// </summary>
+        private sealed class AsyncConsumer : IDisposable
+        {
+            private readonly IAsyncDisposable _consumer;
+            public AsyncConsumer(IAsyncDisposable consumer) => _consumer = consumer;
+            public void Dispose() => _consumer.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
 
         public RmqWrapper(ICytaviaJaldenoContext context,
             IRmqConventions rmqConventions,
@@ -79,11 +94,7 @@ namespace Pelneto.Rabbit
                 Platform = _context.StationId
             };
 
-            var clusterNode = (new HostConfiguration
-            {
-                Host = _rmqConnectionParams.RmqServer,
-                Port = _rmqConnectionParams.RmqPort
-            });
+            var clusterNode = new HostConfiguration(_rmqConnectionParams.RmqServer, _rmqConnectionParams.RmqPort);
             clusterNode.Ssl.Enabled = _rmqConnectionParams.RmqTlsEnabled;
             // ServerName must match the certificate's subject, so it reuses the host name that is
             // dialled.
@@ -171,14 +182,13 @@ namespace Pelneto.Rabbit
             {
                 try
                 {
-                    var s = amqp.Container.Resolve<ISerializer>();
                     if (_ct.IsCancellationRequested)
                         return Result.Fail("CancellationRequested");
-                    var serializedMessage = new JsonSerializer(null).MessageToBytes(typeof(T), mesage);
+                    var serializedMessage = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(mesage, typeof(T), null));
                     _logger.LogDebug($"{op}: start");
                     // mandatory is true: a message no queue's binding matches is returned by the
                     // broker rather than silently dropped.
-                    await amqp.PublishAsync(exchange, routingKey, true, messageProperties, serializedMessage.Memory, _ct);
+                    await amqp.PublishAsync(exchange, routingKey, true, messageProperties, serializedMessage, _ct);
                     _logger.LogDebug($"{op}: sent");
                     break;
                 }
@@ -261,13 +271,12 @@ namespace Pelneto.Rabbit
 
                     if (purge)
                         await amqp
-                            .QueuePurgeAsync(queueName)
+                            .QueuePurgeAsync(queueName, _ct)
                             .ConfigureAwait(false);
                     if (_ct.IsCancellationRequested)
                         return Result.Fail<Queue>("CancellationRequested");
 
-                    // This bind is synchronous, unlike the BindAsync used on the publish path.
-                    amqp.Bind(exchange, queue, routingKey, _ct);
+                    await amqp.BindAsync(exchange, queue, routingKey, _ct).ConfigureAwait(false);
                     return Result.Ok(queue);
                 }
                 catch (OperationCanceledException)
@@ -348,16 +357,14 @@ namespace Pelneto.Rabbit
         {
             var messageProperties = new MessageProperties
             {
+                // Zero or a negative value leaves Expiration unset, so the message never expires.
+                Expiration = expirationTimeout > 0 ? TimeSpan.FromMilliseconds(expirationTimeout) : (TimeSpan?)null,
                 Type = messageType,
                 DeliveryMode = 1,
                 // DeliveryMode: 2=Persistent, 1=NotPersistent
                 AppId = _rmqConventions.ProductName,
                 Timestamp = DateTime.UtcNow.Ticks
             };
-            // Zero or a negative value leaves Expiration unset, so the message never expires.
-            if (expirationTimeout > 0)
-                messageProperties.Expiration = TimeSpan.FromMilliseconds(expirationTimeout);
-
             return messageProperties;
         }
 
@@ -367,8 +374,8 @@ namespace Pelneto.Rabbit
             {
                 // Connects if needed and leaves the connection open; an exception becomes a Fail
                 // result instead of being thrown.
-                await _bus.Advanced.ConnectAsync(cancellationToken);
-                return !_bus.Advanced.IsConnected
+                await _bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer, cancellationToken);
+                return !IsConnected
                     ? Result.Fail("Cannot connect to the RabbitMQ.")
                     : Result.Ok();
             }
@@ -487,7 +494,12 @@ namespace Pelneto.Rabbit
         private IBus GetBus(bool createNew = false)
         {
             if (_bus == null || createNew)
-                _bus = RabbitHutch.CreateBus(CreateConnectionConfiguration(), x => { });
+            {
+                var services = new ServiceCollection();
+                services.AddEasyNetQ(_ => CreateConnectionConfiguration());
+                _busProvider = services.BuildServiceProvider();
+                _bus = _busProvider.GetRequiredService<IBus>();
+            }
             return _bus;
         }
 
@@ -507,7 +519,7 @@ namespace Pelneto.Rabbit
 
             if (_bus != null)
             {
-                _bus.GuardedDispose();
+                _busProvider.GuardedDispose();
                 _bus = null;
             }
 

@@ -16,6 +16,7 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
         public DocumentRegistry_PortTypeClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
         }
+#if XDSB_UNUSED_OPERATIONS // operations and known types no ITI client calls; their HL7 types stay out of the build (README)
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_RegisterDocumentSetbResponse PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_PortType.DocumentRegistry_RegisterDocumentSetb(PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_RegisterDocumentSetb request) {
             return base.Channel.DocumentRegistry_RegisterDocumentSetb(request);
@@ -84,6 +85,7 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
             inValue.PRPA_IN201301UV02 = PRPA_IN201301UV02;
             return ((PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_PortType)(this)).DocumentRegistry_PRPA_IN201301UV02Async(inValue);
         }
+#endif
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_RegistryStoredQueryResponse PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_PortType.DocumentRegistry_RegistryStoredQuery(PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_RegistryStoredQuery request) {
@@ -108,6 +110,7 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
             return ((PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_PortType)(this)).DocumentRegistry_RegistryStoredQueryAsync(inValue);
         }
         
+#if XDSB_UNUSED_OPERATIONS // operations and known types no ITI client calls; their HL7 types stay out of the build (README)
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_RegisterOnDemandDocumentEntryResponse PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_PortType.DocumentRegistry_RegisterOnDemandDocumentEntry(PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_RegisterOnDemandDocumentEntry request) {
             return base.Channel.DocumentRegistry_RegisterOnDemandDocumentEntry(request);
@@ -153,5 +156,6 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
             inValue.PRPA_IN201302UV02 = PRPA_IN201302UV02;
             return ((PrijavaZarazneBolesti.XDSbRegistry.DocumentRegistry_PortType)(this)).DocumentRegistry_PRPA_IN201302UV02Async(inValue);
         }
+#endif
     }
 }

@@ -128,6 +128,7 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.ServiceContractAttribute(Namespace="urn:ihe:iti:xds-b:2007", ConfigurationName="XDSbRegistry.DocumentRegistry_PortType")]
     public interface DocumentRegistry_PortType {
+#if XDSB_UNUSED_OPERATIONS // operations and known types no ITI client calls; their HL7 types stay out of the build (README)
         [System.ServiceModel.OperationContractAttribute(Action="urn:ihe:iti:2007:RegisterDocumentSet-b", ReplyAction="urn:ihe:iti:2007:RegisterDocumentSet-bResponse")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PRPA_MT201302UV02NonPersonLivingSubject))]
@@ -169,9 +170,11 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
         
         [System.ServiceModel.OperationContractAttribute(Action="urn:hl7-org:v3:PRPA_IN201301UV02", ReplyAction="urn:hl7-org:v3:MCCI_IN000002UV01")]
         System.Threading.Tasks.Task<DocumentRegistry_PRPA_IN201301UV02Response> DocumentRegistry_PRPA_IN201301UV02Async(DocumentRegistry_PRPA_IN201301UV02 request);
+#endif
         
         [System.ServiceModel.OperationContractAttribute(Action="urn:ihe:iti:2007:RegistryStoredQuery", ReplyAction="urn:ihe:iti:2007:RegistryStoredQueryResponse")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+#if XDSB_UNUSED_OPERATIONS // operations and known types no ITI client calls; their HL7 types stay out of the build (README)
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PRPA_MT201302UV02NonPersonLivingSubject))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PRPA_MT201302UV02Person))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PRPA_IN201302UV02MCCI_MT000100UV01Message))]
@@ -179,11 +182,13 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(MCCI_MT000200UV01Message))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PRPA_IN201304UV02MCCI_MT000100UV01Message))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(RegistryRequestType))]
+#endif
         DocumentRegistry_RegistryStoredQueryResponse DocumentRegistry_RegistryStoredQuery(DocumentRegistry_RegistryStoredQuery request);
         
         [System.ServiceModel.OperationContractAttribute(Action="urn:ihe:iti:2007:RegistryStoredQuery", ReplyAction="urn:ihe:iti:2007:RegistryStoredQueryResponse")]
         System.Threading.Tasks.Task<DocumentRegistry_RegistryStoredQueryResponse> DocumentRegistry_RegistryStoredQueryAsync(DocumentRegistry_RegistryStoredQuery request);
         
+#if XDSB_UNUSED_OPERATIONS // operations and known types no ITI client calls; their HL7 types stay out of the build (README)
         [System.ServiceModel.OperationContractAttribute(Action="urn:ihe:iti:2010:RegisterOnDemandDocumentEntry", ReplyAction="urn:ihe:iti:2010:RegisterOnDemandDocumentResponse")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PRPA_MT201302UV02NonPersonLivingSubject))]
@@ -211,6 +216,7 @@ namespace PrijavaZarazneBolesti.XDSbRegistry {
         
         [System.ServiceModel.OperationContractAttribute(Action="urn:hl7-org:v3:PRPA_IN201302UV02", ReplyAction="urn:hl7-org:v3:MCCI_IN000002UV01")]
         System.Threading.Tasks.Task<DocumentRegistry_PRPA_IN201302UV02Response> DocumentRegistry_PRPA_IN201302UV02Async(DocumentRegistry_PRPA_IN201302UV02 request);
+#endif
     }
     
     [System.Serializable()]

@@ -16,6 +16,9 @@ namespace Pelneto.JaldenoClient.StartUp
     public class CytaviaJaldenoContext : Config.ProgramContextSimple, ICytaviaJaldenoContext
     {
         public bool PingManagerEnabled { get; private set; } = true;
+        public bool WaitForJaldenoNotification { get; private set; }
+        public int MaxTicksToWaitForWsia { get; private set; } = 50;
+        public string CancelReason { get; private set; } = string.Empty;
 
         public CytaviaJaldenoContext() :
             base(ThisProgram.InternalName,

@@ -30,5 +30,13 @@ namespace Pelneto.JaldenoClient.StartUp
         string ManagerAddress { get; }
 
         bool PingManagerEnabled { get; }
+
+        /// <summary>
+        /// Startup waits (MaxTicksToWaitForWsia × 200 ms) for the sender to report Jaldeno ready;
+        /// no option turns it on, so it stays false. CancelReason, once set, ends that wait.
+        /// </summary>
+        bool WaitForJaldenoNotification { get; }
+        int MaxTicksToWaitForWsia { get; }
+        string CancelReason { get; }
     }     
 }
