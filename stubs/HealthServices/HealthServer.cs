@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -19,13 +21,20 @@ namespace HealthServices
 
         public int Port { get; }
 
-        public Uri BaseUri => new Uri("http://127.0.0.1:" + Port + "/");
+        public Uri BaseUri { get; }
 
-        /// <summary>port 0 takes a free port; each handler keeps its data in dataFolder/&lt;its path&gt;.</summary>
-        public HealthServer(int port, string dataFolder, TextWriter log = null)
+        /// <summary>port 0 takes a free port; each handler keeps its data in dataFolder/&lt;its path&gt;.
+        /// With a certificate (and its private key) it serves HTTPS as host (a name the hosts file points
+        /// at 127.0.0.1, e.g. the one a program's fixed URL names).</summary>
+        public HealthServer(int port, string dataFolder, TextWriter log = null, X509Certificate2 https = null, string host = "127.0.0.1")
         {
             Port = port > 0 ? port : FindFreePort();
             _log = log ?? TextWriter.Null;
+            BaseUri = new Uri((https == null ? "http://" : "https://") + host + ":" + Port + "/");
+            if (https != null)
+            {
+                InstallHttpsCertificate(https, Port);
+            }
             _listener.Prefixes.Add(BaseUri.ToString());
             _handlers = typeof(ServiceHandler).Assembly.GetTypes()
                 .Where(t => t.IsSubclassOf(typeof(ServiceHandler)) && !t.IsAbstract)
@@ -114,6 +123,26 @@ namespace HealthServices
             catch (Exception)
             {
                 // the client went away
+            }
+        }
+
+        /// <summary>Mono's HttpListener takes the certificate of an HTTPS port from
+        /// ~/.config/.mono/httplistener/PORT.cer and its key from PORT.pvk (a PRIVATEKEYBLOB behind a PVK header).</summary>
+        private static void InstallHttpsCertificate(X509Certificate2 certificate, int port)
+        {
+            var folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(System.IO.Path.Combine(folder, port + ".cer"), certificate.Export(X509ContentType.Cert));
+            var rsa = new RSACryptoServiceProvider();
+            rsa.ImportParameters(certificate.GetRSAPrivateKey().ExportParameters(true));
+            var blob = rsa.ExportCspBlob(true);
+            using (var pvk = new BinaryWriter(File.Create(System.IO.Path.Combine(folder, port + ".pvk"))))
+            {
+                foreach (var field in new uint[] { 0xb0b5f11e, 0, 1, 0, 0, (uint)blob.Length })
+                {
+                    pvk.Write(field);
+                }
+                pvk.Write(blob);
             }
         }
 

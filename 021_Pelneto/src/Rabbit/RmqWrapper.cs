@@ -50,13 +50,15 @@ namespace Pelneto.Rabbit
         public IDisposable Consume(Queue queue, Action<IHandlerRegistration> addHandlers) => new AsyncConsumer(_bus.Advanced.ConsumeAsync(queue, addHandlers).GetAwaiter().GetResult());
 
         /// <summary>
-        /// EasyNetQ 8 hands back an IAsyncDisposable consumer; disposing this stops it.
+        /// EasyNetQ 8 hands back an IAsyncDisposable consumer; disposing this starts its stop and
+        /// returns, as EasyNetQ 7's consumer did: the dispatcher disposes it from inside a message
+        /// handler (Quit), and waiting there for the handlers to finish would never end.
         /// </summary>
         private sealed class AsyncConsumer : IDisposable
         {
             private readonly IAsyncDisposable _consumer;
             public AsyncConsumer(IAsyncDisposable consumer) => _consumer = consumer;
-            public void Dispose() => _consumer.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            public void Dispose() => _consumer.DisposeAsync();
         }
 
         public RmqWrapper(ICytaviaJaldenoContext context,

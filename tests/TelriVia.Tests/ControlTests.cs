@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace TelriVia.Tests
+{
+  public class ControlTests
+  {
+    [Fact]
+    public void LoginAnUnknownActionAndQuitAreAnsweredOnTheControlQueue()
+    {
+      using (var run = new TelriViaRun())
+      {
+        var login = run.Start();
+        Assert.Equal("station-1", (string)login["StationId"]);
+        Assert.Equal("24.12.01", (string)login["CytaviaProtoVer"]);
+        Assert.Contains(run.UserId, (string)login["Subject"]);
+
+        run.Send("Pelneto.Rabbit.ActionRequest", new { ServerId = "s1", Action = "Login", UserId = run.UserId });
+        Assert.Equal("station-1", (string)run.Control("Login")["StationId"]);
+
+        run.Send("Pelneto.Rabbit.ActionRequest", new { ServerId = "s2", Action = "Rewind", UserId = run.UserId });
+        var problem = run.Control("Problem");
+        Assert.Equal("ERR_UNKNOWN_ACTION", (string)problem["ErrorCode"]);
+        Assert.Equal("Rewind", (string)problem["ErrorMessage"]);
+
+        run.Send("Pelneto.Rabbit.ActionRequest", new { ServerId = "s3", Action = "Quit", Data = "0", UserId = run.UserId });
+        run.Control("Logout");
+        var (code, output) = run.Exit();
+        Assert.True(code == 0, output);
+      }
+    }
+  }
+}
