@@ -1,3 +1,9 @@
+using System;
+using System.Threading;
+using Easy.MessageHub;
+using Pelneto.Ipc;
+using Pelneto.IpcClient;
+using Pelneto.Log;
 using Xunit;
 
 namespace TelriVia.Tests
@@ -23,6 +29,21 @@ namespace TelriVia.Tests
         Assert.Equal("Rewind", (string)problem["ErrorMessage"]);
 
         run.Send("Pelneto.Rabbit.ActionRequest", new { ServerId = "s3", Action = "Quit", Data = "0", UserId = run.UserId });
+        run.Control("Logout");
+        var (code, output) = run.Exit();
+        Assert.True(code == 0, output);
+      }
+    }
+  
+    [Fact]
+    public void IpcQuitFromTheManagerEndsTheRunWithLogout()
+    {
+      using (var run = new TelriViaRun())
+      {
+        run.Start();
+        var manager = new CytaviaMessageClient(new MessageHub(), new NullLogger(), "test", DateTimeOffset.Now, run.IpcAddress,
+          "tcp://127.0.0.1:1", "SyreLia", "1", 1, CancellationToken.None);
+        Assert.NotNull(manager.Send(new CytaviaMessage("quit", null, "SyreLia")));
         run.Control("Logout");
         var (code, output) = run.Exit();
         Assert.True(code == 0, output);

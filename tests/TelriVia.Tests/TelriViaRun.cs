@@ -9,6 +9,9 @@ using Pelneto.Security.Dl3;
 using RabbitMQ.Client;
 using Tests.Shared;
 
+// The runs share the vhost's control queue: one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TelriVia.Tests
 {
   /// <summary>
@@ -53,11 +56,33 @@ namespace TelriVia.Tests
     /// <summary>Starts TelriVia.exe (certification environment, no ping) and waits for its Login.</summary>
     public JObject Start()
     {
+      // The answer queue as TelriVia declares it when it answers (not durable, not auto-deleted).
+      _channel.QueueDeclareAsync("from_user-" + UserId, false, false, false).GetAwaiter().GetResult();
+      _channel.QueueBindAsync("from_user-" + UserId, "from_csharp", UserId).GetAwaiter().GetResult();
       var port = FreePort();
       IpcAddress = "127.0.0.1:" + port;
       var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TelriVia.exe");
       _program = Task.Run(() => ProgramRun.Start(Root, "mono", $"\"{exe}\" -a {IpcAddress} -m 127.0.0.1:{FreePort()} -s station-1 -M {UserId} -e c -P -n 4 -d \"{Path.Combine(Root, "data")}\" -l \"{Path.Combine(Root, "logs")}\""));
-      return Control("Login");
+      var login = Control("Login");
+      // Login goes out before TelriVia declares (and purges) its request queue: wait for its consumer.
+      for (var i = 0; i < 300 && Consumers("to_user-" + UserId) < 1; i++)
+        Thread.Sleep(100);
+      return login;
+    }
+
+    private uint Consumers(string queue)
+    {
+      using (var probe = _connection.CreateChannelAsync().GetAwaiter().GetResult())
+      {
+        try
+        {
+          return probe.QueueDeclarePassiveAsync(queue).GetAwaiter().GetResult().ConsumerCount;
+        }
+        catch (RabbitMQ.Client.Exceptions.OperationInterruptedException)
+        {
+          return 0;
+        }
+      }
     }
 
     /// <summary>Publishes a request as the office software does: its CLR type (in TelriVia's assembly) in the type header.</summary>
@@ -84,15 +109,7 @@ namespace TelriVia.Tests
       {
         if (_program != null && _program.IsCompleted && queue != "from_csharp")
           break;
-        BasicGetResult got = null;
-        try
-        {
-          got = _channel.BasicGetAsync(queue, true).GetAwaiter().GetResult();
-        }
-        catch (RabbitMQ.Client.Exceptions.OperationInterruptedException)
-        {
-          throw; // the queue is declared by TelriVia before it answers
-        }
+        var got = _channel.BasicGetAsync(queue, true).GetAwaiter().GetResult();
         if (got == null)
         {
           Thread.Sleep(100);
