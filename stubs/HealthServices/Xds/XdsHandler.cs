@@ -29,7 +29,7 @@ namespace HealthServices.Xds
         public override void Handle(HealthRequest request, HealthResponse response)
         {
             var mtom = (request.ContentType ?? "").StartsWith("multipart/related", StringComparison.OrdinalIgnoreCase);
-            var envelope = XDocument.Parse(mtom ? Unpack(request.Body, request.ContentType) : request.BodyText);
+            var envelope = XDocument.Parse((mtom ? Unpack(request.Body, request.ContentType) : request.BodyText).TrimStart('\uFEFF'));
             var body = envelope.Root.Element(Soap + "Body").Elements().First();
             var errors = new List<XElement>();
             XElement answer;
