@@ -14,10 +14,8 @@ using System.Threading.Tasks;
 using Pelneto.FailureHandling;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using System.Text;
 using EasyNetQ.Persistent;
 using Microsoft.Extensions.DependencyInjection;
-using Newtonsoft.Json;
 
 namespace Pelneto.Rabbit
 {
@@ -186,11 +184,11 @@ namespace Pelneto.Rabbit
                 {
                     if (_ct.IsCancellationRequested)
                         return Result.Fail("CancellationRequested");
-                    var serializedMessage = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(mesage, typeof(T), null));
+                    var serializedMessage = new JsonSerializer(null).MessageToBytes(typeof(T), mesage);
                     _logger.LogDebug($"{op}: start");
                     // mandatory is true: a message no queue's binding matches is returned by the
                     // broker rather than silently dropped.
-                    await amqp.PublishAsync(exchange, routingKey, true, messageProperties, serializedMessage, _ct);
+                    await amqp.PublishAsync(exchange, routingKey, true, messageProperties, serializedMessage.Memory, _ct);
                     _logger.LogDebug($"{op}: sent");
                     break;
                 }
@@ -499,6 +497,7 @@ namespace Pelneto.Rabbit
             {
                 var services = new ServiceCollection();
                 services.AddEasyNetQ(_ => CreateConnectionConfiguration());
+                services.AddSingleton<ISerializer>(new JsonSerializer(null));
                 _busProvider = services.BuildServiceProvider();
                 _bus = _busProvider.GetRequiredService<IBus>();
             }
