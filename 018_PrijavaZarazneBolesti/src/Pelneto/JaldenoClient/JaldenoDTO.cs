@@ -15,11 +15,11 @@ namespace Pelneto.JaldenoClient
 
         public JaldenoRegistryErrorDTO(string errorCode, string value, string location, string codeContext, string severity)
         {
-            ErrorCode = errorCode ?? string.Empty;
-            Value = value ?? string.Empty;
-            Location = location ?? string.Empty;
-            CodeContext = codeContext ?? string.Empty;
-            Severity = severity ?? string.Empty;
+            ErrorCode = errorCode;
+            Value = value;
+            Location = location;
+            CodeContext = codeContext;
+            Severity = severity;
         }
     }
 
@@ -32,10 +32,10 @@ namespace Pelneto.JaldenoClient
 
         public JaldenoRegistryResponseTypeDTO(string status, string requestId, string highestSeverity, List<JaldenoRegistryErrorDTO> registryErrors)
         {
-            Status = status ?? string.Empty;
-            RequestId = requestId ?? string.Empty;
-            HighestSeverity = highestSeverity ?? string.Empty;
-            RegistryErrors = registryErrors ?? new List<JaldenoRegistryErrorDTO>();
+            Status = status;
+            RequestId = requestId;
+            HighestSeverity = highestSeverity;
+            RegistryErrors = registryErrors;
         }
     }
 
@@ -47,9 +47,9 @@ namespace Pelneto.JaldenoClient
 
         public ResponseSlotsDTO(string name, string slotType, string[] valueList)
         {
-            Name = name ?? string.Empty;
-            SlotType = slotType ?? string.Empty;
-            ValueList = valueList ?? new string[0];
+            Name = name;
+            SlotType = slotType;
+            ValueList = valueList;
         }
     }
 
@@ -61,9 +61,9 @@ namespace Pelneto.JaldenoClient
 
         public RegistryObjectsDTO(string id, string home, List<ResponseSlotsDTO> slots)
         {
-            Id = id ?? string.Empty;
-            Home = home ?? string.Empty;
-            Slots = slots ?? new List<ResponseSlotsDTO>();
+            Id = id;
+            Home = home;
+            Slots = slots;
         }
     }
 
@@ -80,8 +80,8 @@ namespace Pelneto.JaldenoClient
         {
             JaldenoResponse = jaldenoResponse;
             ResponseSlots = responseSlots;
-            TotalResultCount = totalResultCount ?? string.Empty;
-            StartIndex = startIndex ?? string.Empty;
+            TotalResultCount = totalResultCount;
+            StartIndex = startIndex;
             RegistryObjects = registryObjects;
         }
     }
@@ -98,12 +98,12 @@ namespace Pelneto.JaldenoClient
 
         public JaldenoDocumentResponseDTO(string repositoryUniqueId, string homeCommunityId, string documentUniqueId, string newDocumentUniqueId, string newRepositoryUniqueId, string mimeType, byte[] document)
         {
-            RepositoryUniqueId = repositoryUniqueId ?? string.Empty;
-            HomeCommunityId = homeCommunityId ?? string.Empty;
-            DocumentUniqueId = documentUniqueId ?? string.Empty;
-            NewDocumentUniqueId = newDocumentUniqueId ?? string.Empty;
-            NewRepositoryUniqueId = newRepositoryUniqueId ?? string.Empty;
-            MimeType = mimeType ?? string.Empty;
+            RepositoryUniqueId = repositoryUniqueId;
+            HomeCommunityId = homeCommunityId;
+            DocumentUniqueId = documentUniqueId;
+            NewDocumentUniqueId = newDocumentUniqueId;
+            NewRepositoryUniqueId = newRepositoryUniqueId;
+            MimeType = mimeType;
             Document = document;
         }
     }
