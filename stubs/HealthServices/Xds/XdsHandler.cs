@@ -231,8 +231,9 @@ namespace HealthServices.Xds
         /// <summary>The root part of an MTOM (multipart/related) message with each xop:Include replaced by its part, as base64.</summary>
         private static string Unpack(byte[] body, string contentType)
         {
-            var boundary = Regex.Match(contentType, "boundary=\"?([^\";]+)\"?").Groups[1].Value;
             var text = Encoding.GetEncoding("ISO-8859-1").GetString(body);
+            // Mono's MTOM writer puts the MIME headers (and the boundary) at the top of the body.
+            var boundary = Regex.Match(contentType + "\n" + text.Substring(0, Math.Min(text.Length, 1000)), "boundary=\"?([^\";\r\n]+)\"?").Groups[1].Value;
             var parts = text.Split(new[] { "--" + boundary }, StringSplitOptions.None).Skip(1).Where(p => !p.StartsWith("--"))
                 .Select(p => p.Substring(p.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4).TrimEnd('\r', '\n'))
                 .ToList();
