@@ -143,6 +143,12 @@ namespace TelriVia.Tests
 
     public void Dispose()
     {
+      // A test that failed half way leaves the program running: ask it to quit.
+      if (_program != null && !_program.IsCompleted)
+      {
+        Send("Pelneto.Rabbit.ActionRequest", new { ServerId = "dispose", Action = "Quit", Data = "0", UserId });
+        _program.ContinueWith(t => t.Exception).Wait(20000);
+      }
       _channel.Dispose();
       _connection.Dispose();
       try { Directory.Delete(Root, true); } catch (IOException) { }
