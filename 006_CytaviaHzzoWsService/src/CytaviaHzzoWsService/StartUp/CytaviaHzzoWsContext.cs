@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
+using CommandLine;
 using Pelneto.CezihSupport;
 using Pelneto.Config;
 using Pelneto.Core;
 using Pelneto.Core.Alm;
-using Pelneto.Core.Job;
 using Pelneto.Core.X509;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;

@@ -1,5 +1,7 @@
 #pragma warning disable 1591
 
+// ClientForOthers (over the unused ServiceReference1 copy, left out of the build) is built only with CLIENT_FOR_OTHERS.
+#if CLIENT_FOR_OTHERS
 namespace CytaviaHzzoWs.HzzoWsForOthers
 {
     using Pelneto.HzzoWs;
@@ -140,6 +142,7 @@ namespace CytaviaHzzoWs.HzzoWsForOthers
         }
     }
 }
+#endif
 
 #region original source code
 
