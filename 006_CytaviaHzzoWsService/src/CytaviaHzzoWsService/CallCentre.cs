@@ -193,7 +193,7 @@ namespace CytaviaHzzoWsService
                 _messageHub.Unsubscribe(subscription);
             }
             _responder?.DisposeAsync().AsTask().Wait(TimeSpan.FromSeconds(5));
-            _busProvider?.GuardedDispose();
+            _busProvider?.DisposeAsync().AsTask().Wait(TimeSpan.FromSeconds(5));
             _commonResources?.GuardedDispose();
             _ipcServer?.GuardedDispose();
             _messageHub.GuardedDispose();
