@@ -45,6 +45,25 @@ namespace CytaviaHzzoWsClient.Tests
       }
     }
 
+    // Mono's WCF cannot build InfoOthers' WSHttpBinding (TransportWithMessageCredential): the client's own
+    // error path answers -111 with that message, SyreLia gets the problem, and nothing reaches the service.
+    [Fact]
+    public void H2_InfoOthersAuthorizationAndStornoAnswerTheWcfFailureUnderMono()
+    {
+      using (var run = new HzzoWsRun())
+      {
+        run.Start("pharmacy");
+        var aut = run.Ask("AutorizacijaOthers", "HZZO", "12345678903", "K1", "2025-02-03T10:00:00", "12.50", "1", "U1");
+        Assert.Equal("-111", aut.ErrorCode);
+        Assert.Contains("IRequestSessionChannel is not supported", aut.ErrorMessage);
+        Assert.NotNull(run.WaitFor(m => m.MsgType == "problem" && m.Content.ContainsValue(aut.ErrorMessage)));
+        Assert.Equal("-111", run.Ask("StornoOthers", "HZZO", "12345678903", "K1", "2025-02-03T10:00:00", "12.50", "1", "A1").ErrorCode);
+        Assert.False(Directory.Exists(Path.Combine(run.HealthData("InfoOthers"), "aut")));
+        Assert.Equal("quit", run.Ask("quit").MessageType);
+        Assert.Equal(0, run.Exit().Item1);
+      }
+    }
+
     [Fact]
     public void H3_StatsQuitAndBadRequestsAnsweredWithTheirCodes()
     {

@@ -192,8 +192,12 @@ namespace CytaviaHzzoWsService
             {
                 _messageHub.Unsubscribe(subscription);
             }
-            _responder?.DisposeAsync().AsTask().Wait(TimeSpan.FromSeconds(5));
-            _busProvider?.DisposeAsync().AsTask().Wait(TimeSpan.FromSeconds(5));
+            // The bus is only async-disposable; the program does not wait more than 5 s for it.
+            Task.Run(async () =>
+            {
+                if (_responder != null) await _responder.DisposeAsync().ConfigureAwait(false);
+                if (_busProvider != null) await _busProvider.DisposeAsync().ConfigureAwait(false);
+            }).Wait(TimeSpan.FromSeconds(5));
             _commonResources?.GuardedDispose();
             _ipcServer?.GuardedDispose();
             _messageHub.GuardedDispose();
