@@ -40,8 +40,10 @@ namespace CytaviaHzzoWsClient.Tests
 
         // Each call is reported to SyreLia as a SentMessageToHzzoWs event.
         Assert.NotNull(run.WaitFor(m => m.MsgType == "event" && m.Content.ContainsValue("getInfoGlavarina(123456789,2022-06-01)")));
-        Assert.Equal("", run.Ask("quit").ErrorCode);
+        // SyreLia's quit ends the run; the program reports its stop.
+        run.ManagerStop();
         Assert.Equal(0, run.Exit().Item1);
+        Assert.Equal("OK", run.WaitFor(m => m.MsgType == "stop")?.Content["Reason"]);
       }
     }
 

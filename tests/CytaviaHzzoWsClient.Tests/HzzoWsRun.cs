@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -11,6 +12,7 @@ using Easy.MessageHub;
 using EasyNetQ;
 using HealthServices;
 using Microsoft.Extensions.DependencyInjection;
+using Pelneto.Core;
 using Pelneto.Ipc;
 using Pelneto.IpcServer;
 using Pelneto.Log;
@@ -77,6 +79,9 @@ namespace CytaviaHzzoWsClient.Tests
       var request = new HzzoWsRequest { Op = op, Params = parameters, t = DateTime.UtcNow.ToString("o") };
       return _bus.GetRequiredService<IBus>().Rpc.RequestAsync<HzzoWsRequest, HzzoWsResponse>(request).GetAwaiter().GetResult();
     }
+
+    /// <summary>SyreLia tells the program to quit (IPC).</summary>
+    public void ManagerStop() => _manager.SendStop(new HashSet<CytaviaService> { CytaviaService.CytaviaHzzoWsClient });
 
     /// <summary>Waits for the program to end; its exit code and output.</summary>
     public (int, string) Exit()
