@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using CytaviaHzzoWsService;
@@ -33,11 +34,12 @@ namespace CytaviaHzzoWsClient.Tests
     private readonly HealthServer _health;
     private readonly SyreLiaMessageServer _manager;
     private readonly ServiceProvider _bus;
+    private readonly X509Certificate2 _certificate;
     private Task<(int, string)> _program;
 
     public string Root { get; } = Path.Combine(Path.GetTempPath(), "hzzows-" + Guid.NewGuid().ToString("N"));
     public string Data => Path.Combine(Root, "data");
-    public string UserId { get; } = "9" + new Random().Next(10000000, 99999999);
+    public string UserId { get; } = "9" + new Random().Next(10000000, 99999999) + new Random().Next(10, 99);
     public Uri HealthUri => _health.BaseUri;
     public BlockingCollection<CytaviaMessage> ManagerMessages { get; } = new BlockingCollection<CytaviaMessage>();
 
@@ -46,7 +48,7 @@ namespace CytaviaHzzoWsClient.Tests
       Directory.CreateDirectory(Data);
       var vhost = "hzzows.test-" + UserId;
       Rabbit.EnsureVhost(vhost, "hzzows-" + UserId, "pw" + UserId);
-      TestCertificate.Install("CN=Test Lijecnik, SERIALNUMBER=" + UserId);
+      _certificate = TestCertificate.Install("CN=Test Lijecnik, SERIALNUMBER=" + UserId);
       Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(Data, UserId), "127.0.0.1", Rabbit.Port.ToString(), "false", "", "", "",
         "", vhost, "", "", "", "", "hzzows-" + UserId, "pw" + UserId, "", "", "Test Lijecnik", UserId).Success);
       _health = new HealthServer(0, Path.Combine(Root, "health"));
@@ -110,6 +112,10 @@ namespace CytaviaHzzoWsClient.Tests
       _bus.DisposeAsync().AsTask().Wait(10000);
       _manager.Dispose();
       _health.Dispose();
+      var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+      store.Open(OpenFlags.ReadWrite);
+      store.Remove(_certificate);
+      store.Close();
       try { Directory.Delete(Root, true); } catch (IOException) { }
     }
 
