@@ -35,6 +35,7 @@ namespace CytaviaHzzoWsClient.Tests
     private readonly SyreLiaMessageServer _manager;
     private readonly ServiceProvider _bus;
     private readonly X509Certificate2 _certificate;
+    private readonly string _vhost;
     private Task<(int, string)> _program;
 
     public string Root { get; } = Path.Combine(Path.GetTempPath(), "hzzows-" + Guid.NewGuid().ToString("N"));
@@ -46,11 +47,11 @@ namespace CytaviaHzzoWsClient.Tests
     public HzzoWsRun()
     {
       Directory.CreateDirectory(Data);
-      var vhost = "hzzows.test-" + UserId;
-      Rabbit.EnsureVhost(vhost, "hzzows-" + UserId, "pw" + UserId);
+      _vhost = "hzzows.test-" + UserId;
+      Rabbit.EnsureVhost(_vhost, "hzzows-" + UserId, "pw" + UserId);
       _certificate = TestCertificate.Install("CN=Test Lijecnik, SERIALNUMBER=" + UserId);
       Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(Data, UserId), "127.0.0.1", Rabbit.Port.ToString(), "false", "", "", "",
-        "", vhost, "", "", "", "", "hzzows-" + UserId, "pw" + UserId, "", "", "Test Lijecnik", UserId).Success);
+        "", _vhost, "", "", "", "", "hzzows-" + UserId, "pw" + UserId, "", "", "Test Lijecnik", UserId).Success);
       _health = new HealthServer(0, Path.Combine(Root, "health"));
       _health.Start();
       var hub = new MessageHub();
@@ -58,7 +59,7 @@ namespace CytaviaHzzoWsClient.Tests
       _manager = new SyreLiaMessageServer(hub, new NullLogger(), "SyreLia", "run-m", Process.GetCurrentProcess().Id, FreePort(), _cts.Token);
       _manager.Start();
       var services = new ServiceCollection();
-      services.AddEasyNetQ($"host=127.0.0.1;port={Rabbit.Port};virtualHost={vhost};username=hzzows-{UserId};password=pw{UserId};timeout=20");
+      services.AddEasyNetQ($"host=127.0.0.1;port={Rabbit.Port};virtualHost={_vhost};username=hzzows-{UserId};password=pw{UserId};timeout=20");
       _bus = services.BuildServiceProvider();
     }
 
@@ -116,6 +117,8 @@ namespace CytaviaHzzoWsClient.Tests
       store.Open(OpenFlags.ReadWrite);
       store.Remove(_certificate);
       store.Close();
+      Tool.Run("rabbitmqctl", $"delete_vhost \"{_vhost}\"");
+      Tool.Run("rabbitmqctl", $"delete_user \"hzzows-{UserId}\"");
       try { Directory.Delete(Root, true); } catch (IOException) { }
     }
 
