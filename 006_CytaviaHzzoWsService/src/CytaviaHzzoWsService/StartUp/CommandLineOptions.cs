@@ -2,7 +2,7 @@ using CommandLine;
 namespace CytaviaHzzoWsService.StartUp
 {
 	/// <summary>
-	/// Command-line switches for one client instance. Several required options also carry defaults,
+	/// Command-line switches for one client instance. -a and -m fill in their defaults when left out (SyreLia gives no -m),
 	/// and the web service mode is matched against ConfigConvention mode names, so unknown values
 	/// end up in the doctor mode.
 	/// </summary>
@@ -11,10 +11,10 @@ namespace CytaviaHzzoWsService.StartUp
 		[Option('w', "ws-mode", Required = true, Default = "skzz", HelpText = "za web servise: dr, skzz, bis, pharmacy")]
 		public string HzzoWsMode { get; set; }
 
-		[Option('a', "address", Required = true, Default = "127.0.0.1:20142", HelpText = "za rpc")]
+		[Option('a', "address", Default = "127.0.0.1:20142", HelpText = "za rpc")]
 		public string MyNetMqAddress { get; set; }
 
-		[Option('m', "manager-address", Required = true, Default = "127.0.0.1:20140", HelpText = "rpc adresa SyreLiaa")]
+		[Option('m', "manager-address", Default = "127.0.0.1:20140", HelpText = "rpc adresa SyreLiaa")]
 		public string ManagerAddress { get; set; }
 
 		[Option('c', "config", Required = false, HelpText = "prefix naziva config datoteke")]
