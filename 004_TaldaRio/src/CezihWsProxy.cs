@@ -112,6 +112,19 @@ namespace TaldaRio
                 case "ArchiveOtisliPacijenti":
                     cezihWsResponse = ArhivirajOtisliPacijenti(request);
                     break;
+                default:
+                    // A message name this proxy does not serve (e.g. GetEKarton) is answered as an
+                    // unknown request.
+                    return new CezihWsResponse{
+                        Id = request.Id,
+                        StationId = _stationId,
+                        UserId = request.UserId,
+                        ErrorCode = "ERR_UNKNOWN_REQUEST",
+                        ErrorMessage = string.Empty,
+                        Op = request.Op,
+                        Params = request.Params,
+                        Result = string.Empty
+                    };
             }
             timer.Stop();
             // Only the exact code "ok" records a timed call. Any other code, including the "fail"

@@ -52,6 +52,10 @@ namespace TaldaRio.Tests
         Assert.True(File.Exists(Path.Combine(run.HealthData("cezihws"), "archive", "results", "r1.txt")));
         Assert.False(File.Exists(Path.Combine(results, "r1.txt")));
 
+        // A CEZIH WS message the proxy does not serve is answered as unknown.
+        office.Send(new CezihWsRequest { Id = "4", Op = "GetEKarton", Params = "k1", UserId = TaldaRioRun.UserId, CurrentTs = "2026-01-01T00:00:00Z" });
+        Assert.Equal("ERR_UNKNOWN_REQUEST", office.Next("CezihWsResponse").S("ErrorCode"));
+
         var (code, output) = run.Quit();
         Assert.True(code == 0, output);
       }
