@@ -20,6 +20,10 @@ using RabbitMQ.Client.Events;
 using Tests.Shared;
 using Xunit;
 
+// One run at a time: each starts TaldaRio.exe, openssl, certmgr and rabbitmqctl, and Mono's test host
+// crashed (SIGSEGV in native code) when four runs started together.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TaldaRio.Tests
 {
   /// <summary>
@@ -137,6 +141,7 @@ namespace TaldaRio.Tests
       _manager.Dispose();
       Https.Dispose();
       Health.Dispose();
+      Tool.Run("rabbitmqctl", $"delete_vhost \"{_vhost}\"");
     }
 
     private static int FreePort()
