@@ -246,7 +246,7 @@ namespace CezihIk.IntegrationComponent
         /// ignored.
         /// </summary>
         internal static EntIkWrapper GetInstance(IMessageHub messageHub,
-                                                 IEntIkConventions entIkConventions, string firstName, string lastName,
+                                                 IEntIkConventions entIkConventions, string loginUserName, string loginUserSurname,
                                                  ISSLCertificateProviderExt sslCertificateProvider,
                                                  IXmlDigitalSignatureProviderExt xmlDigitalSigProvider,
                                                  IHCAgentAnswersNMW cezihAnswer_NMW_Receiver,
@@ -255,11 +255,11 @@ namespace CezihIk.IntegrationComponent
                                                  INjegaAnswersReceiver eNjegaAnswersReceiver,
                                                  IEntIkConfig cfg3, IOrganizationConfig organization,
                                                  IProviderConfig provider,
-                                                 ISendingApplicationConfig application, ILogger log, string licenseFor, string startupPath)
+                                                 ISendingApplicationConfig application, ILogger log, string medicalActivity, string licenceFolder)
         {
             return s_singleInstance ?? (s_singleInstance = new EntIkWrapper(
-                messageHub, entIkConventions, firstName, lastName, sslCertificateProvider, xmlDigitalSigProvider, cezihAnswer_NMW_Receiver, ePomagalaAnswersReceiver, eFtukAnswersReceiver, eNjegaAnswersReceiver, cfg3, organization, provider, application, log,
-                                        licenseFor, startupPath)
+                messageHub, entIkConventions, loginUserName, loginUserSurname, sslCertificateProvider, xmlDigitalSigProvider, cezihAnswer_NMW_Receiver, ePomagalaAnswersReceiver, eFtukAnswersReceiver, eNjegaAnswersReceiver, cfg3, organization, provider, application, log,
+                                        medicalActivity, licenceFolder)
                                );
         }
 
@@ -294,7 +294,7 @@ namespace CezihIk.IntegrationComponent
                     if (Directory.GetFiles(StartupPath, fileName, SearchOption.TopDirectoryOnly).Length>0)
                     {
                         _logger.LogInfo($"Begin StartHandlingFailedMessages fileName={fileName}");
-                        s_singleInstance.StartHandlingFailedMessages();
+                        _hcAgent.StartHandlingFailedMessages();
                         _logger.LogInfo($"End StartHandlingFailedMessages fileName={fileName}");
                     }
                     else

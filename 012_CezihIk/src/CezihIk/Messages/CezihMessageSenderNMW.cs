@@ -6,7 +6,6 @@ using CezihContracts;
 using CezihContracts.Entity;
 using CezihContracts.EntIk;
 using CezihContracts.Metadata;
-using CezihContracts.UiContracts;
 using CezihIk.IntegrationComponent;
 using CezihIk.Answers;
 using Pelneto.Extensions;

@@ -1,9 +1,7 @@
 using System;
 using System.Xml;
-using Pelneto.CezihContracts.Plugins;
 using Pelneto.CezihSupport;
 using Pelneto.Extensions;
-using Pelneto.Hl7.Interfaces;
 using Pelneto.Log;
 using Pelneto.Util;
 using CezihContracts;
