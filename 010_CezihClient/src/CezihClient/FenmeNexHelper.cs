@@ -26,7 +26,7 @@ namespace CezihClient
             if (!myFenmeNexMessageBusConnector.SendCezihAnswer(answer, answer.ServerMsgId, currentIsoInterval))
             {
                 myContext.AlmReporter.WriteAlmReport(
-                      $"Ne mogu poslati cezih answer za interval={currentIsoInterval}\r\nServerMsgId={answer.ServerMsgId}\r\nPostPayload={ MakePayload(answer.ServerMsgId)}", AlmCategory.Client, alarmReportEnum: AlmReportEnum.Email | AlmReportEnum.Vanjski);
+                      $"Ne mogu poslati cezih answer za interval={currentIsoInterval}\r\nServerMsgId={answer.ServerMsgId}\r\nPostPayload={ MakePayload(answer.ServerMsgId)}", AlmCategory.Client, reportType: AlmReportEnum.Email | AlmReportEnum.Vanjski);
                 return false;
             }
             return true;
@@ -44,7 +44,7 @@ namespace CezihClient
             if (!myFenmeNexMessageBusConnector.SendCezihMsgId(message, message.IkMsgId))
             {
                 myContext.AlmReporter.WriteAlmReport(
-                    $"Ne mogu poslati interval={currentIsoInterval} ikMsgId={message.IkMsgId}\r\nServerMsgId={message.ServerId}\r\nPostPayload={ MakePayload(message.ServerId)}", AlmCategory.Client, alarmReportEnum: AlmReportEnum.Email | AlmReportEnum.Vanjski);
+                    $"Ne mogu poslati interval={currentIsoInterval} ikMsgId={message.IkMsgId}\r\nServerMsgId={message.ServerId}\r\nPostPayload={ MakePayload(message.ServerId)}", AlmCategory.Client, reportType: AlmReportEnum.Email | AlmReportEnum.Vanjski);
                 return false;
             }
             return true;

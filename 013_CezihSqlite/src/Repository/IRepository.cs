@@ -12,6 +12,13 @@ namespace CezihSqlite.Repository
     /// </summary>
     public interface IRepository
     {
+        string DataPath { get; }
+        DateTimeOffset StartPartitionTs { get; }
+        DateTimeOffset EndPartitionTs { get; }
+        /// <summary>
+        /// Name of the open period, the one AnswerFromClient.ClientStore carries.
+        /// </summary>
+        string CurrentIsoInterval { get; }
         bool Init();
         bool StopRepository();
         /// <summary>

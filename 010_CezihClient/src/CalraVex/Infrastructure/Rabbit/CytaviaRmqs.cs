@@ -1,4 +1,3 @@
-using Pelneto.Api.Contracts;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
 using Pelneto.Extensions;
@@ -12,7 +11,6 @@ using CezihContracts.EntIk;
 using CezihContracts;
 using CezihContracts.Metadata;
 using CezihContracts.Entity;
-using CezihContracts.RmqDbMessages;
 
 
 namespace CalraVex.Infrastructure.Rabbit

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelneto.Api.Contracts;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using CalraVex.Infrastructure.Rabbit;
@@ -125,21 +124,21 @@ namespace CalraVex.Infrastructure.Rabbit
                 var message = body.Body;
                 ExecuteConsumingAction(message, _onCommandAction, nameof(this._onCommandAction));
 
-                return AckStrategies.Ack;
+                return AckStrategies.AckAsync;
             }, _ct))
             .Add<ConfigResponse>((body, messageInfo) => Task.Run(() =>
             {
                 var cr = body.Body;
                 ExecuteConsumingAction(cr, _onConfigResponseAction, nameof(this._onConfigResponseAction));
 
-                return AckStrategies.Ack;
+                return AckStrategies.AckAsync;
             }, _ct))
             .Add<AnswerAck>((body, messageInfo) => Task.Run(() =>
             {
                 var cs = body.Body;
                 ExecuteConsumingAction(cs, _onAnswerAckAction, nameof(this._onAnswerAckAction));
 
-                return AckStrategies.Ack;
+                return AckStrategies.AckAsync;
             }, _ct)));
 
             _logger.LogInfo($"{nameof(FenmeNexControlBusConnector)}.{nameof(StartConsuming)} queue ={RmqConventions.ToClientControlQueueName} exchange={RmqConventions.ToClientControlExchangeName} bindingKey={RmqConventions.ToClientControlBindingKey} ttl={RmqConventions.ControlBusTTL}");

@@ -1,9 +1,9 @@
+using EasyNetQ;
 using EasyNetQ.Consumer;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Pelneto.Api.Contracts;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
@@ -94,14 +94,14 @@ namespace CalraVex.Infrastructure.Rabbit
             // The delegate type is written out explicitly; only MessageForCezih is handled on this
             // queue.
             var consumer = this._rmqWrapper.Consume(queue, x => x
-                .Add(new Func<IMessage<MessageForCezih>, MessageReceivedInfo, Task<AckStrategy>>((body, messageInfo) => Task.Run(() =>
+                .Add(new Func<IMessage<MessageForCezih>, MessageReceivedInfo, Task<AckStrategyAsync>>((body, messageInfo) => Task.Run(() =>
                 {
                     var message = body.Body;
                     ExecuteConsumingAction(message, _onMessageForCezih, nameof(_onMessageForCezih));
 
                     // Acks no matter what the callback does, so a failed message is lost rather
                     // than redelivered.
-                    return AckStrategies.Ack;
+                    return AckStrategies.AckAsync;
                 }, _ct))));
 
             _logger.LogInfo($"{nameof(FenmeNexMessageBusConnector)}.{nameof(StartConsuming)} queue={_toClientQueueName} exchange={RmqConventions.ToClientMessageExchangeName} bindingKey={bindingKey} ttl={RmqConventions.MessageBusTTL}");

@@ -8,10 +8,11 @@ using CalraVex.Infrastructure.Rabbit.MessagePart;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
-using Easy.MessageHub;
 using EasyNetQ;
 using EasyNetQ.Consumer;
 using EasyNetQ.Topology;
+using EasyNetQ.Persistent;
+using Microsoft.Extensions.DependencyInjection;
 using CezihClient;
 
 namespace CalraVex.Infrastructure.Rabbit
@@ -31,6 +32,7 @@ namespace CalraVex.Infrastructure.Rabbit
 	private readonly Func<object, X509Certificate, X509Chain, SslPolicyErrors, bool> _remoteCertificateValidator;
 	private readonly string _rmqWrapperName;
 	private EasyNetQ.IBus _bus;
+	private ServiceProvider _busServices;
 	public RmqWrapper(IFenmeNexContext context, IRmqConventions rmqConventions,
 	  Func<object, X509Certificate, X509Chain, SslPolicyErrors, bool> remoteCertificateValidator,
 	  AppConfigPart rabbitConfig = null, string rmqWrapperName = "")
@@ -71,11 +73,7 @@ namespace CalraVex.Infrastructure.Rabbit
 		  Platform = _rmqConventions.StationId
 		};
 
-		hostConf = new HostConfiguration
-		{
-		  Host = _context.RmqConnectionParams.RmqServer,
-		  Port = _context.RmqConnectionParams.RmqPort
-		};
+		hostConf = new HostConfiguration(_context.RmqConnectionParams.RmqServer, _context.RmqConnectionParams.RmqPort);
 		hostConf.Ssl.ServerName = _context.RmqConnectionParams.RmqServer;
 	  }
 	  else
@@ -94,11 +92,7 @@ namespace CalraVex.Infrastructure.Rabbit
 		  Platform = _rmqConventions.StationId
 		};
 
-		hostConf = new HostConfiguration
-		{
-		  Host = _rabbitConfig.Server,
-		  Port = (ushort)_rabbitConfig.Port
-		};
+		hostConf = new HostConfiguration(_rabbitConfig.Server, (ushort)_rabbitConfig.Port);
 		hostConf.Ssl.ServerName = _rabbitConfig.Server;
 	  }
 
@@ -178,17 +172,15 @@ namespace CalraVex.Infrastructure.Rabbit
 	  {
 		try
 		{
-		  bus.Container.Resolve<ISerializer>();
-
 		  if (_ct.IsCancellationRequested)
 		  {
 			return Result.Fail("CancellationRequested");
 		  }
-		  var jsonSerializer = new JsonSerializer(null);
-		  var serializer = jsonSerializer.MessageToBytes(typeof(T), mesage);
+		  var jsonSerializer = new RmqJsonSerializer();
+		  using var serializer = jsonSerializer.MessageToBytes(typeof(T), mesage);
 		  // The mandatory flag is true, so a message that matches no binding is not silently
 		  // dropped by the broker.
-		  bus.Publish(exchange, routingKey, true, messageProperties, serializer.Memory, _ct);
+		  bus.PublishAsync(exchange, routingKey, true, messageProperties, serializer.Memory, _ct).GetAwaiter().GetResult();
 		  _logger.LogDebug(at + ": exchange=" + exchangeName + " routingKey=" + routingKey + " sent");
 		  return Result.Ok();
 		}
@@ -233,7 +225,7 @@ namespace CalraVex.Infrastructure.Rabbit
 			return Result.Fail<Queue>("CancellationRequested");
 		  }
 
-		  var exchange = bus.ExchangeDeclare(exchangeName, ExchangeType.Topic, exchangeDurable, false);
+		  var exchange = bus.ExchangeDeclareAsync(exchangeName, ExchangeType.Topic, exchangeDurable, false, null, _ct).GetAwaiter().GetResult();
 
 		  if (_ct.IsCancellationRequested)
 		  {
@@ -246,21 +238,21 @@ namespace CalraVex.Infrastructure.Rabbit
 		  if (perQueueTtl > 0)
 		  {
 			var perQueueTtlTimeSpan = TimeSpan.FromMilliseconds(perQueueTtl);
-			queue = bus.QueueDeclare(queueName, c =>
+			queue = bus.QueueDeclareAsync(queueName, c =>
 			{
 			  c.WithMessageTtl(perQueueTtlTimeSpan);
 			  c.AsDurable(queueDurable);
 			  c.AsAutoDelete(queueAutoDelete);
 
-			});
+			}, _ct).GetAwaiter().GetResult();
 		  }
 		  else
 		  {
-			queue = bus.QueueDeclare(queueName, c =>
+			queue = bus.QueueDeclareAsync(queueName, c =>
 			{
 			  c.AsDurable(queueDurable);
 			  c.AsAutoDelete(queueAutoDelete);
-			});
+			}, _ct).GetAwaiter().GetResult();
 		  }
 
 		  if (_ct.IsCancellationRequested)
@@ -271,7 +263,7 @@ namespace CalraVex.Infrastructure.Rabbit
 		  if (purge)
 		  {
 			// Purging happens before binding, so only messages already in the queue are removed.
-			bus.QueuePurge(queueName);
+			bus.QueuePurgeAsync(queueName, _ct).GetAwaiter().GetResult();
 		  }
 
 		  if (_ct.IsCancellationRequested)
@@ -279,7 +271,7 @@ namespace CalraVex.Infrastructure.Rabbit
 			return Result.Fail<Queue>("CancellationRequested");
 		  }
 
-		  bus.Bind(exchange, queue, routingKey);
+		  bus.BindAsync(exchange, queue, routingKey, _ct).GetAwaiter().GetResult();
 
 		  return Result.Ok(queue);
 		}
@@ -336,7 +328,7 @@ namespace CalraVex.Infrastructure.Rabbit
 	/// <summary>
 	/// Uses the current bus; call OpenBus first or _bus is null.
 	/// </summary>
-	public IDisposable Consume(Queue queue, Action<IHandlerRegistration> addHandlers) => _bus.Advanced.Consume(queue, addHandlers);
+	public IDisposable Consume(Queue queue, Action<IHandlerRegistration> addHandlers) => new RmqConsumer(_bus.Advanced.ConsumeAsync(queue, addHandlers).GetAwaiter().GetResult());
 
 	/// <summary>
 	/// Must run before any send, declare or consume call; the connection events are attached to
@@ -345,9 +337,6 @@ namespace CalraVex.Infrastructure.Rabbit
 	public void OpenBus()
 	{
 	  _bus = GetBus();
-	  var bus = _bus.Advanced;
-	  bus.Disconnected += RmqDisconnected;
-	  bus.Connected += RmqConnected;
 	}
 
 	/// <summary>
@@ -358,8 +347,8 @@ namespace CalraVex.Infrastructure.Rabbit
 	{
 	  try
 	  {
-		await _bus.Advanced.ConnectAsync(cancellationToken);
-		if (_bus.Advanced.IsConnected)
+		await _bus.Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer, cancellationToken);
+		if (_bus.Advanced.GetConnectionStatus(PersistentConnectionType.Producer).State == PersistentConnectionState.Connected)
 		{
 		  return Result.Ok();
 		}
@@ -417,7 +406,7 @@ namespace CalraVex.Infrastructure.Rabbit
 			return Result.Fail<Exchange>("CancellationRequested");
 		  }
 
-		  var exchange = bus.ExchangeDeclare(exchangeName, ExchangeType.Topic, exchangeDurable, false);
+		  var exchange = bus.ExchangeDeclareAsync(exchangeName, ExchangeType.Topic, exchangeDurable, false, null, _ct).GetAwaiter().GetResult();
 
 		  if (!string.IsNullOrWhiteSpace(queueName) && !string.IsNullOrWhiteSpace(routingKey))
 		  {
@@ -430,21 +419,21 @@ namespace CalraVex.Infrastructure.Rabbit
 			if (perQueueTtl > 0)
 			{
 			  var perQueueTtlTimeSpan = TimeSpan.FromMilliseconds(perQueueTtl);
-			  queue = bus.QueueDeclare(queueName, c =>
+			  queue = bus.QueueDeclareAsync(queueName, c =>
 			  {
 				c.WithMessageTtl(perQueueTtlTimeSpan);
 				c.AsDurable(queueDurable);
 				c.AsAutoDelete(queueAutoDelete);
-			  });
+			  }, _ct).GetAwaiter().GetResult();
 
 			}
 			else
 			{
-			  queue = bus.QueueDeclare(queueName, c =>
+			  queue = bus.QueueDeclareAsync(queueName, c =>
 			  {
 				c.AsDurable(queueDurable);
 				c.AsAutoDelete(queueAutoDelete);
-			  });
+			  }, _ct).GetAwaiter().GetResult();
 			}
 
 			if (_ct.IsCancellationRequested)
@@ -452,7 +441,7 @@ namespace CalraVex.Infrastructure.Rabbit
 			  return Result.Fail<Exchange>("CancellationRequested");
 			}
 
-			bus.Bind(exchange, queue, routingKey);
+			bus.BindAsync(exchange, queue, routingKey, _ct).GetAwaiter().GetResult();
 		  }
 		  return Result.Ok(exchange);
 		}
@@ -508,7 +497,15 @@ namespace CalraVex.Infrastructure.Rabbit
 	{
 	  if (_bus == null || createNew)
 	  {
-		_bus = RabbitHutch.CreateBus(CreateConnectionConfiguration(), x => x.EnableLegacyConventions());
+		// EasyNetQ 8: the bus comes from a service collection; legacy conventions keep the type
+		// names the server dispatches on, and the JSON body stays Newtonsoft's. The connection
+		// events are handed in here.
+		var services = new ServiceCollection();
+		services.AddEasyNetQ(_ => CreateConnectionConfiguration()).UseLegacyConventions().UseLegacyTypeNaming();
+		services.AddSingleton<ISerializer>(new RmqJsonSerializer());
+		services.AddSingleton(new AdvancedBusEventHandlers(connected: RmqConnected, disconnected: RmqDisconnected));
+		_busServices = services.BuildServiceProvider();
+		_bus = _busServices.GetRequiredService<IBus>();
 	  }
 
 	  return _bus;
@@ -534,7 +531,7 @@ namespace CalraVex.Infrastructure.Rabbit
 
 	  if (_bus != null)
 	  {
-		_bus.GuardedDispose();
+		_busServices.GuardedDispose();
 		_bus = null;
 	  }
 
