@@ -21,7 +21,7 @@ namespace FenmeNex
 
             // UnhandledExceptionWatcher
             UnhandledExceptionHandler.AddHandler(ThisProgram.InternalName, Legion.CalraVex, true,
-               guid: ThisProgram.Guid, autoReport: true);
+               ThisProgram.Guid, true);
 
             FenmeNexContext context = new();
             var status = context.ParseCli(args);
