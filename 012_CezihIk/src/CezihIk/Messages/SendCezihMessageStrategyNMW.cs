@@ -30,13 +30,13 @@ namespace CezihIk.Messages
             _strategy = new Dictionary<CezihMessage, Func<ICezihMessageEntity, Func<string, bool>, string>>
             {
                 { CezihMessage.ReceptHRV, (msg, f) => _traditionalSender.SendReceptHRV(msg, f, msg.MedicalActivity, msg.OverseerType, msg.OverseerId) },
-                { CezihMessage.UputnicaULabPZZ, (msg, f) => _traditionalSender.SendUputnicaULabPZZ2(msg, f, msg.MedicalActivity, msg.OverseerType, msg.OverseerId) },
+                { CezihMessage.UputnicaULabPZZ2, (msg, f) => _traditionalSender.SendUputnicaULabPZZ2(msg, f, msg.MedicalActivity, msg.OverseerType, msg.OverseerId) },
                 { CezihMessage.UzorciZaUputnicaULabPZZ, (msg, f) => _traditionalSender.SendUzorciZaUputnicaULabPZZ(msg, f, msg.MedicalActivity) },
                 { CezihMessage.IzvjesceOPosjetuGP, (msg, f) => _traditionalSender.SendIzvjesceOPosjetuGP(msg, f, msg.MedicalActivity) },
                 { CezihMessage.IzvjesceOPosjetuGinekologu, (msg, f) => _traditionalSender.SendIzvjesceOPosjetuGinekologu(msg, f, msg.MedicalActivity) },
                 { CezihMessage.IzvjesceOPosjetuStomatologu, (msg, f) => _traditionalSender.SendIzvjesceOPosjetuStomatologu(msg, f, msg.MedicalActivity) },
                 { CezihMessage.IzvjesceOPosjetuPedijatru, (msg, f) => _traditionalSender.SendIzvjesceOPosjetuPedijatru(msg, f, msg.MedicalActivity) },
-                { CezihMessage.SKZZIBOLUputnica, (msg, f) => _traditionalSender.SendSKZZIBOLUputnica_NMW(msg, f, msg.MedicalActivity, msg.OverseerType, msg.OverseerId) },
+                { CezihMessage.SKZZIBOLUputnica_NMW, (msg, f) => _traditionalSender.SendSKZZIBOLUputnica_NMW(msg, f, msg.MedicalActivity, msg.OverseerType, msg.OverseerId) },
                 { CezihMessage.ZahtjevZaPreuzimanjeSKZZIBOLUputnica, (msg, f) => _traditionalSender.SendZahtjevZaPreuzimanjeSKZZIBOLUputnica2(msg, f, msg.MedicalActivity) },
                 { CezihMessage.ZahtjevZaSKZZIBOLUputnica, (msg, f) => _traditionalSender.SendZahtjevZaSKZZIBOLUputnica2(msg, f) },
                 { CezihMessage.OdgovorNaSKZZIBOLUputnica, (msg, f) => _traditionalSender.SendOdgovorNaSKZZIBOLUputnica2(msg, f, msg.MedicalActivity, msg.RecipientId, msg.RecipientOrganizationId, "", "") },
