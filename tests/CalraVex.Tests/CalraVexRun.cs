@@ -6,7 +6,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using Easy.MessageHub;
 using Newtonsoft.Json;
+using Pelneto.Extensions;
+using Pelneto.IpcServer;
+using Pelneto.Log;
 using Pelneto.Security.Dl3;
 using Tests.Shared;
 using Xunit;
@@ -29,6 +34,9 @@ namespace CalraVex.Tests
     public readonly string ControlVhost, MessageVhost;
     private readonly string _user, _password = "p" + Guid.NewGuid().ToString("N");
     private Process _process;
+    private readonly CancellationTokenSource _cts = new CancellationTokenSource();
+    private readonly SyreLiaMessageServer _manager;
+    private readonly int _managerPort = FreePort();
     public Office Control, Messages;
     public string Output = string.Empty;
 
@@ -51,6 +59,9 @@ namespace CalraVex.Tests
       Directory.CreateDirectory(Path.Combine(ExeFolder, "license", "G2-G5"));
       File.WriteAllText(Path.Combine(ExeFolder, "license", "G2-G5", "hcagent.license"), "licence");
       File.WriteAllText(Path.Combine(ExeFolder, "hcastAPLIK_" + Aid), string.Empty);
+      // The manager's side of the IPC, so that start, ready and stop are answered at once.
+      _manager = new SyreLiaMessageServer(new MessageHub(), new NullLogger(), "SyreLia", "run-m", Process.GetCurrentProcess().Id, _managerPort, _cts.Token);
+      _manager.Start();
       Control = new Office(ControlVhost, _user, _password);
       Messages = new Office(MessageVhost, _user, _password);
     }
@@ -66,7 +77,7 @@ namespace CalraVex.Tests
 
     public void Start()
     {
-      var args = $"{Path.Combine(ExeFolder, "CalraVex.exe")} -s {Station} -M {UserId} -d {Root}/data -l {Root}/logs -v i -P -n 4 -a 127.0.0.1:{FreePort()} -m 127.0.0.1:{FreePort()}";
+      var args = $"{Path.Combine(ExeFolder, "CalraVex.exe")} -s {Station} -M {UserId} -d {Root}/data -l {Root}/logs -v i -P -n 4 -a 127.0.0.1:{FreePort()} -m 127.0.0.1:{_managerPort}";
       var psi = new ProcessStartInfo("mono", args)
       {
         UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = ExeFolder,
@@ -114,7 +125,7 @@ namespace CalraVex.Tests
     /// <summary>Rows of a query on the message and answer partition files of the run.</summary>
     public List<object[]> Query(string kind, string sql)
     {
-      var file = Directory.GetFiles(Path.Combine(Root, "data", "CalraVex", UserId), $"CezihClient24.*.{kind}.sqlite").Single();
+      var file = Directory.GetFiles(Path.Combine(Root, "data", "CalraVex", UserId), kind == "config" ? "CezihClient24_config.sqlite" : $"CezihClient24.*.{kind}.sqlite").Single();
       var rows = new List<object[]>();
       using (var c = new SQLiteConnection($"Data Source={file};Pooling=False"))
       {
@@ -133,6 +144,8 @@ namespace CalraVex.Tests
     public void Dispose()
     {
       if (_process != null && !_process.HasExited) _process.Kill();
+      _cts.Cancel();
+      _manager.GuardedDispose();
       Control.Dispose();
       Messages.Dispose();
       if (Environment.GetEnvironmentVariable("CALRAVEX_KEEP") == null) try { Directory.Delete(Root, true); } catch (IOException) { }

@@ -1,5 +1,7 @@
 using System;
-using System.Xml.Linq;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -7,17 +9,137 @@ using Xunit;
 
 namespace CalraVex.Tests
 {
+  /// <summary>
+  /// The CalraVex jobs from CalraVex.exe: the test plays the office software on RabbitMQ, the
+  /// integration component is the com.ericsson stand-in inside the program.
+  /// </summary>
   public class JobTests
   {
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(40);
+    /// <summary>The poll runs at start and then once a minute (EntIkConventions).</summary>
+    private static readonly TimeSpan PollWait = TimeSpan.FromSeconds(90);
+    private const int GpVisitReport = 21;   // CezihMessage.IzvjesceOPosjetuLijecnikuOpceMedicine
+
+    private static object Message(string serverMsgId, int type = GpVisitReport, DateTime? created = null) => new
+    {
+      CezihMessageType = type, ServerMsgId = serverMsgId, ServerCreated = (created ?? DateTime.UtcNow).ToString("yyyy-MM-dd HH:mm:ss"),
+      Xml = $"<IzvjesceOPosjetu><Id>{serverMsgId}</Id></IzvjesceOPosjetu>", MedicalFacility = "1", MedicalTeam = "T1", MedicalActivity = "G2",
+      MessageFlags = "", OverseerType = "", OverseerId = "", Recipients = "",
+    };
+
+    private static JObject Started(CalraVexRun run)
+    {
+      run.Start();
+      try
+      {
+        var request = run.AnswerConfig();
+        run.Messages.Next("client_status", Wait, s => (string)s["Status"] == "up");
+        return request;
+      }
+      catch (Exception e)
+      {
+        throw new Exception(run.Output, e);
+      }
+    }
+
+    private static void WaitFor(Func<bool> condition, string what)
+    {
+      var until = DateTime.UtcNow + Wait;
+      while (!condition())
+      {
+        Assert.True(DateTime.UtcNow < until, "waited in vain for " + what);
+        Thread.Sleep(200);
+      }
+    }
+
     [Fact]
-    public void Smoke()
+    public void C1_MessageForCezihIsStoredSentThroughTheComponentAndReportedAsSent()
     {
       using (var run = new CalraVexRun())
       {
-        run.Start();
-        try { run.AnswerConfig(); } catch (Exception e) { throw new Exception(run.Output, e); }
-        var up = run.Messages.Next("client_status", TimeSpan.FromSeconds(60));
-        Assert.Equal("up", (string)up["Status"]);
+        Started(run);
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("m1"));
+
+        var sent = run.Messages.Next("sent", Wait);
+        Assert.Equal("m1", (string)sent["ServerMsgId"]);
+        Assert.Equal(run.Station, (string)sent["StationId"]);
+        var ikMsgId = (string)sent["IkMessageId"];
+        Assert.True(Guid.TryParse(ikMsgId, out _), ikMsgId);
+        var row = run.Query("message", "SELECT ik_msg_id, sent2ik, message_type FROM messages WHERE server_msg_id='m1'").Single();
+        Assert.Equal(ikMsgId, row[0]);
+        Assert.False(string.IsNullOrEmpty(Convert.ToString(row[1])));
+        Assert.Equal(0, run.Quit());
+      }
+    }
+
+    [Fact]
+    public void C2_AnswerOfTheComponentIsStoredPublishedSentAgainUntilAckedAndMarkedByTheAck()
+    {
+      using (var run = new CalraVexRun())
+      {
+        Started(run);
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("m2"));
+        var ikMsgId = (string)run.Messages.Next("sent", Wait)["IkMessageId"];
+
+        // The result event follows on the component's poll and carries the sent message's id.
+        var answer = run.Messages.Next("answer", PollWait, a => (string)a["IkMessageId"] == ikMsgId);
+        var ikAnswerId = (string)answer["IkAnswerId"];
+        Assert.Equal(26, (int)answer["CezihAnswerType"]);   // OdgovorNaIzvjesceOPosjetuLijecnikuOpceMedicine
+        Assert.Equal("AA", (string)answer["AckCode"]);
+        Assert.Equal(ikAnswerId, run.Query("answer", "SELECT ik_answer_id FROM answers WHERE ik_msg_id='" + ikMsgId + "'").Single()[0]);
+        Assert.Equal(0, run.Quit());
+
+        // Not acknowledged: the next run sends it again, with the partition it is stored in.
+        Started(run);
+        var again = run.Messages.Next("answer", Wait, a => (string)a["IkAnswerId"] == ikAnswerId);
+        run.Control.Send(run.Station + ".ack", "AnswerAck", new { IkMessageId = ikMsgId, IkAnswerId = ikAnswerId, AnswerFlags = "", ClientStore = (string)again["ClientStore"] });
+        WaitFor(() => run.Query("answer", $"SELECT sent2apli_cezih FROM answers WHERE ik_answer_id='{ikAnswerId}'").Single()[0] is string s && s.Length > 0, "the ack in answers");
+        Assert.NotEqual(DBNull.Value, run.Query("message", "SELECT sent2apli_cezih FROM messages WHERE server_msg_id='m2'").Single()[0]);
+        Assert.Equal(0, run.Quit());
+      }
+    }
+
+    [Fact]
+    public void C3_ConfigSyncStatusReportAndQuitWithClientStatusUpAndDown()
+    {
+      using (var run = new CalraVexRun())
+      {
+        var first = Started(run);
+        Assert.Equal((CalraVexRun.UserId, run.Station, null), ((string)first["UserId"], (string)first["StationId"], (string)first["UserHash"]));
+
+        run.Control.Send(run.Station + ".cmd", "CommandToClient", new { Command = "status" });
+        var status = run.Control.Next("status", Wait);
+        Assert.Equal(CalraVexRun.UserId, (string)status["UserId"]);
+        Assert.NotNull(JToken.Parse((string)status["StatusReport"]));
+
+        // The stored config is offered by its hashes.
+        run.Control.Send(run.Station + ".cmd", "CommandToClient", new { Command = "config" });
+        var second = run.Control.Next("config", Wait);
+        Assert.Equal(("a1", "e1", "u1", "m1", "s1"), ((string)second["AppConfigHash"], (string)second["EntIkConfigHash"], (string)second["UserHash"], (string)second["MedicalFacilityHash"], (string)second["StornoConfigHash"]));
+        Assert.Equal("u1", run.Query("config", "SELECT user_hash FROM config").Single()[0]);
+
+        Assert.Equal(0, run.Quit());
+        Assert.Equal("down", (string)run.Messages.Next("client_status", Wait)["Status"]);
+      }
+    }
+
+    [Fact]
+    public void RoleFilterAndExpiry_ADisallowedTypeIsFlaggedAndAnExpiredMessageGetsAGeneratedIdInsteadOfASend()
+    {
+      using (var run = new CalraVexRun())
+      {
+        Started(run);
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("refused", 27));   // ZahtjevZaSKZZIBOLUputnica2: not a doctor's
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("old", GpVisitReport, DateTime.UtcNow.AddDays(-15)));
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("fresh"));
+        Assert.Equal("fresh", (string)run.Messages.Next("sent", Wait)["ServerMsgId"]);
+
+        WaitFor(() => "NOT_ALLOWED".Equals(run.Query("message", "SELECT message_flags FROM messages WHERE server_msg_id='refused'").Single()[0]), "NOT_ALLOWED");
+        Assert.Equal("", Convert.ToString(run.Query("message", "SELECT ik_msg_id FROM messages WHERE server_msg_id='refused'").Single()[0]));
+        var old = run.Query("message", "SELECT ik_msg_id FROM messages WHERE server_msg_id='old'").Single();
+        Assert.True(old[0] is string id && id.Length > 0);
+        // One (encrypted) problem report each, for the ALM server.
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(run.Root, "data", "ErrorAll")).Length);
         Assert.Equal(0, run.Quit());
       }
     }

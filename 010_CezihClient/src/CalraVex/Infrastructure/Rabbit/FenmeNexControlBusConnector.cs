@@ -78,9 +78,9 @@ namespace CalraVex.Infrastructure.Rabbit
             _logger.LogDebug("Publish status");
 
             // The expiration comes from ExceptionExpirationTimeout, which is 0 in RmqConventions
-            // (no expiry), and the last argument is 0, whereas SendConfigRequest passes 0 and
-            // ControlBusTTL in those two positions.
-            _rmqWrapper.SendMessage(body, RmqConventions.ToServerControlExchangeName, RmqConventions.StatusResponseType, RmqConventions.StatusResponseType, RmqConventions.ExceptionExpirationTimeout, RmqConventions.ToServerControlQueueName, 0);
+            // (no expiry); the queue is declared with ControlBusTTL as SendConfigRequest declares
+            // it, since the broker refuses a second declare of from_csharp with other arguments.
+            _rmqWrapper.SendMessage(body, RmqConventions.ToServerControlExchangeName, RmqConventions.StatusResponseType, RmqConventions.StatusResponseType, RmqConventions.ExceptionExpirationTimeout, RmqConventions.ToServerControlQueueName, RmqConventions.ControlBusTTL);
         }
 
 
