@@ -1,17 +1,23 @@
 // Stand-in for the CEZIH integration component (HCAgent). It holds what is sent in its message
-// storage: a send is accepted with a new message id (while message handling runs; otherwise it
-// waits in storage until StartHandlingFailedMessages sends it), and the agent's poll raises each
-// sent message's result event carrying that id, then reports the poll with an alarm. No CEZIH
-// protocol is spoken.
+// storage, a file per instance next to the program (hcagent/<InstanceIdentifier>.json), as the
+// component keeps its own: a send is accepted with a new message id; it is delivered when message
+// handling runs and the service address it goes to (from the EntIk config) takes a connection,
+// or no address is set; otherwise it waits in storage (with a communication-error alarm) until
+// StartHandlingFailedMessages delivers it. The agent's poll raises each delivered message's result
+// event carrying that id, then reports the poll with an alarm. No CEZIH protocol is spoken.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
 using com.ericsson.healthcare.security;
 using com.ericsson.security;
+using Newtonsoft.Json;
 
 namespace com.ericsson.healthcare
 {
@@ -61,8 +67,8 @@ namespace com.ericsson.healthcare
     {
         private class Message
         {
-            public string Id; public DateTime Created = DateTime.Now; public string Event; public string Xml;
-            public byte[] Hash; public Func<Message, object> Answer; public MessageStorageType Storage;
+            public string Id; public DateTime Created = DateTime.Now; public string Event; public string Xml; public string Url;
+            [JsonIgnore] public byte[] Hash; [JsonIgnore] public Func<Message, object> Answer; public MessageStorageType Storage;
         }
 
         private readonly ConcurrentDictionary<string, Message> _storage = new ConcurrentDictionary<string, Message>();
@@ -78,15 +84,53 @@ namespace com.ericsson.healthcare
 
         public event EventHandler OnHCAgentAlarm;
 
-        public void StartMessageHandling() => _handling = true;
+        private string StorageFile => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "hcagent", InstanceIdentifier + ".json");
+
+        public void StartMessageHandling()
+        {
+            if (File.Exists(StorageFile))
+                foreach (var m in JsonConvert.DeserializeObject<List<Message>>(File.ReadAllText(StorageFile)))
+                    _storage[m.Id] = m;
+            _handling = true;
+        }
+
         public void StopMessageHandling() => _handling = false;
 
-        /// <summary>Sends the messages that wait in storage (sent while message handling was stopped).</summary>
+        /// <summary>Delivers again the messages that wait in storage.</summary>
         public void StartHandlingFailedMessages()
         {
-            if (!_handling) return;
-            foreach (var m in _storage.Values.Where(m => m.Storage == MessageStorageType.Waiting))
+            foreach (var m in _storage.Values.Where(m => m.Storage == MessageStorageType.Waiting && m.Event != null).ToList())
+                Deliver(m);
+        }
+
+        private void Deliver(Message m)
+        {
+            if (m.Event == null) return;
+            if (_handling && Reachable(m.Url))
                 m.Storage = MessageStorageType.SentWithoutResponse;
+            else
+                Alarm(HCAgentAlarmCode.Er_CommunicationError, $"Message {m.Id} waits: {m.Url} cannot be reached", "StartHandlingFailedMessages");
+            Save();
+        }
+
+        private static bool Reachable(string url)
+        {
+            if (string.IsNullOrWhiteSpace(url)) return true;
+            var uri = new Uri(url);
+            using (var client = new TcpClient())
+            {
+                try { return client.ConnectAsync(uri.Host, uri.Port).Wait(2000) && client.Connected; }
+                catch (AggregateException) { return false; }
+            }
+        }
+
+        private void Save()
+        {
+            lock (_storage)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(StorageFile));
+                File.WriteAllText(StorageFile, JsonConvert.SerializeObject(_storage.Values.Where(m => m.Event != null).ToList()));
+            }
         }
 
         public StorageInfo GetStorageInfo(MessageStorageType type) => new StorageInfo
@@ -110,6 +154,7 @@ namespace com.ericsson.healthcare
             foreach (var m in _storage.Values.Where(m => m.Storage == MessageStorageType.SentWithoutResponse && m.Event != null).OrderBy(m => m.Created).ToList())
             {
                 if (!_storage.TryRemove(m.Id, out _)) continue;
+                Save();
                 var handler = (EventHandler)GetType().GetField(m.Event, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(this);
                 handler?.Invoke(this, Result(m, AckCode.AA));
                 count++;
@@ -133,24 +178,25 @@ namespace com.ericsson.healthcare
             Text = ack == AckCode.AA ? "OK" : "Error"
         };
 
-        private Message Store(XmlDocument xml, string resultEvent, Func<Message, object> answer = null)
+        private Message Store(XmlDocument xml, string resultEvent, Func<Message, object> answer = null, string url = null)
         {
             if (xml?.DocumentElement == null) throw new ArgumentException("The message has no XML document");
             var m = new Message
             {
                 Id = Guid.NewGuid().ToString(), Event = resultEvent, Xml = xml.OuterXml, Answer = answer,
                 Hash = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(xml.OuterXml)),
-                Storage = _handling ? MessageStorageType.SentWithoutResponse : MessageStorageType.Waiting
+                Url = url, Storage = MessageStorageType.Waiting
             };
             _storage[m.Id] = m;
+            Deliver(m);
             return m;
         }
 
-        private string Send(XmlDocument xml, string resultEvent) => Store(xml, resultEvent).Id;
+        private string Send(XmlDocument xml, string resultEvent, string url) => Store(xml, resultEvent, null, url).Id;
 
-        private AcceptAcknowledge Accept(XmlDocument xml, string resultEvent)
+        private AcceptAcknowledge Accept(XmlDocument xml, string resultEvent, string url)
         {
-            try { var id = Send(xml, resultEvent); return new AcceptAcknowledge { RequestId = id, Response = new HCResult { RequestId = id, AckCode = AckCode.AA, ReasonCode = ReasonCode.OK, Text = "Accepted" } }; }
+            try { var id = Send(xml, resultEvent, url); return new AcceptAcknowledge { RequestId = id, Response = new HCResult { RequestId = id, AckCode = AckCode.AA, ReasonCode = ReasonCode.OK, Text = "Accepted" } }; }
             catch (Exception ex) { return new AcceptAcknowledge { ThrownException = ex }; }
         }
 
@@ -162,39 +208,36 @@ namespace com.ericsson.healthcare
             return Result(m, AckCode.AA);
         }
 
-        public IPrescriptionHRVAcceptAcknowledge SendPrescriptionHRV_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string pharmacistId, string pharmacyId, string medicalActivity) => Accept(xml, nameof(OnPrescriptionHRVResult_NMW));
-        public IPZZReferral2AcceptAcknowledge SendPZZReferral2_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string medicalActivity) => Accept(xml, nameof(OnPZZReferral2Result_NMW));
-        public IPZZReferral2AcceptAcknowledge SendPZZReferral2SampleInformation_NMW(XmlDocument xml, string medicalActivity) => Accept(xml, nameof(OnPZZReferral2Result_NMW));
-        public ISKZZAndHOSReferral2AcceptAcknowledge SendSKZZAndHOSReferral2_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string medicalActivity) => Accept(xml, nameof(OnSKZZAndHOSReferral2Result_NMW));
+        public IPrescriptionHRVAcceptAcknowledge SendPrescriptionHRV_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string pharmacistId, string pharmacyId, string medicalActivity) => Accept(xml, nameof(OnPrescriptionHRVResult_NMW), PrescriptionHRV_NMW_Url);
+        public IPZZReferral2AcceptAcknowledge SendPZZReferral2_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string medicalActivity) => Accept(xml, nameof(OnPZZReferral2Result_NMW), PZZReferral2_NMW_Url);
+        public IPZZReferral2AcceptAcknowledge SendPZZReferral2SampleInformation_NMW(XmlDocument xml, string medicalActivity) => Accept(xml, nameof(OnPZZReferral2Result_NMW), PZZReferral2SampleInformation_NMW_Url);
+        public ISKZZAndHOSReferral2AcceptAcknowledge SendSKZZAndHOSReferral2_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string medicalActivity) => Accept(xml, nameof(OnSKZZAndHOSReferral2Result_NMW), SKZZAndHOSReferral2_NMW_Url);
         public ITakeoverSKZZAndHOSReferral2Result_NMW SendTakeoverSKZZAndHOSReferral2_NMW(XmlDocument xml, string medicalActivity) => Immediate(xml);
         public IRetrieveSKZZAndHOSReferral2RequestResult_NMW SendRetrieveSKZZAndHOSReferral2_NMW(XmlDocument xml) => Immediate(xml);
         public ITakeoverPrescriptionHRVResult_NMW SendTakeoverPrescriptionHRV_NMW(XmlDocument xml) => Immediate(xml);
-        public string SendSickleaveReport_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string medicalActivity) => Send(xml, nameof(OnSickleaveReportResult_NMW));
-        public string SendGPInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnGPInsuranceCompanyEncounterResult_NMW));
-        public string SendGynecologistInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnGynecologistInsuranceCompanyEncounterResult_NMW));
-        public string SendDentistInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnDentistInsuranceCompanyEncounterResult_NMW));
-        public string SendPediatricianInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnPediatricianInsuranceCompanyEncounterResult_NMW));
-        public string SendSKZZAndHOSReferral2Response_NMW(XmlDocument xml, string a, string b, string c, string d, string e) => Send(xml, nameof(OnEndSendRequest));
-        public string SendPrescriptionHRVResponse_NMW(XmlDocument xml, string a, string b, string c, string d, string e) => Send(xml, nameof(OnEndSendRequest));
-        public string SendPZZReferral2Response_NMW(XmlDocument xml, string a, string b, string c, string d, string e) => Send(xml, nameof(OnEndSendRequest));
-        public string SendCommunicationMessage(XmlDocument xml, IInformationRecipientData[] recipients, string medicalActivity) => Send(xml, nameof(OnCommunicationMessageResult));
-        public string SendRefferalToMedicalCommitteeReport_NMW(XmlDocument xml) => Send(xml, nameof(OnRefferalToMedicalCommitteeReportPromise_NMW));
-        public string SendPatientCareProvisionReport_NMW(XmlDocument xml) => Send(xml, nameof(OnPatientCareProvisionPromise_NMW));
-        public string SendPompidouReport_NMW(XmlDocument xml) => Send(xml, nameof(OnPompidouReportResult_NMW));
-        public string SendInjuryAndIllnessReport_NMW(XmlDocument xml) => Send(xml, nameof(OnInjuryAndIllnessReportResult_NMW));
-        public string SendSeriousInfectionEventReport_NMW(XmlDocument xml) => Send(xml, nameof(OnSeriousInfectionEventReportResult_NMW));
-        public string SendStornoMessage_NMW(XmlDocument xml) => Send(xml, nameof(OnStornoMessageResult_NMW));
-        public string SendMalignousIllnessReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnMalignousIllnessReportResult_NMW));
-        public string SendUnwantedImmunizationSideEffectsReport_NMW(XmlDocument xml, string telephone) => Send(xml, nameof(OnUnwantedImmunizationSideEffectsReportResult_NMW));
-        public string SendInvoice_NMW(XmlDocument xml, object invoiceData, IGuardian guardian) => Send(xml, nameof(OnSendInvoiceResult_NMW));
+        public string SendSickleaveReport_NMW(XmlDocument xml, OverseerType overseerType, string overseerId, string medicalActivity) => Send(xml, nameof(OnSickleaveReportResult_NMW), SickleaveReport_NMW_Url);
+        public string SendGPInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnGPInsuranceCompanyEncounterResult_NMW), GPInsuranceCompanyEncounterReport_NMW_Url);
+        public string SendGynecologistInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnGynecologistInsuranceCompanyEncounterResult_NMW), GynecologistInsuranceCompanyEncounterReport_NMW_Url);
+        public string SendDentistInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnDentistInsuranceCompanyEncounterResult_NMW), DentistInsuranceCompanyEncounterReport_NMW_Url);
+        public string SendPediatricianInsuranceCompanyEncounterReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnPediatricianInsuranceCompanyEncounterResult_NMW), PediatricianInsuranceCompanyEncounterReport_NMW_Url);
+        public string SendSKZZAndHOSReferral2Response_NMW(XmlDocument xml, string a, string b, string c, string d, string e) => Send(xml, nameof(OnEndSendRequest), SKZZAndHOSReferral2Response_NMW_Url);
+        public string SendPrescriptionHRVResponse_NMW(XmlDocument xml, string a, string b, string c, string d, string e) => Send(xml, nameof(OnEndSendRequest), PrescriptionHRVResponse_NMW_Url);
+        public string SendPZZReferral2Response_NMW(XmlDocument xml, string a, string b, string c, string d, string e) => Send(xml, nameof(OnEndSendRequest), PZZReferral2Response_NMW_Url);
+        public string SendCommunicationMessage(XmlDocument xml, IInformationRecipientData[] recipients, string medicalActivity) => Send(xml, nameof(OnCommunicationMessageResult), CommunicationMessageUrl);
+        public string SendRefferalToMedicalCommitteeReport_NMW(XmlDocument xml) => Send(xml, nameof(OnRefferalToMedicalCommitteeReportPromise_NMW), RefferalToMedicalCommitteeReport_NMW_Url);
+        public string SendPatientCareProvisionReport_NMW(XmlDocument xml) => Send(xml, nameof(OnPatientCareProvisionPromise_NMW), PatientCareProvisionReport_NMW_Url);
+        public string SendPompidouReport_NMW(XmlDocument xml) => Send(xml, nameof(OnPompidouReportResult_NMW), PompidouReport_NMW_Url);
+        public string SendInjuryAndIllnessReport_NMW(XmlDocument xml) => Send(xml, nameof(OnInjuryAndIllnessReportResult_NMW), InjuryAndIllnessReport_NMW_Url);
+        public string SendSeriousInfectionEventReport_NMW(XmlDocument xml) => Send(xml, nameof(OnSeriousInfectionEventReportResult_NMW), SeriousInfectionNotification_NMW_Url);
+        public string SendStornoMessage_NMW(XmlDocument xml) => Send(xml, nameof(OnStornoMessageResult_NMW), StornoMessage_NMW_Url);
+        public string SendMalignousIllnessReport_NMW(XmlDocument xml, string medicalActivity) => Send(xml, nameof(OnMalignousIllnessReportResult_NMW), MalignousIllnessReport_NMW_Url);
+        public string SendUnwantedImmunizationSideEffectsReport_NMW(XmlDocument xml, string telephone) => Send(xml, nameof(OnUnwantedImmunizationSideEffectsReportResult_NMW), UnwantedImmunizationSideEffectsReport_NMW_Url);
+        public string SendInvoice_NMW(XmlDocument xml, object invoiceData, IGuardian guardian) => Send(xml, nameof(OnSendInvoiceResult_NMW), AccountingWebService_NMW_Url);
 
         // Messages built first and sent with SendMessage once their hash is signed.
         private ICreateMessageResponse Create(XmlDocument xml, string resultEvent, Func<Message, object> answer)
         {
-            var m = Store(xml, resultEvent, answer);
-            m.Storage = MessageStorageType.Waiting;
-            m.Event = null; // not sent until SendMessage
-            m.Answer = answer;
+            var m = Store(xml, null, answer); // not sent until SendMessage
             _pendingEvents[m.Id] = resultEvent;
             return new CreateMessageResponse { MessageId = m.Id, MessageHash = m.Hash };
         }
@@ -235,7 +278,7 @@ namespace com.ericsson.healthcare
             _pendingEvents.TryRemove(messageId, out var resultEvent);
             m.Event = resultEvent;
             if (resultEvent == null) _storage.TryRemove(messageId, out _);
-            else m.Storage = _handling ? MessageStorageType.SentWithoutResponse : MessageStorageType.Waiting;
+            else Deliver(m);
             return m.Answer(m);
         }
     }

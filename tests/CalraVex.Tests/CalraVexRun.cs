@@ -27,7 +27,10 @@ namespace CalraVex.Tests
   internal sealed class CalraVexRun : IDisposable
   {
     public const string UserId = "12345678901";
-    public const string Aid = "4242";
+    /// <summary>The application id: the integration component keeps its storage under it.</summary>
+    public readonly string Aid = new Random().Next(100000, 999999).ToString();
+    /// <summary>The address of the CEZIH service the GP visit report goes to (none: in process).</summary>
+    public string GpUrl;
     public static readonly string ExeFolder = AppDomain.CurrentDomain.BaseDirectory;
     public readonly string Root = Path.Combine(Path.GetTempPath(), "calravex-" + Guid.NewGuid().ToString("N"));
     public readonly string Station = "st" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -100,7 +103,7 @@ namespace CalraVex.Tests
         Ticket = "t1",
         AppConfig = JsonConvert.SerializeObject(new { Aid, Server = "127.0.0.1", Port = 5672, VHost = MessageVhost, Queue = Station }),
         AppConfigHash = "a1",
-        EntIkConfig = "{}", EntIkConfigHash = "e1",
+        EntIkConfig = JsonConvert.SerializeObject(new { GPInsuranceCompanyEncounterReport_NMW_Url = GpUrl }), EntIkConfigHash = "e1",
         User = JsonConvert.SerializeObject(new
         {
           card_id = "", ime = "Ana", prezime = "Horvat", vrsta_djelatnika = role, mbo = UserId, hzzo_number = "1010000",

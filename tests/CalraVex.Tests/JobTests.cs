@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -120,6 +122,37 @@ namespace CalraVex.Tests
 
         Assert.Equal(0, run.Quit());
         Assert.Equal("down", (string)run.Messages.Next("client_status", Wait)["Status"]);
+      }
+    }
+
+    [Fact]
+    public void C4_PollDeliversAnswersAndRetriesAMessageTheComponentCouldNotDeliver()
+    {
+      using (var run = new CalraVexRun())
+      {
+        var port = CalraVexRun.FreePort();
+        run.GpUrl = $"http://127.0.0.1:{port}/gp";   // nothing listens there yet
+        Started(run);
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("m4"));
+        var ikMsgId = (string)run.Messages.Next("sent", Wait)["IkMessageId"];   // accepted, waiting in the component
+        Assert.Equal(0, run.Quit());
+
+        // The service takes connections again: the first poll of the next run retries the waiting
+        // message (hcastAPLIK_<aid> is there), and a later poll brings its answer.
+        var service = new TcpListener(IPAddress.Loopback, port);
+        service.Start();
+        try
+        {
+          Started(run);
+          var answer = run.Messages.Next("answer", PollWait, a => (string)a["IkMessageId"] == ikMsgId);
+          Assert.Equal("m4", Convert.ToString(run.Query("message", $"SELECT server_msg_id FROM messages WHERE ik_msg_id='{ikMsgId}'").Single()[0]));
+          Assert.Equal((string)answer["IkAnswerId"], run.Query("answer", $"SELECT ik_answer_id FROM answers WHERE ik_msg_id='{ikMsgId}'").Single()[0]);
+          Assert.Equal(0, run.Quit());
+        }
+        finally
+        {
+          service.Stop();
+        }
       }
     }
 
