@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using Pelneto.FailureHandling;
 using Pelneto.Scheduler;
 
@@ -14,4 +16,6 @@ public interface ICytaviaScheduler : IDisposable
     Result RemoveJobs(List<string> names);
     ICytaviaSchedulerJob? GetJobByName(string name);
     IEnumerable<ICytaviaSchedulerJob> GetJobs();
+    Task<Result> RunAsync(CancellationToken ct = default);
+    void Stop();
 }

@@ -167,12 +167,12 @@ namespace CalraVex.Tests
         run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("fresh"));
         Assert.Equal("fresh", (string)run.Messages.Next("sent", Wait)["ServerMsgId"]);
 
-        WaitFor(() => "NOT_ALLOWED".Equals(run.Query("message", "SELECT message_flags FROM messages WHERE server_msg_id='refused'").Single()[0]), "NOT_ALLOWED");
+        WaitFor(() => "NOT_ALLOWED".Equals(run.Query("message", "SELECT message_flags FROM messages WHERE server_msg_id='refused'").FirstOrDefault()?[0]), "NOT_ALLOWED");
         Assert.Equal("", Convert.ToString(run.Query("message", "SELECT ik_msg_id FROM messages WHERE server_msg_id='refused'").Single()[0]));
-        var old = run.Query("message", "SELECT ik_msg_id FROM messages WHERE server_msg_id='old'").Single();
-        Assert.True(old[0] is string id && id.Length > 0);
+        WaitFor(() => run.Query("message", "SELECT ik_msg_id FROM messages WHERE server_msg_id='old'").FirstOrDefault()?[0] is string id && id.Length > 0, "a generated id for the expired message");
         // One (encrypted) problem report each, for the ALM server.
-        Assert.Equal(2, Directory.GetFiles(Path.Combine(run.Root, "data", "ErrorAll")).Length);
+        var reports = Path.Combine(run.Root, "data", "ErrorAll");
+        WaitFor(() => Directory.Exists(reports) && Directory.GetFiles(reports).Length == 2, "two problem reports");
         Assert.Equal(0, run.Quit());
       }
     }
