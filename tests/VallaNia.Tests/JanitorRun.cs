@@ -10,7 +10,9 @@ namespace VallaNia.Tests
   /// One temp folder holding an install root (APLIK with logs/ and data/) and a downloads folder;
   /// VallaNia runs as its users run it, with CytaviaLegionLocation, -l, -d and -P all pointing
   /// inside it. The company folders (CommonApplicationData\Pelneto and "Pelneto d.o.o") have no
-  /// setting: under Mono they are fixed under /usr/share, so a run is refused if either exists.
+  /// setting: under Mono they are fixed under /usr/share. The programs themselves keep the machine
+  /// id in the first, which clean prunes as on any station; the second, which clean deletes whole
+  /// and no program writes, refuses a run when it exists.
   /// </summary>
   internal sealed class JanitorRun : IDisposable
   {
@@ -53,13 +55,10 @@ namespace VallaNia.Tests
     /// <summary>mono VallaNia.exe &lt;verb&gt; ... ; the exit code.</summary>
     public int Run(string verb, string extraArgs = "")
     {
-      var common = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-      foreach (var company in new[] { "Pelneto", "Pelneto d.o.o" })
+      var oldCompany = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Pelneto d.o.o");
+      if (Directory.Exists(oldCompany))
       {
-        if (Directory.Exists(Path.Combine(common, company)))
-        {
-          throw new InvalidOperationException("VallaNia cleans " + Path.Combine(common, company) + " and no setting moves it: not run here.");
-        }
+        throw new InvalidOperationException("VallaNia deletes " + oldCompany + " and no setting moves it: not run here.");
       }
 
       var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VallaNia.exe");
