@@ -148,7 +148,10 @@ namespace CalraVex.Tests
     public void Dispose()
     {
       if (_process != null && !_process.HasExited) _process.Kill();
+      // The manager's receive loop ends within its 100 ms receive timeout; its socket is closed
+      // only after that, not under a receive in progress.
       _cts.Cancel();
+      Thread.Sleep(300);
       _manager.GuardedDispose();
       Control.Dispose();
       Messages.Dispose();
