@@ -5,11 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Pelneto.Core;
-using Pelneto.Core.Adf;
-using Pelneto.Core.Win;
-using Pelneto.Core.Win.Extensions;
 using Pelneto.Extensions;
-using Pelneto.Prog;
 using TorneVan.ExceptionHandlers;
 using Pelneto.WinForms;
 using SyreLia.Restart;
@@ -32,7 +28,7 @@ namespace SyreLia
             AppContext.SetSwitch("Switch.System.Security.Cryptography.Pkcs.UseInsecureHashAlgorithms", true);
             // Installed before the context is built, so exceptions thrown during construction and
             // startup are also caught.
-            GlobalExceptionsHandler.AddHandler(Pelneto.Core.Program.SyreLia.Description(),
+            GlobalExceptionsHandler.AddHandler(Properties.ThisProgram.InternalName,
                 Legion.BigFour, true, "00000000-0000-0000-0000-000000000000", false);
 
             var context = new SyreLiaContext();

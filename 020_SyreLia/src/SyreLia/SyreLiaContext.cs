@@ -1,4 +1,3 @@
-using Pelneto.Cron;
 
 namespace SyreLia;
 
@@ -96,6 +95,8 @@ public class SyreLiaContext : ProgramContext, ISyreLiaContext
   public  System.Security.Cryptography.X509Certificates. X509Certificate2 UserCertificate { get; private set; }
 
   public CytaviaExitStatus ExitCode { get; private set; }
+
+  public string AppTitle => $"{Properties.ThisProgram.Title} {ApplicationVersion}";
 
   #region ctors 
 

@@ -15,6 +15,12 @@ namespace SyreLia.Storage
 {
     public class AlmCacheRepository : BaseManagerRepository, IAlmCacheRepository
     {
+        public AlmCacheRepository(Pelneto.Log.ILogger logger, string dataFolder, string password, bool encrypt, System.Threading.CancellationToken ct)
+            : base(StorageConventions.AlmCacheStorageName, logger, password, dataFolder, StorageConventions.AlmCacheStorageName,
+                StorageConventions.DefaultPartitionInterval, StorageConventions.AlmCacheFileType, StorageConventions.DefaultMaxPartitions, encrypt, null, ct)
+        {
+        }
+
         /// <summary>
         /// Looks a station up by its primary id; a missing row gives Fail, not null.
         /// </summary>

@@ -17,6 +17,15 @@ namespace SyreLia.Storage
     private readonly AsyncPolicy _storagePolicy;
     private readonly System.Threading.CancellationToken _ct;
 
+    public SettingsRepository(Pelneto.Log.ILogger logger, string dataFolder, string fileNamePrefix, string fileType, string password,
+      bool dontEncrypt, bool sharedConnection, AsyncPolicy storagePolicy, System.Threading.CancellationToken ct)
+      : base(StorageConventions.SettingsStorageName, logger, password, dataFolder, fileNamePrefix, fileType, !dontEncrypt, sharedConnection)
+    {
+      _storagePolicy = storagePolicy ?? Policy.Handle<LiteException>().WaitAndRetryAsync(StorageConventions.MaxSettingsRetries,
+        _ => TimeSpan.FromMilliseconds(StorageConventions.WaitOnSettingsError));
+      _ct = ct;
+    }
+
     /*
      * Opens the LiteDb file; on error deletes the database files and retries
      */

@@ -31,6 +31,14 @@ namespace SyreLia.Storage
         // Resiliency
         private readonly AsyncPolicy _historyPolicy;
 
+        public SyreLiaRepository(Pelneto.Log.ILogger logger, string dataFolder, string password, bool encrypt, System.Threading.CancellationToken ct)
+            : base(StorageConventions.DefaultStorageName, logger, password, dataFolder, StorageConventions.DefaultStorageName,
+                StorageConventions.DefaultPartitionInterval, StorageConventions.EventsFileType, StorageConventions.DefaultMaxPartitions, encrypt, null, ct)
+        {
+            _historyPolicy = Policy.Handle<LiteException>().WaitAndRetryAsync(StorageConventions.MaxHistoryRetries,
+                _ => TimeSpan.FromMilliseconds(StorageConventions.WaitOnHistoryError));
+        }
+
         /* ================= Baza podataka ================= */
         private enum SubRepository { events, updates, runs };
         /// <summary>
@@ -186,10 +194,10 @@ namespace SyreLia.Storage
             // Da li novu
             if (createNewDb)
             {
-                // exactTime: true builds the interval from the exact current time. The files are
+                // The interval is built from the current time. The files are
                 // deleted only when the selected partition is the current one, so older partitions
                 // are never wiped by createNewDb.
-                DateInterval di = new(DateTimeOffset.UtcNow, PartitionInterval, exactTime: true);
+                DateInterval di = new(DateTimeOffset.UtcNow, PartitionInterval);
                 if (CurrentIsoInterval == di.IsoFormat)
                 {
                     // The deletes stop at the first failure, so an earlier file may already be

@@ -1,8 +1,6 @@
 using Pelneto.Config;
 using Pelneto.Core;
 using Pelneto.Core.Alm;
-using Pelneto.Core.Net;
-using Pelneto.Core.Srv;
 using Pelneto.Core.Types;
 using Pelneto.FailureHandling;
 using Pelneto.FileSystem;
@@ -155,7 +153,7 @@ namespace SyreLia.Alm
             if (_problemReporter == null)
             {
                 // Server not defined.
-                return Result.Fail<int>(AlmHttpClientCodes.AlmConnectionProblem.ToString());
+                return Result.Fail<int>(DefaultMessage.AlmConnectionProblemMessage);
             }
 
             switch (reportType)

@@ -11,7 +11,6 @@ using Pelneto.Data;
 using Pelneto.Extensions;
 using Pelneto.Hash;
 using Pelneto.InternalMessages;
-using Pelneto.Logging;
 using SyreLia.Configuration;
 using SyreLia.Infrastructure;
 using SyreLia.Services;

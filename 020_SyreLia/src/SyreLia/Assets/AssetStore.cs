@@ -1,13 +1,10 @@
 using Pelneto.Core;
-using Pelneto.FileSystem.Asset;
-using Pelneto.FileSystem.Directory;
 using Pelneto.Log;
 using Polly;
 using System;
 using System.Net.Http;
 using System.Security.Cryptography;
 using Pelneto.Scheduler;
-using Pelneto.FileSystem.File;
 using Pelneto.Extensions;
 using Newtonsoft.Json;
 

@@ -1,5 +1,6 @@
 using Pelneto.Core;
 using Pelneto.Ini;
+using Pelneto.Extensions;
 
 namespace SyreLia.Configuration
 {

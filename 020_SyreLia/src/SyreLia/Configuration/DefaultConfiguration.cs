@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using Pelneto.Configuration;
 using Pelneto.Core;
 using Pelneto.Core.Alm;
-using Pelneto.Core.Win;
 using Pelneto.Util;
 
 namespace SyreLia.Configuration

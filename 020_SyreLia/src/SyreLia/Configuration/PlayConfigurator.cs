@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
-using Pelneto.Connection;
 using Pelneto.Core;
 using Pelneto.Core.Property;
 using Pelneto.FailureHandling;

@@ -80,9 +80,9 @@ namespace SyreLia.Configuration
 
             // The two intervals are always added; spaces are stripped so each forms one argument,
             // for example a readable "1 h" becomes "1h".
-            var timeSpanPrintDeletePrintedDocumentsInterval = PrintDeletePrintedDocumentsInterval.ToHumanReadable().Replace(" ", "");
+            var timeSpanPrintDeletePrintedDocumentsInterval = TimeInterval.ToHumanReadable(PrintDeletePrintedDocumentsInterval).Replace(" ", "");
             ProgramArgs += $" -C {timeSpanPrintDeletePrintedDocumentsInterval}";
-            var timeSpanPrintDocumentExpireInterval = PrintDocumentExpireInterval.ToHumanReadable().Replace(" ", "");
+            var timeSpanPrintDocumentExpireInterval = TimeInterval.ToHumanReadable(PrintDocumentExpireInterval).Replace(" ", "");
             ProgramArgs += $" -E {timeSpanPrintDocumentExpireInterval}";
         }
 

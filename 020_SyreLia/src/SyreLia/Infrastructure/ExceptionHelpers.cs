@@ -9,7 +9,7 @@ namespace SyreLia.Infrastructure
         /// Returns only the message of the innermost exception, since HttpRequestException usually
         /// wraps the real cause. With no inner exception it returns e.Message.
         /// </summary>
-        public static string HandleHttpRequestException(HttpRequestException e)
+        public static string HandleHttpRequestException(this HttpRequestException e)
         {
             string msg = e.Message;
             Exception inner = e.InnerException;

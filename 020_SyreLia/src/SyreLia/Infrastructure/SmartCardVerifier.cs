@@ -1,11 +1,9 @@
 using System;
-using Pelneto.Cezih.CezihAccount;
 using Pelneto.CezihSupport;
 using Pelneto.Exceptions;
 using Pelneto.Extensions;
 using Pelneto.InternalMessages;
 using Pelneto.Log;
-using Pelneto.Messages;
 using Pelneto.Tpl;
 using Pelneto.Util;
 using Easy.MessageHub;

@@ -212,7 +212,7 @@ namespace SyreLia.Jobs
         {
             return SettingsRepository.ModifySimpleSettingsAsync(
                 GetSettingsName(program), 
-                newValueProvider: (runCountString) => newRunCount.ToString()
+                updateValueFunc: (runCountString) => newRunCount.ToString()
             );
         }
 
@@ -220,7 +220,7 @@ namespace SyreLia.Jobs
         {
             return SettingsRepository.ModifySimpleSettingsAsync(
                 GetSettingsName(program),
-                newValueProvider: SyreLia.Storage.SettingsHelper.IncrementValue
+                updateValueFunc: SyreLia.Storage.SettingsHelper.IncrementValue
             );
         }
 

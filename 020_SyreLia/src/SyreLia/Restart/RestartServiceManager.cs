@@ -84,7 +84,7 @@ namespace SyreLia.Restart
           Pelneto.Config.DefaultConfigSimple.SetDefaultCurrentThreadName("RestartServiceManager");
           CheckRestartCandidates();
         },
-          (int) RestartCheckInterval.TotalMilliseconds, cancelToken: _ct, runOnceSynchro: true,
+          (int) RestartCheckInterval.TotalMilliseconds, cancelToken: _ct, synchronous: true,
           taskCreationOptions: TaskCreationOptions.LongRunning);
       }
     }

@@ -73,7 +73,7 @@ namespace SyreLia.Restart
             CheckRestart();    //periodic check for an early restart based on the event journal
           }
 
-        }, (int)RestartCheckInterval.TotalMilliseconds, cancelToken: _ct, runOnceSynchro: true, taskCreationOptions:TaskCreationOptions.LongRunning);
+        }, (int)RestartCheckInterval.TotalMilliseconds, cancelToken: _ct, synchronous: true, taskCreationOptions:TaskCreationOptions.LongRunning);
       }
     }
 

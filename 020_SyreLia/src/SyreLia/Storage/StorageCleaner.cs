@@ -59,7 +59,7 @@ namespace SyreLia.Storage
                 foreach (var entry in dirList)
                 {
                     // Failures are logged and skipped, so one locked file does not stop the rest.
-                    FSResult rv = FileSystemWrapper.FileDelete(entry.FullName);
+                    var rv = FileSystemWrapper.FileDelete(entry.FullName);
                     if (rv.Failure)
                         logger.LogError(logEntry + " ne mogu obrisati " + entry.FullName);
                 }

@@ -1,11 +1,11 @@
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using Pelneto.Log;
-using Pelneto.WaitAndRetry;
 using SyreLia.Infrastructure;
 using SyreLia.Storage;
 using Newtonsoft.Json;
 using Polly;
+using Polly.Contrib.WaitAndRetry;
 using System;
 using System.Collections.Generic;
 using System.Net;
