@@ -36,6 +36,7 @@ namespace AlmServer
             {
                 new PacketStore(packets, data ?? packets).Register(server);
                 new ReviewStore(data ?? packets).Register(server);
+                new StationStore(data ?? packets).Register(server);
                 server.Start();
                 Console.WriteLine(server.BaseUri);
                 Console.Out.Flush();
