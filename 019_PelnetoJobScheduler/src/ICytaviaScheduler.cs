@@ -14,4 +14,5 @@ public interface ICytaviaScheduler : IDisposable
     Result RemoveJobs(List<string> names);
     ICytaviaSchedulerJob? GetJobByName(string name);
     IEnumerable<ICytaviaSchedulerJob> GetJobs();
+    System.Threading.Tasks.Task<Result> RunAsync(System.Threading.CancellationToken ct = default);
 }

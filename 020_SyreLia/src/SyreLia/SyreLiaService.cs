@@ -113,7 +113,7 @@ namespace SyreLia
                         VpnName = _context.UnlockManagerConfig().CheckVpn.ToString() });
                 _serviceManager!.RunServices();
             });
-            _context.CytaviaScheduler.RunAsync();
+            _context.CytaviaScheduler.RunAsync(_cts.Token);
         }
 
         public void StopSyreLia()
