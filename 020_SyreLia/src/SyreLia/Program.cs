@@ -56,7 +56,10 @@ namespace SyreLia
                 exitStatus = context.ParseCli(args);
                 if (exitStatus == CytaviaExitStatus.Ok)
                 {
-                    exitStatus = await context.ConfigureContextAsync();
+                    // Waited for here, not awaited: the message loop below must run on this [STAThread]
+                    // thread, where the forms library was set up (after an await it would run on a pool
+                    // thread and a quit would never end it).
+                    exitStatus = context.ConfigureContextAsync().GetAwaiter().GetResult();
                     if (exitStatus == CytaviaExitStatus.Ok)
                     {
                         // Disposing the custom context right after Run returns unsubscribes and

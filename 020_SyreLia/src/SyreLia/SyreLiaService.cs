@@ -51,6 +51,7 @@ namespace SyreLia
         private ServiceRequireManager? _requireManager;
         private ServiceManager? _serviceManager;
         private CezihVpnManager? _vpnManager;
+        private EventJournal? _eventJournal;
         private int _stopped;
 
         public SyreLiaService(ISyreLiaContext context, NotifyIcon notifyIcon, NotifyIconController notifyIconController,
@@ -61,7 +62,7 @@ namespace SyreLia
             _notifyIconController = notifyIconController;
             _messageHub = messageHub;
             _sessionEndSignal = sessionEndSignal;
-            _ui = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+            _ui = new WindowsFormsSynchronizationContext();
             _cts = CancellationTokenSource.CreateLinkedTokenSource(context.MainCancellationToken);
         }
 
@@ -74,7 +75,7 @@ namespace SyreLia
                     StorageConventions.EncryptWith, !_context.IsDontEncrypt, _cts.Token);
                 Result init = _repository.Init();
                 if (init.Failure) return init;
-                var eventJournal = new EventJournal(_repository);
+                var eventJournal = _eventJournal = new EventJournal(_repository);
 
                 _ipcServer = new SyreLiaMessageServer(_messageHub, _context.Logger, _context.ApplicationName, _context.CurrentRunId,
                     _context.CurrentProcessId, managerConfig.MqPort, _cts.Token);
@@ -164,6 +165,7 @@ namespace SyreLia
             menu.Items.Add(new ToolStripSeparator());
             menu.Items.Add(new ToolStripMenuItem("Podaci s kartice", null, (s, e) => ShowCardForm()));
             menu.Items.Add(new ToolStripMenuItem("Izlaz", null, (s, e) => _messageHub.Publish(new QuitRequestMessage())));
+            _context.Logger.LogInfo($"{nameof(SyreLiaService)} menu: {string.Join(" | ", menu.Items.Cast<ToolStripItem>().Select(i => i.Text))}");
         }
 
         private static CytaviaServiceStatus NewStatus(CytaviaService service)
@@ -210,6 +212,11 @@ namespace SyreLia
                 case "ready": SetStatus(service, CytaviaProgramStatus.Running); break;
                 case "problem": SetStatus(service, CytaviaProgramStatus.Error); break;
                 case "stop": SetStatus(service, CytaviaProgramStatus.Stopped); break;
+                case "event":
+                    m.Content.TryGetValue("Version", out string version);
+                    _eventJournal!.AddEventAsync(m.Name, version ?? string.Empty, new Pelneto.InternalMessages.CytaviaEventMessage(m))
+                        .ContinueWith(t => _context.Logger.LogInfo($"{nameof(SyreLiaService)} {service} event {(t.Result.Success ? "zapisan" : t.Result.Error)}"));
+                    break;
             }
         }
 

@@ -19,7 +19,7 @@ namespace SyreLia.Services
     /// Starts and watches the services of on_start_service_sequence: every service_check_interval
     /// (of the manager) each service whose own check interval has passed is started from the
     /// install layout when it is not running, after its pre-start requirements; stops them with
-    /// the IPC quit; keeps the run history. A service the user stopped from the menu is left
+    /// the IPC quit (on exit every service registered with the IPC server gets it); keeps the run history. A service the user stopped from the menu is left
     /// alone until started again.
     /// </summary>
     internal sealed class ServiceManager : IServiceManager
@@ -178,7 +178,7 @@ namespace SyreLia.Services
             _cts.Cancel();
             lock (_checkLock)
             {
-                _ipcServer.SendStop(RunningServices());
+                _ipcServer.SendStop();
             }
         }
 

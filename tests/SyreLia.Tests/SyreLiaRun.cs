@@ -1,0 +1,152 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using AlmServer;
+using Xunit;
+
+namespace SyreLia.Tests
+{
+  /// <summary>
+  /// One SyreLia install of a test's own: root/VallaNia/25.02.02 holds VallaNia.exe (the install layout
+  /// SyreLia starts services from), root/SyreLia/local_config.ini the local config, root/logs the logs;
+  /// the AlmServer stand-in (stations, settings, reviews in root/alm) and an Xvfb run for it.
+  /// </summary>
+  internal sealed class SyreLiaRun : IDisposable
+  {
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "syrelia-" + Guid.NewGuid().ToString("N"));
+    public readonly AlmHttpServer Alm = new AlmHttpServer(0);
+    public readonly int MqPort = FreePort();
+    public const string Station = "ou1-ws01";
+    private readonly Process _xvfb;
+    private Process _syreLia;
+    private DateTime _started;
+
+    public string AlmData => Path.Combine(Root, "alm");
+    public string AlmUri => Alm.BaseUri + "cytavia_legion/api_v7";
+    private static string Bin => Path.GetDirectoryName(new Uri(typeof(SyreLiaRun).Assembly.CodeBase).LocalPath);
+
+    public SyreLiaRun(string services, string moreIni = "")
+    {
+      var vallaNia = Directory.CreateDirectory(Path.Combine(Root, "VallaNia", "25.02.02")).FullName;
+      foreach (var f in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || Path.GetFileName(f).StartsWith("VallaNia.exe")))
+        File.Copy(f, Path.Combine(vallaNia, Path.GetFileName(f)));
+      new StationStore(AlmData).Register(Alm);
+      new ReviewStore(AlmData).Register(Alm);
+      Alm.Start();
+      Directory.CreateDirectory(Path.Combine(Root, "SyreLia"));
+      File.WriteAllText(Path.Combine(Root, "SyreLia", "local_config.ini"),
+        $"[common]\nstation_id = {Station}\nlegion = CytaviaLegion\ninstall_path = {Root}\nlog_level = debug\n" +
+        $"log_directory = {Root}/logs\ndata_directory = {Root}/data\ncytavia_alm_uri = \"{AlmUri}\"\n\n" +
+        $"[manager]\ncheck_vpn = no\nmq_port = {MqPort}\nupdate_settings_from_alm = 2s\non_start_service_sequence = {services}\n" +
+        "service_check_interval = 1s\n\n[service:VallaNia]\nservice_check_interval = 2s\n" + moreIni);
+      _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24")
+        { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+      _xvfb.BeginErrorReadLine();
+      Display = ":" + _xvfb.StandardOutput.ReadLine();
+    }
+
+    public string Display { get; }
+
+    /// <summary>The ini text the ALM server holds as this station's manager settings.</summary>
+    public void AlmSettings(string ini)
+    {
+      Directory.CreateDirectory(Path.Combine(AlmData, "manager_settings"));
+      File.WriteAllText(Path.Combine(AlmData, "manager_settings", Station + ".ini"), ini);
+    }
+
+    /// <summary>mono SyreLia.exe -c root/SyreLia/local_config.ini -e c -l root/logs, as a user starts it.</summary>
+    public void Start(string args = "")
+    {
+      var psi = new ProcessStartInfo("mono", $"\"{Path.Combine(Bin, "SyreLia.exe")}\" -c \"{Root}/SyreLia/local_config.ini\" -e c -l \"{Root}/logs\" {args}")
+        { UseShellExecute = false, WorkingDirectory = Root };
+      psi.EnvironmentVariables["CytaviaLegionLocation"] = Root;
+      psi.EnvironmentVariables["CytaviaLegionBaseUri"] = AlmUri;
+      psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+      psi.EnvironmentVariables["DISPLAY"] = Display;
+      _started = DateTime.UtcNow;
+      _syreLia = Process.Start(psi);
+    }
+
+    /// <summary>Waits (at most 60 s) for a line of SyreLia's log that matches.</summary>
+    public string WaitLog(string pattern)
+    {
+      var until = DateTime.UtcNow.AddSeconds(60);
+      while (DateTime.UtcNow < until)
+      {
+        // The log of this run: the newest (the names start with the start time).
+        foreach (var log in (Directory.Exists(Path.Combine(Root, "logs")) ? Directory.GetFiles(Path.Combine(Root, "logs"), "*SyreLia.log") : new string[0])
+          .Where(l => new FileInfo(l).LastWriteTimeUtc >= _started).OrderBy(l => l).Reverse().Take(1))
+        {
+          string text;
+          using (var s = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+          using (var r = new StreamReader(s)) text = r.ReadToEnd();
+          var m = Regex.Match(text, pattern);
+          if (m.Success) return m.Value;
+        }
+        Assert.False(_syreLia.HasExited, "SyreLia ended, waiting for " + pattern);
+        Thread.Sleep(200);
+      }
+      throw new TimeoutException(pattern);
+    }
+
+    public static void WaitUntil(Func<bool> condition, string what)
+    {
+      var until = DateTime.UtcNow.AddSeconds(60);
+      while (!condition())
+      {
+        if (DateTime.UtcNow > until) throw new TimeoutException(what);
+        Thread.Sleep(200);
+      }
+    }
+
+    /// <summary>
+    /// Ends SyreLia the way the ALM server does: the station is blocked, the next settings reload
+    /// asks SyreLia to quit; its "blocked" message box is closed with Return. Gives the exit code.
+    /// </summary>
+    public int BlockAndWaitExit()
+    {
+      Directory.CreateDirectory(Path.Combine(AlmData, "blocked"));
+      File.WriteAllText(Path.Combine(AlmData, "blocked", Station), "test");
+      var until = DateTime.UtcNow.AddSeconds(60);
+      while (!_syreLia.WaitForExit(1000))
+      {
+        if (DateTime.UtcNow > until) throw new TimeoutException("SyreLia exit");
+        try
+        {
+          var key = new ProcessStartInfo("xdotool", "key Return") { UseShellExecute = false };
+          key.EnvironmentVariables["DISPLAY"] = Display;
+          Process.Start(key).WaitForExit();
+        }
+        catch (Win32Exception)
+        {
+        }
+      }
+      File.Delete(Path.Combine(AlmData, "blocked", Station));
+      return _syreLia.ExitCode & 0xFF;
+    }
+
+    public static int FreePort()
+    {
+      var l = new TcpListener(IPAddress.Loopback, 0);
+      l.Start();
+      int port = ((IPEndPoint)l.LocalEndpoint).Port;
+      l.Stop();
+      return port;
+    }
+
+    public void Dispose()
+    {
+      if (_syreLia != null && !_syreLia.HasExited) _syreLia.Kill();
+      _xvfb.Kill();
+      _xvfb.WaitForExit();
+      Alm.Dispose();
+      Directory.Delete(Root, true);
+    }
+  }
+}
