@@ -43,7 +43,8 @@ namespace Pelneto.Core
         public TimeSpan GetTimeSpan(string value, string defaultValue = "")
         {
             value = ConfigurationParser.GetString(value);
-            if (TimeInterval.TryParse(value, out TimeSpan parsedValue))
+            // TimeInterval.TryParse takes an empty text as zero; a missing setting gets the default.
+            if (!string.IsNullOrWhiteSpace(value) && TimeInterval.TryParse(value, out TimeSpan parsedValue))
             {
                 return parsedValue;
             }

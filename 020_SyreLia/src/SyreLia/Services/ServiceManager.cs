@@ -13,6 +13,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SyreLia.Tests")]
+
 namespace SyreLia.Services
 {
     /// <summary>
