@@ -11,8 +11,6 @@ using Pelneto.Rabbit;
 using Pelneto.Util;
 using SolriVik.Infrastructure;
 using FenmeNexWs;
-using CezdlihModel.RmqModels.BusinessRequests;
-using CezdlihModel.RmqModels.BusinessResponses;
 using Easy.MessageHub;
 using EasyNetQ;
 using EasyNetQ.Consumer;
@@ -84,13 +82,16 @@ namespace Pelneto.Cezdlih
             // Prefix used in this method's log lines.
             var operation = $@"{nameof(RmqCezdlihRequestDispatcher)}.{nameof(ConsumeAsync)}";
             // Declares the queue and exchange and binds them with the routing key before
-            // consuming. Durability is taken from the to-server exchange setting, not from a
-            // to-client one.
+            // consuming. The exchange's durability is taken from the to-server exchange setting;
+            // the queue is durable and kept as the to-client conventions say, so requests sent
+            // while the program is down wait for it.
             var queueResult = await _rmqWrapper.EnsureConsumeInfrastructureAsync(
-                queue: _rmqConventions.ToClientMessageQueueName,
-                exchange: _rmqConventions.ToClientMessageExchangeName,
-                bindingKey: _rmqConventions.ToClientMessageRoutingKey,
-                durable: _rmqConventions.ToServerMessageExchangeDurable)
+                queueName: _rmqConventions.ToClientMessageQueueName,
+                exchangeName: _rmqConventions.ToClientMessageExchangeName,
+                routingKey: _rmqConventions.ToClientMessageRoutingKey,
+                exchangeDurable: _rmqConventions.ToServerMessageExchangeDurable,
+                queueDurable: _rmqConventions.ToClientMessageQueueDurable,
+                queueAutoDelete: _rmqConventions.ToClientMessageQueueAutoDelete)
                 .ConfigureAwait(false);
             // If the infrastructure cannot be ensured, no consumer is registered and the error
             // goes back to the caller.
@@ -126,11 +127,11 @@ namespace Pelneto.Cezdlih
                                 // A failed handler result drops the message rather than requeueing
                                 // it. This prevents an endless redelivery loop, but the request is
                                 // lost to this queue.
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
 
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<NarudzbaRequest> body, MessageReceivedInfo properties, CancellationToken messageInfo)
@@ -143,10 +144,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<ObavijestOCijepljenjuRequest> body,
@@ -160,10 +161,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 }).Add(async (IMessage<ObavijestONedolazakNaCijepljenjeRequest> body,
                         MessageReceivedInfo properties, CancellationToken messageInfo)
@@ -176,10 +177,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<OtpisRequest> body, MessageReceivedInfo properties,
@@ -193,10 +194,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<OtpremnicaRequest> body, MessageReceivedInfo properties,
@@ -210,10 +211,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PreuzimanjeOtpremniceRequest> body,
@@ -227,10 +228,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PreuzimanjePlanaImunizacijeRequest> body,
@@ -244,10 +245,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PrijavaNuspojaveCijepljenjaRequest> body,
@@ -261,10 +262,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<PrimkaRequest> body, MessageReceivedInfo properties,
@@ -278,10 +279,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<SlanjePlanaImunizacijeRequest> body,
@@ -295,10 +296,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<UpitOCijepnomKartonuOsobeRequest> body,
@@ -312,10 +313,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<OtkazivanjeObavijestOCijepljenjeRequest> body,
@@ -329,10 +330,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<EnarucivanjeListaNarucenihRequest> body,
@@ -346,10 +347,10 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                             if (result.Failure)
                             {
-                                return AckStrategies.NackWithoutRequeue;
+                                return AckStrategies.NackWithoutRequeueAsync;
                             }
                         }
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 })
                 .Add(async (IMessage<CovidImporter.CovidImporterRequest> body, 
@@ -361,11 +362,11 @@ namespace Pelneto.Cezdlih
                                                         .ConfigureAwait(false);
                                 if (result.Failure)
                                 {
-                                    return AckStrategies.NackWithoutRequeue;
+                                    return AckStrategies.NackWithoutRequeueAsync;
                                 }
                             }
 
-                            return AckStrategies.Ack;
+                            return AckStrategies.AckAsync;
                         })
                 .Add(async (IMessage<FenmeNexWs.ActionRequest> body, 
                         MessageReceivedInfo properties, CancellationToken messageInfo)
@@ -380,7 +381,7 @@ namespace Pelneto.Cezdlih
                                 .ConfigureAwait(false);
                         }
 
-                        return AckStrategies.Ack;
+                        return AckStrategies.AckAsync;
                     }
                 });
             });
@@ -498,12 +499,12 @@ namespace Pelneto.Cezdlih
         /// is set, an ERR_UNKNOWN_ACTION problem is reported to the server. It always acks, even on
         /// exception, so a bad command is never redelivered.
         /// </summary>
-        private async Task<AckStrategy> ActionRequestExecuteAsync(ActionRequest actionRequest)
+        private async Task<AckStrategyAsync> ActionRequestExecuteAsync(ActionRequest actionRequest)
         {
             // During shutdown the command is acked and ignored.
             if (_ct.IsCancellationRequested)
             {
-                return AckStrategies.Ack;
+                return AckStrategies.AckAsync;
             }
             try
             {
@@ -532,7 +533,7 @@ namespace Pelneto.Cezdlih
 
                     _messageHub.Publish(new QuitRequest(quitWaitTime));
 
-                    return AckStrategies.Ack;
+                    return AckStrategies.AckAsync;
                 }
 
                 if (actionRequest.Action == "Login")
@@ -540,7 +541,7 @@ namespace Pelneto.Cezdlih
                     await _rmqConnector
                         .SendLoginAsync()
                         .ConfigureAwait(false);
-                    return AckStrategies.Ack;
+                    return AckStrategies.AckAsync;
                 }
 
                 if (_onActionRequest != null)
@@ -562,7 +563,7 @@ namespace Pelneto.Cezdlih
                 ExceptionHelper.SaveException(e, _logger, nameof(ActionRequest));
             }
 
-            return AckStrategies.Ack;
+            return AckStrategies.AckAsync;
         }
 
         /// <summary>
