@@ -33,9 +33,7 @@ namespace SyreLia.Tests
 
     public SyreLiaRun(string services, string moreIni = "")
     {
-      var vallaNia = Directory.CreateDirectory(Path.Combine(Root, "VallaNia", "25.02.02")).FullName;
-      foreach (var f in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || Path.GetFileName(f).StartsWith("VallaNia.exe")))
-        File.Copy(f, Path.Combine(vallaNia, Path.GetFileName(f)));
+      Install("VallaNia");
       new StationStore(AlmData).Register(Alm);
       new ReviewStore(AlmData).Register(Alm);
       Alm.Start();
@@ -44,7 +42,7 @@ namespace SyreLia.Tests
         $"[common]\nstation_id = {Station}\nlegion = CytaviaLegion\ninstall_path = {Root}\nlog_level = debug\n" +
         $"log_directory = {Root}/logs\ndata_directory = {Root}/data\ncytavia_alm_uri = \"{AlmUri}\"\n\n" +
         $"[manager]\ncheck_vpn = no\nmq_port = {MqPort}\nupdate_settings_from_alm = 2s\non_start_service_sequence = {services}\n" +
-        "service_check_interval = 1s\n\n[service:VallaNia]\nservice_check_interval = 2s\n" + moreIni);
+        "service_check_interval = 1s\n\n[service:VallaNia]\nservice_check_interval = 2s\n" + moreIni.Replace("{manager}", "127.0.0.1:" + MqPort));
       _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24")
         { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
       _xvfb.BeginErrorReadLine();
@@ -52,6 +50,14 @@ namespace SyreLia.Tests
     }
 
     public string Display { get; }
+
+    /// <summary>The install layout of a program built into this output folder: root/Program/25.02.02.</summary>
+    public void Install(string program)
+    {
+      var folder = Directory.CreateDirectory(Path.Combine(Root, program, "25.02.02")).FullName;
+      foreach (var f in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || Path.GetFileName(f).StartsWith(program + ".exe")))
+        File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
+    }
 
     /// <summary>The ini text the ALM server holds as this station's manager settings.</summary>
     public void AlmSettings(string ini)
@@ -89,7 +95,8 @@ namespace SyreLia.Tests
           var m = Regex.Match(text, pattern);
           if (m.Success) return m.Value;
         }
-        Assert.False(_syreLia.HasExited, "SyreLia ended, waiting for " + pattern);
+        if (_syreLia.HasExited && DateTime.UtcNow > _syreLia.ExitTime.ToUniversalTime().AddSeconds(2))
+          throw new TimeoutException("SyreLia ended, waiting for " + pattern);
         Thread.Sleep(200);
       }
       throw new TimeoutException(pattern);
@@ -140,8 +147,13 @@ namespace SyreLia.Tests
       return port;
     }
 
+    private readonly System.Collections.Generic.List<IDisposable> _toDispose = new System.Collections.Generic.List<IDisposable>();
+
+    public void OnDispose(IDisposable d) => _toDispose.Add(d);
+
     public void Dispose()
     {
+      foreach (var d in _toDispose) d.Dispose();
       if (_syreLia != null && !_syreLia.HasExited) _syreLia.Kill();
       _xvfb.Kill();
       _xvfb.WaitForExit();

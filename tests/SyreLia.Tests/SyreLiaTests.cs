@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -10,6 +11,8 @@ using Pelneto.Core;
 using Pelneto.Ipc;
 using Pelneto.IpcClient;
 using Pelneto.Log;
+using Pelneto.Security.Dl3;
+using RabbitMQ.Client;
 using Xunit;
 
 namespace SyreLia.Tests
@@ -42,21 +45,52 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y2_StartsTheInstalledServiceAgainAfterItEndsAndChecksRequirements()
+    public void Y2_StartsTheInstalledServicesWatchesThemAndStopsThemOnExit()
     {
-      using (var run = new SyreLiaRun("VallaNia, SolteVex"))
+      // SolteVex (a RabbitMQ service) gets its own IPC port and SyreLia's address from its section.
+      using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\n"))
       {
-        // SolteVex needs the user's certificate (-M) or a smart card.
-        global::Tests.Shared.TestCertificate.Install("CN=Ana Horvat, SERIALNUMBER=12345678901");
-        run.Start("-M 12345678901");
+        run.Install("SolteVex");
+        var userId = "231" + new Random(Guid.NewGuid().GetHashCode()).Next(10000000, 99999999);
+        global::Tests.Shared.TestCertificate.Install("CN=SyreLia Tester, SERIALNUMBER=" + userId);
+        global::Tests.Shared.Rabbit.EnsureVhost("syrelia-tests", "syrelia", "syrelia-pw");
+        // The office software's side: the exchanges SolteVex logs in through, a queue that reads what it sends.
+        var factory = new ConnectionFactory { HostName = "127.0.0.1", VirtualHost = "syrelia-tests", UserName = "syrelia", Password = "syrelia-pw" };
+        var connection = factory.CreateConnectionAsync().GetAwaiter().GetResult();
+        run.OnDispose(connection);
+        var channel = connection.CreateChannelAsync().GetAwaiter().GetResult();
+        channel.ExchangeDeclareAsync("from_csharp", ExchangeType.Topic, true).GetAwaiter().GetResult();
+        channel.ExchangeDeclareAsync("to_csharp", ExchangeType.Topic, true).GetAwaiter().GetResult();
+        var office = channel.QueueDeclareAsync("", false, true, true).GetAwaiter().GetResult().QueueName;
+        channel.QueueBindAsync(office, "from_csharp", "#").GetAwaiter().GetResult();
+        Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(Directory.CreateDirectory(Path.Combine(run.Root, "data")).FullName, "soltevex_" + userId), new Dictionary<string, string>
+        {
+          [Dl3SecretConvention.RmqServer] = "127.0.0.1", [Dl3SecretConvention.RmqPort] = "5672",
+          [Dl3SecretConvention.RmqUseAmqps] = Dl3SecretConvention.Bool2String(false),
+          [Dl3SecretConvention.SignerVHost] = "syrelia-tests", [Dl3SecretConvention.User] = "syrelia",
+          [Dl3SecretConvention.Password] = "syrelia-pw", [Dl3SecretConvention.UserId] = userId
+        }).Success);
+        run.Start("-M " + userId);
+
         // VallaNia (review) ends after each report; at the next check it is started again.
         SyreLiaRun.WaitUntil(() => Directory.Exists(Path.Combine(run.AlmData, "review")) && Directory.GetFiles(Path.Combine(run.AlmData, "review")).Length >= 2, "two reviews");
-        // SolteVex's secrets (.dl3) for the user are not there, so it is not started.
-        run.WaitLog(@"FindAndReadForUserId\(userId=12345678901\) ne postoji ispravna dl3 datoteka");
-        run.WaitLog("SolteVex nije zadovoljen uvjet");
-        run.WaitLog(@"SolteVex: \w+ -> Error");
+        // SolteVex is started with -M, logs in and tells SyreLia it is ready.
+        run.WaitLog("SolteVex poslao start");
+        run.WaitLog("SolteVex: Started -> Running");
+        var solteVexLog = Directory.GetFiles(Path.Combine(run.Root, "logs"), "*SolteVex.log")[0];
+        Assert.Contains("-M " + userId, ReadShared(solteVexLog));
+
+        // On exit SolteVex gets quit, logs out and ends.
         Assert.Equal(Blocked, run.BlockAndWaitExit());
+        run.WaitLog("quit to: SolteVex");
+        SyreLiaRun.WaitUntil(() => ReadShared(solteVexLog).Contains("SolteVex kraj OK"), "SolteVex end");
       }
+    }
+
+    private static string ReadShared(string path)
+    {
+      using (var s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+      using (var r = new StreamReader(s)) return r.ReadToEnd();
     }
 
     [Fact]
