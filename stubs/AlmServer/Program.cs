@@ -37,6 +37,7 @@ namespace AlmServer
                 new PacketStore(packets, data ?? packets).Register(server);
                 new ReviewStore(data ?? packets).Register(server);
                 new StationStore(data ?? packets).Register(server);
+                new PacketsList(packets).Register(server);
                 server.Start();
                 Console.WriteLine(server.BaseUri);
                 Console.Out.Flush();

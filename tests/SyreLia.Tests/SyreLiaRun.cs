@@ -28,20 +28,23 @@ namespace SyreLia.Tests
     private DateTime _started;
 
     public string AlmData => Path.Combine(Root, "alm");
+    public string Packets => Path.Combine(Root, "packets");
     public string AlmUri => Alm.BaseUri + "cytavia_legion/api_v7";
     private static string Bin => Path.GetDirectoryName(new Uri(typeof(SyreLiaRun).Assembly.CodeBase).LocalPath);
 
-    public SyreLiaRun(string services, string moreIni = "")
+    public SyreLiaRun(string services, string moreIni = "", string managerIni = "")
     {
       Install("VallaNia");
       new StationStore(AlmData).Register(Alm);
       new ReviewStore(AlmData).Register(Alm);
+      new PacketStore(Packets, AlmData).Register(Alm);
+      new PacketsList(Packets).Register(Alm);
       Alm.Start();
       Directory.CreateDirectory(Path.Combine(Root, "SyreLia"));
       File.WriteAllText(Path.Combine(Root, "SyreLia", "local_config.ini"),
         $"[common]\nstation_id = {Station}\nlegion = CytaviaLegion\ninstall_path = {Root}\nlog_level = debug\n" +
         $"log_directory = {Root}/logs\ndata_directory = {Root}/data\ncytavia_alm_uri = \"{AlmUri}\"\n\n" +
-        $"[manager]\ncheck_vpn = no\nmq_port = {MqPort}\nupdate_settings_from_alm = 2s\non_start_service_sequence = {services}\n" +
+        $"[manager]\ncheck_vpn = no\nmq_port = {MqPort}\nupdate_settings_from_alm = 2s\non_start_service_sequence = {services}\n{managerIni}" +
         "service_check_interval = 1s\n\n[service:VallaNia]\nservice_check_interval = 2s\n" + moreIni.Replace("{manager}", "127.0.0.1:" + MqPort));
       _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24")
         { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
@@ -57,6 +60,20 @@ namespace SyreLia.Tests
       var folder = Directory.CreateDirectory(Path.Combine(Root, program, "25.02.02")).FullName;
       foreach (var f in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || Path.GetFileName(f).StartsWith(program + ".exe")))
         File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
+    }
+
+    /// <summary>A full package (.apf) of a program built into this output folder, in the store at that version.</summary>
+    public void Package(string program, string version)
+    {
+      var src = Directory.CreateDirectory(Path.Combine(Root, "src", program)).FullName;
+      foreach (var f in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || Path.GetFileName(f).StartsWith(program + ".exe")))
+        File.Copy(f, Path.Combine(src, Path.GetFileName(f)), true);
+      var repo = new DirectoryInfo(Bin);
+      while (!File.Exists(Path.Combine(repo.FullName, "BackEnd.slnx"))) repo = repo.Parent;
+      var make = Process.Start(new ProcessStartInfo("bash", $"\"{repo.FullName}/stubs/AlmServer/make-apf.sh\" full {program} - {version} \"{src}\" \"{Packets}\"")
+        { UseShellExecute = false, RedirectStandardOutput = true });
+      make.StandardOutput.ReadToEnd();
+      Assert.True(make.WaitForExit(60000) && make.ExitCode == 0, "make-apf.sh");
     }
 
     /// <summary>The ini text the ALM server holds as this station's manager settings.</summary>

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using AlmServer;
 using Easy.MessageHub;
 using Pelneto.CytaviaEvent;
 using Pelneto.Core;
@@ -91,6 +92,25 @@ namespace SyreLia.Tests
     {
       using (var s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
       using (var r = new StreamReader(s)) return r.ReadToEnd();
+    }
+
+    [Fact]
+    public void Y3_ANewerPackageIsInstalledByJalroNexAndTheServiceRunsItsNewVersion()
+    {
+      using (var run = new SyreLiaRun("VallaNia", managerIni: "on_start_update_sequence = VallaNia\n"))
+      {
+        run.Install("JalroNex");
+        run.Package("VallaNia", "25.03.01");
+        run.Start();
+        // packets names VallaNia 25.03.01; JalroNex installs it from the store before the services start.
+        run.WaitLog("RunJalroNexAsync\\(VallaNia\\) update OK, old=25.02.02 new=25.03.01");
+        Assert.True(File.Exists(Path.Combine(run.Root, "VallaNia", "25.03.01", "VallaNia.exe")));
+        Assert.Contains("\"VallaNia\"", File.ReadAllText(Path.Combine(run.AlmData, PacketStore.UpdateOkFileName)));
+        // The service is started from the newest version.
+        SyreLiaRun.WaitUntil(() => Directory.GetFiles(Path.Combine(run.Root, "logs"), "*_VallaNia.log")
+          .Any(l => ReadShared(l).Contains(Path.Combine("VallaNia", "25.03.01", "VallaNia.exe"))), "VallaNia 25.03.01 run");
+        Assert.Equal(Blocked, run.BlockAndWaitExit());
+      }
     }
 
     [Fact]

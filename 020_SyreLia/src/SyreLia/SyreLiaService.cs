@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using Easy.MessageHub;
 using Pelneto.Core;
 using Pelneto.Core.Update;
+using Pelneto.Tpl;
 using Pelneto.Extensions;
 using Pelneto.FailureHandling;
 using Pelneto.Ipc;
@@ -52,6 +53,9 @@ namespace SyreLia
         private ServiceManager? _serviceManager;
         private CezihVpnManager? _vpnManager;
         private EventJournal? _eventJournal;
+        private Update.UpdateManager? _updateManager;
+        private Restart.RestartServiceManager? _restartServiceManager;
+        private Restart.ScheduledRestartManager? _scheduledRestartManager;
         private int _stopped;
 
         public SyreLiaService(ISyreLiaContext context, NotifyIcon notifyIcon, NotifyIconController notifyIconController,
@@ -86,6 +90,10 @@ namespace SyreLia
                     _context.Logger, _cts.Token);
                 _serviceManager = new ServiceManager(_context, runProgram, _requireManager, _ipcServer, _cts.Token);
                 await _serviceManager.ConfigAsync(_repository);
+                _updateManager = new Update.UpdateManager(_context, eventJournal, _serviceManager, _cts.Token);
+                await _updateManager.ConfigAsync(_repository);
+                _restartServiceManager = new Restart.RestartServiceManager(_context, eventJournal, _ipcServer, _cts.Token);
+                _scheduledRestartManager = new Restart.ScheduledRestartManager(_context, eventJournal, _cts.Token);
                 _vpnManager = new CezihVpnManager(managerConfig.CheckVpn, _messageHub, _context.Logger, _cts.Token);
 
                 _subscriptions.Add(_messageHub.Subscribe<CytaviaMessage>(m => OnUi(() => IpcMessage(m))));
@@ -112,7 +120,13 @@ namespace SyreLia
                 if (!_vpnManager!.CheckCezihVpn() && _context.UnlockManagerConfig().CheckVpn != Pelneto.CezihSupport.CezihVpn.no)
                     _messageHub.Publish(new CezihVpnProblem { Msg = GuiConvention.MsgRetryVpnConnected + "\n" + GuiConvention.MsgIgnoreVpnConnection + "\n" + GuiConvention.MsgAbortToExit,
                         VpnName = _context.UnlockManagerConfig().CheckVpn.ToString() });
+                // The first update run comes before the services start; then every update_check_interval.
+                if (_updateManager!.UpdateIntervalInMs > 0)
+                    _updateManager.RunUpdateTasksAsync(true).GetAwaiter().GetResult();
                 _serviceManager!.RunServices();
+                if (_updateManager.UpdateIntervalInMs > 0)
+                    PeriodicTaskFactory.Start(() => _updateManager.RunUpdateTasksAsync().GetAwaiter().GetResult(),
+                        _updateManager.UpdateIntervalInMs, _updateManager.UpdateIntervalInMs, synchronous: true, cancelToken: _cts.Token);
             });
             _context.CytaviaScheduler.RunAsync(_cts.Token);
         }
@@ -125,6 +139,7 @@ namespace SyreLia
             {
                 try
                 {
+                    _updateManager?.StopServices();
                     _serviceManager?.StopServices();
                     _ipcServer?.StopIpcServer();
                     _cts.Cancel();
@@ -254,6 +269,9 @@ namespace SyreLia
             foreach (Guid s in _subscriptions) _messageHub.Unsubscribe(s);
             _subscriptions.Clear();
             _serviceManager?.Dispose();
+            _updateManager?.Dispose();
+            _restartServiceManager?.Dispose();
+            _scheduledRestartManager?.Dispose();
             _requireManager?.Dispose();
             _vpnManager?.Dispose();
             _assetManager?.Dispose();
