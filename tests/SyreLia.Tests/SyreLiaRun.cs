@@ -41,7 +41,7 @@ namespace SyreLia.Tests
       new PacketsList(Packets).Register(Alm);
       Alm.Start();
       Directory.CreateDirectory(Path.Combine(Root, "SyreLia"));
-      File.WriteAllText(Path.Combine(Root, "SyreLia", "local_config.ini"),
+      File.WriteAllText(LocalConfig,
         $"[common]\nstation_id = {Station}\nlegion = CytaviaLegion\ninstall_path = {Root}\nlog_level = debug\n" +
         $"log_directory = {Root}/logs\ndata_directory = {Root}/data\ncytavia_alm_uri = \"{AlmUri}\"\n\n" +
         $"[manager]\ncheck_vpn = no\nmq_port = {MqPort}\nupdate_settings_from_alm = 2s\non_start_service_sequence = {services}\n{managerIni}" +
@@ -106,10 +106,7 @@ namespace SyreLia.Tests
         foreach (var log in (Directory.Exists(Path.Combine(Root, "logs")) ? Directory.GetFiles(Path.Combine(Root, "logs"), "*SyreLia.log") : new string[0])
           .Where(l => new FileInfo(l).LastWriteTimeUtc >= _started).OrderBy(l => l).Reverse().Take(1))
         {
-          string text;
-          using (var s = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-          using (var r = new StreamReader(s)) text = r.ReadToEnd();
-          var m = Regex.Match(text, pattern);
+          var m = Regex.Match(ReadShared(log), pattern);
           if (m.Success) return m.Value;
         }
         if (_syreLia.HasExited && DateTime.UtcNow > _syreLia.ExitTime.ToUniversalTime().AddSeconds(2))
@@ -117,6 +114,13 @@ namespace SyreLia.Tests
         Thread.Sleep(200);
       }
       throw new TimeoutException(pattern);
+    }
+
+    /// <summary>A file another process is writing.</summary>
+    public static string ReadShared(string path)
+    {
+      using (var s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+      using (var r = new StreamReader(s)) return r.ReadToEnd();
     }
 
     public static void WaitUntil(Func<bool> condition, string what)
@@ -154,6 +158,20 @@ namespace SyreLia.Tests
       File.Delete(Path.Combine(AlmData, "blocked", Station));
       return _syreLia.ExitCode & 0xFF;
     }
+
+    /// <summary>xdotool on this run's display, e.g. "search --name X windowfocus key Tab".</summary>
+    public void XDoTool(string args)
+    {
+      var psi = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardError = true };
+      psi.EnvironmentVariables["DISPLAY"] = Display;
+      using (var p = Process.Start(psi))
+      {
+        p.StandardError.ReadToEnd();
+        p.WaitForExit();
+      }
+    }
+
+    public string LocalConfig => Path.Combine(Root, "SyreLia", "local_config.ini");
 
     public static int FreePort()
     {

@@ -79,19 +79,13 @@ namespace SyreLia.Tests
         run.WaitLog("SolteVex poslao start");
         run.WaitLog("SolteVex: Started -> Running");
         var solteVexLog = Directory.GetFiles(Path.Combine(run.Root, "logs"), "*SolteVex.log")[0];
-        Assert.Contains("-M " + userId, ReadShared(solteVexLog));
+        Assert.Contains("-M " + userId, SyreLiaRun.ReadShared(solteVexLog));
 
         // On exit SolteVex gets quit, logs out and ends.
         Assert.Equal(Blocked, run.BlockAndWaitExit());
         run.WaitLog("quit to: SolteVex");
-        SyreLiaRun.WaitUntil(() => ReadShared(solteVexLog).Contains("SolteVex kraj OK"), "SolteVex end");
+        SyreLiaRun.WaitUntil(() => SyreLiaRun.ReadShared(solteVexLog).Contains("SolteVex kraj OK"), "SolteVex end");
       }
-    }
-
-    private static string ReadShared(string path)
-    {
-      using (var s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-      using (var r = new StreamReader(s)) return r.ReadToEnd();
     }
 
     [Fact]
@@ -108,7 +102,7 @@ namespace SyreLia.Tests
         Assert.Contains("\"VallaNia\"", File.ReadAllText(Path.Combine(run.AlmData, PacketStore.UpdateOkFileName)));
         // The service is started from the newest version.
         SyreLiaRun.WaitUntil(() => Directory.GetFiles(Path.Combine(run.Root, "logs"), "*_VallaNia.log")
-          .Any(l => ReadShared(l).Contains(Path.Combine("VallaNia", "25.03.01", "VallaNia.exe"))), "VallaNia 25.03.01 run");
+          .Any(l => SyreLiaRun.ReadShared(l).Contains(Path.Combine("VallaNia", "25.03.01", "VallaNia.exe"))), "VallaNia 25.03.01 run");
         Assert.Equal(Blocked, run.BlockAndWaitExit());
       }
     }

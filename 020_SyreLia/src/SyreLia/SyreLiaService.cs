@@ -248,6 +248,7 @@ namespace SyreLia
         private void VpnProblem(string msg, string vpnName, MessageBoxButtons buttons)
         {
             DialogResult r = MessageBox.Show(msg, $"{_context.AppTitle} {vpnName}", buttons, MessageBoxIcon.Warning);
+            _context.Logger.LogInfo($"{nameof(SyreLiaService)} {vpnName}: {r}");
             if (r == DialogResult.Ignore)
                 _messageHub.Publish(new CezihVpnIgnore());
             else if (r == DialogResult.Abort || r == DialogResult.Cancel)
