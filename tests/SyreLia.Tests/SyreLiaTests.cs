@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using AlmServer;
 using Easy.MessageHub;
@@ -103,6 +104,29 @@ namespace SyreLia.Tests
         // The service is started from the newest version.
         SyreLiaRun.WaitUntil(() => Directory.GetFiles(Path.Combine(run.Root, "logs"), "*_VallaNia.log")
           .Any(l => SyreLiaRun.ReadShared(l).Contains(Path.Combine("VallaNia", "25.03.01", "VallaNia.exe"))), "VallaNia 25.03.01 run");
+        Assert.Equal(Blocked, run.BlockAndWaitExit());
+      }
+    }
+
+    [Fact]
+    public void Y5_JobsRunByTheirRulesWithTheRunCountKeptAndAChangedAlmSettingIsApplied()
+    {
+      using (var run = new SyreLiaRun("VallaNia", "\n[job:Hello]\npath = /bin/true\nrepeat_after = 1s\nmax_run_count = 2\n"))
+      {
+        run.Start();
+        run.WaitLog("job Hello: runCountReached");
+        Assert.Equal(2, Regex.Matches(run.WaitLog("(.|\n)*job Hello: runCountReached"), "job Hello: OK").Count);
+        // The bookmark updater job of the defaults: its program is not installed.
+        run.WaitLog(@"job CytaviaBookmarkUpdater: FindFullPath ne postoji .*jobs/CytaviaBookmarkUpdater.exe");
+        // The station's settings change on the ALM server; the next reload applies them.
+        run.AlmSettings("[manager]\non_start_service_sequence = VallaNia, CytaviaPrint\n");
+        run.WaitLog(@"SyreLiaService menu: VallaNia: \w+ \| CytaviaPrint");
+        Assert.Equal(Blocked, run.BlockAndWaitExit());
+
+        // Started again, the count kept in the settings store still holds: Hello does not run.
+        run.Start();
+        run.WaitLog("job Hello: runCountReached");
+        Assert.DoesNotMatch("job Hello: OK", run.WaitLog("(.|\n)*job Hello: runCountReached"));
         Assert.Equal(Blocked, run.BlockAndWaitExit());
       }
     }

@@ -99,6 +99,8 @@ namespace SyreLia
                 _subscriptions.Add(_messageHub.Subscribe<CytaviaMessage>(m => OnUi(() => IpcMessage(m))));
                 _subscriptions.Add(_messageHub.Subscribe<ServiceRunResult>(m => OnUi(() => ServiceRun(m))));
                 _subscriptions.Add(_messageHub.Subscribe<ServicesConfigChanged>(m => OnUi(BuildMenu)));
+                _subscriptions.Add(_messageHub.Subscribe<ScheduleJobConfigChanged>(m => ScheduleJobs()));
+                _subscriptions.Add(_messageHub.Subscribe<ScheduledJobInfo>(m => _context.Logger.LogInfo($"{nameof(SyreLiaService)} job {m.Name}: {m.RunStatus}")));
                 _subscriptions.Add(_messageHub.Subscribe<CezihVpnProblem>(m => OnUi(() => VpnProblem(m.Msg, m.VpnName, MessageBoxButtons.AbortRetryIgnore))));
                 _subscriptions.Add(_messageHub.Subscribe<CezihVpnNotStartedProblem>(m => OnUi(() => VpnProblem(m.Msg, m.VpnName, MessageBoxButtons.OKCancel))));
                 BuildMenu();
@@ -128,7 +130,38 @@ namespace SyreLia
                     PeriodicTaskFactory.Start(() => _updateManager.RunUpdateTasksAsync().GetAwaiter().GetResult(),
                         _updateManager.UpdateIntervalInMs, _updateManager.UpdateIntervalInMs, synchronous: true, cancelToken: _cts.Token);
             });
+            ScheduleJobs();
             _context.CytaviaScheduler.RunAsync(_cts.Token);
+        }
+
+        /// <summary>
+        /// Each [job:NAME] section becomes a scheduler job "job:NAME" running its program by the section's
+        /// not_before/not_after, cron and repeat_after (the run count is kept by the runner); a changed
+        /// configuration replaces them.
+        /// </summary>
+        private void ScheduleJobs()
+        {
+            const string prefix = "job:";
+            List<string> old = _context.CytaviaScheduler.GetJobs().Select(j => j.Name).Where(n => n.StartsWith(prefix)).ToList();
+            if (old.Count > 0) _context.CytaviaScheduler.RemoveJobs(old);
+            foreach (KeyValuePair<string, IScheduledJobConfig> job in _context.UnlockScheduledJobConfig())
+            {
+                Jobs.IScheduledJobRunner runner = job.Key == DefaultConfiguration.CytaviaBookmarkUpdaterJob
+                    ? new Jobs.BookmarkUpdaterRunner(_context, _context.SettingsRepository)
+                    : new Jobs.ScheduledJobRunner(_context, _context.SettingsRepository, job.Key);
+                IScheduledJobConfig c = job.Value;
+                _context.CytaviaScheduler.AddJob(new Pelneto.Scheduler.CytaviaSchedulerJob(prefix + job.Key, null, ct => RunJob(runner, ct),
+                        c.NotBefore, c.NotAfter, string.IsNullOrWhiteSpace(c.CronExpressionString) ? null : c.CronExpressionString, c.RepeatAfter, 0))
+                    .OnFailure(r => _context.Logger.LogError($"{nameof(ScheduleJobs)} {job.Key} {r.Error}"));
+            }
+        }
+
+        private async Task<Result> RunJob(Jobs.IScheduledJobRunner runner, CancellationToken ct)
+        {
+            Result r = await runner.RunAsync(ct);
+            _context.Logger.LogInfo($"{nameof(SyreLiaService)} job {runner.Name}: {(r.Success ? "OK" : r.Error)}");
+            // A job that cannot run now is not a scheduler failure: the scheduler goes on.
+            return Result.Ok();
         }
 
         public void StopSyreLia()
