@@ -38,6 +38,7 @@ namespace AlmServer
                 new ReviewStore(data ?? packets).Register(server);
                 new StationStore(data ?? packets).Register(server);
                 new PacketsList(packets).Register(server);
+                new AssetStore(data ?? packets).Register(server);
                 server.Start();
                 Console.WriteLine(server.BaseUri);
                 Console.Out.Flush();

@@ -39,6 +39,7 @@ namespace SyreLia.Tests
       new ReviewStore(AlmData).Register(Alm);
       new PacketStore(Packets, AlmData).Register(Alm);
       new PacketsList(Packets).Register(Alm);
+      new AssetStore(AlmData).Register(Alm);
       Alm.Start();
       Directory.CreateDirectory(Path.Combine(Root, "SyreLia"));
       File.WriteAllText(LocalConfig,

@@ -53,25 +53,7 @@ namespace SyreLia.Tests
       using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\n"))
       {
         run.Install("SolteVex");
-        var userId = "231" + new Random(Guid.NewGuid().GetHashCode()).Next(10000000, 99999999);
-        global::Tests.Shared.TestCertificate.Install("CN=SyreLia Tester, SERIALNUMBER=" + userId);
-        global::Tests.Shared.Rabbit.EnsureVhost("syrelia-tests", "syrelia", "syrelia-pw");
-        // The office software's side: the exchanges SolteVex logs in through, a queue that reads what it sends.
-        var factory = new ConnectionFactory { HostName = "127.0.0.1", VirtualHost = "syrelia-tests", UserName = "syrelia", Password = "syrelia-pw" };
-        var connection = factory.CreateConnectionAsync().GetAwaiter().GetResult();
-        run.OnDispose(connection);
-        var channel = connection.CreateChannelAsync().GetAwaiter().GetResult();
-        channel.ExchangeDeclareAsync("from_csharp", ExchangeType.Topic, true).GetAwaiter().GetResult();
-        channel.ExchangeDeclareAsync("to_csharp", ExchangeType.Topic, true).GetAwaiter().GetResult();
-        var office = channel.QueueDeclareAsync("", false, true, true).GetAwaiter().GetResult().QueueName;
-        channel.QueueBindAsync(office, "from_csharp", "#").GetAwaiter().GetResult();
-        Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(Directory.CreateDirectory(Path.Combine(run.Root, "data")).FullName, "soltevex_" + userId), new Dictionary<string, string>
-        {
-          [Dl3SecretConvention.RmqServer] = "127.0.0.1", [Dl3SecretConvention.RmqPort] = "5672",
-          [Dl3SecretConvention.RmqUseAmqps] = Dl3SecretConvention.Bool2String(false),
-          [Dl3SecretConvention.SignerVHost] = "syrelia-tests", [Dl3SecretConvention.User] = "syrelia",
-          [Dl3SecretConvention.Password] = "syrelia-pw", [Dl3SecretConvention.UserId] = userId
-        }).Success);
+        var userId = SolteVexUser(run, Directory.CreateDirectory(Path.Combine(run.Root, "data")).FullName);
         run.Start("-M " + userId);
 
         // VallaNia (review) ends after each report; at the next check it is started again.
@@ -86,6 +68,54 @@ namespace SyreLia.Tests
         Assert.Equal(Blocked, run.BlockAndWaitExit());
         run.WaitLog("quit to: SolteVex");
         SyreLiaRun.WaitUntil(() => SyreLiaRun.ReadShared(solteVexLog).Contains("SolteVex kraj OK"), "SolteVex end");
+      }
+    }
+
+    /// <summary>
+    /// A user for SolteVex: the certificate (-M), the vhost with the office software's exchanges and a
+    /// queue reading what SolteVex sends, and its .dl3 written into dl3Folder.
+    /// </summary>
+    private static string SolteVexUser(SyreLiaRun run, string dl3Folder)
+    {
+      var userId = "231" + new Random(Guid.NewGuid().GetHashCode()).Next(10000000, 99999999);
+      global::Tests.Shared.TestCertificate.Install("CN=SyreLia Tester, SERIALNUMBER=" + userId);
+      global::Tests.Shared.Rabbit.EnsureVhost("syrelia-tests", "syrelia", "syrelia-pw");
+      // The office software's side: the exchanges SolteVex logs in through, a queue that reads what it sends.
+      var factory = new ConnectionFactory { HostName = "127.0.0.1", VirtualHost = "syrelia-tests", UserName = "syrelia", Password = "syrelia-pw" };
+      var connection = factory.CreateConnectionAsync().GetAwaiter().GetResult();
+      run.OnDispose(connection);
+      var channel = connection.CreateChannelAsync().GetAwaiter().GetResult();
+      channel.ExchangeDeclareAsync("from_csharp", ExchangeType.Topic, true).GetAwaiter().GetResult();
+      channel.ExchangeDeclareAsync("to_csharp", ExchangeType.Topic, true).GetAwaiter().GetResult();
+      var office = channel.QueueDeclareAsync("", false, true, true).GetAwaiter().GetResult().QueueName;
+      channel.QueueBindAsync(office, "from_csharp", "#").GetAwaiter().GetResult();
+      Assert.True(Dl3SecretsWriter.WriteTo(Path.Combine(dl3Folder, "soltevex_" + userId), new Dictionary<string, string>
+      {
+        [Dl3SecretConvention.RmqServer] = "127.0.0.1", [Dl3SecretConvention.RmqPort] = "5672",
+        [Dl3SecretConvention.RmqUseAmqps] = Dl3SecretConvention.Bool2String(false),
+        [Dl3SecretConvention.SignerVHost] = "syrelia-tests", [Dl3SecretConvention.User] = "syrelia",
+        [Dl3SecretConvention.Password] = "syrelia-pw", [Dl3SecretConvention.UserId] = userId
+      }).Success);
+      return userId;
+    }
+
+    [Fact]
+    public void Y4_TheServicesSecretsAreDownloadedFromTheAlmAssetsCheckedAndPutInPlace()
+    {
+      using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\n"))
+      {
+        run.Install("SolteVex");
+        // The .dl3 is only on the ALM server, as the user's dl3 asset.
+        var assets = Path.Combine(run.AlmData, "assets", "dl3");
+        var userId = SolteVexUser(run, Directory.CreateDirectory(assets).FullName);
+        var served = Directory.CreateDirectory(Path.Combine(assets, userId)).FullName;
+        File.Move(Path.Combine(assets, "soltevex_" + userId + ".dl3"), Path.Combine(served, "soltevex_" + userId + ".dl3"));
+        run.Start("-M " + userId);
+
+        run.WaitLog("SolteVex: Started -> Running");
+        Assert.Equal(File.ReadAllBytes(Path.Combine(served, "soltevex_" + userId + ".dl3")), File.ReadAllBytes(Path.Combine(run.Root, "data", "soltevex_" + userId + ".dl3")));
+        Assert.Contains("soltevex_" + userId + ".dl3", File.ReadAllText(Path.Combine(run.AlmData, "asset_ok.jsonl")));
+        Assert.Equal(Blocked, run.BlockAndWaitExit());
       }
     }
 
