@@ -39,6 +39,7 @@ namespace AlmServer
                 new StationStore(data ?? packets).Register(server);
                 new PacketsList(packets).Register(server);
                 new AssetStore(data ?? packets).Register(server);
+                new ProblemStore(data ?? packets).Register(server);
                 server.Start();
                 Console.WriteLine(server.BaseUri);
                 Console.Out.Flush();

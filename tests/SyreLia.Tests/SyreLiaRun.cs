@@ -40,6 +40,7 @@ namespace SyreLia.Tests
       new PacketStore(Packets, AlmData).Register(Alm);
       new PacketsList(Packets).Register(Alm);
       new AssetStore(AlmData).Register(Alm);
+      new ProblemStore(AlmData).Register(Alm);
       Alm.Start();
       Directory.CreateDirectory(Path.Combine(Root, "SyreLia"));
       File.WriteAllText(LocalConfig,

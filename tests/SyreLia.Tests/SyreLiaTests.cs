@@ -13,6 +13,7 @@ using Pelneto.Core;
 using Pelneto.Ipc;
 using Pelneto.IpcClient;
 using Pelneto.Log;
+using Newtonsoft.Json.Linq;
 using Pelneto.Security.Dl3;
 using RabbitMQ.Client;
 using Xunit;
@@ -115,6 +116,27 @@ namespace SyreLia.Tests
         run.WaitLog("SolteVex: Started -> Running");
         Assert.Equal(File.ReadAllBytes(Path.Combine(served, "soltevex_" + userId + ".dl3")), File.ReadAllBytes(Path.Combine(run.Root, "data", "soltevex_" + userId + ".dl3")));
         Assert.Contains("soltevex_" + userId + ".dl3", File.ReadAllText(Path.Combine(run.AlmData, "asset_ok.jsonl")));
+        Assert.Equal(Blocked, run.BlockAndWaitExit());
+      }
+    }
+
+    [Fact]
+    public void Y4_AProblemSyreLiaReportsIsCollectedSentToTheAlmAndItsAlmIdKept()
+    {
+      using (var run = new SyreLiaRun("VallaNia, SolteVex", managerIni: "alm_report_sleep_period = 2s\n"))
+      {
+        // SolteVex's .dl3 is nowhere: SyreLia writes an ALM problem report and does not start it.
+        var userId = "232" + new Random(Guid.NewGuid().GetHashCode()).Next(10000000, 99999999);
+        global::Tests.Shared.TestCertificate.Install("CN=SyreLia Tester, SERIALNUMBER=" + userId);
+        run.Start("-M " + userId);
+        string sent = null;
+        SyreLiaRun.WaitUntil(() => (sent = Directory.Exists(Path.Combine(run.AlmData, "problem")) ? Directory.GetFiles(Path.Combine(run.AlmData, "problem"))
+          .FirstOrDefault(f => ((string)JObject.Parse(SyreLiaRun.ReadShared(f))["Content"]).StartsWith("Problem s dl3 datotekom")) : null) != null, "problem report");
+        var report = JObject.Parse(File.ReadAllText(sent));
+        Assert.Equal("SolteVex", (string)report["Description"]);
+        Assert.Equal(SyreLiaRun.Station, (string)report["StationId"]);
+        // The ALM server's id for it is kept with the report.
+        run.WaitLog($"poslan id={report["ReportId"]} almId={Path.GetFileNameWithoutExtension(sent)}");
         Assert.Equal(Blocked, run.BlockAndWaitExit());
       }
     }

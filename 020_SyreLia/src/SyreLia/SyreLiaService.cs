@@ -56,6 +56,7 @@ namespace SyreLia
         private Update.UpdateManager? _updateManager;
         private Restart.RestartServiceManager? _restartServiceManager;
         private Restart.ScheduledRestartManager? _scheduledRestartManager;
+        private Alm.AlmReportCollector? _almReportCollector;
         private int _stopped;
 
         public SyreLiaService(ISyreLiaContext context, NotifyIcon notifyIcon, NotifyIconController notifyIconController,
@@ -94,6 +95,13 @@ namespace SyreLia
                 await _updateManager.ConfigAsync(_repository);
                 _restartServiceManager = new Restart.RestartServiceManager(_context, eventJournal, _ipcServer, _cts.Token);
                 _scheduledRestartManager = new Restart.ScheduledRestartManager(_context, eventJournal, _cts.Token);
+                var almReports = new AlmRepository.Storage.AlmReportRepository(_context.Logger, Path.Combine(_context.ManagerDataFolder, "alm"),
+                    AlmRepository.Storage.AlmStorageConventions.EncryptWith, !_context.IsDontEncrypt, _cts.Token);
+                init = almReports.Init();
+                if (init.Failure) return init;
+                _almReportCollector = new Alm.AlmReportCollector(_context.StationId, _context.MachineGuid, _context.DeployTechnologyName, _context.DataFolder,
+                    _context.AlmReporter, almReports, new Alm.AlmProblemReporter(_context, WebHelper.CreateUserAgent(_context.ApplicationName, _context.ApplicationVersion), _cts.Token),
+                    _context.Logger, _cts.Token);
                 _vpnManager = new CezihVpnManager(managerConfig.CheckVpn, _messageHub, _context.Logger, _cts.Token);
 
                 _subscriptions.Add(_messageHub.Subscribe<CytaviaMessage>(m => OnUi(() => IpcMessage(m))));
@@ -132,6 +140,14 @@ namespace SyreLia
             });
             ScheduleJobs();
             _context.CytaviaScheduler.RunAsync(_cts.Token);
+            // The ALM reports written since: collected into the report store and sent, every alm_report_sleep_period.
+            IManagerConfig managerConfig = _context.UnlockManagerConfig();
+            PeriodicTaskFactory.Start(() =>
+            {
+                _almReportCollector!.OpenNewIntervalIfNeeded();
+                _almReportCollector.CollectAllToRepositoryAsync(managerConfig.AlmReportExpiryPeriod).GetAwaiter().GetResult();
+                _almReportCollector.SendAllFromRepository(managerConfig.AlmReportExpiryPeriod).GetAwaiter().GetResult();
+            }, (int)managerConfig.AlmReportSleepPeriod.TotalMilliseconds, synchronous: true, cancelToken: _cts.Token);
         }
 
         /// <summary>
@@ -173,6 +189,7 @@ namespace SyreLia
                 try
                 {
                     _updateManager?.StopServices();
+                    _almReportCollector?.StopServices();
                     _serviceManager?.StopServices();
                     _ipcServer?.StopIpcServer();
                     _cts.Cancel();
@@ -304,6 +321,7 @@ namespace SyreLia
             _subscriptions.Clear();
             _serviceManager?.Dispose();
             _updateManager?.Dispose();
+            _almReportCollector?.Dispose();
             _restartServiceManager?.Dispose();
             _scheduledRestartManager?.Dispose();
             _requireManager?.Dispose();
