@@ -51,7 +51,8 @@ namespace Pelneto.Core
 
             string className = $"ConfigurationHelper.GetTimeSpan";
 
-            _logger.LogError($"{className}: ne prepoznajem TimeInterval: {value}");
+            if (!string.IsNullOrWhiteSpace(value))
+                _logger.LogError($"{className}: ne prepoznajem TimeInterval: {value}");
 
             // Both the setting and the default are strings, so the default can fail parsing too;
             // then the result is TimeSpan.Zero and a second error is logged.
