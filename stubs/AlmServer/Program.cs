@@ -36,6 +36,10 @@ namespace AlmServer
             {
                 new PacketStore(packets, data ?? packets).Register(server);
                 new ReviewStore(data ?? packets).Register(server);
+                new StationStore(data ?? packets).Register(server);
+                new PacketsList(packets).Register(server);
+                new AssetStore(data ?? packets).Register(server);
+                new ProblemStore(data ?? packets).Register(server);
                 server.Start();
                 Console.WriteLine(server.BaseUri);
                 Console.Out.Flush();
