@@ -43,14 +43,16 @@ namespace Pelneto.Core
         public TimeSpan GetTimeSpan(string value, string defaultValue = "")
         {
             value = ConfigurationParser.GetString(value);
-            if (TimeInterval.TryParse(value, out TimeSpan parsedValue))
+            // TimeInterval.TryParse takes an empty text as zero; a missing setting gets the default.
+            if (!string.IsNullOrWhiteSpace(value) && TimeInterval.TryParse(value, out TimeSpan parsedValue))
             {
                 return parsedValue;
             }
 
             string className = $"ConfigurationHelper.GetTimeSpan";
 
-            _logger.LogError($"{className}: ne prepoznajem TimeInterval: {value}");
+            if (!string.IsNullOrWhiteSpace(value))
+                _logger.LogError($"{className}: ne prepoznajem TimeInterval: {value}");
 
             // Both the setting and the default are strings, so the default can fail parsing too;
             // then the result is TimeSpan.Zero and a second error is logged.
