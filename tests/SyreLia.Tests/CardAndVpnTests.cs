@@ -37,53 +37,39 @@ namespace SyreLia.Tests
     [Fact]
     public void Y6_TheCardWindowWithNoCardShowsNoReaderAndNoActions()
     {
-      var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24")
-        { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-      xvfb.BeginErrorReadLine();
-      var display = ":" + xvfb.StandardOutput.ReadLine();
-      var old = Environment.GetEnvironmentVariable("DISPLAY");
-      Environment.SetEnvironmentVariable("DISPLAY", display);
-      try
+      var display = TestDisplay.Name;
+      string[] state = null;
+      Exception error = null;
+      var ui = new Thread(() =>
       {
-        string[] state = null;
-        Exception error = null;
-        var ui = new Thread(() =>
+        try
         {
-          try
+          // No card library: the window asks to retry reading the readers; Cancel (Escape) leaves it empty.
+          using (var form = new CezihCardDataForm(new NullLogger(), CancellationToken.None))
           {
-            // No card library: the window asks to retry reading the readers; Cancel (Escape) leaves it empty.
-            using (var form = new CezihCardDataForm(new NullLogger(), CancellationToken.None))
-            {
-              state = new[] { "buttonLoad", "buttonShowCertificate", "buttonSaveCert", "buttonFixCertificate" }
-                .Select(n => n + "=" + form.Controls.Find(n, true)[0].Enabled).ToArray();
-              state = state.Concat(new[] { "readers=" + ((ComboBox)form.Controls.Find("comboBoxReaders", true)[0]).Items.Count }).ToArray();
-            }
+            state = new[] { "buttonLoad", "buttonShowCertificate", "buttonSaveCert", "buttonFixCertificate" }
+              .Select(n => n + "=" + form.Controls.Find(n, true)[0].Enabled).ToArray();
+            state = state.Concat(new[] { "readers=" + ((ComboBox)form.Controls.Find("comboBoxReaders", true)[0]).Items.Count }).ToArray();
           }
-          catch (Exception e)
-          {
-            error = e;
-          }
-        });
-        ui.SetApartmentState(ApartmentState.STA);
-        ui.Start();
-        var until = DateTime.UtcNow.AddSeconds(30);
-        while (ui.IsAlive && DateTime.UtcNow < until)
-        {
-          var key = new ProcessStartInfo("xdotool", "key Escape") { UseShellExecute = false };
-          key.EnvironmentVariables["DISPLAY"] = display;
-          Process.Start(key).WaitForExit();
-          ui.Join(500);
         }
-        Assert.False(ui.IsAlive, "card window still waits");
-        Assert.Null(error);
-        Assert.Equal(new[] { "buttonLoad=False", "buttonShowCertificate=False", "buttonSaveCert=False", "buttonFixCertificate=False", "readers=0" }, state);
-      }
-      finally
+        catch (Exception e)
+        {
+          error = e;
+        }
+      });
+      ui.SetApartmentState(ApartmentState.STA);
+      ui.Start();
+      var until = DateTime.UtcNow.AddSeconds(30);
+      while (ui.IsAlive && DateTime.UtcNow < until)
       {
-        Environment.SetEnvironmentVariable("DISPLAY", old);
-        xvfb.Kill();
-        xvfb.WaitForExit();
+        var key = new ProcessStartInfo("xdotool", "key Escape") { UseShellExecute = false };
+        key.EnvironmentVariables["DISPLAY"] = display;
+        Process.Start(key).WaitForExit();
+        ui.Join(500);
       }
+      Assert.False(ui.IsAlive, "card window still waits");
+      Assert.Null(error);
+      Assert.Equal(new[] { "buttonLoad=False", "buttonShowCertificate=False", "buttonSaveCert=False", "buttonFixCertificate=False", "readers=0" }, state);
     }
   }
 }
