@@ -5,6 +5,7 @@ using Pelneto.Extensions;
 using FenmeNex.Startup;
 using CalraVex.Properties;
 using CezihClient;
+using NetMQ;
 
 namespace FenmeNex
 {
@@ -36,6 +37,9 @@ namespace FenmeNex
             Environment.ExitCode = (int)status;
             context.Logger?.LogInfo($"{ThisProgram.InternalName} kraj {status}");
             context.GuardedDispose();
+            // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+            // sockets while those threads stand suspended in a poll, and the exit waits on them.
+            NetMQConfig.Cleanup();
             // Exit is forced with the status code so no leftover foreground threads keep the
             // process alive after disposal.
             Environment.Exit(Environment.ExitCode);

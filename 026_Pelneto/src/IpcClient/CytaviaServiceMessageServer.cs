@@ -37,6 +37,7 @@ namespace Pelneto.IpcClient
 		private readonly string _programVersion;
 		private readonly int _programPid;
 		private NetMQSocket _serverSocket;
+		private Thread _ipcServerThread;
 
 		private readonly ManualResetEvent _runStopped;
 
@@ -127,8 +128,8 @@ namespace Pelneto.IpcClient
 		}
 		public void Start()
 		{
-			var thread = new Thread(IpcServer);
-			thread.Start();
+			_ipcServerThread = new Thread(IpcServer);
+			_ipcServerThread.Start();
 		}
 		/// <summary>
 		/// The loop checks cancellation at least every 100 ms, so the 150 ms wait usually covers
@@ -263,6 +264,9 @@ namespace Pelneto.IpcClient
 				{
 					_myMessageHub.Unsubscribe(x);
 				}
+				// The receive loop ends within one receive timeout; the event and the socket are
+				// disposed only after it, never under a receive in progress.
+				_ipcServerThread?.Join();
 				_runStopped.GuardedDispose();
 				_serverSocket.GuardedDispose();
 				_serverSocket = null;

@@ -73,8 +73,9 @@ namespace Pelneto.IpcServer
             
             if (disposing)
 			{
-                // The receive thread may still be inside a receive; it ends its loop on
-                // ObjectDisposedException.
+                // The receive loop ends within one receive timeout; the socket is closed only
+                // after it, never under a receive in progress.
+                _ipcServerThread?.Join();
                 _serverSocket.GuardedDispose();
                 _serverSocket = null;
                 _internalTokenSource.GuardedDispose();
@@ -88,6 +89,7 @@ namespace Pelneto.IpcServer
 		public Dictionary<string, SyreLiaMessageClient> IpcClients { get; private set; }
 		
         private NetMQSocket _serverSocket;
+        private Thread _ipcServerThread;
 
         // Gdje se mogu reći svima tko sam ja (program)
         public string MyAddress { get; private set; }
@@ -240,8 +242,8 @@ namespace Pelneto.IpcServer
         {
             // Runs the receive loop on a separate foreground thread, which keeps the process alive
             // until the loop stops.
-            var ipcServerThread = new Thread(IpcServer);
-            ipcServerThread.Start();
+            _ipcServerThread = new Thread(IpcServer);
+            _ipcServerThread.Start();
         }
         /// <param name="forService"></param>
         /// <returns></returns>
