@@ -62,7 +62,8 @@ namespace SyreLia.Tests
       var until = DateTime.UtcNow.AddSeconds(30);
       while (ui.IsAlive && DateTime.UtcNow < until)
       {
-        var key = new ProcessStartInfo("xdotool", "key Escape") { UseShellExecute = false };
+        // No window manager gives the dialog the keyboard: focus it, then Escape.
+        var key = new ProcessStartInfo("xdotool", "search --onlyvisible --name \"Problem s\" windowfocus key Escape") { UseShellExecute = false };
         key.EnvironmentVariables["DISPLAY"] = display;
         Process.Start(key).WaitForExit();
         ui.Join(500);
