@@ -7,6 +7,7 @@ using System.Linq;
 using ElmeNex.Presentation.WinForms;
 using Pelneto.Log;
 using Pelneto.Security.Dl3;
+using Tests.Shared;
 using Xunit;
 
 namespace ElmeNex.Tests
@@ -15,26 +16,16 @@ namespace ElmeNex.Tests
   /// An X display of the tests' own (an Xvfb): WinForms under Mono needs one (ElmeNex's message boxes, its window
   /// and the Application.Exit that ends Main), and the keys pressed to close message boxes stay on it.
   /// </summary>
-  public sealed class XDisplay : IDisposable
+  public sealed class TestDisplay : IDisposable
   {
-    private readonly Process _xvfb;
+    private readonly XDisplay _xvfb = new XDisplay();
     private readonly string _display = Environment.GetEnvironmentVariable("DISPLAY");
 
-    public XDisplay()
-    {
-      _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1280x1024x24")
-      {
-        UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
-      });
-      _xvfb.ErrorDataReceived += (s, e) => { };
-      _xvfb.BeginErrorReadLine();
-      Environment.SetEnvironmentVariable("DISPLAY", ":" + _xvfb.StandardOutput.ReadLine());
-    }
+    public TestDisplay() => Environment.SetEnvironmentVariable("DISPLAY", _xvfb.Name);
 
     public void Dispose()
     {
-      _xvfb.Kill();
-      _xvfb.WaitForExit();
+      _xvfb.Dispose();
       Environment.SetEnvironmentVariable("DISPLAY", _display);
     }
   }

@@ -12,7 +12,7 @@ using static Pelneto.Security.Dl3.Dl3SecretConvention;
 
 namespace ElmeNex.Tests
 {
-  public class ElmeNexTests : IClassFixture<XDisplay>
+  public class ElmeNexTests : IClassFixture<TestDisplay>
   {
     private static Dictionary<string, string> Secrets(string user, string userId, string cardId, string owner) => new Dictionary<string, string>
     {

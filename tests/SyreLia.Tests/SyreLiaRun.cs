@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using AlmServer;
+using Tests.Shared;
 using Xunit;
 
 namespace SyreLia.Tests
@@ -23,7 +24,7 @@ namespace SyreLia.Tests
     public readonly AlmHttpServer Alm = new AlmHttpServer(0);
     public readonly int MqPort = FreePort();
     public const string Station = "ou1-ws01";
-    private readonly Process _xvfb;
+    private readonly XDisplay _xvfb = new XDisplay();
     private Process _syreLia;
     private DateTime _started;
 
@@ -48,13 +49,9 @@ namespace SyreLia.Tests
         $"log_directory = {Root}/logs\ndata_directory = {Root}/data\ncytavia_alm_uri = \"{AlmUri}\"\n\n" +
         $"[manager]\ncheck_vpn = no\nmq_port = {MqPort}\nupdate_settings_from_alm = 2s\non_start_service_sequence = {services}\n{managerIni}" +
         "service_check_interval = 1s\n\n[service:VallaNia]\nservice_check_interval = 2s\n" + moreIni.Replace("{manager}", "127.0.0.1:" + MqPort));
-      _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24")
-        { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-      _xvfb.BeginErrorReadLine();
-      Display = ":" + _xvfb.StandardOutput.ReadLine();
     }
 
-    public string Display { get; }
+    public string Display => _xvfb.Name;
 
     /// <summary>The install layout of a program built into this output folder: root/Program/25.02.02.</summary>
     public void Install(string program)
@@ -149,9 +146,7 @@ namespace SyreLia.Tests
         if (DateTime.UtcNow > until) throw new TimeoutException("SyreLia exit");
         try
         {
-          var key = new ProcessStartInfo("xdotool", "key Return") { UseShellExecute = false };
-          key.EnvironmentVariables["DISPLAY"] = Display;
-          Process.Start(key).WaitForExit();
+          _xvfb.XDoTool("key Return");
         }
         catch (Win32Exception)
         {
@@ -162,16 +157,7 @@ namespace SyreLia.Tests
     }
 
     /// <summary>xdotool on this run's display, e.g. "search --name X windowfocus key Tab".</summary>
-    public void XDoTool(string args)
-    {
-      var psi = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardError = true };
-      psi.EnvironmentVariables["DISPLAY"] = Display;
-      using (var p = Process.Start(psi))
-      {
-        p.StandardError.ReadToEnd();
-        p.WaitForExit();
-      }
-    }
+    public void XDoTool(string args) => _xvfb.XDoTool(args);
 
     public string LocalConfig => Path.Combine(Root, "SyreLia", "local_config.ini");
 
@@ -192,8 +178,7 @@ namespace SyreLia.Tests
     {
       foreach (var d in _toDispose) d.Dispose();
       if (_syreLia != null && !_syreLia.HasExited) _syreLia.Kill();
-      _xvfb.Kill();
-      _xvfb.WaitForExit();
+      _xvfb.Dispose();
       Alm.Dispose();
       Directory.Delete(Root, true);
     }

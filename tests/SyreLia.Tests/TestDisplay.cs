@@ -1,38 +1,26 @@
 using System;
-using System.Diagnostics;
-using System.Runtime.CompilerServices;
-
-namespace System.Runtime.CompilerServices
-{
-  /// <summary>The compiler's module initializer marker, which net48 does not hold.</summary>
-  [AttributeUsage(AttributeTargets.Method)]
-  internal sealed class ModuleInitializerAttribute : Attribute
-  {
-  }
-}
+using Tests.Shared;
 
 namespace SyreLia.Tests
 {
   /// <summary>
   /// The X display of the windows this test assembly opens in its own process. Mono's WinForms
-  /// opens the display once per process, the first time any window code runs, so DISPLAY is set
-  /// when the assembly loads, before any test.
+  /// opens the display once per process, the first time any window code runs, so a test asks for
+  /// Name before its first window: the first ask starts the Xvfb and sets DISPLAY, the others wait
+  /// for it (a module initializer did not make a test on another thread wait under Mono).
   /// </summary>
   internal static class TestDisplay
   {
-    public static string Name { get; private set; }
-
-    [ModuleInitializer]
-    internal static void Start()
+    private static readonly Lazy<string> Display = new Lazy<string>(() =>
     {
-      var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24")
-        { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-      xvfb.BeginErrorReadLine();
-      Name = ":" + xvfb.StandardOutput.ReadLine();
-      Environment.SetEnvironmentVariable("DISPLAY", Name);
-      EventHandler stop = (s, e) => { if (!xvfb.HasExited) xvfb.Kill(); };
+      var xvfb = new XDisplay();
+      Environment.SetEnvironmentVariable("DISPLAY", xvfb.Name);
+      EventHandler stop = (s, e) => xvfb.Dispose();
       AppDomain.CurrentDomain.DomainUnload += stop;
       AppDomain.CurrentDomain.ProcessExit += stop;
-    }
+      return xvfb.Name;
+    });
+
+    public static string Name => Display.Value;
   }
 }
