@@ -40,6 +40,9 @@ namespace TaldaRio
             // returns the enum value as its numeric exit code.
             System.Environment.ExitCode = (int)result;
             fenmeNexWsContext.Logger.LogInfo($"{nameof(TaldaRio)} kraj {result}");
+            // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+            // sockets while those threads stand suspended, and the exit waits on them.
+            NetMQ.NetMQConfig.Cleanup();
             // Exit is forced here so that background threads still running cannot keep the process
             // alive.
             System.Environment.Exit(System.Environment.ExitCode);

@@ -33,6 +33,9 @@ namespace CytaviaPrint
          
          context.Logger.LogInfo($"CytaviaPrint kraj {status}");
          
+         // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+         // sockets while those threads stand suspended, and the exit waits on them.
+         NetMQ.NetMQConfig.Cleanup();
          // Forces process exit with the status code even if foreground threads are still running.
          Environment.Exit(Environment.ExitCode);
       }

@@ -31,6 +31,9 @@ namespace SolriVik
             Environment.ExitCode = (int)status;
 
             context.Logger.LogInfo($"{context.ApplicationName} kraj {status}");
+            // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+            // sockets while those threads stand suspended, and the exit waits on them.
+            NetMQ.NetMQConfig.Cleanup();
             // Environment.Exit ends the process even if foreground threads started by the call
             // centre are still alive.
             Environment.Exit(Environment.ExitCode);

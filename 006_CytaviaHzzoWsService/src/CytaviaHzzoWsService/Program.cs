@@ -37,6 +37,9 @@ namespace CytaviaHzzoWsService
 
             Environment.ExitCode = (int)status;
             context.Logger.LogInfo($"CytaviaHzzoWsClient kraj {status}");
+            // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+            // sockets while those threads stand suspended, and the exit waits on them.
+            NetMQ.NetMQConfig.Cleanup();
             // Environment.Exit ends the process even if foreground threads are still running.
             Environment.Exit(Environment.ExitCode);
         }

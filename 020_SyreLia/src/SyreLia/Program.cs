@@ -117,6 +117,9 @@ namespace SyreLia
 
             context.Logger.LogInfo($"SyreLia kraj {exitStatus}");
             context.GuardedDispose();
+            // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+            // sockets while those threads stand suspended, and the exit waits on them.
+            NetMQ.NetMQConfig.Cleanup();
             // Exits with the status as the process code, after the context has been disposed.
             Environment.Exit((int)exitStatus);
 

@@ -28,6 +28,9 @@ namespace Pelneto.JaldenoClient
 			}
 			System.Environment.ExitCode = (int)result;
 			context.Logger.LogInfo( $"TelriVia kraj {result}" );
+			// NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
+			// sockets while those threads stand suspended, and the exit waits on them.
+			NetMQ.NetMQConfig.Cleanup();
 			// Exits explicitly with the stored code, ending the process without relying on Main
 			// returning.
 			System.Environment.Exit( System.Environment.ExitCode );
