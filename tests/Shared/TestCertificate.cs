@@ -15,6 +15,30 @@ namespace Tests.Shared
     /// <summary>subject as an X.500 name, e.g. "CN=Ana Horvat, SERIALNUMBER=12345678901".</summary>
     public static X509Certificate2 Install(string subject)
     {
+      // For some keys Mono's store gives the certificate back without its key (seen for ~6 % of the
+      // test certificates): such a certificate is taken out again and one with a new key added.
+      for (var attempt = 1; ; attempt++)
+      {
+        var certificate = Add(subject);
+        if (attempt == 5 || HasStoreKey(certificate)) return certificate;
+        var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+        store.Open(OpenFlags.ReadWrite);
+        store.Remove(certificate);
+        store.Close();
+      }
+    }
+
+    private static bool HasStoreKey(X509Certificate2 certificate)
+    {
+      var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+      store.Open(OpenFlags.ReadOnly);
+      var found = store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false);
+      store.Close();
+      return found.Count == 1 && found[0].HasPrivateKey;
+    }
+
+    private static X509Certificate2 Add(string subject)
+    {
       var folder = Path.Combine(Path.GetTempPath(), "testcert-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       var key = Path.Combine(folder, "key.pem");

@@ -114,7 +114,7 @@ namespace SolteVex.Tests
     public JObject Receive(string type)
     {
       var m = Receive();
-      Assert.Equal(type, m.Type);
+      Assert.True(type == m.Type, type + " expected, got " + m.Type + ": " + m.Body);
       return m.Body;
     }
 

@@ -34,12 +34,8 @@ namespace TelriVia.Tests
     {
       Directory.CreateDirectory(Path.Combine(Root, "data"));
       Rabbit.EnsureVhost(VHost, User, Password);
-      // Mono's store now and then gives a just added certificate back without its key: another user then.
-      for (var i = 0; i < 5 && !HasStoreKey(); i++)
-      {
-        UserId = "9" + new Random().Next(100000000, 999999999) + "1";
-        TestCertificate.Install("CN=Test Korisnik, SERIALNUMBER=" + UserId);
-      }
+      UserId = "9" + new Random().Next(100000000, 999999999) + "1";
+      TestCertificate.Install("CN=Test Korisnik, SERIALNUMBER=" + UserId);
       var written = Dl3SecretsWriter.WriteTo(Path.Combine(Root, "data", "secrets_" + UserId), "127.0.0.1", Rabbit.Port.ToString(), "false",
         "", "", "", "", "", "", "", "", VHost, User, Password, "", "", "Test Korisnik", UserId);
       if (written.Failure) throw new InvalidOperationException(written.Error);
@@ -120,16 +116,6 @@ namespace TelriVia.Tests
           return (got.BasicProperties.Type, message);
       }
       throw new TimeoutException($"nothing on {queue} ({type}); program: {(_program.IsCompleted ? _program.Result.Item2 : "running")}");
-    }
-
-    private bool HasStoreKey()
-    {
-      if (UserId == null) return false;
-      var store = new System.Security.Cryptography.X509Certificates.X509Store(System.Security.Cryptography.X509Certificates.StoreName.My, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
-      store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadOnly);
-      var found = store.Certificates.Find(System.Security.Cryptography.X509Certificates.X509FindType.FindBySubjectName, UserId, false);
-      store.Close();
-      return found.Count == 1 && found[0].HasPrivateKey;
     }
 
     private static int FreePort()
