@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -37,7 +36,7 @@ namespace SyreLia.Tests
     [Fact]
     public void Y6_TheCardWindowWithNoCardShowsNoReaderAndNoActions()
     {
-      var display = TestDisplay.Name;
+      var display = TestDisplay.X;
       string[] state = null;
       Exception error = null;
       var ui = new Thread(() =>
@@ -63,9 +62,7 @@ namespace SyreLia.Tests
       while (ui.IsAlive && DateTime.UtcNow < until)
       {
         // No window manager gives the dialog the keyboard: focus it, then Escape.
-        var key = new ProcessStartInfo("xdotool", "search --onlyvisible --name \"Problem s\" windowfocus key Escape") { UseShellExecute = false };
-        key.EnvironmentVariables["DISPLAY"] = display;
-        Process.Start(key).WaitForExit();
+        display.XDoTool("search --onlyvisible --name \"Problem s\" windowfocus key Escape");
         ui.Join(500);
       }
       Assert.False(ui.IsAlive, "card window still waits");
