@@ -121,7 +121,8 @@ namespace CalraVex.Tests
     public int Quit()
     {
       Control.Send(Station + ".cmd", "CommandToClient", new { Command = "quit" });
-      Assert.True(_process.WaitForExit(60000), "CalraVex did not stop:\n" + Output + string.Join("\n",
+      if (!_process.WaitForExit(60000)) ProgramRun.DumpThreads(_process);
+      Assert.True(_process.HasExited, "CalraVex did not stop:\n" + Output + string.Join("\n",
         Directory.GetFiles(Path.Combine(Root, "logs")).SelectMany(File.ReadAllLines).Reverse().Take(40).Reverse()));
       return _process.ExitCode;
     }

@@ -28,12 +28,23 @@ namespace Tests.Shared
         var error = p.StandardError.ReadToEndAsync();
         if (!p.WaitForExit(60000))
         {
+          DumpThreads(p);
           p.Kill();
-          throw new TimeoutException(file + " " + args);
+          throw new TimeoutException(file + " " + args + "\n" + output.Result + error.Result);
         }
 
         return (p.ExitCode, output.Result + error.Result);
       }
+    }
+
+    /// <summary>
+    /// A run that does not end: Mono prints the stack of each of its threads to its output on
+    /// SIGQUIT, so the failure shows where it waits.
+    /// </summary>
+    public static void DumpThreads(Process p)
+    {
+      Process.Start("kill", "-QUIT " + p.Id).WaitForExit();
+      p.WaitForExit(3000);
     }
   }
 }

@@ -44,7 +44,8 @@ namespace SolteVex.Tests
         Assert.Equal("ERR_UNKNOWN_ACTION", (string)run.Receive("Error")["ErrorCode"]);
         run.Send("ActionRequest", new { ServerId = "odoo", Action = "Quit", UserId = run.UserId });
         run.Receive("Logout");
-        Assert.Equal(0, run.Exit().Item1);
+        var (exit, output) = run.Exit();
+        Assert.True(exit == 0, output);
       }
     }
 
@@ -71,7 +72,8 @@ namespace SolteVex.Tests
 
         run.Manager.SendStop(new HashSet<CytaviaService> { CytaviaService.SolteVex });
         run.Receive("Logout");
-        Assert.Equal(0, run.Exit().Item1);
+        var (exit, output) = run.Exit();
+        Assert.True(exit == 0, output);
       }
     }
   }

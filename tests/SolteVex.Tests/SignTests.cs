@@ -63,8 +63,8 @@ namespace SolteVex.Tests
         // SyreLia's quit: Logout on the queue, stop with the status on the IPC, exit 0.
         run.Manager.SendStop(new HashSet<CytaviaService> { CytaviaService.SolteVex });
         Assert.Equal(run.UserId, (string)run.Receive("Logout")["UserId"]);
-        var (exit, _) = run.Exit();
-        Assert.Equal(0, exit);
+        var (exit, exitOutput) = run.Exit();
+        Assert.True(exit == 0, exitOutput);
         Assert.Contains(run.ManagerMessages.ToArray(), m => m.MsgType == "stop");
       }
     }
