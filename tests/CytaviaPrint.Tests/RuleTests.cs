@@ -108,7 +108,8 @@ namespace CytaviaPrint.Tests
       }
       finally
       {
-        Directory.Delete(root, true);
+        // The components' threads may still write a last log line into it after MainCancel.
+        try { Directory.Delete(root, true); } catch (IOException) { }
       }
     }
 
