@@ -7,7 +7,8 @@ namespace Tests.Shared
   /// <summary>
   /// An X display of the tests' own: an Xvfb on the first free display number, taken once a client
   /// (xdotool) reaches it. An Xvfb that gives no number or no answer is replaced, twice at most; then
-  /// the failure carries what the Xvfbs printed.
+  /// the failure carries what the Xvfbs printed. -noreset: an Xvfb resets when its last client leaves,
+  /// and refuses a client that connects during the reset (the window right after the xdotool check).
   /// </summary>
   public sealed class XDisplay : IDisposable
   {
@@ -20,7 +21,7 @@ namespace Tests.Shared
       var printed = new StringBuilder();
       for (var attempt = 0; attempt < 3; attempt++)
       {
-        var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1280x1024x24")
+        var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -noreset -screen 0 1280x1024x24")
           { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
         xvfb.ErrorDataReceived += (s, e) => { lock (printed) printed.AppendLine(e.Data); };
         xvfb.BeginErrorReadLine();
