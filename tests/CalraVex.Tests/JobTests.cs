@@ -165,7 +165,8 @@ namespace CalraVex.Tests
         run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("refused", 27));   // ZahtjevZaSKZZIBOLUputnica2: not a doctor's
         run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("old", GpVisitReport, DateTime.UtcNow.AddDays(-15)));
         run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("fresh"));
-        Assert.Equal("fresh", (string)run.Messages.Next("sent", Wait)["ServerMsgId"]);
+        // The resend job, whose first run falls about now, may report the expired message's generated id first.
+        run.Messages.Next("sent", Wait, s => (string)s["ServerMsgId"] == "fresh");
 
         WaitFor(() => "NOT_ALLOWED".Equals(run.Query("message", "SELECT message_flags FROM messages WHERE server_msg_id='refused'").FirstOrDefault()?[0]), "NOT_ALLOWED");
         Assert.Equal("", Convert.ToString(run.Query("message", "SELECT ik_msg_id FROM messages WHERE server_msg_id='refused'").Single()[0]));
