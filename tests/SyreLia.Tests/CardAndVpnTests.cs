@@ -10,6 +10,7 @@ using Xunit;
 namespace SyreLia.Tests
 {
   // Y6: the VPN problem dialog of SyreLia.exe, and the card data window its tray menu opens.
+  [Collection(nameof(TestDisplay))]
   public class CardAndVpnTests
   {
     [Fact]
