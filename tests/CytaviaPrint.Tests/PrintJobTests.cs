@@ -20,8 +20,8 @@ namespace CytaviaPrint.Tests
     {
       using (var run = new PrintRun())
       {
-        var a4Jobs = PrintRun.CompletedJobs("CytaviaA4");
-        var labelJobs = PrintRun.CompletedJobs("CytaviaLabel");
+        var a4Jobs = PrintRun.CompletedJobs("CytaviaA4").DefaultIfEmpty().Max();
+        var labelJobs = PrintRun.CompletedJobs("CytaviaLabel").DefaultIfEmpty().Max();
         run.Start("--a4 CytaviaA4:P:A4:P: -L CytaviaLabel");
 
         var a4 = run.Doc("cytavia_a4_1.pdf");
@@ -33,13 +33,13 @@ namespace CytaviaPrint.Tests
         Assert.Equal(new[] { a4, label }, printed.Select(e => e.Request).OrderBy(r => r));
         Assert.All(printed, e => Assert.Equal("0", e.Result));
         Assert.All(printed, e => Assert.Equal("PrintWaitElapsed", e.CytaviaEventType));
-        Assert.True(PrintRun.WaitUntil(() => PrintRun.CompletedJobs("CytaviaA4") == a4Jobs + 1 && PrintRun.CompletedJobs("CytaviaLabel") == labelJobs + 1));
+        Assert.True(PrintRun.WaitUntil(() => PrintRun.CompletedJobs("CytaviaA4").Count(j => j > a4Jobs) == 1 && PrintRun.CompletedJobs("CytaviaLabel").Count(j => j > labelJobs) == 1));
         Assert.Null(run.Next("event", 2000));
         Assert.True(File.Exists(noQueue) && File.Exists(noType));
 
         var (code, output) = run.Stop();
         Assert.True(code == 0, output);
-        Assert.Equal(a4Jobs + 1, PrintRun.CompletedJobs("CytaviaA4"));
+        Assert.Equal(1, PrintRun.CompletedJobs("CytaviaA4").Count(j => j > a4Jobs));
       }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -76,15 +77,18 @@ namespace CytaviaPrint.Tests
       return _program.Result;
     }
 
-    /// <summary>The number of jobs CUPS has completed on a queue.</summary>
-    public static int CompletedJobs(string queue)
+    /// <summary>
+    /// The numbers of the jobs CUPS has completed on a queue ("CytaviaA4-65 ..."). CUPS keeps only its
+    /// last 500 jobs, so on a machine that has printed that many their count no longer grows.
+    /// </summary>
+    public static int[] CompletedJobs(string queue)
     {
       var psi = new ProcessStartInfo("lpstat", "-W completed -o " + queue) { UseShellExecute = false, RedirectStandardOutput = true };
       using (var p = Process.Start(psi))
       {
         var lines = p.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         p.WaitForExit();
-        return lines.Length;
+        return lines.Select(l => int.Parse(l.Split(' ')[0].Substring(queue.Length + 1))).ToArray();
       }
     }
 
