@@ -48,10 +48,23 @@ namespace SyreLia.Tests
     }
 
     [Fact]
+    public void Y1_ABadCommandLineOrAUserWithNoCertificateEndsWithItsOwnStatus()
+    {
+      using (var run = new SyreLiaRun("VallaNia"))
+      {
+        // Each shows its message box, which Return closes.
+        run.Start("-n abc");
+        Assert.Equal((int)CytaviaExitStatus.BadCommandlineArguments & 0xFF, run.BlockAndWaitExit());
+        run.Start("-M 23900000000");
+        Assert.Equal((int)CytaviaExitStatus.SuppliedCertificateFailure & 0xFF, run.BlockAndWaitExit());
+      }
+    }
+
+    [Fact]
     public void Y2_StartsTheInstalledServicesWatchesThemAndStopsThemOnExit()
     {
       // SolteVex (a RabbitMQ service) gets its own IPC port and SyreLia's address from its section.
-      using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\n"))
+      using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\nservice_check_interval = 1s\n"))
       {
         run.Install("SolteVex");
         var userId = SolteVexUser(run, Directory.CreateDirectory(Path.Combine(run.Root, "data")).FullName);
@@ -62,7 +75,9 @@ namespace SyreLia.Tests
         // SolteVex is started with -M, logs in and tells SyreLia it is ready.
         run.WaitLog("SolteVex poslao start");
         run.WaitLog("SolteVex: Started -> Running");
-        var solteVexLog = Directory.GetFiles(Path.Combine(run.Root, "logs"), "*SolteVex.log")[0];
+        // Checked every second, the running SolteVex is seen (under Mono by its command line) and not started again.
+        Thread.Sleep(5000);
+        var solteVexLog = Assert.Single(Directory.GetFiles(Path.Combine(run.Root, "logs"), "*SolteVex.log"));
         Assert.Contains("-M " + userId, SyreLiaRun.ReadShared(solteVexLog));
 
         // On exit SolteVex gets quit, logs out and ends.

@@ -69,11 +69,36 @@ namespace Pelneto.Core {
 
 			foreach ( var process in System.Diagnostics.Process.GetProcesses() ) {
 				try {
-					if ( process.ProcessName.ToUpperInvariant().StartsWith( processName, StringComparison.InvariantCultureIgnoreCase ) ) {
+					if ( process.ProcessName.ToUpperInvariant().StartsWith( processName, StringComparison.InvariantCultureIgnoreCase )
+						|| RunsProgram( process, processName ) ) {
 						return true;
 					}
 				} catch ( InvalidOperationException ) {
 				}
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// Under Mono a program runs as "mono Program.exe": the process is named after mono (or its
+		/// main thread), and only its command line names the program. Windows does not get here.
+		/// </summary>
+		private static bool RunsProgram( System.Diagnostics.Process process, string processName ) {
+			if ( Environment.OSVersion.Platform != PlatformID.Unix ) {
+				return false;
+			}
+
+			try {
+				foreach ( var arg in File.ReadAllText( $"/proc/{process.Id}/cmdline" ).Split( '\0' ) ) {
+					var fileName = Path.GetFileName( arg ).ToUpperInvariant();
+					if ( fileName.EndsWith( ".EXE", StringComparison.Ordinal ) && fileName.StartsWith( processName, StringComparison.Ordinal ) ) {
+						return true;
+					}
+				}
+			} catch ( IOException ) {
+				// the process has ended
+			} catch ( UnauthorizedAccessException ) {
 			}
 
 			return false;
