@@ -73,12 +73,18 @@ namespace SyreLia
         private void NotifyIcon_MouseUp(object? sender, MouseEventArgs e)
         {
             // Left click opens the same context menu as right click by calling NotifyIcon's
-            // non-public ShowContextMenu through reflection.
+            // non-public ShowContextMenu through reflection; where there is none (Mono), the menu
+            // is shown at the cursor.
             if (e.Button == MouseButtons.Left)
-                typeof(NotifyIcon)
+            {
+                var showContextMenu = typeof(NotifyIcon)
                     .GetMethod("ShowContextMenu", System.Reflection.BindingFlags.Instance |
-                                                  System.Reflection.BindingFlags.NonPublic)!
-                    .Invoke(_notifyIcon, null);
+                                                  System.Reflection.BindingFlags.NonPublic);
+                if (showContextMenu != null)
+                    showContextMenu.Invoke(_notifyIcon, null);
+                else
+                    _notifyIcon!.ContextMenuStrip.Show(Cursor.Position);
+            }
         }
 
         private void InitializeContext()
