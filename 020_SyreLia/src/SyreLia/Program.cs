@@ -115,7 +115,7 @@ namespace SyreLia
                 restartManager.Execute();
             }
 
-            context.Logger.LogInfo($"SyreLia kraj {exitStatus}");
+            context.Logger?.LogInfo($"SyreLia kraj {exitStatus}");
             context.GuardedDispose();
             // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
             // sockets while those threads stand suspended, and the exit waits on them.

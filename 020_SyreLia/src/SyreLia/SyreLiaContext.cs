@@ -206,6 +206,9 @@ public class SyreLiaContext : ProgramContext, ISyreLiaContext
 
     if (!string.IsNullOrWhiteSpace(UserId))
     {
+      // A missing certificate is reported through AlmReporter; ConfigureContextAsync makes it again
+      // once the data folder is final.
+      AlmReporter = new AlmReportFileHandler(this);
       CytaviaExitStatus resultCert = SetUserCertificate(UserId);
       if (resultCert != CytaviaExitStatus.Ok)
       {
@@ -1118,7 +1121,7 @@ public class SyreLiaContext : ProgramContext, ISyreLiaContext
       return;
     }
 
-    Logger.LogDebug2($"{nameof(SyreLiaContext)}.Dispose started.");
+    Logger?.LogDebug2($"{nameof(SyreLiaContext)}.Dispose started.");
 
     // dispose CytaviaScheduler do SyreLiaContext-a
     CytaviaScheduler?.GuardedDispose();
@@ -1128,7 +1131,7 @@ public class SyreLiaContext : ProgramContext, ISyreLiaContext
     MainCancellationTokenSource.GuardedDispose();
 
     _disposed = true;
-    Logger.LogDebug2($"{nameof(SyreLiaContext)} disposed");
+    Logger?.LogDebug2($"{nameof(SyreLiaContext)} disposed");
   }
   #endregion
 }
