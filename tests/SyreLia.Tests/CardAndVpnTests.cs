@@ -14,24 +14,55 @@ namespace SyreLia.Tests
   public class CardAndVpnTests
   {
     [Fact]
-    public void Y6_TheVpnDialogShowsWhenTheVpnIsNotThereAndIgnoreIsTaken()
+    public void Y6_TheVpnDialogComesFirstRetryAsksAgainAndIgnoreStartsTheServices()
     {
-      using (var run = new SyreLiaRun("VallaNia"))
+      using (var run = VpnRun())
       {
-        File.WriteAllText(run.LocalConfig, File.ReadAllText(run.LocalConfig).Replace("check_vpn = no", "check_vpn = AnyConnect"));
-        run.Start();
-        run.WaitLog("Nije instaliran: AnyConnect");
-        // Abort, Retry, Ignore: the third button.
-        var until = DateTime.UtcNow.AddSeconds(30);
-        while (!SyreLiaRun.ReadShared(Directory.GetFiles(Path.Combine(run.Root, "logs"), "*SyreLia.log")[0]).Contains("AnyConnect: Ignore") && DateTime.UtcNow < until)
-        {
-          run.XDoTool("search --name AnyConnect windowfocus key Tab Tab Return");
-          Thread.Sleep(500);
-        }
-        run.WaitLog("SyreLiaService AnyConnect: Ignore");
+        // Abort, Retry, Ignore (pressed by their access keys): Retry checks again and asks again.
+        Answer(run, "alt+r", "AnyConnect: Retry");
+        run.WaitLog("AnyConnect: Retry(.|\n)*Nije instaliran: AnyConnect");
+        Answer(run, "alt+i", "AnyConnect: Ignore");
+        // No service starts before the answer.
         run.WaitLog("VallaNia: Unknown -> Started");
+        Assert.Matches("AnyConnect: Ignore(.|\n)*VallaNia: Unknown -> Started", run.WaitLog("(.|\n)*"));
         Assert.Equal(-7 & 0xFF, run.BlockAndWaitExit());
       }
+    }
+
+    [Fact]
+    public void Y6_AbortInTheVpnDialogEndsSyreLiaBeforeAnyServiceStarts()
+    {
+      using (var run = VpnRun())
+      {
+        // The dialog is left open a while: nothing starts before its answer.
+        Thread.Sleep(3000);
+        Answer(run, "alt+a", "AnyConnect: Abort");
+        run.WaitLog("SyreLia kraj");
+        Assert.DoesNotContain("VallaNia: Unknown ->", run.WaitLog("(.|\n)*"));
+      }
+    }
+
+    /// <summary>SyreLia with check_vpn = AnyConnect, which is never installed under Mono: the dialog asks.</summary>
+    private static SyreLiaRun VpnRun()
+    {
+      var run = new SyreLiaRun("VallaNia");
+      File.WriteAllText(run.LocalConfig, File.ReadAllText(run.LocalConfig).Replace("check_vpn = no", "check_vpn = AnyConnect"));
+      run.Start();
+      run.WaitLog("Nije instaliran: AnyConnect");
+      return run;
+    }
+
+    /// <summary>Presses the keys in the VPN dialog until SyreLia logs the answer.</summary>
+    private static void Answer(SyreLiaRun run, string keys, string answer)
+    {
+      var count = System.Text.RegularExpressions.Regex.Matches(run.WaitLog("(.|\n)*"), answer).Count;
+      var until = DateTime.UtcNow.AddSeconds(30);
+      while (System.Text.RegularExpressions.Regex.Matches(run.WaitLog("(.|\n)*"), answer).Count == count && DateTime.UtcNow < until)
+      {
+        run.XDoTool("search --name AnyConnect windowfocus key " + keys);
+        Thread.Sleep(500);
+      }
+      run.WaitLog(answer);
     }
 
     [Fact]

@@ -111,6 +111,8 @@ namespace SyreLia
                 _subscriptions.Add(_messageHub.Subscribe<ScheduledJobInfo>(m => _context.Logger.LogInfo($"{nameof(SyreLiaService)} job {m.Name}: {m.RunStatus}")));
                 _subscriptions.Add(_messageHub.Subscribe<CezihVpnProblem>(m => OnUi(() => VpnProblem(m.Msg, m.VpnName, MessageBoxButtons.AbortRetryIgnore))));
                 _subscriptions.Add(_messageHub.Subscribe<CezihVpnNotStartedProblem>(m => OnUi(() => VpnProblem(m.Msg, m.VpnName, MessageBoxButtons.OKCancel))));
+                // The certificates of install_certs are refreshed by the asset manager, as the services' assets are.
+                _subscriptions.Add(_messageHub.Subscribe<AssetRefreshRequest>(m => _assetManager.IsAssetOkAsync(m, _context.ApplicationName)));
                 BuildMenu();
                 return Result.Ok();
             }
@@ -127,9 +129,15 @@ namespace SyreLia
             _context.Logger.LogInfo($"{nameof(SyreLiaService)} IPC {_ipcServer.MyAddress}");
             Task.Run(() =>
             {
-                if (!_vpnManager!.CheckCezihVpn() && _context.UnlockManagerConfig().CheckVpn != Pelneto.CezihSupport.CezihVpn.no)
-                    _messageHub.Publish(new CezihVpnProblem { Msg = GuiConvention.MsgRetryVpnConnected + "\n" + GuiConvention.MsgIgnoreVpnConnection + "\n" + GuiConvention.MsgAbortToExit,
-                        VpnName = _context.UnlockManagerConfig().CheckVpn.ToString() });
+                // The VPN comes first: the start waits for the dialog's answer (Retry checks again,
+                // Ignore goes on without it, Abort ends before any service starts).
+                while (!_vpnManager!.CheckCezihVpn() && _context.UnlockManagerConfig().CheckVpn != Pelneto.CezihSupport.CezihVpn.no)
+                {
+                    DialogResult answer = DialogResult.None;
+                    _ui.Send(_ => answer = VpnProblem(GuiConvention.MsgRetryVpnConnected + "\n" + GuiConvention.MsgIgnoreVpnConnection + "\n" + GuiConvention.MsgAbortToExit,
+                        _context.UnlockManagerConfig().CheckVpn.ToString(), MessageBoxButtons.AbortRetryIgnore, false), null);
+                    if (answer == DialogResult.Abort) return;
+                }
                 // The first update run comes before the services start; then every update_check_interval.
                 if (_updateManager!.UpdateIntervalInMs > 0)
                     _updateManager.RunUpdateTasksAsync(true).GetAwaiter().GetResult();
@@ -295,7 +303,7 @@ namespace SyreLia
                 SetStatus(m.CytaviaService, CytaviaProgramStatus.Started);
         }
 
-        private void VpnProblem(string msg, string vpnName, MessageBoxButtons buttons)
+        private DialogResult VpnProblem(string msg, string vpnName, MessageBoxButtons buttons, bool recheck = true)
         {
             DialogResult r = MessageBox.Show(msg, $"{_context.AppTitle} {vpnName}", buttons, MessageBoxIcon.Warning);
             _context.Logger.LogInfo($"{nameof(SyreLiaService)} {vpnName}: {r}");
@@ -303,8 +311,9 @@ namespace SyreLia
                 _messageHub.Publish(new CezihVpnIgnore());
             else if (r == DialogResult.Abort || r == DialogResult.Cancel)
                 _messageHub.Publish(new QuitRequestMessage());
-            else
+            else if (recheck)
                 Task.Run(() => _vpnManager!.CheckCezihVpn());
+            return r;
         }
 
         private void ShowCardForm()
