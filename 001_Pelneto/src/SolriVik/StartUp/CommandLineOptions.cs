@@ -8,12 +8,12 @@ namespace SolriVik.StartUp
     public sealed class CommandLineOptions
     {
         /// <summary>
-        /// Both addresses are marked Required but also carry a Default, so the stated default
-        /// applies when the option is left out.
+        /// Both addresses carry a Default, so the stated default applies when the option is left
+        /// out (SyreLia gives -a only).
         /// </summary>
-        [Option('a', "address", Required = true, Default = "127.0.0.1:20146", HelpText = "za rpc")]
+        [Option('a', "address", Default = "127.0.0.1:20146", HelpText = "za rpc")]
         public string MyNetMqAddress { get; set; }
-        [Option('m', "manager-address", Required = true, Default = "127.0.0.1:20140", HelpText = "rpc adresa SyreLiaa")]
+        [Option('m', "manager-address", Default = "127.0.0.1:20140", HelpText = "rpc adresa SyreLiaa")]
         public string ManagerAddress { get; set; }
         [Option('c', "config", HelpText = "prefix naziva config datoteke")]
         public string ConfigFileNamePrefix { get; set; }

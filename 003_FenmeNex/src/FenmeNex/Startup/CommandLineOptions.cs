@@ -11,12 +11,12 @@ namespace FenmeNex.Startup
         const string OptMgrAddr = "manager-address";
 
         /// <summary>
-        /// Required plus Default means the default fills in when omitted; the value is host:port.
+        /// Left out (SyreLia gives -a only), the default fills in; the value is host:port.
         /// </summary>
-        [Option('a', OptAddr, Required = true, Default = "127.0.0.1:20143", HelpText = "za rpc")]
+        [Option('a', OptAddr, Default = "127.0.0.1:20143", HelpText = "za rpc")]
         public string MyNetMqAddress { get; set; }
 
-        [Option('m', OptMgrAddr, Required = true, Default = "127.0.0.1:20140", HelpText = "rpc adresa SyreLiaa")]
+        [Option('m', OptMgrAddr, Default = "127.0.0.1:20140", HelpText = "rpc adresa SyreLiaa")]
         public string ManagerAddress { get; set; }
 
         [Option('c', "config", HelpText = "prefix naziva config datoteke")]

@@ -452,11 +452,11 @@ namespace Pelneto.JaldenoClient.StartUp
     /// </summary>
     public sealed class CommandLineOptions
     {
-        [Option('a', "address", Required = true, Default = "127.0.0.1:20147",
+        [Option('a', "address", Default = "127.0.0.1:20147",
             HelpText = "za rpc")]
         public string MyNetMqAddress { get; set; }
 
-        [Option('m', "manager-address", Required = true, Default = "127.0.0.1:20140",
+        [Option('m', "manager-address", Default = "127.0.0.1:20140",
             HelpText = "rpc adresa SyreLiaa")]
         public string ManagerAddress { get; set; }
 
