@@ -41,6 +41,7 @@ namespace SolteVex.Tests
     private readonly IChannel _channel;
     private readonly string _officeQueue;
     private Task<(int, string)> _run;
+    private readonly ProgramLock _programLock = ProgramLock.Run("SolteVex");
 
     public SignerRun()
     {
@@ -162,6 +163,7 @@ namespace SolteVex.Tests
       _channel.Dispose();
       _connection.Dispose();
       try { Directory.Delete(Root, true); } catch (IOException) { }
+      _programLock.Dispose();
     }
   }
 }

@@ -56,6 +56,7 @@ namespace SyreLia.Tests
     /// <summary>The install layout of a program built into this output folder: root/Program/25.02.02.</summary>
     public void Install(string program)
     {
+      OnDispose(ProgramLock.Manage(program));
       var folder = Directory.CreateDirectory(Path.Combine(Root, program, "25.02.02")).FullName;
       foreach (var f in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || Path.GetFileName(f).StartsWith(program + ".exe")))
         File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
@@ -176,8 +177,8 @@ namespace SyreLia.Tests
 
     public void Dispose()
     {
-      foreach (var d in _toDispose) d.Dispose();
       if (_syreLia != null && !_syreLia.HasExited) _syreLia.Kill();
+      foreach (var d in _toDispose) d.Dispose();
       _xvfb.Dispose();
       Alm.Dispose();
       Directory.Delete(Root, true);

@@ -62,8 +62,9 @@ namespace VallaNia.Tests
       }
 
       var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VallaNia.exe");
-      var (code, output) = ProgramRun.Start(Root, "mono", $"\"{exe}\" {verb} -s station01 -n 4 -l \"{Logs}\" -d \"{Data}\" -P \"{Downloads}\" {extraArgs}");
-      Output = output;
+      int code;
+      using (ProgramLock.Run("VallaNia"))
+        (code, Output) = ProgramRun.Start(Root, "mono", $"\"{exe}\" {verb} -s station01 -n 4 -l \"{Logs}\" -d \"{Data}\" -P \"{Downloads}\" {extraArgs}");
       return code;
     }
 
