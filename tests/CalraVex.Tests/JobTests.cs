@@ -88,7 +88,10 @@ namespace CalraVex.Tests
         var ikAnswerId = (string)answer["IkAnswerId"];
         Assert.Equal(26, (int)answer["CezihAnswerType"]);   // OdgovorNaIzvjesceOPosjetuLijecnikuOpceMedicine
         Assert.Equal("AA", (string)answer["AckCode"]);
-        Assert.Equal(ikAnswerId, run.Query("answer", "SELECT ik_answer_id FROM answers WHERE ik_msg_id='" + ikMsgId + "'").Single()[0]);
+        // The office links the answer to its message by the message's ServerMsgId, here as in the store.
+        Assert.Equal("m2", (string)answer["ServerMsgId"]);
+        var row = run.Query("answer", "SELECT ik_answer_id, server_msg_id FROM answers WHERE ik_msg_id='" + ikMsgId + "'").Single();
+        Assert.Equal((ikAnswerId, "m2"), ((string)row[0], (string)row[1]));
         Assert.Equal(0, run.Quit());
 
         // Not acknowledged: the next run sends it again, with the partition it is stored in.

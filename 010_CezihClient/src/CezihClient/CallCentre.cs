@@ -351,11 +351,17 @@ namespace CezihClient
 
         /// <summary>
         /// Stores an answer of CEZIH in the open partition and publishes it with that partition's
-        /// name, the one its AnswerAck brings back.
+        /// name, the one its AnswerAck brings back. An answer raised by the poll comes without the
+        /// server id: it is that of the stored message the component's id (IkMessageId) names.
         /// </summary>
         private void AnswerReceived(IAnswerTransferData answer)
         {
             var repo = _storageManager.CurrentRepository;
+            var sentMsg = string.IsNullOrEmpty(answer.ServerMsgId) ? repo.FindServerMsg(answer.IkMessageId) : null;
+            if (sentMsg?.Count > 0)
+                answer = new AnswerTransferData(answer.AnswerType, answer.AnswerXml, answer.AnswerData, answer.IkMessageId, answer.IkAnswerId,
+                    answer.AckCode, answer.MessageTypeCode, answer.ReasonCode, answer.ResultText, answer.Author,
+                    sentMsg[0].ServerId, answer.AnswerFlags, answer.FilesCount, answer.ResponseTime, answer.Recipient);
             if (!repo.WriteAnswer(answer))
                 _logger.LogError($"{nameof(CallCentre)} ne mogu zapisati odgovor IkAnswerId={answer.IkAnswerId}");
             FenmeNexHelper.SendCezihAnswerToFenmeNex(answer, repo.CurrentIsoInterval, _messageBus, _context);
