@@ -18,7 +18,8 @@ namespace TaldaRio.Tests
     /// <summary>
     /// T3: the five RacIzv operations are stored, sent to the RacIzv service (SOAP 1.2 over HTTPS with
     /// the user's client certificate), answered in parts of
-    /// -X KB with acks (the invoice itself arrives in two parts, joined in order) and marked sent;
+    /// -X KB with acks (the invoice itself arrives in two parts, joined in order; two invoices of one
+    /// part each, sent back to back, reach the service each with its own content) and marked sent;
     /// an answer the office did not ack is sent again at the next start, before Ready.
     /// </summary>
     [Fact]
@@ -33,6 +34,25 @@ namespace TaldaRio.Tests
         var racunId = JsonDocument.Parse(received).RootElement.S("id");
         Assert.Contains(TaldaRioRun.UserId, run.Https.LastClientCertificate);
         Assert.Equal(invoice, File.ReadAllText(Path.Combine(run.HealthData("racizv"), "racuni", racunId + ".json")));
+
+        // Two invoices that fit in one part, sent back to back: each reaches the service as sent.
+        var small = new[] { "{\"sifraUstanove\":\"S2\",\"rb\":1}", "{\"sifraUstanove\":\"S2\",\"rb\":2}" };
+        var pairs = new[] { ("b1", small[0]), ("b2", small[1]) };
+        foreach (var (id, sent) in pairs)
+        {
+          var bytes = Encoding.UTF8.GetBytes(sent);
+          run.Office.Send(new Oe2RacIzvHeader { Id = id, RacIzvOp = "ZaprimanjeRacuna", UserId = TaldaRioRun.UserId, CurrentTs = Ts,
+            Size = bytes.Length.ToString(), PartSize = "700", Data = Convert.ToBase64String(bytes), Hash = Sha256(bytes) });
+        }
+        Assert.Equal("", run.Office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+        Assert.Equal("", run.Office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+        // The two are taken in parallel, so their answers come in either order.
+        var answers = new[] { Answer(run.Office, "ZaprimanjeRacuna"), Answer(run.Office, "ZaprimanjeRacuna") }.ToDictionary(a => a.Id, a => a.Data);
+        foreach (var (id, sent) in pairs)
+        {
+          var smallId = JsonDocument.Parse(answers[id]).RootElement.S("id");
+          Assert.Equal(sent, File.ReadAllText(Path.Combine(run.HealthData("racizv"), "racuni", smallId + ".json")));
+        }
 
         var status = Ask(run.Office, "s1", "StatusRacuna", "S1");
         Assert.True(status.Length > 1024);
@@ -65,7 +85,7 @@ namespace TaldaRio.Tests
         Assert.True(init.Success, init.Error);
         var unsent = storage.FindUnsentResponse();
         Assert.True(unsent.Failure || unsent.Value.Id == "i3");
-        foreach (var id in new[] { "r1", "s1", "z1", "p1", "i1", "i2" })
+        foreach (var id in new[] { "r1", "b1", "b2", "s1", "z1", "p1", "i1", "i2" })
         {
           Assert.NotEqual(StorageConventions.NotSentMark, storage.FindResponseById(id).Value.SentToOeTs);
           Assert.Equal(id, storage.FindRequestById(id).Value.Id);
@@ -73,12 +93,20 @@ namespace TaldaRio.Tests
       }
     }
 
+    /// <summary>Sends one RacIzv request and reads its answer back (Request, then Answer).</summary>
+    private static string Ask(Office office, string id, string op, string data, int partSize = 0)
+    {
+      Request(office, id, op, data, partSize);
+      var (answeredId, answer) = Answer(office, op);
+      Assert.Equal(id, answeredId);
+      return answer;
+    }
+
     /// <summary>
     /// Sends one RacIzv request as the office does (a JSON body in parts of partSize bytes, the first
-    /// in the header; a status request carries its argument in the header) and reads the answer back
-    /// part by part with acks, checking each part's hash.
+    /// in the header; a status request carries its argument in the header).
     /// </summary>
-    private static string Ask(Office office, string id, string op, string data, int partSize = 0)
+    private static void Request(Office office, string id, string op, string data, int partSize = 0)
     {
       if (partSize == 0)
       {
@@ -98,9 +126,13 @@ namespace TaldaRio.Tests
           Assert.Equal("", office.Next("Oe2RacIzvContentAck").S("ErrorCode"));
         }
       }
+    }
 
+    /// <summary>Reads the next answer (its request's id and data) back part by part with acks, checking each part's hash.</summary>
+    private static (string Id, string Data) Answer(Office office, string op)
+    {
       var header = office.Next("RacIzv2oeHeader", 30000);
-      Assert.Equal(id, header.S("Id"));
+      var id = header.S("Id");
       Assert.Equal(Sha512(header.S("Data")), header.S("Hash"));
       var answer = new StringBuilder(header.S("Data"));
       office.Send(new RacIzv2oeHeaderAck { Id = id, UserId = TaldaRioRun.UserId, RacIzvOp = op });
@@ -112,7 +144,7 @@ namespace TaldaRio.Tests
         office.Send(new RacIzv2oeContentAck { Id = id, UserId = TaldaRioRun.UserId, Part = part.S("Part") });
       }
 
-      return answer.ToString();
+      return (id, answer.ToString());
     }
 
     private static Oe2RacIzvHeader Header(string id, string op, string data) =>

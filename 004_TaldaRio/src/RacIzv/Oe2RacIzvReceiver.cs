@@ -174,8 +174,9 @@ namespace TaldaRio.RacIzv
 
             var fileBase = GetFileBase(header.RacIzvOp, header.Id);
             var extensionLength = totalPartsInt.ToString(CultureInfo.InvariantCulture).Length;
-            // The parts are joined into the op's file; the header's data is part 1 of them.
-            string assembledFileName = Path.Combine(messageFolder, header.RacIzvOp);
+            // The request's own file, named by its fileBase: a request in one part is written to it,
+            // the parts of a longer one are joined into it; the header's data is part 1 of them.
+            string assembledFileName = Path.Combine(messageFolder, fileBase);
             string firstPartFileName = assembledFileName;
 
             if (totalPartsInt > 1)
