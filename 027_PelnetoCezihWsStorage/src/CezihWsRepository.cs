@@ -298,9 +298,9 @@ namespace Pelneto.CezihWsStorage
 
         /// <summary>
         /// Same as FindUnsentRequest for responses, ordered by ResponseReceivedTs and keyed on
-        /// SentToOeTs.
+        /// SentToOeTs; responses whose Id is in passOver are passed over.
         /// </summary>
-        public Result<Response> FindUnsentResponse()
+        public Result<Response> FindUnsentResponse(ICollection<string> passOver = null)
         {
             try
             {
@@ -311,6 +311,7 @@ namespace Pelneto.CezihWsStorage
                         ILiteCollection<Response> collection = db.GetCollection<Response>(StorageConventions.ResponseCollectionName);
 						Response response = collection
 							.Find(r => r.SentToOeTs == StorageConventions.NotSentMark)
+							.Where(r => passOver == null || !passOver.Contains(r.Id))
 							.OrderBy(x => x.ResponseReceivedTs)
 							.FirstOrDefault();
                         if (response == null)

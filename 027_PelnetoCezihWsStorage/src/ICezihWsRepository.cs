@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Pelneto.FailureHandling;
 
 namespace Pelneto.CezihWsStorage
@@ -18,6 +19,6 @@ namespace Pelneto.CezihWsStorage
         Result WriteResponse(Response response);
         Result UpdateResponse(Response response);
         Result<Response> FindResponseById(string id);
-        Result<Response> FindUnsentResponse();
+        Result<Response> FindUnsentResponse(ICollection<string> passOver = null);
     }
 }

@@ -20,7 +20,7 @@ namespace TaldaRio.Tests
     /// the user's client certificate), answered in parts of
     /// -X KB with acks (the invoice itself arrives in two parts, joined in order; two invoices of one
     /// part each, sent back to back, reach the service each with its own content) and marked sent;
-    /// an answer the office did not ack is sent again at the next start, before Ready.
+    /// the answers the office did not ack are each sent again at the next start, before Ready.
     /// </summary>
     [Fact]
     public void OperationsAreStoredSentAnsweredInPartsAndUnsentAnswersResent()
@@ -62,19 +62,23 @@ namespace TaldaRio.Tests
         Ask(run.Office, "p1", "PromjenaPostojecegIzvjestaja", $"{{\"id\":\"{report}\",\"godina\":2027}}", 700);
         Assert.Equal("PROMIJENJEN", JsonDocument.Parse(Ask(run.Office, "i1", "StatusIzvjestaja", report)).RootElement.S("status"));
 
-        // The office takes this answer's header but never acks it: it stays unsent.
-        run.Office.Send(Header("i2", "StatusIzvjestaja", report));
-        Assert.Equal("", run.Office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+        // The office takes these two answers' headers but never acks them: they stay unsent.
+        Request(run.Office, "i2", "StatusIzvjestaja", report);
+        Request(run.Office, "i4", "StatusIzvjestaja", report);
         Assert.Equal("i2", run.Office.Next("RacIzv2oeHeader").S("Id"));
+        Assert.Equal("i4", run.Office.Next("RacIzv2oeHeader").S("Id"));
         System.Threading.Thread.Sleep(6000);
         run.Quit();
 
         run.Start("-X 1");
-        var again = run.Office.Next("RacIzv2oeHeader");
-        Assert.Equal("i2", again.S("Id"));
-        Assert.Contains("PROMIJENJEN", again.S("Data"));
-        run.Office.Send(new RacIzv2oeHeaderAck { Id = "i2", UserId = TaldaRioRun.UserId, RacIzvOp = "StatusIzvjestaja" });
-        // Answers go out one at a time: once the next is answered, i2 is marked sent.
+        foreach (var id in new[] { "i2", "i4" })
+        {
+          var again = run.Office.Next("RacIzv2oeHeader");
+          Assert.Equal(id, again.S("Id"));
+          Assert.Contains("PROMIJENJEN", again.S("Data"));
+          run.Office.Send(new RacIzv2oeHeaderAck { Id = id, UserId = TaldaRioRun.UserId, RacIzvOp = "StatusIzvjestaja" });
+        }
+        // Answers go out one at a time: once the next is answered, i2 and i4 are marked sent.
         Ask(run.Office, "i3", "StatusIzvjestaja", report);
         run.Quit();
         Assert.Throws<Xunit.Sdk.XunitException>(() => run.Office.Next("RacIzv2oeHeader", 500));
@@ -85,7 +89,7 @@ namespace TaldaRio.Tests
         Assert.True(init.Success, init.Error);
         var unsent = storage.FindUnsentResponse();
         Assert.True(unsent.Failure || unsent.Value.Id == "i3");
-        foreach (var id in new[] { "r1", "b1", "b2", "s1", "z1", "p1", "i1", "i2" })
+        foreach (var id in new[] { "r1", "b1", "b2", "s1", "z1", "p1", "i1", "i2", "i4" })
         {
           Assert.NotEqual(StorageConventions.NotSentMark, storage.FindResponseById(id).Value.SentToOeTs);
           Assert.Equal(id, storage.FindRequestById(id).Value.Id);

@@ -221,9 +221,9 @@ namespace TaldaRio.RacIzv
 
                     Response storageResponse = responseFind.Value;
 
-                    // The loop runs until the repository returns a record with an empty Id, a
-                    // lookup fails, or it returns an answer already queued: the oldest unsent answer
-                    // is found again until the office acks it, and each is queued once.
+                    // The loop runs until the repository returns a record with an empty Id or has no
+                    // unsent answer not yet queued: an answer stays unsent until the office acks it,
+                    // so each lookup passes over the ones queued here, and each is queued once.
                     var queuedIds = new HashSet<string>();
                     while (!string.IsNullOrWhiteSpace(storageResponse.Id) && queuedIds.Add(storageResponse.Id))
                     {
@@ -240,7 +240,7 @@ namespace TaldaRio.RacIzv
                             })
                             .OnSuccess(() => queued++);
 
-                        responseFind = _storage.FindUnsentResponse();
+                        responseFind = _storage.FindUnsentResponse(queuedIds);
                         if (responseFind.Failure)
                         {
                             _logger.LogInfo(responseFind.Error);
