@@ -11,7 +11,8 @@ namespace TaldaRio.Tests
   {
     /// <summary>
     /// T1: a processing result on the CEZIH WS is listed, fetched and streamed back to the office in
-    /// 1 KB parts with acks, then archived; Login at start, Logout at SyreLia's quit.
+    /// 1 KB parts with acks, then archived; an answer of an operation that gives no file is not
+    /// streamed; Login at start, Logout at SyreLia's quit.
     /// </summary>
     [Fact]
     public void ResultIsListedFetchedStreamedAndArchived()
@@ -55,6 +56,13 @@ namespace TaldaRio.Tests
         // A CEZIH WS message the proxy does not serve is answered as unknown.
         office.Send(new CezihWsRequest { Id = "4", Op = "GetEKarton", Params = "k1", UserId = TaldaRioRun.UserId, CurrentTs = "2026-01-01T00:00:00Z" });
         Assert.Equal("ERR_UNKNOWN_REQUEST", office.Next("CezihWsResponse").S("ErrorCode"));
+
+        // An Echo whose text names a file on this station comes back as that text, not as the file.
+        var named = Path.Combine(run.Root, "named.txt");
+        File.WriteAllText(named, content);
+        office.Send(new CezihWsRequest { Id = "5", Op = "Echo", Params = named, UserId = TaldaRioRun.UserId, CurrentTs = "2026-01-01T00:00:00Z" });
+        Assert.Equal(named, office.Next("CezihWsResponse").S("Result"));
+        Assert.Throws<Xunit.Sdk.XunitException>(() => office.Next("CezihWsFileHeader", 3000));
 
         var (code, output) = run.Quit();
         Assert.True(code == 0, output);

@@ -38,6 +38,8 @@ namespace TaldaRio.Infrastructure.Rabbit
         private Action<ResponseContentAck> _onCezihWsFileContentAck;
         private Action<ActionRequest> _onActionRequest;
         private Func<CezihWsResponse, bool> _sendFile2oe;
+        // The operations whose answer CezihWsProxy gives as a file on this station (Result is its path).
+        private static readonly string[] FileAnswerOps = { "GetResult", "GetPatients", "GetLastPatients", "GetOtisliPacijenti" };
 
         public IRmqConventions RmqConventions { get; }
 
@@ -160,8 +162,8 @@ namespace TaldaRio.Infrastructure.Rabbit
         }
 
         /// <summary>
-        /// The answer goes back as CezihWsResponse; an answer that is a file on this station is
-        /// then streamed to the office software.
+        /// The answer goes back as CezihWsResponse; the file an operation of FileAnswerOps answers
+        /// with is then streamed to the office software.
         /// </summary>
         private void OnCezihWsRequest(CezihWsRequest request)
         {
@@ -172,7 +174,7 @@ namespace TaldaRio.Infrastructure.Rabbit
             var response = _onCezihWsRequest(request);
             response.CurrentTs = DateTimeHelper.PyIsoDateTimeUtcNow();
             SendCezihWsResponse(response);
-            if (response.ErrorCode == "ok" && !string.IsNullOrEmpty(response.Result) && File.Exists(response.Result))
+            if (response.ErrorCode == "ok" && Array.IndexOf(FileAnswerOps, response.Op) >= 0 && !string.IsNullOrEmpty(response.Result) && File.Exists(response.Result))
             {
                 _sendFile2oe?.Invoke(response);
             }
