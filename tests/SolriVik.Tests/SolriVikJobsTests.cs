@@ -110,7 +110,8 @@ namespace SolriVik.Tests
     /// S1 as it runs under Mono: a CEZDLIH (Lager) and an eVac (ObavijestOCijepljenju) request are
     /// stored, but the signed binding cannot be built (Mono's SecurityBindingElement has no
     /// EnableUnsecuredResponse), so nothing reaches the service, the request stays marked unsent
-    /// and no StandardResponse goes out.
+    /// and no StandardResponse goes out. The stored, unsent request that comes again (the office's
+    /// resend) is tried again, not refused as sent.
     /// </summary>
     [Fact]
     public void S1_CezdlihAndEVacRequestsAreStoredAndNotAnsweredWhenTheCallFails()
@@ -128,8 +129,14 @@ namespace SolriVik.Tests
         run.Send("ObavijestOCijepljenjuRequest", new { ServerId = "s1-2", PorukaId = "p-2", ServerTs = "20260302080001", UserId = run.UserId,
           OznakaCijepljenja = 7, Oboljenja = "[]", Alergije = "[]", PodaciOLijeku = "[]", PreparatReakcija = "[]", Reakcije = "[]" });
         Assert.Null(run.Receive(run.Replies, "StandardResponse", 15000));
+        run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
+          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
+        Assert.Null(run.Receive(run.Replies, "StandardResponse", 10000));
         run.Send("ActionRequest", new { Action = "Quit", Data = "0" });
         run.Exit();
+        var log = string.Concat(Directory.GetFiles(Path.Combine(run.Root, "logs")).Select(File.ReadAllText));
+        Assert.DoesNotContain("poruka je ranije poslana", log);
+        Assert.Equal(6, Regex.Matches(log, "SendLagerAsync id=s1-1 porukaId=p-1 prije SlanjeLageraAsync").Count);
 
         var storage = run.Storage();
         var lager = storage.FindRequestById("s1-1").Value;

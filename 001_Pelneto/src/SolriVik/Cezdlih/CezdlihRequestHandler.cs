@@ -119,20 +119,20 @@ namespace SolriVik.Cezdlih
         private bool IsStopRequested => Thread.VolatileRead(ref _consumingStopRequested) > 0 || _ct.IsCancellationRequested;
 
         /// <summary>
-        /// A stored response for the PorukaId means the exchange already finished, and the Send
-        /// methods refuse to repeat it.
+        /// A stored response for the ServerId (the Id it is stored under) means the exchange already
+        /// finished, and the Send methods refuse to repeat it.
         /// </summary>
-        private bool HasResponse(string porukaId)
+        private bool HasResponse(string serverId)
         {
-            var foundResponse = _storageHandler.FindResponseById(porukaId);
+            var foundResponse = _storageHandler.FindResponseById(serverId);
             return foundResponse.Success;
         }
 
         /// <summary>
         /// This returns the stored request for the Id, writing the new one first if none exists. A
-        /// stored request that already has RequestSentTs is refused, so a message the service
-        /// accepted is never sent a second time. An unsent stored request is reused as it is, so
-        /// the retry loop works on the stored copy rather than on the freshly built one.
+        /// stored request whose RequestSentTs is no longer NotSentMark is refused, so a message the
+        /// service accepted is never sent a second time. An unsent stored request is reused as it
+        /// is, so the retry loop works on the stored copy rather than on the freshly built one.
         /// </summary>
         private Result<StorageRequestDTO> GetOrAddToStorage(StorageRequestDTO newStorageRequest)
         {
@@ -148,9 +148,9 @@ namespace SolriVik.Cezdlih
                 return Result.Ok(storageRequest);
             }
             var storageRequest2 = foundRequest.Value;
-            // RequestSentTs is set only after a successful web call. A non-blank value therefore
+            // RequestSentTs keeps NotSentMark until a successful web call. Any other value therefore
             // means the service already took this message, even if no reply was stored.
-            if (!string.IsNullOrWhiteSpace(storageRequest2.RequestSentTs)) return Result.Fail<StorageRequestDTO>($"poruka je ranije poslana ({storageRequest2.RequestSentTs})");
+            if (storageRequest2.RequestSentTs != StorageConventions.NotSentMark) return Result.Fail<StorageRequestDTO>($"poruka je ranije poslana ({storageRequest2.RequestSentTs})");
             return Result.Ok(storageRequest2);
         }
 
@@ -176,7 +176,7 @@ namespace SolriVik.Cezdlih
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
             // The response check comes before the storage lookup. A message with a stored reply is
             // refused without touching the request store.
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -234,8 +234,8 @@ namespace SolriVik.Cezdlih
                         //zapiši kad skinuh zahtjev
                         storageRequest.RequestSentTs = Pelneto.Util.DateTimeHelper.IsoDateTimeUtcNow();
                         // A failed update is only logged, and the reply is still forwarded. In
-                        // that case the stored request stays without RequestSentTs, so
-                        // GetOrAddToStorage would allow a later resend of the same PorukaId.
+                        // that case the stored request keeps NotSentMark, so GetOrAddToStorage
+                        // allows a later resend of the same message.
                         var savedRequest = _storageHandler.UpdateRequest(storageRequest);
                         if (savedRequest.Failure)
                         {
@@ -296,7 +296,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendNarudzbaAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -396,7 +396,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendObavijestOCijepljenjuRequestAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -504,7 +504,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendOtpremnicaAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -603,7 +603,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendPrimkaAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -698,7 +698,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendObavijestOPovratuOtpisuCjepivaAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -795,7 +795,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendObavijestONedolazakNaCijepljenjeAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -888,7 +888,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendPrijavaNuspojaveCijepljenjaAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -988,7 +988,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendPlanImunizacijeAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -1083,7 +1083,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendPreuzimanjeOtpremniceAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -1177,7 +1177,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendPreuzimanjePlanaImunizacijeAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -1268,7 +1268,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendUpitOCijepnomKartonuOsobeAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
@@ -1369,7 +1369,7 @@ namespace SolriVik.Cezdlih
             string op = $"{nameof(SendOtkazivanjeObavijestOCijepljenjeAsync)} id={message.ServerId} porukaId={message.PorukaId}";
             _logger.LogInfo($"{op} start message handling");
             if (IsStopRequested) return Result.Fail<CezdlihResponseWithStatusDTO>("StopRequested");
-            if (HasResponse(message.PorukaId))
+            if (HasResponse(message.ServerId))
             {
                 return Result.Fail<CezdlihResponseWithStatusDTO>(op + " Message already sent");
             }
