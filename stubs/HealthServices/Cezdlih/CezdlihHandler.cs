@@ -3,7 +3,8 @@
 // <operation>/<PorukaID>.xml; the answer carries the request's PorukaID and the times in its header
 // and status 1 (received), or status 0 with an error for a PorukaID it already holds.
 // PreuzimanjeOtpremnice answers the received Otpremnica of that order, PreuzimanjePlanaImunizacije the
-// year asked, UpitOCijepnomKartonuOsobe the person's data from the vaccinations it was told of.
+// plan received (SlanjePlanaImunizacije) for that institution and year, UpitOCijepnomKartonuOsobe the
+// person's data from the vaccinations it was told of.
 // The WS-Security header of a request is not checked, and answers are unsigned (the client takes
 // unsecured responses).
 using System;
@@ -23,7 +24,8 @@ namespace HealthServices
             var operation = XDocument.Parse(request.BodyText).Root.Element(Soap + "Body").Elements().First();
             var op = operation.Name.LocalName;
             var data = operation.Elements().First();
-            var header = data.Element(Ns + "IdentifikatorZahtjev");
+            // ObavijestONedolazak..., PrijavaNuspojave... and the eVac operations name it identifikatorZahtjev.
+            var header = data.Element(Ns + "IdentifikatorZahtjev") ?? data.Element(Ns + "identifikatorZahtjev");
             var porukaId = (string)header?.Element(Ns + "PorukaID") ?? "";
             var folder = Directory.CreateDirectory(System.IO.Path.Combine(DataFolder, op)).FullName;
             var file = System.IO.Path.Combine(folder, porukaId + ".xml");
@@ -38,7 +40,8 @@ namespace HealthServices
             if (op == "PreuzimanjeOtpremnice")
                 result.Add(Otpremnica((string)data.Element(Ns + "BrojNarudzbenice"), (string)data.Element(Ns + "SifraUstanove")));
             else if (op == "PreuzimanjePlanaImunizacije")
-                result.Add(new XElement(Ns + "GodinuZaKojuSeTraziPlan", (string)data.Element(Ns + "Godina")));
+                result.Add(new XElement(Ns + "GodinuZaKojuSeTraziPlan", (string)data.Element(Ns + "Godina")),
+                    Plan((string)data.Element(Ns + "SifraUstanove"), (string)data.Element(Ns + "Godina")));
             else if (op == "UpitOCijepnomKartonuOsobe")
                 result.Add(Osoba(data.Descendants().Where(e => !e.HasElements).Select(e => e.Value).ToArray()));
             if (op != "PreuzimanjeOtpremnice" && op != "PreuzimanjePlanaImunizacije")
@@ -83,12 +86,24 @@ namespace HealthServices
                     new XElement(Ns + "PreuzimanjeOtpremniceOdgovorOtpremnicaPopisIzdanihCjepiva", c.Elements()))));
         }
 
-        /// <summary>The person's data from the last vaccination notice (ObavijestOCijepljenje) that names one of the ids asked.</summary>
+        /// <summary>The last plan sent (SlanjePlanaImunizacije) by that institution for that year, in the answer's terms.</summary>
+        private XElement[] Plan(string sifraUstanove, string godina)
+        {
+            var plan = Stored("SlanjePlanaImunizacije").LastOrDefault(p =>
+                (string)p.Element(Ns + "SifraUstanove") == sifraUstanove && (string)p.Element(Ns + "GodinuZaKojuSeTraziPlan") == godina);
+            if (plan == null)
+                return null;
+            return new[] { plan.Element(Ns + "DatumDoKadaTrebaPoslatiIspunjeniPlan"),
+                new XElement(Ns + "GrupaCjepiva", plan.Element(Ns + "GrupaCjepiva")?.Elements(Ns + "Cjepivo").Select(c =>
+                    new XElement(Ns + "Cjepivo", c.Element(Ns + "SifraGrupeCjepiva"), c.Element(Ns + "Napomena")))) };
+        }
+
+        /// <summary>The person's data (CijepljenaOsoba) from the last vaccination notice (ObavijestOCijepljenje) that names one of the ids asked.</summary>
         private XElement Osoba(string[] ids)
         {
-            var osoba = Stored("ObavijestOCijepljenje").Select(o => o.Element(Ns + "OsobniPodaci"))
+            var osoba = Stored("ObavijestOCijepljenje").Select(o => o.Element(Ns + "CijepljenaOsoba"))
                 .LastOrDefault(p => p != null && p.Descendants().Any(e => !e.HasElements && e.Value != "" && ids.Contains(e.Value)));
-            return osoba == null ? null : new XElement(osoba);
+            return osoba == null ? null : new XElement(Ns + "OsobniPodaci", osoba.Nodes());
         }
 
         private XElement[] Stored(string op)
