@@ -28,7 +28,7 @@ namespace SolteVex
                 }
             }
             Environment.ExitCode = (int)status;
-            context.Logger?.LogInfo($"{ThisProgram.InternalName} kraj {status}");
+            context.Logger.LogInfo($"{ThisProgram.InternalName} kraj {status}");
             // NetMQ's reaper and I/O threads are ended here: left to Exit, Mono finalizes their
             // sockets while those threads stand suspended, and the exit waits on them.
             NetMQ.NetMQConfig.Cleanup();

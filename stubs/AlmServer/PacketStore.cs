@@ -77,9 +77,8 @@ namespace AlmServer
             {
                 var bytes = File.ReadAllBytes(package.FullPath);
                 answer["server_version"] = package.NewVersion;
-                // a station that has the newest version gets that version's own details, whichever package kind holds it
-                answer["packet_name"] = package.NewVersion != current ? package.FileName
-                    : name + (package.Technology.Length > 0 ? "." + package.Technology : string.Empty) + "." + current + ".full.apf";
+                // the package answered with (for a station that has the newest version, whichever package kind holds it)
+                answer["packet_name"] = package.FileName;
                 answer["file_date"] = new DateTimeOffset(File.GetLastWriteTimeUtc(package.FullPath)).ToString("o", CultureInfo.InvariantCulture);
                 answer["file_size"] = bytes.Length.ToString(CultureInfo.InvariantCulture);
                 answer["md5"] = Hex(MD5.Create(), bytes);

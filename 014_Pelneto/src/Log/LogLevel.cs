@@ -40,7 +40,7 @@ namespace Pelneto.Log
   }
 
 
-  public interface IFileLogger : IDisposable
+  public interface IFileLogger
   {
   }
 }
