@@ -77,6 +77,8 @@ namespace JalroNex.Tests
         run.Install("25.01.01");
         run.Install("25.02.01");
         run.Install("25.03.01");
+        // The store holds the newest version's full package, which it names to a station that has it.
+        run.Package("25.03.01");
         run.Package("25.03.01", "25.02.01");
 
         Assert.Equal(0, run.Run());
