@@ -46,10 +46,19 @@ namespace SyreLia.Tests
     private static SyreLiaRun VpnRun()
     {
       var run = new SyreLiaRun("VallaNia");
-      File.WriteAllText(run.LocalConfig, File.ReadAllText(run.LocalConfig).Replace("check_vpn = no", "check_vpn = AnyConnect"));
-      run.Start();
-      run.WaitLog("Nije instaliran: AnyConnect");
-      return run;
+      try
+      {
+        File.WriteAllText(run.LocalConfig, File.ReadAllText(run.LocalConfig).Replace("check_vpn = no", "check_vpn = AnyConnect"));
+        run.Start();
+        run.WaitLog("Nije instaliran: AnyConnect");
+        return run;
+      }
+      catch
+      {
+        // Not handed to a using: its program locks would stay taken and the next run would wait on them.
+        run.Dispose();
+        throw;
+      }
     }
 
     /// <summary>Presses the keys in the VPN dialog until SyreLia logs the answer.</summary>
