@@ -1,7 +1,9 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Xml.Linq;
 using Pelneto.CezdlihStorage;
 using Tests.Shared;
@@ -111,7 +113,7 @@ namespace SolriVik.Tests
     /// stored, but the signed binding cannot be built (Mono's SecurityBindingElement has no
     /// EnableUnsecuredResponse), so nothing reaches the service, the request stays marked unsent
     /// and no StandardResponse goes out. The stored, unsent request that comes again (the office's
-    /// resend) is tried again, not refused as sent.
+    /// resend) is tried again, not refused as sent; a quit between its tries ends the run at once.
     /// </summary>
     [Fact]
     public void S1_CezdlihAndEVacRequestsAreStoredAndNotAnsweredWhenTheCallFails()
@@ -132,11 +134,19 @@ namespace SolriVik.Tests
         run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
           LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
         Assert.Null(run.Receive(run.Replies, "StandardResponse", 10000));
-        run.Send("ActionRequest", new { Action = "Quit", Data = "0" });
+        // A third time, and SyreLia's quit in the pause after its first failed try: the run ends at
+        // once, not after the 10 minutes SolriVik waits for answers still in process.
+        run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
+          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
+        string Log() => string.Concat(Directory.GetFiles(Path.Combine(run.Root, "logs")).Select(File.ReadAllText));
+        const string tries = "SendLagerAsync id=s1-1 porukaId=p-1 prije SlanjeLageraAsync";
+        for (var sw = Stopwatch.StartNew(); Regex.Matches(Log(), tries).Count < 7 && sw.ElapsedMilliseconds < 30000;) Thread.Sleep(100);
+        Thread.Sleep(500);
+        run.QuitFromManager();
         run.Exit();
-        var log = string.Concat(Directory.GetFiles(Path.Combine(run.Root, "logs")).Select(File.ReadAllText));
+        var log = Log();
         Assert.DoesNotContain("poruka je ranije poslana", log);
-        Assert.Equal(6, Regex.Matches(log, "SendLagerAsync id=s1-1 porukaId=p-1 prije SlanjeLageraAsync").Count);
+        Assert.Equal(7, Regex.Matches(log, tries).Count);
 
         var storage = run.Storage();
         var lager = storage.FindRequestById("s1-1").Value;

@@ -38,5 +38,16 @@ namespace SyreLia.Tests
         File.Delete(file);
       }
     }
+
+    // A ca answer (kept by server) may name no card; a card's dl3 answer must name it.
+    [Fact]
+    public void AnAnswerWithNoCardIsTakenOnlyForCa()
+    {
+      const string answer = "{{\"ts\":\"2026-12-14T10:00:00+00:00\",\"asset_type\":\"{0}\",\"server\":\"ou1\",\"card\":\"\"," +
+        "\"assets\":{{\"hzzo_ca.crt\":{{\"date\":\"2026-12-01T10:00:00+00:00\",\"size\":\"7\",\"sha512\":\"ab\"}}}}}}";
+      var ca = new AssetsInfoResult(new NullLogger(), AssetType.ca, null, "ou1").Parse(string.Format(answer, "ca"));
+      Assert.True(ca.Success, ca.Error);
+      Assert.True(new AssetsInfoResult(new NullLogger(), AssetType.dl3, null, "ou1").Parse(string.Format(answer, "dl3")).Failure);
+    }
   }
 }

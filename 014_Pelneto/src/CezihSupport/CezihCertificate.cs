@@ -197,7 +197,8 @@ namespace Pelneto.CezihSupport
                     try
                     {
                         var serialNo = certificate.SerialNumber;
-                        store.Open(OpenFlags.ReadWrite | OpenFlags.OpenExistingOnly);
+                        // Windows always has the user's Root store; Mono makes it with the first certificate.
+                        store.Open(OpenFlags.ReadWrite | (Environment.OSVersion.Platform != PlatformID.Unix ? OpenFlags.OpenExistingOnly : 0));
                         X509Certificate2Collection collection = store.Certificates.Find(X509FindType.FindBySerialNumber, serialNo, validOnly: false);
                         if (collection.Count == 0)
                         {
@@ -254,7 +255,8 @@ namespace Pelneto.CezihSupport
         {
             try
             {
-                return X509CertificateLoader.LoadCertificateFromFile(fileName);
+                // The loader of .NET Framework's Microsoft.Bcl.Cryptography calls Windows' crypt32.
+                return Environment.OSVersion.Platform != PlatformID.Unix ? X509CertificateLoader.LoadCertificateFromFile(fileName) : new X509Certificate2(fileName);
             }
             catch (Exception ex)
             {

@@ -113,6 +113,11 @@ namespace SyreLia
                 _subscriptions.Add(_messageHub.Subscribe<CezihVpnNotStartedProblem>(m => OnUi(() => VpnProblem(m.Msg, m.VpnName, MessageBoxButtons.OKCancel))));
                 // The certificates of install_certs are refreshed by the asset manager, as the services' assets are.
                 _subscriptions.Add(_messageHub.Subscribe<AssetRefreshRequest>(m => _assetManager.IsAssetOkAsync(m, _context.ApplicationName)));
+                // A refreshed ca certificate (it checks the card's certificate) goes into CurrentUser Root.
+                _subscriptions.Add(_messageHub.Subscribe<AssetRefreshed>(m =>
+                {
+                    if (m.AssetType == AssetType.CommonAccessCardTemplate) new Pelneto.CezihSupport.CezihCertificate(_context.Logger).Install(m.AssetLocalFileName);
+                }));
                 BuildMenu();
                 return Result.Ok();
             }

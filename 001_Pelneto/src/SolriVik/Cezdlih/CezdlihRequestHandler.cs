@@ -214,6 +214,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -328,6 +329,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -433,6 +435,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -534,6 +537,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -632,6 +636,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -728,6 +733,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -821,6 +827,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -922,6 +929,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -1017,6 +1025,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -1112,6 +1121,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -1203,6 +1213,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -1294,6 +1305,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 
@@ -1395,6 +1407,7 @@ namespace SolriVik.Cezdlih
                     if (IsStopRequested)
                     {
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
+                        _messageInProcess.TryRemove(message.PorukaId, out _);
                         return Result.Fail<CezdlihResponseWithStatusDTO>("CancellationRequested");
                     }
 

@@ -140,10 +140,11 @@ namespace SyreLia.Assets
             {
                 return Result.Fail($"{op} element asset_type je nepoznat.");
             }
-            // Processes and Info answers are not tied to a card, so only those two may leave card
-            // empty. The same exemption is repeated in the card match below, and the two must stay
-            // in step.
-            if (string.IsNullOrWhiteSpace(answer.Card) && answer.AssetType != AssetType.Processes && answer.AssetType != AssetType.Info)
+            // Processes, Info and ca answers are not tied to a card (ca assets are kept by server),
+            // so only those may leave card empty. The same exemption is repeated in the card match
+            // below, and the two must stay in step.
+            if (string.IsNullOrWhiteSpace(answer.Card) && answer.AssetType != AssetType.Processes && answer.AssetType != AssetType.Info
+                && answer.AssetType != AssetType.CommonAccessCardTemplate)
             {
                 return Result.Fail($"{op} element card je prazan.");
             }
@@ -164,7 +165,8 @@ namespace SyreLia.Assets
             {
                 return Result.Fail($"{infoSufix}: nije dobra oznaka servera {answer.Server}.");
             }
-            if (AssetType != AssetType.Processes && AssetType != AssetType.Info && CardId != answer.Card)
+            if (AssetType != AssetType.Processes && AssetType != AssetType.Info && AssetType != AssetType.CommonAccessCardTemplate
+                && CardId != answer.Card)
             {
                 return Result.Fail($"{infoSufix}: nije dobar id kartice.");
             }
