@@ -126,18 +126,17 @@ namespace SolriVik.Tests
         root.Add(new X509Certificate2(TestCertificate.Install("O=cezih, C=hr").RawData));
         root.Close();
         run.Start();
-        run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
-          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
+        var lagerRequest = new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
+          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" };
+        run.Send("LagerRequest", lagerRequest);
         run.Send("ObavijestOCijepljenjuRequest", new { ServerId = "s1-2", PorukaId = "p-2", ServerTs = "20260302080001", UserId = run.UserId,
           OznakaCijepljenja = 7, Oboljenja = "[]", Alergije = "[]", PodaciOLijeku = "[]", PreparatReakcija = "[]", Reakcije = "[]" });
         Assert.Null(run.Receive(run.Replies, "StandardResponse", 15000));
-        run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
-          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
+        run.Send("LagerRequest", lagerRequest);
         Assert.Null(run.Receive(run.Replies, "StandardResponse", 10000));
         // A third time, and SyreLia's quit in the pause after its first failed try: the run ends at
         // once, not after the 10 minutes SolriVik waits for answers still in process.
-        run.Send("LagerRequest", new { ServerId = "s1-1", PorukaId = "p-1", ServerTs = "20260302080000", UserId = run.UserId, SifraUstanove = "U1",
-          LagerList = "[{'SifraCjepiva':'C1','Kolicina':5}]" });
+        run.Send("LagerRequest", lagerRequest);
         string Log() => string.Concat(Directory.GetFiles(Path.Combine(run.Root, "logs")).Select(File.ReadAllText));
         const string tries = "SendLagerAsync id=s1-1 porukaId=p-1 prije SlanjeLageraAsync";
         for (var sw = Stopwatch.StartNew(); Regex.Matches(Log(), tries).Count < 7 && sw.ElapsedMilliseconds < 30000;) Thread.Sleep(100);
