@@ -92,8 +92,28 @@ namespace SyreLia.Tests
       psi.EnvironmentVariables["CytaviaLegionBaseUri"] = AlmUri;
       psi.EnvironmentVariables["MONO_IOMAP"] = "all";
       psi.EnvironmentVariables["DISPLAY"] = Display;
+      if (_timeZone != null) psi.EnvironmentVariables["TZ"] = _timeZone;
       _started = DateTime.UtcNow;
       _syreLia = Process.Start(psi);
+    }
+
+    private string _timeZone;
+
+    /// <summary>
+    /// A time zone of this run's own (made by zic in Root) whose local midnight comes at the first
+    /// full minute after the wait; SyreLia starts in it from now on. Gives that midnight's date.
+    /// </summary>
+    public string MidnightAfter(TimeSpan wait)
+    {
+      var midnight = DateTime.UtcNow + wait;
+      midnight = new DateTime(midnight.Ticks - midnight.Ticks % TimeSpan.TicksPerMinute, DateTimeKind.Utc).AddMinutes(1);
+      int minutes = -(int)midnight.TimeOfDay.TotalMinutes;
+      if (minutes < -720) minutes += 1440;
+      File.WriteAllText(Path.Combine(Root, "zone"), $"Zone Midnight {(minutes < 0 ? "-" : "")}{Math.Abs(minutes) / 60}:{Math.Abs(minutes) % 60:00} - MID\n");
+      var zic = Process.Start(new ProcessStartInfo("zic", $"-d \"{Root}/zones\" \"{Root}/zone\"") { UseShellExecute = false });
+      Assert.True(zic.WaitForExit(10000) && zic.ExitCode == 0, "zic");
+      _timeZone = Path.Combine(Root, "zones", "Midnight");
+      return midnight.AddMinutes(minutes).ToString("yyyy-MM-dd");
     }
 
     /// <summary>Waits (at most 60 s) for a line of SyreLia's log that matches.</summary>

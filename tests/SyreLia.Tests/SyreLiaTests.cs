@@ -180,14 +180,20 @@ namespace SyreLia.Tests
     {
       using (var run = new SyreLiaRun("VallaNia", "\n[job:Hello]\npath = /bin/true\nrepeat_after = 1s\nmax_run_count = 2\n"))
       {
+        // A job the ALM server holds back until its not_before: the coming local midnight.
+        string late = $"[job:Late]\nnot_before = {run.MidnightAfter(TimeSpan.FromSeconds(20))}\npath = /bin/true\nrepeat_after = 1s\n";
+        run.AlmSettings(late);
         run.Start();
         run.WaitLog("job Hello: runCountReached");
         Assert.Equal(2, Regex.Matches(run.WaitLog("(.|\n)*job Hello: runCountReached"), "job Hello: OK").Count);
         // The bookmark updater job of the defaults: its program is not installed.
         run.WaitLog(@"job CytaviaBookmarkUpdater: FindFullPath ne postoji .*jobs/CytaviaBookmarkUpdater.exe");
         // The station's settings change on the ALM server; the next reload applies them.
-        run.AlmSettings("[manager]\non_start_service_sequence = VallaNia, CytaviaPrint\n");
+        run.AlmSettings("[manager]\non_start_service_sequence = VallaNia, CytaviaPrint\n" + late);
         run.WaitLog(@"SyreLiaService menu: VallaNia: \w+ \| CytaviaPrint");
+        // At midnight the held-back job is merged and runs.
+        run.WaitLog("starting job Name=SetManagerSettings_job:Late1");
+        run.WaitLog(@"starting job Name=SetManagerSettings_job:Late1(.|\n)*job Late: OK");
         Assert.Equal(Blocked, run.BlockAndWaitExit());
 
         // Started again, the count kept in the settings store still holds: Hello does not run.

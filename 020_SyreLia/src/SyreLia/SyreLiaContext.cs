@@ -836,6 +836,9 @@ public class SyreLiaContext : ProgramContext, ISyreLiaContext
       return Result.Ok(); // šalji da ne bi radio izlazak iz scheduler-a
     }
 
+    // The job hands on the list that is already in _lastAppliedSettings; forgetting it makes
+    // SetManagerSettings apply the list again instead of stopping at "no change".
+    _lastAppliedSettings = null;
     Result result = SetManagerSettings(settings);
     if (result.Success)
     {
