@@ -116,10 +116,10 @@ namespace SyreLia.Tests
       return midnight.AddMinutes(minutes).ToString("yyyy-MM-dd");
     }
 
-    /// <summary>Waits (at most 60 s) for a line of SyreLia's log that matches.</summary>
-    public string WaitLog(string pattern)
+    /// <summary>Waits (at most 60 s unless told) for a line of SyreLia's log that matches.</summary>
+    public string WaitLog(string pattern, int seconds = 60)
     {
-      var until = DateTime.UtcNow.AddSeconds(60);
+      var until = DateTime.UtcNow.AddSeconds(seconds);
       while (DateTime.UtcNow < until)
       {
         // The log of this run: the newest (the names start with the start time).

@@ -191,9 +191,8 @@ namespace SyreLia.Tests
         // The station's settings change on the ALM server; the next reload applies them.
         run.AlmSettings("[manager]\non_start_service_sequence = VallaNia, CytaviaPrint\n" + late);
         run.WaitLog(@"SyreLiaService menu: VallaNia: \w+ \| CytaviaPrint");
-        // At midnight the held-back job is merged and runs.
-        run.WaitLog("starting job Name=SetManagerSettings_job:Late1");
-        run.WaitLog(@"starting job Name=SetManagerSettings_job:Late1(.|\n)*job Late: OK");
+        // At midnight (up to 80 s after the start) the held-back job is merged and runs.
+        run.WaitLog(@"starting job Name=SetManagerSettings_job:Late1(.|\n)*job Late: OK", 120);
         Assert.Equal(Blocked, run.BlockAndWaitExit());
 
         // Started again, the count kept in the settings store still holds: Hello does not run.
