@@ -23,8 +23,8 @@ namespace Pelneto.Enarucivanje
         private readonly Log.ILogger _logger;
 
         /// <summary>
-        /// The caller's token. Stop checks and retry delays use this one, not the linked source, so
-        /// StopRequest does not by itself end a running request.
+        /// The caller's token. Stop checks and retry delays use the linked source built from it, so
+        /// either this token or StopRequest ends a running request.
         /// </summary>
         private readonly CancellationToken _ct;
         private readonly IRmqConventions _rmqConventions;
@@ -57,9 +57,9 @@ namespace Pelneto.Enarucivanje
         }
 
         /// <summary>
-        /// Reads the caller's token only; a StopRequest call does not make this true.
+        /// Reads the linked source; a StopRequest call or the caller's token makes this true.
         /// </summary>
-        private bool IsStopRequested => _ct.IsCancellationRequested;
+        private bool IsStopRequested => _cts.IsCancellationRequested;
 
         public async Task<Result> SendEnarucivanjeListaNarucenihAsync(
             EnarucivanjeListaNarucenihRequest message)
@@ -119,9 +119,9 @@ namespace Pelneto.Enarucivanje
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
                         return Result.Fail<EnarucivanjeListaNarucenihResponse>($"CancellationRequested");
                     }
-                    // If the caller's token is cancelled during the wait, the delay throws. The
+                    // If the linked source is cancelled during the wait, the delay throws. The
                     // catch below returns a failure and no reply is sent.
-                    await Task.Delay(5000 * (3 - retries), _ct);
+                    await Task.Delay(5000 * (3 - retries), _cts.Token);
                 }
                 // After the last failed attempt the reply carries the error text of that attempt.
                 var res = await SendResponseAsync(message, getResult);
