@@ -144,7 +144,7 @@ namespace Pelneto.WinForms
             var cardId = string.Empty;
             var serialNo = string.Empty;
             var logger = new NullLogger();
-            using (var card = GetSmartCard(_smartCardType, logger))
+            using (var card = GetSmartCard(_smartCardType, logger, reader))
             {
                 try
                 {
@@ -337,6 +337,8 @@ namespace Pelneto.WinForms
             }
 
 
+            try
+            {
             using (var card = GetSmartCard(_smartCardType, _nonLogger, reader))
             {
                 card.Initialize(pin);
@@ -367,6 +369,11 @@ namespace Pelneto.WinForms
 
                     card.SaveToFile(filename, password);
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(@"Ne mogu pročitati certifikat s kartice " + ex.Message, AppVersionInfo.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
