@@ -126,7 +126,7 @@ namespace TaldaRio.Infrastructure.Rabbit
         ExtensionLength = totalParts.ToString(CultureInfo.InvariantCulture).Length,
         TempFolder = tempFolder,
         PartSize = partSize,
-        AssembledFileName = Path.Combine(dataFolder, fileReq.Name),
+        AssembledFileName = Path.Combine(dataFolder, Path.GetFileName(fileReq.Name)),
         // ne bi trebalo postaviti DataHashType za chunk nego za cijelu datoteku
         DataHashType = HashType.MD5
       };
