@@ -24,6 +24,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     public class RmqWrapper : IRmqWrapper, IDisposable
     {
         private ServiceProvider _services;
+        private readonly List<ServiceProvider> _replacedServices = new List<ServiceProvider>();
         private IBus _bus;
         private bool disposed;
         private readonly IRmqConventions _rmqConventions;
@@ -436,7 +437,9 @@ namespace TaldaRio.Infrastructure.Rabbit
                 }
                 if (level1.Message.Contains("closed"))
                 {
-                    // The replaced bus is not disposed here; only the field is overwritten.
+                    // The replaced bus still carries the consumer RmqConnector.Consume started on
+                    // it (nothing starts it again), so its provider is only released in Dispose.
+                    lock (_replacedServices) { _replacedServices.Add(_services); }
                     _bus = GetBus(true);
                     return _bus.Advanced;
                 }
@@ -486,6 +489,7 @@ namespace TaldaRio.Infrastructure.Rabbit
                 _services = null;
                 _bus = null;
             }
+            lock (_replacedServices) { _replacedServices.ForEach(s => s.DisposeAsync().AsTask().GetAwaiter().GetResult()); _replacedServices.Clear(); }
 
             disposed = true;
             _logger.LogInfo("RmqWrapper.Dispose finished");
