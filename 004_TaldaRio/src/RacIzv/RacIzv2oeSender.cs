@@ -109,16 +109,18 @@ namespace TaldaRio.RacIzv
                     {
                         // blokira i ceka da se pojavi nesto za obradu
                         RacIzvResponse response = _responseQueue.Take(_ct);
-                        // A failed transfer is logged, reported to ALM and removed from the
-                        // progress map. It is not requeued here.
-                        Result sr = SendResponse2rmq(response);
+                        // Every transfer is removed from the progress map when it ends; a failed one
+                        // is also logged and reported to ALM. It is not requeued here.
+                        Result sr;
+                        try { sr = SendResponse2rmq(response); }
+                        catch (Exception ex) { _logger.LogException("RacIzv2oeSender.Run SendResponse2rmq", ex); sr = Result.Fail(ex.Message); }
                         if (sr.Failure)
                         {
                             string err = sr.Error;
                             _logger.LogError(err);
                             _almReporter.WriteAlmReport(err, AlmCategory.RacIzvWsClientRacIzvError, "", "", "");
-                            DeleteFromQueue(response.Id);
                         }
+                        DeleteFromQueue(response.Id);
                     }
                     catch (InvalidOperationException) { break; }
                     catch (OperationCanceledException) { break; }
@@ -176,7 +178,7 @@ namespace TaldaRio.RacIzv
 
             // Acks are matched by response Id. An ack whose Id has no transfer in progress is
             // dropped.
-            if (!_responseSendProgress.TryGetValue(racIzv2oeHeaderAck.Id, out var response))
+            if (!TryGetProgress(racIzv2oeHeaderAck.Id, out var response))
             {
                 string infoe = $"RacIzv2oeHeaderAck for unknown transfer. Ignoriram ack. Id={racIzv2oeHeaderAck.Id}";
                 _logger.LogError(infoe);
@@ -205,7 +207,7 @@ namespace TaldaRio.RacIzv
         {
             Preconditions.CheckNotNull(racIzv2oeContentAck, nameof(racIzv2oeContentAck));
 
-            if (!_responseSendProgress.TryGetValue(racIzv2oeContentAck.Id, out RacIzvResponse response))
+            if (!TryGetProgress(racIzv2oeContentAck.Id, out RacIzvResponse response))
             {
                 string infoe = $"RacIzv2oeContentAck for unknown transfer. Ignoriram poruku. file_id: {racIzv2oeContentAck.Id}, part_id: {racIzv2oeContentAck.Part}";
                 _logger.LogError(infoe);
@@ -248,7 +250,7 @@ namespace TaldaRio.RacIzv
 
             // The response is registered before the header goes out, so an ack that arrives
             // quickly can find it. Acks from an earlier attempt with the same Id are cleared.
-            _responseSendProgress[racIzvResponse.Id] = racIzvResponse;
+            lock (_responseSendProgress) { _responseSendProgress[racIzvResponse.Id] = racIzvResponse; }
             racIzvResponse.ClearContentAcks();
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
@@ -323,7 +325,7 @@ namespace TaldaRio.RacIzv
             }
 
             // 4 - dohvati stigli header ack
-            racIzvResponse = _responseSendProgress[racIzvResponse.Id];
+            lock (_responseSendProgress) { racIzvResponse = _responseSendProgress[racIzvResponse.Id]; }
             if (racIzvResponse.HeaderAck == null)
             {
                 stopwatch.Stop();
@@ -419,7 +421,7 @@ namespace TaldaRio.RacIzv
             }
 
             // dohvati stigli content ack
-            racIzvResponse = _responseSendProgress[racIzvResponse.Id];
+            lock (_responseSendProgress) { racIzvResponse = _responseSendProgress[racIzvResponse.Id]; }
             // The ack is looked up by part number. If the event was set by an ack for another
             // part, this returns null and the transfer fails.
             RacIzv2oeContentAck racIzv2oeContentAcknowledge = racIzvResponse.GetContentAck(partNo);
@@ -444,11 +446,16 @@ namespace TaldaRio.RacIzv
         /// <param name="id"></param>
         private void DeleteFromQueue(string id)
         {
-            try { _responseSendProgress.Remove(id); }
+            try { lock (_responseSendProgress) { _responseSendProgress.Remove(id); } }
             catch (Exception ex)
             {
                 _logger.LogException($"RacIzv2oeSender.DeleteFromQueue({id}", ex);
             }
+        }
+
+        private bool TryGetProgress(string id, out RacIzvResponse response)
+        {
+            lock (_responseSendProgress) { return _responseSendProgress.TryGetValue(id, out response); }
         }
 
         /// <summary>
@@ -470,6 +477,9 @@ namespace TaldaRio.RacIzv
 
             // The sender thread is stopped before the queue and events it uses are disposed.
             StopSender();
+
+            // While the sender thread still runs, the queue and events it uses stay undisposed.
+            if (!_runStopped.WaitOne(0)) { return; }
 
             if (disposing)
             {
