@@ -95,7 +95,15 @@ public class RacIzvSender : IRacIzvSender, System.IDisposable
                         if (_ct.IsCancellationRequested)
                             continue;
 
-                        assembledFileContents = request.AssembledFileName.ReadAllText();
+                        try
+                        {
+                            assembledFileContents = request.AssembledFileName.ReadAllText();
+                        }
+                        catch (System.Exception ex) when (ex is IOException || ex is System.UnauthorizedAccessException)
+                        {
+                            _logger.LogError(op + $" Ne mogu procitati datoteku (id={request.Id}, name={request.FileName}): " + ex.Message);
+                            continue;
+                        }
                     }
 
                     // Stays null for the status operations until the switch sets it; unknown
