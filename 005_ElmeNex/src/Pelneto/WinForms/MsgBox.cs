@@ -11,8 +11,7 @@ namespace Pelneto.WinForms
 {
     /// <summary>
     /// Borderless dark dialog built in code. All Show overloads share one static instance and one
-    /// static result, so each call replaces the previous instance and result state carries across
-    /// calls.
+    /// static result, so each call replaces the previous instance and result.
     /// </summary>
     public class MsgBox : Form
     {
@@ -357,6 +356,12 @@ namespace Pelneto.WinForms
                         s_msgBox.Height -= 17;
                         s_msgBox.Invalidate();
                     }
+                    else if (s_msgBox.Width <= animateMsgBox._formSize.Width)
+                    {
+                        s_timer.Stop();
+
+                        s_timer?.GuardedDispose();
+                    }
                     break;
             }
         }
@@ -367,6 +372,7 @@ namespace Pelneto.WinForms
         /// </summary>
         private static void InitButtons(Buttons buttons)
         {
+            s_buttonResult = DialogResult.None;
             switch (buttons)
             {
                 case Buttons.AbortRetryIgnore:
@@ -499,8 +505,8 @@ namespace Pelneto.WinForms
 
         /// <summary>
         /// The result is chosen by button caption. Captions in the Init methods must match these
-        /// case labels exactly; a changed or translated caption leaves the previous result in
-        /// place. Disposing the form closes it and returns control to the Show call.
+        /// case labels exactly; a changed or translated caption leaves DialogResult.None.
+        /// Disposing the form closes it and returns control to the Show call.
         /// </summary>
         private static void ButtonClick(object sender, EventArgs e)
         {
