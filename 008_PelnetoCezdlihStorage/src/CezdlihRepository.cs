@@ -320,16 +320,10 @@ namespace Pelneto.CezdlihStorage
                 catch ( Exception e )
                 {
                     Thread.Sleep(10);
-                    // First deletes only the extra database files and keeps the base file.
+                    // Deletes only the extra database files and keeps the base file.
                     var deleted = LiteDbHelper.DeleteDatabaseFiles(_dbFullPath, preserveBaseFile: true);
                     if ( deleted.Failure )
                         Logger.LogError($"{nameof(CezdlihRepository)}.{nameof(OpenDb)} {deleted.Error}");
-                    else if ( deleted.Value == 0 )
-                    {
-                        deleted = LiteDbHelper.DeleteDatabaseFiles(_dbFullPath, preserveBaseFile: false);
-                        if ( deleted.Failure )
-                            Logger.LogError($"{nameof(CezdlihRepository)}.{nameof(OpenDb)} {deleted.Error}");
-                    }
                     // Post-decrement from 3 makes the check true only on the fifth failure, so
                     // there are up to five open attempts before the rethrow.
                     if ( tries-- < 0 )
