@@ -96,7 +96,7 @@ namespace Pelneto.AkdSHCard {
             }
             var myData = new byte[MaxBufferLength];
             var myLength = (uint) myData.Length;
-            return new CezihCardSimpleResult(CezihCardNativeMethods.akdSHCard_getCardId(_myContextHandle, myData, ref myLength), myData, myData.Length);
+            return new CezihCardSimpleResult(CezihCardNativeMethods.akdSHCard_getCardId(_myContextHandle, myData, ref myLength), myData, (int) myLength);
         }
 
         public CezihCardSimpleResult GetUserName() {
