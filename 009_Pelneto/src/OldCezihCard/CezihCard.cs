@@ -518,7 +518,7 @@ namespace Pelneto.OldCezihCard
                     case VerifyPinResult.InvalidContextParameter:
                         _logger.LogError(String.Format("!!! {0} error result: {1}", msg, result));
                         _cezihCardNative.GuardedDispose();
-                        _cezihCardNative = new CezihCardNativeWrapper(null, null, MaxBufferLength, CezihCardDataAccessLevel.Regular);
+                        _cezihCardNative = new CezihCardNativeWrapper(_connectToReader, _connectToCardId, MaxBufferLength, CezihCardDataAccessLevel.Regular);
                         Thread.Sleep(WaitOnCard);
 
                         _ct.ThrowIfCancellationRequested();
@@ -584,7 +584,7 @@ namespace Pelneto.OldCezihCard
                     case NativeMethodResultsSignHash.InvalidContextParameter:
                         _logger.LogError(String.Format("!!! {0} error result: {1}", msg, result));
                         _cezihCardNative.GuardedDispose();
-                        _cezihCardNative = new CezihCardNativeWrapper(null, null, MaxBufferLength, CezihCardDataAccessLevel.Regular);
+                        _cezihCardNative = new CezihCardNativeWrapper(_connectToReader, _connectToCardId, MaxBufferLength, CezihCardDataAccessLevel.Regular);
 
                         Thread.Sleep(WaitOnCard);
 
