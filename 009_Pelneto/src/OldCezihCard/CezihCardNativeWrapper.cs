@@ -100,7 +100,7 @@ namespace Pelneto.OldCezihCard
 		    // the same ref variable.
 		    var data = new byte[MaxBufferLength];
 		    var length = (uint)data.Length;
-		    return new CezihCardSimpleResult(CezihCardNativeMethods.cezihCard_getCardId(_myContextHandle, data, ref length), data, data.Length);
+		    return new CezihCardSimpleResult(CezihCardNativeMethods.cezihCard_getCardId(_myContextHandle, data, ref length), data, (int)length);
 	    }
 
 	    public CezihCardSimpleResult GetUserName()
