@@ -35,7 +35,7 @@ namespace CalraVex.Infrastructure.Rabbit
         int _currentActionCount;
         bool _disposed;
         /// <summary>
-        /// Any value above zero makes handlers drop new messages; it is never set back to zero.
+        /// Any value above zero makes handlers drop new messages; StartConsuming sets it back to zero.
         /// </summary>
         int _consumingStopRequested;
         /// <summary>
@@ -66,6 +66,8 @@ namespace CalraVex.Infrastructure.Rabbit
             {
                 this._consumers = new List<IDisposable>();
             }
+
+            Thread.VolatileWrite(ref _consumingStopRequested, 0);
 
             // Binds every routing key under the queue name, e.g. queue "abc" gets binding key
             // "abc.#" and so receives "abc.msg" and "abc.x.y".
