@@ -96,10 +96,10 @@ namespace CalraVex.Infrastructure.Rabbit
 		hostConf.Ssl.ServerName = _rabbitConfig.Server;
 	  }
 
-	  // These TLS settings apply to both branches and are assigned after them, so they replace any
-	  // value set above.
+	  // These TLS settings apply to both branches and are assigned after them; the server name
+	  // follows the host chosen above.
 	  hostConf.Ssl.Enabled = _context.RmqConnectionParams.RmqTlsEnabled;
-	  hostConf.Ssl.ServerName = _context.RmqConnectionParams.RmqServer;
+	  hostConf.Ssl.ServerName = hostConf.Host;
 	  hostConf.Ssl.CertPath = _context.RmqConnectionParams.RmqCertPath;
 	  hostConf.Ssl.CertPassphrase = _context.RmqConnectionParams.RmqCertPassphrase;
 	  // Certificate checks are delegated to the validator passed to the constructor.
