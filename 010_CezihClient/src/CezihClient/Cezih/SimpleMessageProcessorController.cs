@@ -7,8 +7,8 @@ using Pelneto.Log;
 namespace CezihClient.Cezih
 {
     /// <summary>
-    /// Decides how long sending stays paused after failures. Every pause is timed from the first
-    /// failure, using intervals of 1, 2, 4, 7 and 10 minutes by default. The last interval is
+    /// Decides how long sending stays paused after failures. Every pause is timed from the failure
+    /// that started it, using intervals of 1, 2, 4, 7 and 10 minutes by default. The last interval is
     /// repeated once the list runs out.
     /// </summary>
     public class SimpleMessageProcessorController : IMessageProcessorController
@@ -31,8 +31,8 @@ namespace CezihClient.Cezih
                 {
                     lock (_syncLock)
                     {
-                        // Only the first failure starts the clock. Further failures keep the
-                        // original start time.
+                        // The first failure starts the clock. Further failures keep the start
+                        // time until the current interval has run out.
                         if (_firstStopped == DateTime.MinValue)
                         {
                             _firstStopped = DateTime.UtcNow;
@@ -49,13 +49,14 @@ namespace CezihClient.Cezih
                             DateTime tFutureRetry = _firstStopped + tRetry;
                             // The index moves forward only if the failure comes after the current
                             // interval has run out. For example, a failure 3 minutes after the
-                            // first moves the interval from 1 to 2 minutes after the start.
+                            // first moves the interval from 1 to 2 minutes after that failure.
                             if (tNow > tFutureRetry)
                             {
                                 _currentPos++;
                                 // Clamped so the index stays on the last interval and never goes
                                 // past the end of the list.
                                 if (_currentPos > _maxIndex) { _currentPos = _maxIndex; }
+                                _firstStopped = tNow;
                             }
                         }
 
@@ -105,9 +106,9 @@ namespace CezihClient.Cezih
         }
 
         /// <summary>
-        /// Reports paused only until the first stop time plus the current interval. After that the
-        /// flag is cleared for good, but the start time and position are kept, so the next failure
-        /// moves to a longer wait.
+        /// Reports paused only until the start of the current pause plus the current interval. After
+        /// that the flag is cleared, and the position is kept, so the next failure moves to a longer
+        /// wait.
         /// </summary>
         bool CheckSenderPaused()
         {
