@@ -227,8 +227,8 @@ namespace CezihClient.Config
                 }
 
                 // Contains does a substring test on "DYdy". Any single D/Y in either case enables
-                // storno, and so does an empty string.
-                if (!stornoEnabled.Contains(storno.storno_enabled))
+                // storno, and so does an empty string; a missing value disables it.
+                if (storno.storno_enabled == null || !stornoEnabled.Contains(storno.storno_enabled))
                 {
                     _stornoDisabled.Add(cezihMessage);
                     continue;
