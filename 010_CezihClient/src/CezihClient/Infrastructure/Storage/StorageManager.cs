@@ -76,8 +76,8 @@ namespace CezihClient.Infrastructure.Storage
                     return repo;
             }
 
-            // The partition is computed with _partitionInterval (default "1M"), but repositories
-            // are always built with the default interval.
+            // The partition is computed with _partitionInterval (default "1M"), the same interval
+            // the repositories are built with.
             var isoInterval = new DateInterval(forTimeStamp, _partitionInterval).IsoFormat;
 
             var repo2 = GetRepository();
@@ -92,7 +92,7 @@ namespace CezihClient.Infrastructure.Storage
 
         private IRepository GetRepository()
         {
-            return new SqliteRepository(_programVersion, _logger, "", DefaultPartitionInterval, 3, _dataPath, _fileNamePrefix, _configFileNamePrefix, _encrypt);
+            return new SqliteRepository(_programVersion, _logger, "", _partitionInterval, 3, _dataPath, _fileNamePrefix, _configFileNamePrefix, _encrypt);
         }
     }
 }
