@@ -98,15 +98,16 @@ namespace CezihSqlite.Repository
         private const string EmptyMessagesSql = @"DELETE FROM main.messages;"; 
         /// <summary>
         /// Only rows without an ik_msg_id are copied from the attached store, with their timestamps
-        /// and flags as they are. A server_msg_id already present in main is inserted again, not
+        /// and flags as they are. A server_msg_id already present in main is skipped, not
         /// merged.
         /// </summary>
         private const string CopyRecordsSql = @"INSERT INTO main.messages(server_msg_id,server_created,msg_xml,overseer_type,overseer_id,recipient_id,recipient_first_name,recipient_last_name,recipient_organisation_id,
 message_type,sent2ik,ik_msg_id,created,original_created,medical_facility,medical_team,medical_activity,recipients,prescriber_code,message_flags)
 SELECT server_msg_id,server_created,msg_xml,overseer_type,overseer_id,recipient_id,recipient_first_name,recipient_last_name,recipient_organisation_id,
 message_type,sent2ik,ik_msg_id,created,original_created,medical_facility,medical_team,medical_activity,recipients,prescriber_code,message_flags
-FROM old.messages
+FROM old.messages o
 WHERE ik_msg_id=''
+AND NOT EXISTS (SELECT 1 FROM main.messages m WHERE m.server_msg_id = o.server_msg_id)
 ORDER BY server_created;";
 
         private readonly ISqliteSchemaUpgrader MySchemaUpgrader;
@@ -404,16 +405,16 @@ ORDER BY server_created;";
             string sqlAttach = string.Format(CultureInfo.InvariantCulture, AttachDbSql,
                 (oldDbFullPath ?? string.Empty).Replace("'", "''"));
 
-            // The attach, the optional delete and the copy run on one connection and commit
-            // together. If the copy fails, the delete is not kept.
+            // The attach, the optional delete and the copy run on one connection; the delete and
+            // the copy commit together. If the copy fails, the delete is not kept.
             using (SQLiteConnection con = GetOpenConnection(ConnectionString))
             {
-                //transakcija za atomic commit: attach, delete i commit
+                // 1.Attach
+                ExecuteNonQuery(con, sqlAttach);
+
+                //transakcija za atomic commit: delete i copy
                 using (SQLiteTransaction transaction = con.BeginTransaction())
                 {
-                    // 1.Attach
-                    ExecuteNonQuery(con, sqlAttach);
-
                     // 2. Delete postojece
                     if (truncateDestionationFirst)
                     {
