@@ -55,9 +55,9 @@ namespace CezihSqlite.Repository
           using (SQLiteDataReader dataReader = cmd.ExecuteReader())
             if (dataReader.Read())
             {
-              // answer_type is an INTEGER column but is read with GetString and then parsed, so
-              // the stored value must be text holding a whole number.
-              int intCezihAnswerType = int.Parse(dataReader.GetString(8), CultureInfo.InvariantCulture);
+              // answer_type is an INTEGER column, so the stored value is read as it is and
+              // converted to a whole number.
+              int intCezihAnswerType = System.Convert.ToInt32(dataReader.GetValue(8), CultureInfo.InvariantCulture);
               return new CezihAnswerEntity(
                 dataReader.GetString(0), dataReader.GetString(1), dataReader.GetString(2), dataReader.GetString(3), dataReader.GetString(4),
                 dataReader.GetString(5), dataReader.GetString(6), dataReader.GetString(7),
