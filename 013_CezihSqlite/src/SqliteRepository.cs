@@ -21,8 +21,7 @@ namespace CezihSqlite
     public class SqliteRepository : IRepository
     {
         /// <summary>
-        /// Files are also encrypted with this constant whenever they are converted from .sqlite to
-        /// .s3db, even if a different password was given.
+        /// Used as the storage password when encryption is on and no password was given.
         /// </summary>
         private const string DefaultStoragePassword = "<storage-password>";
 
@@ -453,7 +452,7 @@ namespace CezihSqlite
                 {
                     string source = file.FullName;
                     string destination = Path.ChangeExtension(source, "s3db");
-                    encrypter.Encrypt(source, destination, DefaultStoragePassword, null, true);
+                    encrypter.Encrypt(source, destination, _storagePassword, null, true);
                 }
                 foreach (string fileType in fileTypes)
                 {
@@ -595,7 +594,7 @@ namespace CezihSqlite
         private bool EncryptFile(string nonEncryptedfileName, string encryptedfileName)
         {
             var encrypter = new SqliteEncrypter(_logger);
-            return encrypter.Encrypt(nonEncryptedfileName, encryptedfileName, DefaultStoragePassword, null, true);
+            return encrypter.Encrypt(nonEncryptedfileName, encryptedfileName, _storagePassword, null, true);
         }
 
         /// <summary>
