@@ -77,7 +77,7 @@ namespace Pelneto.Core.Alm
             {
                 // 256 is passed to the crypt helper together with the padded target length.
                 _rc.EncryptToFile(content, fileName, desiredLength, 256);
-                _context.Logger.LogInfo($"AlmReportFileHandler.WriteAlmReport napravljen {fileName}");
+                _context.Logger?.LogInfo($"AlmReportFileHandler.WriteAlmReport napravljen {fileName}");
                 return Result.Ok(fileName);
             }
             catch (Exception ex)
