@@ -111,7 +111,7 @@ namespace Pelneto.Core
         {
             try
             {
-                return Result.Ok(X509CertificateLoader.LoadCertificateFromFile(fullpath));
+                return Result.Ok(new X509Certificate2(X509Certificate.CreateFromSignedFile(fullpath)));
             }
             catch (System.Exception ex)
             {
