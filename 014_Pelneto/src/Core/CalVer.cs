@@ -43,8 +43,7 @@ namespace Pelneto.Core
         public string Patch { get; private set; }
 
         /// <summary>
-        /// Empty when parsed from a string without this part, but null when built from three parts.
-        /// Equals tells null from empty.
+        /// Empty when the version has no prerelease part.
         /// </summary>
         public string Prerelease { get; private set; }
 
@@ -103,11 +102,13 @@ namespace Pelneto.Core
             if (string.IsNullOrWhiteSpace(patch))
                 throw new ArgumentException("Argument version nije naveden.", nameof(patch));
 
-            // Prerelease and Build stay null here, so new CalVer("1", "2", "3") is not Equal to
-            // new CalVer("1.2.3"), though both print as "1.2.3".
+            // Prerelease and Build are empty here, as when parsed, so new CalVer("1", "2", "3")
+            // is Equal to new CalVer("1.2.3").
             Major = major;
             Minor = minor;
             Patch = patch;
+            Prerelease = string.Empty;
+            Build = string.Empty;
         }
 
         /// <summary>Determines whether the specified <see cref="object"/> is equal to this instance.</summary>
@@ -290,8 +291,8 @@ namespace Pelneto.Core
                         break;
                     }
 
-                    // Numeric only when both are all digits, so "2" precedes "10", and a digit run
-                    // beyond int range throws OverflowException. A mixed pair compares ordinally,
+                    // Numeric only when both are all digits, so "2" precedes "10", at any length.
+                    // A mixed pair compares ordinally,
                     // so "10" precedes "a" because digits sort before letters.
                     string val = identifierParts[i];
                     string val2 = identifier2Parts[i];
@@ -299,9 +300,7 @@ namespace Pelneto.Core
                     // https://semver.org/#spec-item-11 Identifiers consisting of only digits are compared numerically.
                     if (s_allDigitsRegex.IsMatch(val) && s_allDigitsRegex.IsMatch(val2))
                     {
-                        var intVal = int.Parse(val, CultureInfo.InvariantCulture);
-                        var intVal2 = int.Parse(val2, CultureInfo.InvariantCulture);
-                        result = intVal.CompareTo(intVal2);
+                        result = CompareDigitIdentifiers(val, val2);
                     }
                     else
                     {
@@ -315,6 +314,15 @@ namespace Pelneto.Core
             }
 
             return result;
+        }
+
+        private static int CompareDigitIdentifiers(string val, string val2)
+        {
+            string a = val.TrimStart('0');
+            string b = val2.TrimStart('0');
+            if (a.Length != b.Length)
+                return a.Length.CompareTo(b.Length);
+            return Math.Sign(string.CompareOrdinal(a, b));
         }
 
         private static int ComparePrereleaseVersions(string identifier1, string identifier2)
@@ -364,9 +372,7 @@ namespace Pelneto.Core
                     // https://semver.org/#spec-item-11 Identifiers consisting of only digits are compared numerically.
                     if (s_allDigitsRegex.IsMatch(val) && s_allDigitsRegex.IsMatch(val2))
                     {
-                        var intVal = int.Parse(val, CultureInfo.InvariantCulture);
-                        var intVal2 = int.Parse(val2, CultureInfo.InvariantCulture);
-                        result = intVal.CompareTo(intVal2);
+                        result = CompareDigitIdentifiers(val, val2);
                     }
                     else
                     {
@@ -422,8 +428,7 @@ namespace Pelneto.Core
                 result = (result * 37) + int.Parse(Major);
                 result = (result * 37) + int.Parse(Minor);
                 result = (result * 37) + int.Parse(Patch);
-                // A null prerelease or build is skipped while an empty one is hashed, in line with
-                // Equals telling null from empty.
+                // Prerelease and Build are never null.
                 result = null != Prerelease ? (result * 37) + Prerelease.GetHashCode() : result;
                 result = null != Build ? (result * 37) + Build.GetHashCode() : result;
                 return result;
