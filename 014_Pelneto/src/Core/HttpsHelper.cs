@@ -17,8 +17,8 @@ namespace Pelneto.Core {
 		/// </summary>
 		public HttpsHelper( ILogger logger, bool useOldProtocols = true ) {
 			_logger = logger;
-			if ( useOldProtocols )
-				ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+			if ( useOldProtocols && ServicePointManager.SecurityProtocol != 0 )
+				ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
 			ServicePointManager.ServerCertificateValidationCallback += IsCertificateValid;
 		}
 
