@@ -33,8 +33,7 @@ namespace Pelneto.Core {
 			if ( relaunchPauseInMs < 1 )
 				relaunchPauseInMs = 1000;
 
-			// If the lookup throws, qpath stays empty and Process.Start fails inside the retry
-			// loop, where it is logged.
+			// If the lookup throws, it is logged and nothing is killed or started.
 			string qpath = string.Empty;
 			try {
 				folder = Environment.ExpandEnvironmentVariables( folder );
@@ -48,6 +47,7 @@ namespace Pelneto.Core {
 				_logger.LogInfo( "treba pokrenuti: " + qpath + " " + args );
 			} catch ( Exception exx ) {
 				_logger.LogException( "", exx );
+				return;
 			}
 
 			bool killed = false;
