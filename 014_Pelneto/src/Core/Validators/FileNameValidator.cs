@@ -15,13 +15,12 @@ namespace Pelneto.Core.Validators
 		{
 			Preconditions.CheckNotNull(expression, nameof(expression));
 			
-			// Backslashes are doubled first so the escapes added afterwards are not escaped again.
-			string s = expression.Replace("\\", "\\\\");
-			s = s.Replace(".", "\\.");
-			// The dot is escaped before "?" becomes "." so that the wildcard dot stays unescaped;
+			// All regex metacharacters are escaped first, then the escaped wildcards are turned into patterns.
+			string s = Regex.Escape(expression);
+			// The escaped dot stays literal while the escaped "?" becomes the wildcard ".";
 			// "a?.txt" becomes ^a.\.txt$.
-			s = s.Replace("?", ".");
-			s = s.Replace("*", ".*");
+			s = s.Replace("\\?", ".");
+			s = s.Replace("\\*", ".*");
 
 			// Anchored at both ends so the whole name must match, not just a part of it.
 			Expression = "^" + s + "$";
