@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 using Pelneto.Extensions;
 
@@ -47,7 +48,7 @@ namespace Pelneto.Exceptions
                 exception.CheckNotNull("exception");
 
                 //1. Get the exception type.
-                XElement result = new XElement(exception.GetType().ToString());
+                XElement result = new XElement(XmlConvert.EncodeLocalName(exception.GetType().ToString()));
 
                 //2. Add the Message element, if any.
                 if (exception.Message != null)
@@ -64,7 +65,7 @@ namespace Pelneto.Exceptions
                 if (exception.Data.Count > 0)
                     result.Add(new XElement("Data",
                         from entry in exception.Data.Cast<DictionaryEntry>()
-                        let key = entry.Key.ToString()
+                        let key = XmlConvert.EncodeLocalName(entry.Key.ToString())
                         let value = entry.Value == null ? "null" : entry.Value.ToString() //Value can be of any type.
                         select new XElement(key, value)));
 
