@@ -404,7 +404,8 @@ namespace Pelneto.FileSystem
 
                return Result.Ok();
             }
-            catch (IOException) //The destination is on another drive. 
+            catch (IOException) when (!DirectoryEx.Exists(destination)
+               && !string.Equals(Path.GetPathRoot(Path.GetFullPath(source)), Path.GetPathRoot(Path.GetFullPath(destination)), StringComparison.OrdinalIgnoreCase)) //The destination is on another drive. 
             {
                //ako destinacija ne podržava MoveFile ==> kopira pa brisanje
                var result1 = DirectoryCopy(source, destination);
