@@ -88,17 +88,19 @@ namespace Pelneto.FileSystem
         public long Size
         {
             // The total is summed only while _fstSize is 0, so an empty tree is summed again on
-            // every read, and a refresh of the folders does not reset the cached total.
+            // every read; a refresh of the folders resets the cached total.
             get { GetFolders(false); if (_fstSize == 0) foreach (var fstFolder in _fstFolders) _fstSize += fstFolder.Size; return _fstSize; }
             protected set { _fstSize = value; }
         } // Size
 
         /// <summary>
         /// Lists files (and, when recursing, subfolders) as FileInfo, depth-first. Each call
-        /// appends more folders to the list that GetFolders and Size reuse.
+        /// rebuilds the list of folders that GetFolders and Size reuse.
         /// </summary>
         public List<FileInfo> GetTree(bool refresh)
         {
+            _fstFolders.Clear();
+            _fstSize = 0;
             if (RecurseDirectories)
                 return GetSubtree(FullName, refresh);
 
@@ -134,10 +136,12 @@ namespace Pelneto.FileSystem
 
         public List<FileSystemFolder> GetFolders(bool refresh)
         {
-            // Without refresh the list built earlier is returned. With refresh new folders are
-            // appended without clearing, so repeated refreshes leave duplicates.
+            // Without refresh the list built earlier is returned. With refresh the list is
+            // cleared and built again.
             if (refresh || _fstFolders.Count == 0)
             {
+                _fstFolders.Clear();
+                _fstSize = 0;
                 if (RecurseDirectories)
                     RecursiveGetContent(FullName);
                 else
