@@ -109,8 +109,8 @@ namespace Pelneto.FileSystem
             int file2byte;
             // FileMode.Open uses the default share mode, so opening a file that another process is
             // writing to throws here.
-            FileStream f1 = new FileStream(file1, FileMode.Open);
-            FileStream f2 = new FileStream(file2, FileMode.Open);
+            FileStream f1 = new FileStream(file1, FileMode.Open, FileAccess.Read);
+            FileStream f2 = new FileStream(file2, FileMode.Open, FileAccess.Read);
 
             // Check the file sizes. If they are not the same, the files  
             // are not the same.  
