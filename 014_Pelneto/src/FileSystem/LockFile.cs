@@ -288,16 +288,21 @@ namespace Pelneto.FileSystem
 								}
 
 								// When the lock belongs to another station and is not stale,
-								// nothing is written, yet result still becomes true below.
+								// nothing is written and the attempt is retried.
 								if (isSafeToWriteLock)
 								{
 									var wrf = new LockFileContent(StationName, DateTime.UtcNow);
+									stream.SetLength(0);
 									wrf.Save(stream);
 
 									_logger.LogDebug($"CreateWriteLock {DirectoryName}, dobio write lock na stanici {wrf.StationName} u {wrf.LockStarted}");
 								}
 							}
-							result = true;
+							result = isSafeToWriteLock;
+							if (!result)
+							{
+								Thread.Sleep(RetryTimeout);
+							}
 						}
 						catch (LockFileException ex)
 						{
@@ -316,6 +321,11 @@ namespace Pelneto.FileSystem
 						break;
 					}
 				} while (maxRetries-- > 0);
+
+				if (!result)
+				{
+					UnLockMaster();
+				}
 			}
 
 			return result;
@@ -335,7 +345,7 @@ namespace Pelneto.FileSystem
 			if (result)
 			{
 				var maxRetries = MaxRetries;
-				// Returns false once the file is gone; the last File.Exists check decides the
+				// The loop ends once the file is gone; the last File.Exists check decides the
 				// result.
 				while ((result = File.Exists(WriteLockName)) && maxRetries-- > 0)
 				{
@@ -380,6 +390,7 @@ namespace Pelneto.FileSystem
 					}
 				}
 
+				result = !result;
 				UnLockMaster();
 			}
 
@@ -409,10 +420,9 @@ namespace Pelneto.FileSystem
 						//datoteka read.lock treba da stoji dok se čita datoteka pa se briše
 						//purpose: ne dopustiti da se sistem napuni read-lock-ovim
 						_readLockStream = File.Open(ReadLockName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
-						using (StreamWriter sr = new StreamWriter(_readLockStream))
-						{
-							fileContent.Save(sr);
-						}
+						var sr = new StreamWriter(_readLockStream);
+						fileContent.Save(sr);
+						sr.Flush();
 
 						_logger.LogDebug($"CreateReadLock {ReadLockName} postavljen read lock");
 						result = true;
@@ -672,9 +682,13 @@ namespace Pelneto.FileSystem
 				}
 
 				StationName = fileLines[0].Trim();
-				// A malformed date throws FormatException, not LockFileException, so it is handled
-				// by the general catch.
-				LockStarted = DateTime.Parse(fileLines[1], CultureInfo.InvariantCulture);
+				// A malformed date is reported as a bad format with a LockFileException.
+				DateTime lockStarted;
+				if (!DateTime.TryParse(fileLines[1], CultureInfo.InvariantCulture, DateTimeStyles.None, out lockStarted))
+				{
+					throw new LockFileException("LockFileContent: neispravan format " + fileContent);
+				}
+				LockStarted = lockStarted;
 			}
 
 			public void Read(string fileName)
