@@ -193,14 +193,14 @@ namespace Pelneto.Hash
       {
         using (FileStream stream = File.OpenRead(fileName))
         {
-          // Lower-case hex with no dashes. An IOException gives "" instead of throwing, so such a
-          // file counts as a success and is later left out by SaveToFile.
+          // Lower-case hex with no dashes. An IOException is passed on to the caller, so the
+          // retry loop in GenerateFileHashes tries the file again.
           return BitConverter.ToString(hashClass.ComputeHash(stream)).Replace("-", string.Empty).ToLowerInvariant();
         }
       }
       catch (IOException)
       {
-        return string.Empty;
+        throw;
       }
     }
 
