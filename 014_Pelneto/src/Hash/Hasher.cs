@@ -71,9 +71,9 @@ namespace Pelneto.Hash
 
         private static byte[] GetHash(string input, HashType hash)
         {
-            // ASCII encoding turns every non-ASCII character into '?', so strings that differ only
-            // in those characters hash the same.
-            return GetHash(Encoding.ASCII.GetBytes(input), hash);
+            // UTF-8 encoding keeps every character distinct and matches ASCII for ASCII-only
+            // strings.
+            return GetHash(Encoding.UTF8.GetBytes(input), hash);
         }
 
         /// <summary>
