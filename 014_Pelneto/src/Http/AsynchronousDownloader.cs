@@ -101,6 +101,13 @@ namespace Pelneto.Http
       // Get blocks the calling thread until _allDone is set by completion, failure or timeout.
       _uri = uri;
       SavePath = savePath;
+      _readCallbackNo = 0;
+      _downloadStream = null;
+      _downloadStreamWriter = null;
+      if (FileName == _fileNameFromResponse)
+      {
+        FileName = null;
+      }
       StartDownload();
     }
 
@@ -176,10 +183,15 @@ namespace Pelneto.Http
 
             if (!string.IsNullOrWhiteSpace(httpWebResponse.ContentEncoding))
             {
-              // ContentEncoding is passed to Encoding.GetEncoding here without the
-              // ArgumentException guard used for the charset branch.
-              contentEncoding = Encoding.GetEncoding(httpWebResponse.ContentEncoding);
-              requestState.DataDecoder = contentEncoding.GetDecoder();
+              // An unknown ContentEncoding name is ignored, as in the charset branch.
+              try
+              {
+                contentEncoding = Encoding.GetEncoding(httpWebResponse.ContentEncoding);
+                requestState.DataDecoder = contentEncoding.GetDecoder();
+              }
+              catch (ArgumentException) //ignore
+              {
+              }
             }
             else
             {
@@ -207,9 +219,8 @@ namespace Pelneto.Http
 
           if (!String.IsNullOrWhiteSpace(FileName) && _downloadStream == null)
           {
-            // OpenOrCreate does not truncate, so a shorter download leaves the old file's tail in
-            // place.
-            _downloadStream = new FileStream(FileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            // Create truncates an existing file, so no old data remains after the download.
+            _downloadStream = new FileStream(FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
             _downloadStreamWriter = new StreamWriter(_downloadStream);
           }
         }
@@ -234,18 +245,15 @@ namespace Pelneto.Http
         if (_retries < 1)
         {
           _allDone.Set();
-          throw;
         }
       }
       catch (IOException)
       {
         _allDone.Set();
-        throw;
       }
       catch (Exception)
       {
         _allDone.Set();
-        throw;
       }
     }
 
@@ -255,7 +263,17 @@ namespace Pelneto.Http
 
       RequestState requestState = (RequestState)asynchronousResult.AsyncState;
       Stream responseStream = requestState.ResponseStream;
-      int readBytes = responseStream.EndRead(asynchronousResult);
+      int readBytes;
+      try
+      {
+        readBytes = responseStream.EndRead(asynchronousResult);
+      }
+      catch (Exception)
+      {
+        requestState.Response.Close();
+        _allDone.Set();
+        return;
+      }
 
       if (readBytes > 0)
       {
@@ -351,9 +369,9 @@ namespace Pelneto.Http
 
       if (!String.IsNullOrWhiteSpace(contentDisposition))
       {
-        // Takes the text starting two characters after the first '=', assuming a quoted value.
+        // Takes the text after the first '=', dropping a leading quote if present.
         // Example: `attachment; filename="a.zip"` gives `a.zip"`, then TrimEnd gives "a.zip".
-        filename = contentDisposition.Substring(contentDisposition.IndexOf('=') + 2);
+        filename = contentDisposition.Substring(contentDisposition.IndexOf('=') + 1).TrimStart('"');
         filename = filename.TrimEnd('"', ';');
       }
       else
@@ -365,7 +383,7 @@ namespace Pelneto.Http
       // GetFileName removes any folder part, so the file always goes directly into SavePath.
       filename = Path.GetFileName(filename);
 
-      FileName = Path.Combine(SavePath, filename);
+      FileName = _fileNameFromResponse = Path.Combine(SavePath, filename);
 
       return FileName;
     }
@@ -410,6 +428,7 @@ namespace Pelneto.Http
     private FileStream _downloadStream;
     private readonly Object _downloadStreamLock = new Object();
     private StreamWriter _downloadStreamWriter;
+    private string _fileNameFromResponse;
 
     private bool _disposed = false;
     #endregion
