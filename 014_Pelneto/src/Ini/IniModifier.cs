@@ -99,7 +99,7 @@ namespace Pelneto.Ini
     
     /// <summary>
     /// Copies the input line by line and replaces the keys listed in valuesToSet. Blank lines, ';'
-    /// comments, multi-line blocks and sections that are not listed are written as they are. Listed
+    /// comments, multi-line blocks of keys that are not replaced, and sections that are not listed, are written as they are. Listed
     /// sections that are never found are appended at the end.
     /// </summary>
     private Result SetParams(TextReader inTextReader, TextWriter outTextWriter, Dictionary<SectionDefinition, Dictionary<string, string>> valuesToSet)
@@ -110,6 +110,7 @@ namespace Pelneto.Ini
       var ignoreMultiLineData = false; 
       var multiLineEnd = string.Empty; 
       var skipWrite = false; // skip cijeli section
+      var dropMultiLineData = false; // multi-line block of a replaced key is not written
       var lineno = 0; 
       var wroteSections = new List<SectionDefinition>(); // za snimanje izmjenjenih sekcija
       
@@ -125,7 +126,9 @@ namespace Pelneto.Ini
         }
 
         if (ln <= i) {
-          outTextWriter.WriteLine(line);
+          if (!(ignoreMultiLineData && dropMultiLineData)) {
+            outTextWriter.WriteLine(line);
+          }
           continue;
         }
 
@@ -139,11 +142,15 @@ namespace Pelneto.Ini
         }
     
         // Inside a "key<<<END" block, every line up to and including the one that starts with END
-        // is copied without being parsed.
+        // is copied (dropped when its key is replaced) without being parsed.
         if (ignoreMultiLineData) {
           // check for end of multiLine definition
           if (line.StartsWith(multiLineEnd, StringComparison.InvariantCultureIgnoreCase)) {
             ignoreMultiLineData = false;
+          }
+
+          if (dropMultiLineData) {
+            continue;
           }
           
           outTextWriter.WriteLine(line);
@@ -217,8 +224,7 @@ namespace Pelneto.Ini
         var key = line.Substring(i, indexOfEqual - i).Trim();
 
         // Lines whose keys are being replaced are dropped, because the new values were already
-        // written above. This also drops a multi-line block's opening line while its body lines
-        // are still copied.
+        // written above. A replaced multi-line block is dropped together with its body lines.
         if (!keysAndValues.ContainsKey(key)) {
           // ne želim taj key more!
           var p = IniHelper.StripComment(line.Substring(indexOfEqual + length));
@@ -228,6 +234,7 @@ namespace Pelneto.Ini
             
             if (ignoreMultiLineData) {
               multiLineEnd = p;
+              dropMultiLineData = false;
             }
             else {
               return Result.Fail($"Red {lineno} INI datoteke {_fileName}: multiline end missing in {line}");
@@ -240,6 +247,11 @@ namespace Pelneto.Ini
           }
         } else {
           // skip, nova vrijednost već napisana u blocku `foreach (var key in keysAndValues.Keys)` iznad
+          if (lineContainsMultiLineString) {
+            multiLineEnd = IniHelper.StripComment(line.Substring(indexOfEqual + length));
+            ignoreMultiLineData = multiLineEnd.Length > 0;
+            dropMultiLineData = true;
+          }
         }
       }
 
