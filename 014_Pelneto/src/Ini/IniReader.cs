@@ -193,14 +193,14 @@ namespace Pelneto.Ini
           }
         }
 
-        if (buffer.Length <= i)
+        if (buffer.Length <= i && !readMultiline)
         {
           continue;
         }
 
         // Lines starting with ';' are comments, but inside a multi-line value they are kept as
         // text.
-        if (buffer[i] == ';' && !readMultiline)
+        if (!readMultiline && buffer[i] == ';')
         {
           continue;
         }
@@ -241,7 +241,7 @@ namespace Pelneto.Ini
               readMultiline = false;
               // Each stored line ends in "\r\n"; the last two characters are cut so the value has
               // no trailing line break. Example: "a\r\nb\r\n" is stored as "a\r\nb".
-              section.Add(parameterName, parameterValue.Length >= 2 ? parameterValue.Substring(0, parameterValue.Length - 2) : parameterValue);
+              section?.Add(parameterName, parameterValue.Length >= 2 ? parameterValue.Substring(0, parameterValue.Length - 2) : parameterValue);
             }
             else
             {
@@ -261,7 +261,15 @@ namespace Pelneto.Ini
                 throw new IniException($"Red {lineNo} INI datoteke {FileName}: nedostaje {']'}");
               }
 
-              sectionDefinition = IniHelper.ParseSectionDefinition(buffer.Substring(i + 1, sectionEnd - i - 1).Trim());
+              var fullSectionName = buffer.Substring(i + 1, sectionEnd - i - 1).Trim();
+
+              if (fullSectionName != "global" && useOnlySections != null && !useOnlySections.Contains(fullSectionName))
+              {
+                skipSection = true;
+                continue;
+              }
+
+              sectionDefinition = IniHelper.ParseSectionDefinition(fullSectionName);
               section = content.AddSection(sectionDefinition).GetSection(sectionDefinition.SectionName);
             }
             else
@@ -332,11 +340,14 @@ namespace Pelneto.Ini
                     }
                     else
                     {
-                      if (!Path.IsPathRooted(parameterValue))
+                      // A text without a folder of its own (an in-memory include, MergeIni) takes the
+                      // top-level file's folder.
+                      var baseFile = !string.IsNullOrWhiteSpace(fileName) && !string.IsNullOrEmpty(Path.GetDirectoryName(fileName)) ? fileName : FileName;
+                      if (!Path.IsPathRooted(parameterValue) && !string.IsNullOrWhiteSpace(baseFile))
                       {
                         // A relative include is resolved against the including file's folder, not
                         // the working directory.
-                        parameterValue = Path.Combine(Path.GetDirectoryName(FileName), parameterValue);
+                        parameterValue = Path.Combine(Path.GetDirectoryName(baseFile) ?? string.Empty, parameterValue);
                       }
 
                       using (StreamReader streamReader = new StreamReader(parameterValue))
