@@ -45,8 +45,8 @@ namespace Pelneto.Log
       var log = new DefaultLogFile(companyName, programName, logFolderPath, logFilename, startupPath, tryGuessAlgorthm);
 
       // If the folder cannot be made, Init never runs and _logger stays null. In that case
-      // IsEnabled returns false and every write is skipped, but Dispose and ChangeLogFileName will
-      // dereference null.
+      // IsEnabled returns false and every write is skipped, and Dispose and ChangeLogFileName skip
+      // the missing logger.
       if (log.EnsureFolder())
         Init(log.LogFilename, LogLevelConverter.ConvertFromCliLogLevel(cliLoglevel));
     }
@@ -72,12 +72,11 @@ namespace Pelneto.Log
     }
 
     /// <summary>
-    /// Closes the current file before opening the new one, so it requires a logger that was already
-    /// initialized.
+    /// Closes the current file, if one is open, before opening the new one.
     /// </summary>
     public void ChangeLogFileName(string logFileName, LogLevel level)
     {
-      _logger.Dispose();
+      _logger?.Dispose();
       Init(logFileName, level);
     }
 
@@ -222,7 +221,7 @@ namespace Pelneto.Log
 
     protected virtual void Dispose(bool disposing)
     {
-      _logger.Dispose();
+      _logger?.Dispose();
     }
   }
 }
