@@ -98,7 +98,7 @@ namespace Pelneto.Manifest
             // ManifestFullPath, and WriteManifest depends on all of them.
             Prepare(folderName, programName, outputFileName, programVersion, manifestVersion);
             // ProgramVersion is passed here, so a version detected from the assembly is written.
-            // UpdateFile passes the raw programVersion argument instead, which may be empty.
+            // UpdateFile also writes the version that Prepare resolved.
             WriteManifest(folderName, include, exclude, manifestVersion, ProgramVersion, hashType);
         }
 
@@ -121,6 +121,7 @@ namespace Pelneto.Manifest
         {
             _addsFolder = addsFolder;
             Prepare(folderName, programName, manifestFile, programVersion, manifestVersion);
+            programVersion = ProgramVersion;
             // ako ga nema onda ga napravi
             if (!FileEx.Exists(ManifestFullPath))
                 return WriteManifest(folderName, include, exclude, manifestVersion, programVersion, hashType);
