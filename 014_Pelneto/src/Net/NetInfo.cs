@@ -27,9 +27,8 @@ namespace Pelneto.Net
 		/// response.</returns>
 		public bool PingOk(string hostNameOrAddress)
 		{
-			// DefaultPingTimeout is never set in this class, so unless a caller assigns it the
-			// timeout is 0.
-			return PingOk(hostNameOrAddress, DefaultPingTimeout);
+			// Without a positive DefaultPingTimeout the platform's default ping timeout is used.
+			return DefaultPingTimeout > 0 ? PingOk(hostNameOrAddress, DefaultPingTimeout) : PingOkPlatformTimeout(hostNameOrAddress);
 		}
 
 		/// <summary>
@@ -75,13 +74,34 @@ namespace Pelneto.Net
 			// network is down every entry costs a full timeout.
 			foreach (string server in _pingKnownServers)
 			{
-				if (PingOk(server, DefaultPingTimeout))
+				if (DefaultPingTimeout > 0 ? PingOk(server, DefaultPingTimeout) : PingOkPlatformTimeout(server))
 				{
 					return true;
 				}
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// Pings the host with the platform's default ping timeout.
+		/// </summary>
+		/// <param name="hostNameOrAddress">Host name or address.</param>
+		/// <returns>True, ako je pingable.</returns>
+		private static bool PingOkPlatformTimeout(string hostNameOrAddress)
+		{
+			try
+			{
+				using (Ping pinger = new Ping())
+				{
+					PingReply reply = pinger.Send(hostNameOrAddress);
+					return reply != null && reply.Status == IPStatus.Success;
+				}
+			}
+			catch
+			{
+				return false;
+			}
 		}
 
 		/// <summary>
