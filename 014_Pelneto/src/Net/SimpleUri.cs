@@ -191,12 +191,16 @@ namespace Pelneto.Net
 				// part of the server.
 				string serverAddress = schemeSplit[1].TrimStart(s_schemeNoise);
 				int i = serverAddress.IndexOf('/');
-                // A trailing slash gives an empty address, which the Address setter rejects by
-                // throwing.
+                // A trailing slash gives an empty address, which is left empty as when there is
+                // no slash.
                 if (i >= 0)
                 {
                     Server = serverAddress.Substring(0, i);
-                    Address = serverAddress.Substring(i + 1);
+                    string address = serverAddress.Substring(i + 1);
+                    if (!string.IsNullOrWhiteSpace(address))
+                    {
+                        Address = address;
+                    }
                 }
                 else
                 {
