@@ -104,7 +104,7 @@ namespace Pelneto.ProblemReporter
                 // A blank value drops the whole key, so no such field is sent, rather than an
                 // empty one.
                 if (string.IsNullOrWhiteSpace(kvp.Value)) continue;
-                strValues.Add(kvp.Key + KeyValueDelimiter + kvp.Value);
+                strValues.Add(HttpUtility.UrlEncode(kvp.Key) + KeyValueDelimiter + HttpUtility.UrlEncode(kvp.Value));
             }
             // For example "v=1.0&b=net48&s=42".
             return string.Join(ParamsDelimiter, strValues);
@@ -155,7 +155,7 @@ namespace Pelneto.ProblemReporter
             HttpWebRequest request;
             try
             {
-                byte[] byteBuffer = Encoding.UTF8.GetBytes(EncodeUrl(payload));
+                byte[] byteBuffer = Encoding.UTF8.GetBytes(payload);
 
                 request = (HttpWebRequest)WebRequest.CreateHttp(_reportUri);
                 request.Method = "POST";
