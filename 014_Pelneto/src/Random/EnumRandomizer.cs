@@ -15,7 +15,10 @@ namespace Pelneto.Random
             // T is unconstrained, so a non-enum type makes Enum.GetValues throw ArgumentException.
             var enumValues = (T[])Enum.GetValues(typeof(T));
             // The upper bound of Next is exclusive, so every index can be picked.
-            return enumValues[s_random.Next(0, enumValues.Length)];
+            lock (s_random)
+            {
+                return enumValues[s_random.Next(0, enumValues.Length)];
+            }
         }
 
         private static readonly System.Random s_random = new System.Random();
