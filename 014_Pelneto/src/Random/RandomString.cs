@@ -81,17 +81,30 @@ namespace Pelneto.Random
                 crypto.GetNonZeroBytes(data);
 
                 var result = new StringBuilder(length);
-                foreach (var b in data)
+                for (var i = 0; i < data.Length; i++)
                 {
-                    // The index is the byte modulo the set size. With the nine-character Numerics
-                    // set, byte 10 gives index 1, which is '2'.
-                    result.Append(chars[b % (chars.Length)]);
+                    // The index is drawn evenly from the set by discarding four-byte values at or
+                    // above the largest multiple of the set size.
+                    result.Append(chars[NextIndex(crypto, chars.Length)]);
                 }
                 return result.ToString();
             }
         }
 
         
+        private static int NextIndex(RandomNumberGenerator rng, int count)
+        {
+            var buffer = new byte[4];
+            var bound = (1UL << 32) / (ulong)count * (ulong)count;
+            ulong value;
+            do
+            {
+                rng.GetBytes(buffer);
+                value = BitConverter.ToUInt32(buffer, 0);
+            } while (value >= bound);
+            return (int)(value % (ulong)count);
+        }
+
         /// <summary>
         /// Generira nasumičan string uporabom alfanumeričkih i nekih specijalnih znakova.
         /// </summary>
