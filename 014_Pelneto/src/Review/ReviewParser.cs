@@ -38,7 +38,10 @@ namespace Pelneto.Review
             var reviewFileName = lastReviewResult.Value;
             // The id is the file name minus its extension, the "review" prefix and one separator
             // character. "review.123.txt" gives "review.123", then "123".
-            var reviewIdFromReviewFileName = Path.GetFileNameWithoutExtension(reviewFileName).Substring(ReviewFileNamePrefix.Length + 1);
+            var reviewFileNameWithoutExtension = Path.GetFileNameWithoutExtension(reviewFileName);
+            var reviewIdFromReviewFileName = reviewFileNameWithoutExtension.Length > ReviewFileNamePrefix.Length
+                ? reviewFileNameWithoutExtension.Substring(ReviewFileNamePrefix.Length + 1)
+                : string.Empty;
             var reviewFile = Path.Combine(dataFolder, reviewFileName);
             var readLinesResult = FileSystemWrapper.ReadAllLines(reviewFile);
             if (readLinesResult.Failure)
