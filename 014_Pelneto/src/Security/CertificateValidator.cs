@@ -148,7 +148,7 @@ namespace Pelneto.Security
         {
             if (!String.IsNullOrWhiteSpace(thumbprint))
             {
-                if (!this.ValidThumbprints.Contains(thumbprint))
+                if (!this.ValidThumbprints.Exists(t => string.Equals(t, thumbprint, StringComparison.OrdinalIgnoreCase)))
                 {
                     return Result.Fail("cert thumbprint not valid");
                 }
@@ -165,15 +165,31 @@ namespace Pelneto.Security
             {
                 return Result.Fail("cert Common Name nije definiran");
             }
+            string cn = ExtractCN(commonName);
             foreach(string suffix in ValidCNSuffixes)
             {
-                if (commonName.EndsWith(suffix, StringComparison.InvariantCultureIgnoreCase))
+                string bareSuffix = suffix.TrimStart('.');
+                if (cn.Equals(bareSuffix, StringComparison.InvariantCultureIgnoreCase)
+                    || cn.EndsWith("." + bareSuffix, StringComparison.InvariantCultureIgnoreCase))
                 {
                     return Result.Ok();
                 }
             }
             return Result.Fail("cert Common Name not valid");
 
+        }
+
+        private static string ExtractCN(string subject)
+        {
+            foreach (string part in subject.Split(','))
+            {
+                string p = part.Trim();
+                if (p.StartsWith("CN=", StringComparison.OrdinalIgnoreCase))
+                {
+                    return p.Substring(3).Trim();
+                }
+            }
+            return subject;
         }
 
         private bool CheckInvalidCNpart(string commonName)
