@@ -112,7 +112,7 @@ namespace Pelneto.Security
             {
                 return false;
             }
-            if (readBytes < 1)
+            if (readBytes < 0)
             {
                 return false;
             }
@@ -129,7 +129,7 @@ namespace Pelneto.Security
             {
                 return false;
             }
-            if (readBytes < 1)
+            if (readBytes < 0)
             {
                 return false;
             }
