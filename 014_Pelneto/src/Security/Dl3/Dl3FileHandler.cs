@@ -209,6 +209,8 @@ namespace Pelneto.Security.Dl3
             if(string.IsNullOrWhiteSpace(inFilename))
                 return Result.Fail<string>($"{fnName} nepoznato ime datoteke.");
 
+            try
+            {
             using(var stream = new FileStream(inFilename, FileMode.Open, FileAccess.Read))
             {
                 // SETUP FOR READING
@@ -226,13 +228,13 @@ namespace Pelneto.Security.Dl3
                 var version = Encoding.UTF8.GetString(res.Value, 0, readBytes).FromBase64String();
 
                 // PART 05 - vrijednost za orig content length
-                res = ReadChunk(stream, maxLength, out readBytes);
+                res = ReadIntChunk(stream);
                 if(res.Failure)
                     return Result.Fail<string>($"{fnNameInvalid} (content length)");
                 var origLen = BitConverter.ToInt32(res.Value, 0);
 
                 // PART 07 - vrijednost za key length
-                res = ReadChunk(stream, maxLength, out readBytes);
+                res = ReadIntChunk(stream);
                 if(res.Failure)
                     return Result.Fail<string>($"{fnNameInvalid} (key length)");
                 var keyLen = BitConverter.ToInt32(res.Value, 0);
@@ -247,7 +249,7 @@ namespace Pelneto.Security.Dl3
                 var key = resDecode.Value;
 
                 // PART 11 - vrijednost za orig content position
-                res = ReadChunk(stream, maxLength, out readBytes);
+                res = ReadIntChunk(stream);
                 if(res.Failure)
                     return Result.Fail<string>($"{fnNameInvalid} (content position)");
                 var start = BitConverter.ToInt32(res.Value, 0);
@@ -269,6 +271,23 @@ namespace Pelneto.Security.Dl3
 
                 return Result.Ok($"{Encoding.UTF8.GetString(decryptedBytes)}{'\n'}DLVER={version}");
             }
+            }
+            catch(Exception e)
+            {
+                return Result.Fail<string>($"{fnName} {e.Message}");
+            }
+        }
+
+        /// <summary>
+        /// Čita 4 bytea cijelog broja i delimiter iza njih
+        /// </summary>
+        private static Result<byte[]> ReadIntChunk(FileStream stream)
+        {
+            var bytes = new byte[4];
+            if(stream.Read(bytes, 0, 4) != 4 || stream.ReadByte() != FieldDelimiter)
+                return Result.Fail<byte[]>(string.Empty);
+
+            return Result.Ok(bytes);
         }
 
         /// <summary>
