@@ -84,13 +84,13 @@ namespace Pelneto.Security.Dl3
 
                             var major = int.Parse(resVer.Value.Major);
 
-                            if(major > 4 && string.IsNullOrWhiteSpace(dl3Secrets.UserId) == false && dl3Secrets.UserId == userId)
+                            if(major >= 4 && string.IsNullOrWhiteSpace(dl3Secrets.UserId) == false && dl3Secrets.UserId == userId)
                             {
                                 logger.LogDebug($"{fn} {fileInfo.FullName} dl3version={resVer.Value} (dl3Secrets.UserId == userId)");
                                 return rslt;
                             }
 
-                            if(major < 4 && string.IsNullOrWhiteSpace(dl3Secrets.CardId) == false && dl3Secrets.CardId == userId)
+                            if(major <= 4 && string.IsNullOrWhiteSpace(dl3Secrets.CardId) == false && dl3Secrets.CardId == userId)
                             {
                                 logger.LogDebug($"{fn} {fileInfo.FullName} dl3version={resVer.Value} (dl3Secrets.CardId == userId)");
                                 return rslt;
