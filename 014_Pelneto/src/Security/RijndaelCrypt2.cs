@@ -22,7 +22,7 @@ namespace Pelneto.Security
         /// <param name="originalString">string za kriptiranje</param>
         /// <param name="outFilename">Naziv datoteke za kriptirani string</param>
         /// <param name="minFileSize">Minimalna velicina datoteke u bajtima (max 65536</param>
-        /// <param name="keySize">Velicina kljuca u bitovima 256, 512, 1024 ili 2048</param>
+        /// <param name="keySize">256, 512, 1024 ili 2048; AES kljuc je najvise 256 bitova, veci broj samo povecava datoteku</param>
         public void EncryptToFile(string originalString,
             string outFilename,
             int minFileSize = 2 * 1024,
@@ -48,7 +48,7 @@ namespace Pelneto.Security
 
             using (var aesAlg = new AesManaged())
             {
-                aesAlg.KeySize = keySize;
+                aesAlg.KeySize = Math.Min(keySize, 256);
                 aesAlg.GenerateKey();
                 aesAlg.GenerateIV();
                 var key = aesAlg.Key;
