@@ -3,6 +3,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Pkcs;
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 using Pelneto.Log;
@@ -119,6 +120,10 @@ namespace Pelneto.Signature
                 // Verify signature
                 signedCms.Decode(encodedSignedCms);
                 signedCms.CheckSignature(verifySignatureOnly: true);
+                if (!detached && !signedCms.ContentInfo.Content.SequenceEqual(msgBytes))
+                {
+                    return false;
+                }
 
                 for (int i = 0; i < signedCms.SignerInfos[0].SignedAttributes.Count; i++)
                 {
