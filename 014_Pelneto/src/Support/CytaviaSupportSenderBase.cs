@@ -138,7 +138,7 @@ namespace Pelneto.Support
                 else
                 {
                     ProblemReporterFactory.LastReviewId = review.ReviewId;
-                    ProblemReporterFactory.MachineGuid = review.ReviewId;
+                    ProblemReporterFactory.MachineGuid = review.MachineGuid;
                 }
             }
 
