@@ -235,11 +235,11 @@ namespace Pelneto.Util.Config
                     i++;
                 }
 
-                if (line.Length <= i)
+                if (line.Length <= i && !multiline)
                     continue; //blank line
 
                 // Inside a multi-line value, lines starting with ';' are kept as content.
-                if (line[i] == ';' && !multiline)
+                if (!multiline && line[i] == ';')
                 {
                     continue; //comment line
                 }
@@ -270,8 +270,8 @@ namespace Pelneto.Util.Config
                     {
                         multiline = false;
                         // Drops the trailing "\r\n" added after the last content line. A value
-                        // with no content lines has length 0 here, and Substring throws.
-                        currentSection[currentKey] = currentValue.Substring(0, currentValue.Length - 2);
+                        // with no content lines is stored as an empty string.
+                        if (currentSection != null) currentSection[currentKey] = currentValue.Length >= 2 ? currentValue.Substring(0, currentValue.Length - 2) : currentValue;
                         continue;
                     }
                     currentValue = currentValue + line + "\r\n";
