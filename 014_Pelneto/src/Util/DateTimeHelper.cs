@@ -346,9 +346,16 @@ namespace Pelneto.Util
 				&& int.TryParse(datumi[1], out nMonth)
 				&& int.TryParse(datumi[0], out nDay))
 			{
-				// The numbers are parsed but not range checked, so "31.02.2019" or month 13 throws
-				// here rather than giving MinValue.
-				rDateTime = new DateTime(nYear, nMonth, nDay);
+				// The numbers are parsed but not range checked, so "31.02.2019" or month 13 lands
+				// in the catch and stays MinValue.
+				try
+				{
+					rDateTime = new DateTime(nYear, nMonth, nDay);
+				}
+				catch (ArgumentOutOfRangeException)
+				{
+					rDateTime = DateTime.MinValue;
+				}
 			}
 			return rDateTime;
 		}
