@@ -321,8 +321,15 @@ namespace Pelneto.Util
 				&& int.TryParse(datumi[0], out nDay))
 			{
 				// The date is placed at local midnight in the zone of this instance; impossible
-				// dates such as 31.02. throw here.
-				rDateTime = GetDateTimeOffsetForZone(nYear, nMonth, nDay);
+				// dates such as 31.02. leave MinValue.
+				try
+				{
+					rDateTime = GetDateTimeOffsetForZone(nYear, nMonth, nDay);
+				}
+				catch (ArgumentException)
+				{
+					rDateTime = DateTimeOffset.MinValue;
+				}
 			}
 			return rDateTime;
 		}
