@@ -104,8 +104,8 @@ namespace Pelneto.Util
 		public static DeployTechnology Parse(string build)
 		{
 			// Enum.TryParse is case-sensitive here, and an empty string fails, giving Unknown;
-			// tags with a dot such as "net8.0" only parse if a matching name exists.
-			if (Enum.TryParse(build, out DeployTechnology configuration))
+			// dots are removed to match enum names, so "net8.0" is parsed as "net80".
+			if (Enum.TryParse(build?.Replace(".", string.Empty), out DeployTechnology configuration))
 			{
 				return configuration;
 			}
