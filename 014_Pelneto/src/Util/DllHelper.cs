@@ -10,7 +10,7 @@ namespace Pelneto.Util
 
 		public static MachineType GetDllMachineType(string dllPath)
 		{
-			using (FileStream fileStream = new FileStream(dllPath, FileMode.Open))
+			using (FileStream fileStream = new FileStream(dllPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				using (BinaryReader binaryReader = new BinaryReader(fileStream))
 				{
