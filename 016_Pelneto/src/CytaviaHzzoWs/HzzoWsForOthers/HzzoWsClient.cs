@@ -42,12 +42,26 @@ namespace CytaviaHzzoWs.HzzoWsForOthers
             {
                 var infoOthersClient = GetInfoOthersClient();
 
-                // A new client is built for each call, and this method never closes or disposes
-                // it.
-                var rezultat = await infoOthersClient.DohvatiOthersAsync(osiguravateljSifra, pacijentOib);
-                var rezultatJson = JsonConvert.SerializeObject(rezultat);
-                _logger.LogDebug(queryString + " gotov", () => rezultatJson);
-                return new HzzoWsResult(rezultatJson);
+                // A new client is built for each call and is closed, or aborted, when the call
+                // ends.
+                try
+                {
+                    var rezultat = await infoOthersClient.DohvatiOthersAsync(osiguravateljSifra, pacijentOib);
+                    var rezultatJson = JsonConvert.SerializeObject(rezultat);
+                    _logger.LogDebug(queryString + " gotov", () => rezultatJson);
+                    return new HzzoWsResult(rezultatJson);
+                }
+                finally
+                {
+                    try
+                    {
+                        infoOthersClient.Close();
+                    }
+                    catch
+                    {
+                        infoOthersClient.Abort();
+                    }
+                }
             }
             catch (System.Web.Services.Protocols.SoapException soapEx)
             {
