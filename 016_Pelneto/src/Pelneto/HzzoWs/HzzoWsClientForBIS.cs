@@ -46,7 +46,7 @@ namespace Pelneto.HzzoWs
             {
                 // A SOAP fault with detail returns -103 with the detail text and the message
                 // joined by a newline. Without detail it returns -102 with the message only.
-                if (!string.IsNullOrWhiteSpace(soapEx.Detail.InnerText))
+                if (!string.IsNullOrWhiteSpace(soapEx.Detail?.InnerText))
                 {
                     logMessage = soapEx.Message;
                     // Every "??" becomes "dj" in both the logged and the returned message.
@@ -105,7 +105,7 @@ namespace Pelneto.HzzoWs
             }
             catch (SoapException soapEx)
             {
-                if (!string.IsNullOrWhiteSpace(soapEx.Detail.InnerText))
+                if (!string.IsNullOrWhiteSpace(soapEx.Detail?.InnerText))
                 {
                     logMessage = soapEx.Message;
                     if (logMessage.Contains("??"))
@@ -163,7 +163,7 @@ namespace Pelneto.HzzoWs
             }
             catch (SoapException soapEx)
             {
-                if (!string.IsNullOrWhiteSpace(soapEx.Detail.InnerText))
+                if (!string.IsNullOrWhiteSpace(soapEx.Detail?.InnerText))
                 {
                     logMessage = soapEx.Message;
                     if (logMessage.Contains("??"))
