@@ -30,12 +30,14 @@ namespace Pelneto.HzzoWs
         }
 
         /// <summary>
-        /// This constructor does not set MessageType or MessageElements.
+        /// This constructor sets MessageType and MessageElements to empty values.
         /// </summary>
         public HzzoWsResult(string errorCode, string errorMessage)
         {
             ErrorCode = errorCode;
             ErrorMessage = errorMessage;
+            MessageType = string.Empty;
+            MessageElements = Array.Empty<string>();
             Result = string.Empty;
         }
 
@@ -43,6 +45,8 @@ namespace Pelneto.HzzoWs
         {
             ErrorCode = string.Empty;
             ErrorMessage = string.Empty;
+            MessageType = string.Empty;
+            MessageElements = Array.Empty<string>();
             Result = result;
         }
 
