@@ -647,13 +647,13 @@ namespace SyreLia.Storage
                         events.EnsureIndex(incident => incident.AssetType);
                         events.EnsureIndex(incident => incident.CreatedTs);
 
-                        // ToEnumerable returns a lazy sequence, which is then returned after the
-                        // using block has disposed the database.
+                        // ToList reads the rows while the database is still open, before the
+                        // using block disposes it.
                         IEnumerable<AssetHistoryDTO>? entity = events.Query()
                             .OrderBy(x => x.CreatedTs)
                             .Where(x => x.AssetType == assetType)
                             .Limit(limit)
-                            .ToEnumerable();
+                            .ToList();
 
                         return entity is not null
                             ? Ok(entity)
