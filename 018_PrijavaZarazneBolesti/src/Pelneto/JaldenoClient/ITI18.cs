@@ -65,7 +65,7 @@ namespace Pelneto.JaldenoClient
                         foreach (IdentifiableType idType in response.RegistryObjectList.Items)
                         {
                             var idSlots = new List<ResponseSlotsDTO>();
-                            foreach (SlotType1 slot in idType.Slot)
+                            foreach (SlotType1 slot in idType.Slot ?? Array.Empty<SlotType1>())
                             {
                                 idSlots.Add(new ResponseSlotsDTO(slot.name ?? string.Empty, slot.slotType ?? string.Empty, slot.ValueList));
                             }
@@ -90,12 +90,7 @@ namespace Pelneto.JaldenoClient
                     AlmReporter.WriteAlmReport(ex, AlmCategory.PrijavaZarazneBolesti_Transport_Error, "", "", "", default, null, AlmReportEnum.Jaldeno);
                     Logger.LogException(op + " prihvat odgovora", ex);
 
-                    var jaldenoRegistryResponse = new JaldenoRegistryResponseTypeDTO(string.Empty, string.Empty, string.Empty, new List<JaldenoRegistryErrorDTO>());
-                    var responseSlots = new List<ResponseSlotsDTO>();
-                    var registryObjects = new List<RegistryObjectsDTO>();
-                    var jaldenoAdhocQueryResponseDTO = new JaldenoAdhocQueryResponseDTO(jaldenoRegistryResponse, responseSlots, string.Empty, string.Empty, registryObjects);
-
-                    return Result.Ok(jaldenoAdhocQueryResponseDTO);
+                    return Result.Fail<JaldenoAdhocQueryResponseDTO>(ex.Message);
                 }
             }
             catch (Exception ex)
