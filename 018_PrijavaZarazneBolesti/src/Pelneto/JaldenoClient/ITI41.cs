@@ -82,8 +82,7 @@ namespace Pelneto.JaldenoClient
 
                     AlmReporter.WriteAlmReport(ex, AlmCategory.PrijavaZarazneBolesti_Transport_Error, "", "", "", default, null, AlmReportEnum.Jaldeno);
 
-                    var response = new JaldenoRegistryResponseTypeDTO(string.Empty, string.Empty, string.Empty, new List<JaldenoRegistryErrorDTO>());
-                    return Result.Ok(response);
+                    return Result.Fail<JaldenoRegistryResponseTypeDTO>(ex.Message);
                 }
             }
             catch (Exception ex)
