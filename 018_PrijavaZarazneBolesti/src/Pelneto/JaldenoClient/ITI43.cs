@@ -76,11 +76,7 @@ namespace Pelneto.JaldenoClient
                     AlmReporter.WriteAlmReport(ex, AlmCategory.PrijavaZarazneBolesti_Transport_Error, "", "", "", default, null, AlmReportEnum.Jaldeno);
                     Logger.LogException(op + " prihvat odgovora", ex);
 
-                    var registryResponse = new JaldenoRegistryResponseTypeDTO(string.Empty, string.Empty, string.Empty, new List<JaldenoRegistryErrorDTO>());
-                    var documentResponses = new List<JaldenoDocumentResponseDTO>();
-                    var response = new JaldenoRetrieveDocumentSetResponseTypeDTO(registryResponse, documentResponses);
-
-                    return Result.Ok(response);
+                    return Result.Fail<JaldenoRetrieveDocumentSetResponseTypeDTO>(ex.Message);
                 }
             }
             catch (Exception ex)
