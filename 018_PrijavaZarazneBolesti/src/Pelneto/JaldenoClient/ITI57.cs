@@ -64,8 +64,7 @@ namespace Pelneto.JaldenoClient
                     AlmReporter.WriteAlmReport(ex, AlmCategory.PrijavaZarazneBolesti_Transport_Error, "", "", "", default, null, AlmReportEnum.Jaldeno);
                     Logger.LogException(op + " prihvat odgovora", ex);
 
-                    var response = new JaldenoRegistryResponseTypeDTO(string.Empty, string.Empty, string.Empty, new List<JaldenoRegistryErrorDTO>());
-                    return Result.Ok(response);
+                    return Result.Fail<JaldenoRegistryResponseTypeDTO>(ex.Message);
                 }
             }
             catch (Exception ex)
