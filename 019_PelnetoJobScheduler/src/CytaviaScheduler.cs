@@ -311,8 +311,8 @@ public class CytaviaScheduler : ICytaviaScheduler, IDisposable
                                     + $" --> timeToWait: {timeToWaitUntilNextSchedule}{Environment.NewLine}"
                                     + $" --> taskIds ({jobsToRun.Count}): {string.Join(", ", jobsToRun.Select(name => name ?? ""))}");
                 }
-                // Read under the lock: a job change cancels the token and installs a new one in one
-                // step, and only a token still cancelled after that step means a stop.
+                // Read under the lock: a job change installs a new token before it cancels the old
+                // one, so only a cancelled current token means a stop.
                 bool hasBeenCancelled = await TaskHelper.LongDelay(_dateTimeOffset, timeToWaitUntilNextSchedule, _ct)
                     .ContinueWith((_) =>
                     {
@@ -413,21 +413,24 @@ public class CytaviaScheduler : ICytaviaScheduler, IDisposable
         return Result.Ok();
     }
     /// <summary>
-    /// Wakes a pending delay in RunAsync by cancelling the current token, then installs a new
-    /// source so the loop keeps running with the changed job list.
+    /// Installs a new source, then, outside the lock, wakes a pending delay in RunAsync by
+    /// cancelling the previous token, so the loop keeps running with the changed job list even
+    /// when it resumes on this thread.
     /// </summary>
     private void ResetScheduler()
     {
+        CancellationTokenSource previousTokenSource;
         _lock.EnterWriteLock();
         try
         {
-            _internalTokenSource.Cancel();
+            previousTokenSource = _internalTokenSource;
             RegisterLocalCancellationToken();
         }
         finally
         {
             _lock.ExitWriteLock();
         }
+        previousTokenSource.Cancel();
     }
     private void LogAddJob(ICytaviaSchedulerJob scheduledJob)
     {
