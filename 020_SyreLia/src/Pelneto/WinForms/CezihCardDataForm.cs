@@ -338,6 +338,8 @@ namespace Pelneto.WinForms
                 return;
             }
 
+            try
+            {
             using (var card = GetSmartCard(readerName))
             {
                 // Initialize is given the PIN before ReadCard, so the read happens on an
@@ -368,6 +370,11 @@ namespace Pelneto.WinForms
 
                     card.SaveToFile(fileName, password);
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(@"Ne mogu snimiti certifikat s kartice " + ex.Message, "SyreLia.x86.net48", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
