@@ -64,9 +64,15 @@ namespace SyreLia
                 .OnFailure(r =>
                 {
                     _context.Logger.LogError($"CustomApplicationContext InitAsync: {r.Error}");
-                    // On failed init this ends the thread before Run starts its loop, so Main goes
-                    // straight on to read the exit code.
-                    ExitThread();
+                    // On failed init the thread is ended once Run has started its loop, so Main
+                    // goes on to read the exit code.
+                    EventHandler? exitOnIdle = null;
+                    exitOnIdle = (s, e) =>
+                    {
+                        Application.Idle -= exitOnIdle;
+                        ExitThread();
+                    };
+                    Application.Idle += exitOnIdle;
                 });
         }
 
