@@ -19,7 +19,7 @@ namespace SyreLia
         /// Main entry
         /// </summary>
         [STAThread]
-        private static async Task Main(String[] args)
+        private static void Main(String[] args)
         {
             // These process-wide switches are set first, before any certificate or signed-XML code
             // runs, since they are read when that code first uses them.
