@@ -45,7 +45,7 @@ namespace SyreLia.Restart
                     Arguments = args,
                     UseShellExecute = false,
                     CreateNoWindow = true,
-                    WorkingDirectory = Path.GetDirectoryName(folder)
+                    WorkingDirectory = folder
                 };
                 Process.Start(startInfo);
                 return 0;
