@@ -258,10 +258,10 @@ namespace SyreLia.Update
                   continue;
                }
 
-               // Any last status other than OK skips the interval wait and checks again on this
-               // run. That includes CytaviaUpdatNoNewVersion, since RunJalroNexAsync
-               // stores the raw updater result.
-               var startIt = updateConfig.LastUpdateStatus != CytaviaExitStatus.OK;
+               // Any last status other than OK or CytaviaUpdatNoNewVersion skips the interval wait
+               // and checks again on this run.
+               var startIt = updateConfig.LastUpdateStatus != CytaviaExitStatus.OK
+                             && updateConfig.LastUpdateStatus != CytaviaExitStatus.CytaviaUpdatNoNewVersion;
 
                if (!startIt)
                {
