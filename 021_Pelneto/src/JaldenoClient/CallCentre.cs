@@ -158,7 +158,7 @@ namespace Pelneto.JaldenoClient
             {
                 var serr = $"{op} {"ne mogu se logirati na oe"} {_context.RmqConnectionParams.RmqServer}:{_context.RmqConnectionParams.RmqPort} vhost='{_context.RmqConnectionParams.RmqVHost}'";
                 _context.Logger.LogFatal(serr);
-                _ipcClient.SendStop(CytaviaExitStatus.CantToSendRmqLogin, con.Error);
+                _ipcClient.SendStop(CytaviaExitStatus.CantToSendRmqLogin, serr);
                 _context.AlmReporter.WriteAlmReport(serr, AlmCategory.Rmq);
                 _logger.LogFatal(serr);
                 return CytaviaExitStatus.CantLoginToOe;
@@ -538,17 +538,19 @@ namespace Pelneto.JaldenoClient
             // New work is stopped before waiting: no pings, no new sends, and no further broker
             // consumption.
             _ipcClient.StopPingTaskRequest();
-            _jaldenoSender.StopRequest();
+            _jaldenoSender?.StopRequest();
             // The wrapper is kept so CallCentreRunAsync can still send the logout after
             // _programEnd is set.
             DisposeBus(true);//prekid Rmq consume
-            await WaitToReceiveWsResponseAsync(maxWaitForJaldenoResponse).ConfigureAwait(false);
+            if (_jaldenoSender != null)
+                await WaitToReceiveWsResponseAsync(maxWaitForJaldenoResponse).ConfigureAwait(false);
             // Unblocks CallCentreRunAsync only after pending responses are handled or the wait has
             // timed out.
             _programEnd.Set();  //izlazak iz cijele aplikacije
             //čekam da se završi run i da se vrati izlazna vrijednost
             _runFinished.WaitOne(3000);
-            LogOperationStats.Log<JaldenoRequest>(_logger, _jaldenoSender.GetMessageStats(), "Poruka");
+            if (_jaldenoSender != null)
+                LogOperationStats.Log<JaldenoRequest>(_logger, _jaldenoSender.GetMessageStats(), "Poruka");
             // Main cancellation comes last, after run has had up to 3000 ms to report and log out.
             _context.MainCancel(TimeSpan.Zero);
         }
