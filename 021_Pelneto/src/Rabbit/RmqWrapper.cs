@@ -9,6 +9,7 @@ using EasyNetQ.Topology;
 using Easy.MessageHub;
 using Pelneto.InternalMessages;
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelneto.FailureHandling;
@@ -27,6 +28,7 @@ namespace Pelneto.Rabbit
     {
         private IBus _bus;
         private ServiceProvider _busProvider;
+        private readonly List<ServiceProvider> _replacedBusProviders = new List<ServiceProvider>();
         private bool _disposed;
 
         private readonly IRabbitConnectionParams _rmqConnectionParams;
@@ -478,8 +480,10 @@ namespace Pelneto.Rabbit
                     innerException = innerException.InnerException;
                 if (innerException.Message.Contains("closed"))
                 {
-                    // The previous bus is replaced without being disposed, and its Connected and
-                    // Disconnected handlers are not attached to the new one.
+                    // The previous bus keeps its consumer and its Connected and Disconnected
+                    // handlers: its own recovery makes CallCentre consume again on the new bus.
+                    // Its provider is released in Dispose.
+                    lock (_replacedBusProviders) { _replacedBusProviders.Add(_busProvider); }
                     _bus = GetBus(true);
                     return _bus.Advanced;
                 }
@@ -523,6 +527,7 @@ namespace Pelneto.Rabbit
                 _busProvider.GuardedDispose();
                 _bus = null;
             }
+            lock (_replacedBusProviders) { _replacedBusProviders.ForEach(p => p.DisposeAsync()); _replacedBusProviders.Clear(); }
 
             _disposed = true;
 
