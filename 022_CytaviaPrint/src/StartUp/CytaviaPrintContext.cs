@@ -62,8 +62,8 @@ namespace CytaviaPrint.StartUp
          
          if(string.IsNullOrWhiteSpace(StationId))
          {
-            // The status passed here is not returned; execution continues even without a station
-            // id.
+            // Startup stops here when no station id is given: LogExitWithConsoleMessage exits the
+            // process with this status.
             LogExitWithConsoleMessage($"CLI: nije naveden naziv stanice (-s parametar)." ,  CytaviaExitStatus.Configuration_file_not_found);
          }
          
