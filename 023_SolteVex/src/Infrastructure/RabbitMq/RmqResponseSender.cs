@@ -84,7 +84,16 @@ namespace SolteVex.Infrastructure.RabbitMq
                         // queue is empty, and OperationCanceledException when the token is
                         // cancelled. Both end the loop.
                         SignTaskData fileData = _filesToSend.Take(_ct);
-                        Result result = SendFile(fileData);
+                        Result result;
+                        try
+                        {
+                            result = SendFile(fileData);
+                        }
+                        catch (Exception x)
+                        {
+                            _logger.LogException(m + " SendFile", x);
+                            result = Result.Fail(x.Message);
+                        }
                         if (result.Failure)
                         {
                             string error1 = result.Error;
@@ -160,7 +169,7 @@ namespace SolteVex.Infrastructure.RabbitMq
             Preconditions.CheckNotNull(signedHeaderAck, nameof(signedHeaderAck));
             // Acks are matched to transfers by file Id. An ack for an Id that is not registered is
             // logged and ignored.
-            if (!_fileSendProgress.TryGetValue(signedHeaderAck.Id, out SignTaskData fileData))
+            if (!TryGetTransfer(signedHeaderAck.Id, out SignTaskData fileData))
             {
                 string m1 = $"SignedHeaderAck for unknown transfer. Ignoriram SignedHeaderAck {signedHeaderAck.Id}";
                 _logger.LogError(m1);
@@ -181,7 +190,7 @@ namespace SolteVex.Infrastructure.RabbitMq
         public void SignedContentAckAction(SignedContentAck signedContentAck)
         {
             Preconditions.CheckNotNull(signedContentAck, nameof(signedContentAck));
-            if (!_fileSendProgress.TryGetValue(signedContentAck.Id, out SignTaskData fileData))
+            if (!TryGetTransfer(signedContentAck.Id, out SignTaskData fileData))
             {
                 string m1 = $"SignedContentAck for unknown transfer. Ignoriram SignedContentAck. file_id: {signedContentAck.Id}, part_id: {signedContentAck.Part}";
                 _logger.LogError(m1);
@@ -224,7 +233,7 @@ namespace SolteVex.Infrastructure.RabbitMq
             // Register the transfer before the header goes out, because the ack handlers find it
             // by Id. The ack map is replaced on every attempt, so acks from an earlier attempt are
             // never counted.
-            _fileSendProgress[fileData.Id] = fileData;
+            lock (_fileSendProgress) { _fileSendProgress[fileData.Id] = fileData; }
             fileData.SignedContentAcksReceived = new Dictionary<int, SignedContentAck>();
             var f = new FileInfoEx(fileData.SignedFileName);
             long fileLength = f.Length;
@@ -330,6 +339,7 @@ namespace SolteVex.Infrastructure.RabbitMq
 
             // Last is the time from the signed file's creation to the end of sending.
             _messageHub.Publish(new SentFileToOdoo { FileName = fileData.FileName, Id = fileData.Id, UserId = fileData.UserId, Last = DateTime.UtcNow - f.CreationTimeUtc });
+            DeleteFromQueue(fileData.Id);
             _logger.LogInfo("Sending OK: " + fileData.SignedFileName);
             return Result.Ok();
         }
@@ -338,11 +348,19 @@ namespace SolteVex.Infrastructure.RabbitMq
         {
             try
             {
-                _fileSendProgress.Remove(id);
+                lock (_fileSendProgress) { _fileSendProgress.Remove(id); }
             }
             catch (Exception x)
             {
                 _logger.LogException(nameof(RmqResponseSender) + "." + nameof(DeleteFromQueue) + "(" + id, x);
+            }
+        }
+
+        private bool TryGetTransfer(string id, out SignTaskData fileData)
+        {
+            lock (_fileSendProgress)
+            {
+                return _fileSendProgress.TryGetValue(id, out fileData);
             }
         }
 
