@@ -9,6 +9,7 @@ using System.Collections.Concurrent;
 using System.Threading;
 using Pelneto.Exceptions;
 using Easy.MessageHub;
+using Pelneto.InternalMessages;
 using SolteVex.Infrastructure;
 
 namespace SolteVex.Signature
@@ -95,6 +96,14 @@ namespace SolteVex.Signature
           {
             break; // exit while loop
           }
+          catch (Exception ex) when (ex is SmartCardException || ex is SmartCardChangedException)
+          {
+            // Already reported by SignMessage. Without the card nothing can be signed, so SolteVex is
+            // stopped (NeedRestart); the requests still queued are drained meanwhile.
+            _logger.LogException(op, ex);
+            if (!_stopStarted)
+              _messageHub.Publish(new NeedRestart(ex.Message));
+          }
         }
 
         // QuitRequest is published only when the loop ended without cancellation, e.g. after Stop
@@ -166,8 +175,8 @@ namespace SolteVex.Signature
         _logger.LogException(message, ex);
         _solteVexConnector.SendError("-1222", message);
         _almReporter.WriteAlmReport(message, AlmCategory.Code320, "", "", "", default, null, AlmReportEnum.Code257);
-        // SmartCardException and SmartCardChangedException are rethrown, and the Run loop does not
-        // catch them, so they end the worker thread. Any other signing failure is only reported,
+        // SmartCardException and SmartCardChangedException are rethrown; the Run loop asks for a stop
+        // (NeedRestart) and takes the next request. Any other signing failure is only reported,
         // and the next request is taken.
         throw;
       }
