@@ -110,34 +110,34 @@ namespace JalroNex.CytaviaStore
             }
 
             // check new version is really available
-            FileName = packageDataDto.packet_name.Trim();
+            FileName = packageDataDto.packet_name?.Trim();
             if (string.IsNullOrWhiteSpace(FileName))
             {
                 return OnPackageDetailsParserError(errorMessagePrefix + ": nije naveden naziv paketa. Prekidam instalaciju !", CytaviaExitStatus.UPDATE_UNEXPECTED_ANSWER);
             }
 
-            NewVersion = packageDataDto.server_version.Trim();
+            NewVersion = packageDataDto.server_version?.Trim();
             if (string.IsNullOrWhiteSpace(NewVersion) || NewVersion == "0.0.0")
             {
                 return OnPackageDetailsParserError(errorMessagePrefix + ": nije navedena verzija paketa. Prekidam instalaciju !", CytaviaExitStatus.UPDATE_UNEXPECTED_ANSWER);
             }
 
             // The size is parsed as an int, so packages of 2 GB or more are rejected.
-            if (!int.TryParse(packageDataDto.file_size.Trim(), out var fileSize) || fileSize < 1)
+            if (!int.TryParse(packageDataDto.file_size?.Trim(), out var fileSize) || fileSize < 1)
             {
                 return OnPackageDetailsParserError(errorMessagePrefix + ": veličina paketa nije korektna " + packageDataDto.file_size + ". Prekidam instalaciju !", CytaviaExitStatus.UPDATE_UNEXPECTED_ANSWER);
             }
             Size = fileSize;
 
-            Sha512 = packageDataDto.sha512.Trim();
+            Sha512 = packageDataDto.sha512?.Trim();
             if (string.IsNullOrWhiteSpace(Sha512))
             {
                 return OnPackageDetailsParserError(errorMessagePrefix + ": nije naveden hash sha512. Prekidam instalaciju !", CytaviaExitStatus.UPDATE_UNEXPECTED_ANSWER);
             }
 
-            // If the name has no extension, GetExtension returns an empty string and Substring(1)
-            // throws.
-            var ext = Path.GetExtension(FileName).Substring(1);
+            // If the name has no extension, GetExtension returns an empty string and ext stays
+            // empty.
+            var ext = Path.GetExtension(FileName).TrimStart('.');
             // apf
             if (ext != "apf")
             {
@@ -145,7 +145,7 @@ namespace JalroNex.CytaviaStore
             }
 
             var name = Path.GetFileNameWithoutExtension(FileName);
-            var method = Path.GetExtension(name).Substring(1);
+            var method = Path.GetExtension(name).TrimStart('.');
 
             if (!Enum.TryParse(method, true, out PackageContent packageContent))
             {
@@ -162,12 +162,12 @@ namespace JalroNex.CytaviaStore
                 return OnPackageDetailsParserError(errorMessagePrefix + ": datoteka nije za " + ProjectName + ". Prekidam instalaciju !", CytaviaExitStatus.UPDATE_UNEXPECTED_ANSWER);
             }
 
-            name = name.Substring(ProjectName.Length + 1);
+            name = name.Length > ProjectName.Length ? name.Substring(ProjectName.Length + 1) : string.Empty;
             // The technology segment is optional in the file name and is skipped only when
             // present.
             if (name.StartsWith(TechnologyName, StringComparison.InvariantCulture))
             {
-                name = name.Substring(TechnologyName.Length + 1);
+                name = name.Length > TechnologyName.Length ? name.Substring(TechnologyName.Length + 1) : string.Empty;
             }
            
             var versionString = name;
