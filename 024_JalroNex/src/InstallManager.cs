@@ -461,7 +461,7 @@ namespace JalroNex
 				{
 					// FileVersion may be null when the file has no version resource.
 					var version = FileVersionInfo.GetVersionInfo(fullPath).FileVersion;
-					return version;
+					return version ?? "0.0.0";
 				}
 			}
 			catch (Exception e)
