@@ -89,8 +89,8 @@ namespace JalroNex.Packager
             var methodName = $"DeleteBrokenInstallDirs InstallFolder={this.InstallFolder}";
             try
             {
-                // Only top-level *.z2 folders are matched. The delete is not recursive, so a
-                // folder that still has content stays and is only logged.
+                // Only top-level *.z2 folders are matched. Each is deleted with its content; a
+                // failure is only logged.
                 var brokenDirs = DirectoryEx.GetDirectories(InstallFolder, "*.z2");
                 foreach (var brokenItem in brokenDirs)
                 {
@@ -263,8 +263,8 @@ namespace JalroNex.Packager
             {
                 var deleteVersion = versions[i];
                 var folder = Path.Combine(InstallFolder, deleteVersion);
-                // The delete is not recursive, so a version folder that still has files is logged
-                // as not deleted and is not forced.
+                // DirectoryDelete always removes the folder with its files; false: a folder already
+                // gone counts as deleted.
                 var dr = FileSystemWrapper.DirectoryDelete(folder, false);
                 if (dr.Success)
                 {
