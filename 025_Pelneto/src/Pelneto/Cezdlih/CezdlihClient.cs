@@ -25,6 +25,8 @@ namespace Pelneto.Cezdlih;
 /// </summary>
 public class CezdlihClient : ICezdlihClient
 {
+    private static readonly object _callbackLock = new object();
+    private static System.Net.Security.RemoteCertificateValidationCallback _registeredCallback;
     private readonly CertificateValidator _certificateValidator;
     private readonly ILogger _logger;
     private readonly bool _logXmlEnabled;
@@ -574,11 +576,15 @@ public class CezdlihClient : ICezdlihClient
         _certificateValidator = CertificateValidator.CreateCezihOk();
         
         
-        // The callback is a process-wide static event, so every instance registers its own handler
-        // and it is never removed. All registered handlers run for each TLS handshake in the
-        // process, not only for calls from this client, and the instance stays reachable through
-        // the event for the life of the process.
-        ServicePointManager.ServerCertificateValidationCallback += IsCertificateValid;
+        // The callback is a process-wide static event, so only the handler of the most recently
+        // constructed instance stays registered and the previous one is removed. The handler runs
+        // for each TLS handshake in the process, not only for calls from this client.
+        lock (_callbackLock)
+        {
+            ServicePointManager.ServerCertificateValidationCallback -= _registeredCallback;
+            _registeredCallback = IsCertificateValid;
+            ServicePointManager.ServerCertificateValidationCallback += _registeredCallback;
+        }
     }
 
     private bool IsCertificateValid(object sender, X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
@@ -595,8 +601,7 @@ public class CezdlihClient : ICezdlihClient
             _logger.LogError(op + " Error=" + result.Error + "\n" + msg);
             return false;
         }
-        // Every accepted handshake writes an info line. Because the handler is registered once per
-        // constructed instance, the same certificate may be logged several times per connection.
+        // Every accepted handshake writes an info line.
         _logger.LogInfo(op + " certificate.issuer: " + certificate.Issuer + " subject: " + certificate.Subject);
         return true;
     }
