@@ -25,7 +25,7 @@ namespace Pelneto.CijepniKartonLijecnika
                         {
                             osobeList.Add(new CijepniKartonOsobaDTO
                             {
-                                MBO = stavka.OsobniPodaci.MBO ?? string.Empty,
+                                MBO = stavka.OsobniPodaci?.MBO ?? string.Empty,
                                 CijepniKarton = GetCijepniKarton(stavka.CijepniKarton)
                             });
                         }
