@@ -32,7 +32,7 @@ namespace Pelneto.Config
 			return false;
 		}
 
-		public override int GetHashCode() => PrinterName.GetHashCode() ^ PaperName.GetHashCode() ^ PaperSourceName.GetHashCode() ^ Orientation.GetHashCode() ^ PrintMethod.GetHashCode();
+		public override int GetHashCode() => (PrinterName?.GetHashCode() ?? 0) ^ (PaperName?.GetHashCode() ?? 0) ^ (PaperSourceName?.GetHashCode() ?? 0) ^ Orientation.GetHashCode() ^ PrintMethod.GetHashCode();
 
 		public static bool operator ==(PrintQueueDefinition left, PrintQueueDefinition right) => left.Equals(right);
 
