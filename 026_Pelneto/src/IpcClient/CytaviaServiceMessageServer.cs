@@ -209,6 +209,12 @@ namespace Pelneto.IpcClient
 					catch (Exception e)
 					{
 						_logger.LogException($"{mn} message='{messageReceived}'", e);
+						SendAnswer(IpcConvention.AcknowledgeString);
+						continue;
+					}
+					if (message == null)
+					{
+						SendAnswer(IpcConvention.AcknowledgeString);
 						continue;
 					}
 					// A ResponseSocket must reply once before it can receive again. The ack is
