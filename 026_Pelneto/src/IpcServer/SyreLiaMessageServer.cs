@@ -181,9 +181,10 @@ namespace Pelneto.IpcServer
             var source = $"{nameof(SyreLiaMessageServer)}.{nameof(GetLiveClients)}";
             foreach (var ipcClient in clientsList)
             {
-                // This throws on an empty or non-numeric Pid, which older programs that send no
-                // Pid leave unset.
-                int pid = int.Parse(ipcClient.Pid, CultureInfo.InvariantCulture);
+                // A client with an empty or non-numeric Pid, which older programs that send no
+                // Pid leave unset, cannot be checked and is left out.
+                if (!int.TryParse(ipcClient.Pid, NumberStyles.Integer, CultureInfo.InvariantCulture, out int pid))
+                    continue;
                 try
                 {
                     var process = Process.GetProcessById(pid);
@@ -499,8 +500,9 @@ namespace Pelneto.IpcServer
                 }
                 // trebam li slati poruku MessageHubu
                 bool publishMessage = true;
-                // ako klijent još nije poznat
-                if (!IpcClients.TryGetValue(message.Name,out var ipcClient))
+                // ako klijent još nije poznat ili mu se promijenila adresa ili pid
+                if (!IpcClients.TryGetValue(message.Name,out var ipcClient)
+                    || ipcClient.Address != clientAddress || ipcClient.Pid != clientPid)
                 {
                         if (!content.TryGetValue("Started", out var started))
                         {
