@@ -54,10 +54,9 @@ namespace Pelneto.CovidImporter
         }
 
         /// <summary>
-        /// Reads the caller's token only; after StopRequest the loop keeps going until the client
-        /// call fails.
+        /// Reads the linked source; a StopRequest call or the caller's token makes this true.
         /// </summary>
-        private bool IsStopRequested => _ct.IsCancellationRequested;
+        private bool IsStopRequested => _cts.IsCancellationRequested;
 
         public async Task<Result> SendCovidImporterTestDataAsync(CovidImporterRequest request)
         {
@@ -126,9 +125,9 @@ namespace Pelneto.CovidImporter
                         _logger.LogError($"{op}: CancellationRequested. Prekidam zahtjev.");
                         return Result.Fail<CovidImporterResponse>($"CancellationRequested");
                     }
-                    // If the caller's token is cancelled during the wait, the delay throws. The
+                    // If the linked source is cancelled during the wait, the delay throws. The
                     // catch below returns a failure and no reply is sent.
-                    await Task.Delay(2000 * (3 - retries), _ct);
+                    await Task.Delay(2000 * (3 - retries), _cts.Token);
                 }
                 var res = await SendResponseAsync(request, importTestaAsync);
                 _logger.LogInfo($"{op} finish message handling");
