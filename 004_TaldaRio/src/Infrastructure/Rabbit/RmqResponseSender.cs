@@ -75,7 +75,9 @@ namespace TaldaRio.Infrastructure.Rabbit
           {
             ToOeResponse fileData = _filesToSend.Take(_ct);
             
-            Result res = SendFile(fileData);
+            Result res;
+            try { res = SendFile(fileData); }
+            catch (Exception exc) { _logger.LogException($"{method} SendFile", exc); res = Result.Fail(exc.Message); }
             if (res.Failure) {
               string errorMessage = res.Error;
               _logger.LogError(errorMessage);
@@ -83,8 +85,8 @@ namespace TaldaRio.Infrastructure.Rabbit
               
               // ne mogu za svaki slučaj pokušati ponovo jer ne znam gdje je došlo do greške a moguće je pala konekcija
               // mogu samo obaviti daljnje slanje
-              DeleteFromQueue(fileData.Id);
             }
+            DeleteFromQueue(fileData.Id);
           }
           catch (InvalidOperationException)
           {
@@ -130,7 +132,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     public void CezihWsFileHeaderAckAction(ResponseHeaderAck cezihWsFileHeaderAck)
     {
       cezihWsFileHeaderAck.CheckNotNull(nameof(cezihWsFileHeaderAck));
-      if (!_fileSendProgress.TryGetValue(cezihWsFileHeaderAck.Id, out ToOeResponse fileData))
+      if (!TryGetProgress(cezihWsFileHeaderAck.Id, out ToOeResponse fileData))
       {
         string msg = $"{nameof(ResponseHeaderAck)} for unknown transfer. Ignoriram poruku. file_id: {cezihWsFileHeaderAck.Id}";
         _logger.LogError(msg);
@@ -149,7 +151,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     public void CezihWsFileContentAckAction(ResponseContentAck cezihWsFileContentAck)
     {
       cezihWsFileContentAck.CheckNotNull(nameof(cezihWsFileContentAck));
-      if (!_fileSendProgress.TryGetValue(cezihWsFileContentAck.Id, out ToOeResponse fileData))
+      if (!TryGetProgress(cezihWsFileContentAck.Id, out ToOeResponse fileData))
       {
         string msg = $"{nameof(ResponseContentAck)} for unknown transfer. Ignoriram poruku. file_id: {cezihWsFileContentAck.Id}, part_id: {cezihWsFileContentAck.Part}";
         _logger.LogError(msg);
@@ -183,7 +185,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     {
       string method = $"SendFile '{fileData.FileName}'";
       _logger.LogInfo($"{method} start");
-      _fileSendProgress[fileData.Id] = fileData;
+      lock (_fileSendProgress) { _fileSendProgress[fileData.Id] = fileData; }
 
       fileData.ClearCws2oeResponseContentAckReceived();
 
@@ -226,7 +228,7 @@ namespace TaldaRio.Infrastructure.Rabbit
       {
         return Result.Fail($"{method} stopped. {nameof(ResponseHeaderAck)} not received in {_rmqConventions.WaitOeHeaderAck} ms.");
       }
-      fileData = _fileSendProgress[fileData.Id];
+      lock (_fileSendProgress) { fileData = _fileSendProgress[fileData.Id]; }
       if (fileData.Cws2oeResponseHeaderAckReceived == null)
       {
         return Result.Fail($"{method} stopped. {nameof(ResponseHeaderAck)} is null ?!. file_id: {fileData.Id}");
@@ -268,7 +270,7 @@ namespace TaldaRio.Infrastructure.Rabbit
         {
           return Result.Fail($"{method} stopped. {nameof(ResponseContentAck)} not received in {_rmqConventions.WaitOeContentAck} ms. File: {fileData.FileName}, id: {fileData.Id}, part_no: {chunk.ChunkNo}");
         }
-        fileData = _fileSendProgress[fileData.Id];
+        lock (_fileSendProgress) { fileData = _fileSendProgress[fileData.Id]; }
         ResponseContentAck reponseContentAck = fileData.GetCws2oeResponseContentAckReceived(chunk.ChunkNo);
         if (reponseContentAck == null)
         {
@@ -288,12 +290,17 @@ namespace TaldaRio.Infrastructure.Rabbit
     {
       try
       {
-        _fileSendProgress.Remove(id);
+        lock (_fileSendProgress) { _fileSendProgress.Remove(id); }
       }
       catch (Exception exc)
       {
         _logger.LogException($"{nameof(RmqResponseSender)}.{nameof(DeleteFromQueue)}({id}", exc);
       }
+    }
+
+    private bool TryGetProgress(string id, out ToOeResponse fileData)
+    {
+      lock (_fileSendProgress) { return _fileSendProgress.TryGetValue(id, out fileData); }
     }
 
     public void Dispose()
@@ -310,6 +317,8 @@ namespace TaldaRio.Infrastructure.Rabbit
       _logger.LogInfo($"{method} start");
       // zaustavit ćemo tj obrađivati dodatne zahtjeve nakon Dispose - a, tj RmqResponseSender će ignorirati dodatne zahtjeve
       StopSender();
+      // While the sender thread still runs, the queue and events it uses stay undisposed.
+      if (!_runStopped.WaitOne(0)) { return; }
       if (disposing)
       {
         _runStopped.GuardedDispose();
