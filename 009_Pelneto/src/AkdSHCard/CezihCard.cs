@@ -491,14 +491,13 @@ namespace Pelneto.AkdSHCard
 				    {
 					    return true;
 				    }
-				    // The wrapper is replaced by a new one with no reader or card id. After this
-				    // the connection is no longer tied to those given to the constructor, and an
+				    // The wrapper is replaced by a new one for the same reader and card id; an
 				    // injected wrapper is replaced as well.
 				    case VerifyPinResult.invalidAKDSHCardContext:
 				    {
 					    _logger.LogError($"!!! {op} error result: {resultCode}");
 					    _cezihCardNative.GuardedDispose();
-					    _cezihCardNative = new CezihCardNativeWrapper(null, null, MaxBufferLength);
+					    _cezihCardNative = new CezihCardNativeWrapper(_connectToReader, _connectToCardId, MaxBufferLength);
 					    Thread.Sleep(WaitOnCard);
 					    _ct.ThrowIfCancellationRequested();
 					    _cezihCardNative.Init();
@@ -581,7 +580,7 @@ namespace Pelneto.AkdSHCard
 				    {
 					    _logger.LogError($"!!! {op} error result: {resultCode}");
 					    _cezihCardNative.GuardedDispose();
-					    _cezihCardNative = new CezihCardNativeWrapper(null, null, MaxBufferLength);
+					    _cezihCardNative = new CezihCardNativeWrapper(_connectToReader, _connectToCardId, MaxBufferLength);
 					    Thread.Sleep(WaitOnCard);
 					    _ct.ThrowIfCancellationRequested();
 					    _cezihCardNative.Init();
