@@ -534,19 +534,21 @@ namespace SolriVik
             _logger.LogDebug($"{nameof(CallCentreStopAsync)} started.");
             _internalTokenSource.Cancel();
             _ipcClient.StopPingTaskRequest();
-            _cezdlihRequestHandler.StopRequest();
-            _cijepniPunktHandler.StopRequest();
-            _covidImporterHandler.StopRequest();
+            _cezdlihRequestHandler?.StopRequest();
+            _cijepniPunktHandler?.StopRequest();
+            _covidImporterHandler?.StopRequest();
             // Only the dispatcher is disposed here. The wrapper stays open so CallCentreRunAsync
             // can still send logout over it.
             DisposeBus(keepConnector: true);
-            await WaitToReceiveWsResponseAsync(maxWaitForCezdlihResponse).ConfigureAwait(false);
+            if (_cezdlihRequestHandler != null)
+                await WaitToReceiveWsResponseAsync(maxWaitForCezdlihResponse).ConfigureAwait(false);
             // This releases the WaitOne in CallCentreRunAsync.
             _programEnd.Set();
             // Waits for the run method's shutdown steps, including logout. After 3 s it carries on
             // regardless.
             _runFinished.WaitOne(3000);
-            LogOperationStats.Log(_logger, _cezdlihRequestHandler.GetMessageStats(), "Poruka");
+            if (_cezdlihRequestHandler != null)
+                LogOperationStats.Log(_logger, _cezdlihRequestHandler.GetMessageStats(), "Poruka");
             _context.MainCancel();
         }
 
