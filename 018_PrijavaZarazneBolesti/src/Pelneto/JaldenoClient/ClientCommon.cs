@@ -26,6 +26,8 @@ namespace Pelneto.JaldenoClient
         protected readonly X509Certificate2 Certificate2;
         protected readonly IAlmReportFileHandler AlmReporter;
         protected readonly CancellationToken Ct;
+        private static readonly object s_callbackLock = new object();
+        private static RemoteCertificateValidationCallback s_registeredCallback;
 
         public ClientCommon( X509Certificate2 certificate2, IAlmReportFileHandler almReporter, ILogger logger, bool logXmlEnabled, CancellationToken ct)
         {
@@ -37,7 +39,13 @@ namespace Pelneto.JaldenoClient
             CertificateValidator = CertificateValidator.CreateCezihOk();
 
             // must have this event registred as specific enpoint can't verify server certificate and fails with "Cannot find the X.509 certificate using the following search criteria: StoreLocation LocalMachine, StoreName My, X509FindType FindBySerialNumber, FindValue a1dea8505ca54182"
-            System.Net.ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(RemoteCertificateValidation);
+            // Only the most recent client's handler stays registered; a client is made per request.
+            lock (s_callbackLock)
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback -= s_registeredCallback;
+                s_registeredCallback = RemoteCertificateValidation;
+                System.Net.ServicePointManager.ServerCertificateValidationCallback += s_registeredCallback;
+            }
         }
 
         protected bool RemoteCertificateValidation(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
