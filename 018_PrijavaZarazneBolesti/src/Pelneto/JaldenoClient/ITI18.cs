@@ -92,6 +92,10 @@ namespace Pelneto.JaldenoClient
 
                     return Result.Fail<JaldenoAdhocQueryResponseDTO>(ex.Message);
                 }
+                finally
+                {
+                    try { client.Close(); } catch { client.Abort(); }
+                }
             }
             catch (Exception ex)
             {

@@ -84,6 +84,10 @@ namespace Pelneto.JaldenoClient
 
                     return Result.Fail<JaldenoRegistryResponseTypeDTO>(ex.Message);
                 }
+                finally
+                {
+                    try { client.Close(); } catch { client.Abort(); }
+                }
             }
             catch (Exception ex)
             {

@@ -78,6 +78,10 @@ namespace Pelneto.JaldenoClient
 
                     return Result.Fail<JaldenoRetrieveDocumentSetResponseTypeDTO>(ex.Message);
                 }
+                finally
+                {
+                    try { client.Close(); } catch { client.Abort(); }
+                }
             }
             catch (Exception ex)
             {
