@@ -47,6 +47,28 @@ namespace Pelneto.JobScheduler.Tests
       Assert.InRange(offsets[2], 1190, 4000);
     }
 
+    [Fact]
+    public void AJobChangeWhileAnAsyncJobWaitsOnItsTokenKeepsTheRun()
+    {
+      var waiting = new ManualResetEventSlim();
+      var ranAfter = new ManualResetEventSlim();
+      using var scheduler = new CytaviaScheduler(new NullLogger());
+      scheduler.AddJob(new CytaviaSchedulerJob("waits", null, async ct =>
+      {
+        waiting.Set();
+        try { await Task.Delay(Timeout.Infinite, ct); } catch (OperationCanceledException) { }
+        return Result.Ok();
+      }, DateTimeOffset.UtcNow.AddSeconds(-1), default, null, TimeSpan.Zero, 1));
+      var run = scheduler.RunAsync();
+      Assert.True(waiting.Wait(5000));
+      // From a pool thread, as SyreLia's rescheduling may come.
+      Assert.True(Task.Run(() => scheduler.AddJob(new CytaviaSchedulerJob("after", ct => { ranAfter.Set(); return Result.Ok(); }, null,
+        DateTimeOffset.UtcNow.AddMilliseconds(300), default, null, TimeSpan.Zero, 1))).Wait(5000));
+      Assert.True(ranAfter.Wait(5000));
+      scheduler.Stop();
+      Assert.True(run.Wait(2000));
+    }
+
     // minutes from now: NotBefore, NotAfter (0: none), repeat, the one run done (null: none) -> the next run (null: none)
     [Theory]
     [InlineData(-60, 0, 0, null, 0.0)]      // a one-shot already due runs now

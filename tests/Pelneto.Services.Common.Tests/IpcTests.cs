@@ -7,6 +7,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Easy.MessageHub;
+using NetMQ;
+using NetMQ.Sockets;
 using Pelneto.Core;
 using Pelneto.InternalMessages;
 using Pelneto.Ipc;
@@ -88,6 +90,13 @@ namespace Pelneto.Services.Common.Tests
       while (registered.LastSeen == seenAtStart && sw.ElapsedMilliseconds < 3000) Thread.Sleep(20);
       Assert.True(registered.LastSeen > seenAtStart);
       client.StopPingTaskRequest();
+
+      // A request that is no message is acked, so the service still answers the manager below.
+      using (var raw = new RequestSocket(serviceServer.MyAddress))
+      {
+        raw.SendFrame("not json");
+        Assert.True(raw.TryReceiveFrameString(TimeSpan.FromSeconds(2), out _));
+      }
 
       // The manager asks the service for its last event (read as a UTC DateTimeOffset) and tells it to quit.
       serviceHub.Publish(new LogEventMessage());

@@ -57,6 +57,12 @@ namespace SyreLia.Tests
         Assert.Equal((int)CytaviaExitStatus.BadCommandlineArguments & 0xFF, run.BlockAndWaitExit());
         run.Start("-M 23900000000");
         Assert.Equal((int)CytaviaExitStatus.SuppliedCertificateFailure & 0xFF, run.BlockAndWaitExit());
+        // A start whose history store cannot be made ends once its message loop runs.
+        Directory.CreateDirectory(Path.Combine(run.Root, "data", "SyreLia"));
+        File.WriteAllText(Path.Combine(run.Root, "data", "SyreLia", "history"), "");
+        run.Start();
+        run.WaitLog("CustomApplicationContext InitAsync:");
+        run.BlockAndWaitExit();
       }
     }
 

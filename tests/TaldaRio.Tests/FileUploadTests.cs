@@ -56,6 +56,15 @@ namespace TaldaRio.Tests
         office.Send(Part("f2", 1, new byte[] { 1, 2, 3 }, Md5(new byte[] { 1, 2, 3 })));
         Assert.Equal("ERR_UNKNOWN_FILTER_FOR_FILE", office.Next("Error").S("ErrorCode"));
         Assert.False(File.Exists(Path.Combine(run.HealthData("cezihws"), "uploads", "b.xml")));
+
+        // A name with a folder part is written into the day's data folder, not above it.
+        office.Send(new OdooRequestHeader { Id = "f3", Name = "../c.xml", UserId = TaldaRioRun.UserId, CurrentTs = Ts,
+          Size = "3", PartSize = "600", FileFilters = "zip" });
+        office.Next("OdooFileHeaderAck");
+        office.Send(Part("f3", 1, new byte[] { 1, 2, 3 }, Md5(new byte[] { 1, 2, 3 })));
+        office.Next("Error");
+        var written = Assert.Single(Directory.GetFiles(run.Root, "c.xml", SearchOption.AllDirectories));
+        Assert.Equal(DateTime.UtcNow.ToString("yyyyMMdd"), Path.GetFileName(Path.GetDirectoryName(written)));
         run.Quit();
       }
     }
