@@ -58,7 +58,7 @@ namespace ElmeNex
                 // when Logger is null.
                 elmeNexContext.Logger?.LogException("", ex);
                 MessageBox.Show(ex.Message, "ElmeNex.x86.net48", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Environment.ExitCode = -1101;
+                Environment.ExitCode = (int)CytaviaExitStatus.Exception;
             }
 
             Application.Exit();

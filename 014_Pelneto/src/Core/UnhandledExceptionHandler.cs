@@ -91,7 +91,7 @@ namespace Pelneto.Core
                 LoggerWrite(e);
             }
             s_singleInstance?.GuardedDispose();
-            Environment.ExitCode = -1101;
+            Environment.ExitCode = (int)CytaviaExitStatus.Exception;
         }
 
         private static void LoggerWrite(UnhandledExceptionEventArgs e)

@@ -242,7 +242,7 @@ namespace CytaviaHzzoWsService.StartUp
 
             // Default ports are 5671 for AMQPS and 5672 for plain AMQP. A stored port that is
             // missing, not numeric or outside 0–65535 falls back to the default without an error.
-            ushort port = rmqTlsEnabled ? (ushort)5671 : (ushort)5672;
+            ushort port = rmqTlsEnabled ? DefaultConfigConvention.DefaultRabbitMqTlsPort : DefaultConfigConvention.DefaultRabbitMqPort;
             if (ushort.TryParse(rmqPort, out var port2)) { port = port2; }
 
             if (!rmqTlsEnabled)

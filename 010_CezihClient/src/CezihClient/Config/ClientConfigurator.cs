@@ -105,7 +105,6 @@ namespace CezihClient.Config
 		private void RegisterResponseAction()
 		{
 			var ok = _fenmeNexConnector.RmqConventions.ConfigResponseOK;
-			var noe = _fenmeNexConnector.RmqConventions.ConfigRequestType;
 
 			_fenmeNexConnector.RegisterOnConfigResponseAction(result =>
 			{

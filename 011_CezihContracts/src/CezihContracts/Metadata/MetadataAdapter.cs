@@ -17,8 +17,7 @@ namespace CezihContracts.Metadata
                 // Enum.Parse accepts any numeric string even when no member has that value, so an
                 // undefined number is returned as a cast value, not Unknown; only an
                 // ArgumentException leads to Unknown.
-                var ca = (CezihAnswer)Enum.Parse(typeof(CezihAnswer), dbAnswerType.ToString(CultureInfo.InvariantCulture), true);
-                return ca;
+                return (CezihAnswer)Enum.Parse(typeof(CezihAnswer), dbAnswerType.ToString(CultureInfo.InvariantCulture), true);
             }
             catch (ArgumentException)
             {
@@ -31,8 +30,7 @@ namespace CezihContracts.Metadata
         {
             try
             {
-                var ca = (CezihMessage)Enum.Parse(typeof(CezihMessage), dbMessageType.ToString(CultureInfo.InvariantCulture), true);
-                return ca;
+                return (CezihMessage)Enum.Parse(typeof(CezihMessage), dbMessageType.ToString(CultureInfo.InvariantCulture), true);
             }
             catch (ArgumentException)
             {
@@ -45,8 +43,7 @@ namespace CezihContracts.Metadata
         {
             try
             {
-                var ca = (RacIzvRequestType)Enum.Parse(typeof(RacIzvRequestType), racIzvRequestType.ToString(CultureInfo.InvariantCulture), true);
-                return ca;
+                return (RacIzvRequestType)Enum.Parse(typeof(RacIzvRequestType), racIzvRequestType.ToString(CultureInfo.InvariantCulture), true);
             }
             catch (ArgumentException)
             {

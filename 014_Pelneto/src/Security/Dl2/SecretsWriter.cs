@@ -67,7 +67,7 @@ namespace Pelneto.Security.Dl2
             // have to use matching values to stay readable by the same decrypt routine.
             var content = CreateContent(serverAddress, port, useAmqps, serverCN, certFile, certPassPhrase, cezihVHost, hzzoWsVHost
                 , signerVHost, cezihWsVHost, cezdlihVHost, zdravljeVHost, user, password, pin, cardId, cardOwner, _configVersion.ToString(), _createdWithVersion);
-            ((ICrypt2)writer).EncryptToFile(content, encryptedFile, 2048, 256);
+            writer.EncryptToFile(content, encryptedFile, 2048, 256);
         }
         public string GetDefaultFilename(string cezihVHost, string user, string cardId)
         {
@@ -152,7 +152,7 @@ namespace Pelneto.Security.Dl2
 
             var serializer = new SecretContent();
             var content = serializer.SerializeContent(secretContent);
-            ((ICrypt2)writer).EncryptToFile(content, encryptedFile, 2048, 256);
+            writer.EncryptToFile(content, encryptedFile, 2048, 256);
         }
     }
 }

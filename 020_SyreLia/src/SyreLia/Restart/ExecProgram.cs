@@ -1,4 +1,5 @@
 using Pelneto.Config;
+using Pelneto.Core;
 using Pelneto.FileSystem;
 using Pelneto.Log;
 using System.Diagnostics;
@@ -34,7 +35,7 @@ namespace SyreLia.Restart
                 if (!FileEx.Exists(fileName)) 
                 {
                     _logger.LogError("Ne postoji " + fileName);
-                    return -1101; 
+                    return (int)CytaviaExitStatus.Exception; 
                 }
                 _logger.LogInfo(name + ": startam " + fileName + " " + args);
 
@@ -55,7 +56,7 @@ namespace SyreLia.Restart
                 // Exceptions are logged and turned into -1101 so callers only see the return code.
                 _logger.LogException("", ex); 
             }
-            return -1101;
+            return (int)CytaviaExitStatus.Exception;
         }
     }
 }

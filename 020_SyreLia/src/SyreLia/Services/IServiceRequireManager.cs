@@ -1,7 +1,5 @@
 #nullable enable
 
-using aj = Pelneto.Core;
-
 namespace SyreLia.Services
 {
 	internal interface IServiceRequireManager
@@ -10,7 +8,7 @@ namespace SyreLia.Services
 		/// The secrets file prefix is passed per call, so different programs can use different
 		/// secret files.
 		/// </summary>
-		StartRequirement RequiresSatisfied(string programName, aj.StartRequirementEnum requires, string secretsFilePrefix);
+		StartRequirement RequiresSatisfied(string programName, Pelneto.Core.StartRequirementEnum requires, string secretsFilePrefix);
 		Pelneto.Core.Property.SlimLockedProperty<int> SmartCardMaxRetry { get; set; }
 
 	}

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
+using Pelneto.Config;
 
 namespace Pelneto.JaldenoClient.StartUp
 {
@@ -282,7 +283,7 @@ namespace Pelneto.JaldenoClient.StartUp
 
             // The port defaults to 5671 with TLS and 5672 without; a value that does not parse as
             // a ushort, e.g. "abc" or "70000", keeps that default.
-            var rmqServerPort = rmqTlsEnabled ? (ushort)5671 : (ushort)5672;
+            var rmqServerPort = rmqTlsEnabled ? DefaultConfigConvention.DefaultRabbitMqTlsPort : DefaultConfigConvention.DefaultRabbitMqPort;
             if (ushort.TryParse(rmqPort, out ushort port))
             {
                 rmqServerPort = port;
