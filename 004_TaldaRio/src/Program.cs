@@ -29,11 +29,11 @@ namespace TaldaRio
                 // never overlaps with running transfers.
                 fileCleaner.DeleteOldFiles(fenmeNexWsContext.MinFileLifetime, fenmeNexWsContext.CachePath);
 
-                using (var callCench = new CallCentre(fenmeNexWsContext))
+                using (var callCentre = new CallCentre(fenmeNexWsContext))
                 {
                     // Blocks until the async loop finishes. An exception from it surfaces wrapped
                     // in an AggregateException.
-                    result = callCench.CallCentreRunAsync().Result;
+                    result = callCentre.CallCentreRunAsync().Result;
                 }
             }
             // The status is written to ExitCode first and then passed to Exit, so the process

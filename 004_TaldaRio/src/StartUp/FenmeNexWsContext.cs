@@ -108,9 +108,9 @@ namespace TaldaRio.StartUp
                 // check.
                 this.SmartCardType = SmartCardType.None;
                 this.UserId = userId;
-                CytaviaExitStatus seuca = SetUserCertificate(userId);
-                if (seuca != CytaviaExitStatus.Ok)
-                    return seuca;
+                CytaviaExitStatus certificateStatus = SetUserCertificate(userId);
+                if (certificateStatus != CytaviaExitStatus.Ok)
+                    return certificateStatus;
             }
             else
             {
@@ -127,9 +127,9 @@ namespace TaldaRio.StartUp
             }
 
             // 1. Analyze Cmd-line options
-            CytaviaExitStatus scloopOk = AnalyzeCmdLineOptions(cliOptions);
-            if (scloopOk != CytaviaExitStatus.Ok)
-                return scloopOk;
+            CytaviaExitStatus cliStatus = AnalyzeCmdLineOptions(cliOptions);
+            if (cliStatus != CytaviaExitStatus.Ok)
+                return cliStatus;
 
             // 2. Konfiguriraj .NET thread pool 
             DefaultConfigSimple.ConfigureThreadPool(Logger);
@@ -197,7 +197,7 @@ namespace TaldaRio.StartUp
                     this.SmartCard.Initialize(pin);
                 }
                 // OK 
-                return scloopOk;
+                return cliStatus;
             }
             else
             {
@@ -212,8 +212,8 @@ namespace TaldaRio.StartUp
         /// </summary>
         private CytaviaExitStatus SetUserCertificate(string userId)
         {
-            var brc = new Certificate();
-            var result = brc.GetFromStoreBySubjectName(userId, StoreName.My, StoreLocation.CurrentUser, true);
+            var certificateHelper = new Certificate();
+            var result = certificateHelper.GetFromStoreBySubjectName(userId, StoreName.My, StoreLocation.CurrentUser, true);
             if (result.Failure)
             {
                 AlmReporter.WriteAlmReport("Certificate problem: ne postoji certifikat za navedeni userId (-M parametar). UserId=" + userId,
@@ -261,7 +261,7 @@ namespace TaldaRio.StartUp
             // The default port follows the TLS flag: 5671 for TLS, 5672 for plain. A stored port
             // that does not parse as a ushort is ignored, so "70000", "abc" or an empty value all
             // keep the default.
-            ushort rmqPort2 = rmqTlsEnabled ? (ushort)5671 : (ushort)5672;
+            ushort rmqPort2 = rmqTlsEnabled ? DefaultConfigConvention.DefaultRabbitMqTlsPort : DefaultConfigConvention.DefaultRabbitMqPort;
             if (UInt16.TryParse(rmqPort, out ushort port))
                 rmqPort2 = port;
             if (!rmqTlsEnabled)

@@ -71,19 +71,19 @@ namespace VallaNia.DiskCleaner
             DateTime thresholdRun = nowUtc.Date.AddDays(-61); // mjesečni; prag je 61 dan
             string storageFolder = Path.Combine(DataPath, SyreLiaFolder);
             // This first pass covers names of the form manager*.sqlite; the passes below cover
-            // each type and season combination.
+            // each type and storage kind combination.
             MoveFilesToHistory(storageFolder, ManagerStoragePrefix, ManagerSqliteSuffix, thresholdRun);
-            // Each season value builds prefixes like updates.estorage or cache.storage, matching
+            // Each storage kind builds prefixes like updates.estorage or cache.storage, matching
             // the file name templates above.
-            List<string> seasons = new List<string>();
-            seasons.Add("estorage");
-            seasons.Add("storage");
-            foreach (string season in seasons)
+            List<string> storageKinds = new List<string>();
+            storageKinds.Add("estorage");
+            storageKinds.Add("storage");
+            foreach (string storageKind in storageKinds)
             {
                 List<string> managerPrefixes = new List<string>();
-                managerPrefixes.Add(UpdateHistoryFileType + "." + season);
-                managerPrefixes.Add(RunHistoryFileType + "." + season);
-                managerPrefixes.Add(EventsFileType + "." + season);
+                managerPrefixes.Add(UpdateHistoryFileType + "." + storageKind);
+                managerPrefixes.Add(RunHistoryFileType + "." + storageKind);
+                managerPrefixes.Add(EventsFileType + "." + storageKind);
                 foreach (string managerPrefix in managerPrefixes)
                 {
                     // Manager bases and alm bases share one folder and differ only by the leading
@@ -93,8 +93,8 @@ namespace VallaNia.DiskCleaner
                 
                 // svi mogući podprefixi CytaviaKonto Manager alm SQLite baze
                 List<string> almPrefixes = new List<string>();
-                almPrefixes.Add(AlmCacheFileType + "." + season);
-                almPrefixes.Add(ReportsFileType + "." + season);
+                almPrefixes.Add(AlmCacheFileType + "." + storageKind);
+                almPrefixes.Add(ReportsFileType + "." + storageKind);
                 foreach (string almPrefix in almPrefixes)
                 {
                     MoveFilesToHistory(storageFolder, AlmStoragePrefix, almPrefix, thresholdRun);

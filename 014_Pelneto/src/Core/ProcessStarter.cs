@@ -84,9 +84,9 @@ namespace Pelneto.Core {
 				try {
 					bool needWait = false;
 					if ( !killed ) {
-						string exeInVault = Path.GetFileNameWithoutExtension( command );
+						string processName = Path.GetFileNameWithoutExtension( command );
 						foreach ( Process proc in Process.GetProcesses() ) {
-							if ( proc.ProcessName == exeInVault ) {
+							if ( proc.ProcessName == processName ) {
 								needWait = true;
 								break;
 							}

@@ -96,8 +96,8 @@ namespace Pelneto.Security
 
                     int position = (int)fs.Position;
 
-                    int bonus = fileSize - position - encryptedSize;
-                    int encryptedStringPos = position + (bonus - encryptedSize) / 2;
+                    int spareBytes = fileSize - position - encryptedSize;
+                    int encryptedStringPos = position + (spareBytes - encryptedSize) / 2;
 
                     byte[] intBytes = Encoding.ASCII.GetBytes(encryptedStringPos.ToString(CultureInfo.InvariantCulture));
                     fs.Write(intBytes, 0, intBytes.Length);

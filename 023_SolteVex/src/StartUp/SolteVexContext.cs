@@ -117,12 +117,12 @@ namespace SolteVex.StartUp
             AlmReporter = new AlmReportFileHandler(this);
             UnhandledExceptionHandler.SetAlmReporter(AlmReporter);
 
-            var igrantCliId = cliOptions.CardId.Unquote();
+            var cliCardId = cliOptions.CardId.Unquote();
             var cliUserId = cliOptions.UserId.Unquote();
 
             // Without a card id, the user id is required and the certificate is looked up in the
             // store; with a card id, the user id comes from the card and -M is ignored.
-            if (string.IsNullOrWhiteSpace(igrantCliId))
+            if (string.IsNullOrWhiteSpace(cliCardId))
             {
                 if (string.IsNullOrWhiteSpace(cliUserId))
                 {
@@ -139,7 +139,7 @@ namespace SolteVex.StartUp
             else
             {
                 // Fails if no card is detected or if the inserted card's id differs from -I.
-                var result = ReadSmartCardIfNecessarry(igrantCliId);
+                var result = ReadSmartCardIfNecessarry(cliCardId);
                 if (result.Failure)
                 {
                     Logger.LogError(result.Error);
@@ -176,7 +176,7 @@ namespace SolteVex.StartUp
             // Broker TLS settings are looked up only when signing with a card.
             var tls = SmartCardType != SmartCardType.NoCard;
             // If no settings are found, the method ends with BadCommandline below.
-            var dl3 = FindDl3(cliOptions.ConfigFileNamePrefix.Unquote(), igrantCliId, UserId, tls);
+            var dl3 = FindDl3(cliOptions.ConfigFileNamePrefix.Unquote(), cliCardId, UserId, tls);
             if (dl3.Success)
             {
                 Logger.LogInfo("Koristim postavke: " + dl3.Value.SecretsFileName);
@@ -265,7 +265,7 @@ namespace SolteVex.StartUp
 
             // 5671 is the standard AMQPS port and 5672 plain AMQP. A port that is missing or not
             // parseable as 0–65535 keeps this default.
-            ushort defaultPort = rmqTlsEnabled ? (ushort)5671 : (ushort)5672;
+            ushort defaultPort = rmqTlsEnabled ? DefaultConfigConvention.DefaultRabbitMqTlsPort : DefaultConfigConvention.DefaultRabbitMqPort;
             if (UInt16.TryParse(rmqPort, out var parsedRmqPort))
             {
                 defaultPort = parsedRmqPort;

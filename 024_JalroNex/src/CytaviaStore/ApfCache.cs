@@ -36,47 +36,47 @@ namespace JalroNex.CytaviaStore
 
             if (deployTechnology == DeployTechnology.Unknown)
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = $"{methodName} parametar {deployTechnology} is Unknown.";
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = $"{methodName} parametar {deployTechnology} is Unknown.";
+                return failure;
             }
 
             if ( String.IsNullOrWhiteSpace(projectName) )
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = methodName + " parametar projectName nije naveden.";
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = methodName + " parametar projectName nije naveden.";
+                return failure;
             }
 
             if (string.IsNullOrWhiteSpace(localVersion))
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = methodName + " parametar localVersion nije naveden.";
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = methodName + " parametar localVersion nije naveden.";
+                return failure;
             }
 
             var dr = FileSystemWrapper.DirectoryCreate(RootFolder);
             if (dr.Failure)
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = methodName + " ne mogu napraviti folder " + RootFolder + ".";
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = methodName + " ne mogu napraviti folder " + RootFolder + ".";
+                return failure;
             }
 
             dr = FileSystemWrapper.DirectoryCreate(_cytaviaStoreProxy.InstallFolder);
             if (dr.Failure)
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = methodName + " ne mogu napraviti folder " + _cytaviaStoreProxy.InstallFolder + ".";
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = methodName + " ne mogu napraviti folder " + _cytaviaStoreProxy.InstallFolder + ".";
+                return failure;
             }
 
             var rp = await _cytaviaStoreProxy.GetPacketDetailsAsync(localVersion, deployTechnology).ConfigureAwait(false);
             if (rp.Failure)
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = rp.Error;
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = rp.Error;
+                return failure;
             }
 
             IPackageDetails pud = rp.Value;
@@ -91,9 +91,9 @@ namespace JalroNex.CytaviaStore
             // outside the cache folder, for example through "..".
             if (!IsInsideFolder(RootFolder, cacheFile))
             {
-                var r0 = new PackageDataDTO();
-                r0.ErrorMessage = methodName + " neispravno ime paketa " + pud.FileName;
-                return r0;
+                var failure = new PackageDataDTO();
+                failure.ErrorMessage = methodName + " neispravno ime paketa " + pud.FileName;
+                return failure;
             }
 
             // The cached file is checked against the store size and SHA-512 even when it exists. A
@@ -112,9 +112,9 @@ namespace JalroNex.CytaviaStore
                     var dr1 = FileSystemWrapper.FileDelete(cacheFile, false);
                     if ( dr1.Failure )
                     {
-                        var r0 = new PackageDataDTO();
-                        r0.ErrorMessage = methodName + " ne mogu obrisati " + cacheFile;
-                        return r0;
+                        var failure = new PackageDataDTO();
+                        failure.ErrorMessage = methodName + " ne mogu obrisati " + cacheFile;
+                        return failure;
                     }
                 }
             }
@@ -125,9 +125,9 @@ namespace JalroNex.CytaviaStore
                 var status = await _cytaviaStoreProxy.DownloadAsync(pud).ConfigureAwait(false);
                 if ( status != CytaviaExitStatus.EC_SUCCESS )
                 {
-                    var r0 = new PackageDataDTO();
-                    r0.ErrorMessage = methodName + " Download failed " + pud.FileName;
-                    return r0;
+                    var failure = new PackageDataDTO();
+                    failure.ErrorMessage = methodName + " Download failed " + pud.FileName;
+                    return failure;
                 }
 
                 // The download goes to the proxy's PackageFileName and is then copied into the
@@ -135,9 +135,9 @@ namespace JalroNex.CytaviaStore
                 dr = FileSystemWrapper.FileCopy(_cytaviaStoreProxy.PackageFileName, cacheFile);
                 if (dr.Failure)
                 {
-                    var r0 = new PackageDataDTO();
-                    r0.ErrorMessage = methodName + " FileCopy failed " + _cytaviaStoreProxy.PackageFileName + " -> " + cacheFile;
-                    return r0;
+                    var failure = new PackageDataDTO();
+                    failure.ErrorMessage = methodName + " FileCopy failed " + _cytaviaStoreProxy.PackageFileName + " -> " + cacheFile;
+                    return failure;
                 }
             }
             else

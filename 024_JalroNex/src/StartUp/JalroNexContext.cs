@@ -176,15 +176,15 @@ namespace JalroNex.StartUp
 
 		private CytaviaExitStatus DisplayHelp(IEnumerable<Error> errs)
 		{
-			var yy = new List<string>();
+			var errorTexts = new List<string>();
 			foreach (var error in errs)
 			{
-				yy.Add(error.ToString());
+				errorTexts.Add(error.ToString());
 			}
 
 			var isHelpRequested = HelpTextExtensions.IsHelp(errs) || HelpTextExtensions.IsVersion(errs);
 
-			LogExitWithConsoleMessage(string.Join("\n", yy));
+			LogExitWithConsoleMessage(string.Join("\n", errorTexts));
 			// Help and version requests end the run with a distinct status from real parse errors,
 			// and both stop execution.
 			return isHelpRequested ? CytaviaExitStatus.ParsingCommandLineArgumentsSucceded : CytaviaExitStatus.ParsingCommandLineArgumentsFailed; // stop execution

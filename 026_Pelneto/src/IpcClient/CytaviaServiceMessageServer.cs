@@ -103,13 +103,13 @@ namespace Pelneto.IpcClient
 			// tcp port 49444 Bugbear.B-trojan
 			// tcp port 50000 SAP Minimum port number used for listeners(dispatchers) beside Host Agent
 			const string ports = IpcConvention.DefaultMqPortRanges;
-			var pizza = NetHelper.DeterminePort(_preferedPort, ports);
+			var candidatePorts = NetHelper.DeterminePort(_preferedPort, ports);
 			// Loopback only, so only processes on this machine can connect.
-			var shouldBeWindowsLocalhost = "127.0.0.1";
-			foreach (var p in pizza)
+			var loopbackAddress = "127.0.0.1";
+			foreach (var p in candidatePorts)
 			{// port
 				var port = p.ToString(CultureInfo.InvariantCulture);
-				var netmqAdress = port.GetNetMqAdress(shouldBeWindowsLocalhost);
+				var netmqAdress = port.GetNetMqAdress(loopbackAddress);
 				try
 				{
 					_serverSocket.Bind(netmqAdress);

@@ -190,15 +190,15 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.LagerRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
+                    _logger.LogError($"{op} {storageResult.Error}");
                     // Storage failures, including the "already sent" refusal, are returned as they
                     // are, so the caller can read the reason.
-                    return storSmokeRequest;
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // A null LagerList makes JsonConvert throw, and the catch below turns that into a
@@ -310,13 +310,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.NarudzbaRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // A null GrupeCjepiva throws inside the try and ends as a failed Result before any
@@ -408,13 +408,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.ObavijestOCijepljenjuRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 #region deserializacija
@@ -518,13 +518,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.OtpremnicaRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // A parse failure here is caught below and returned as a failed Result. No web
@@ -618,13 +618,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.PrimkaRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // A null PrimkaCjepivo throws and is turned into a failed Result by the catch.
@@ -714,13 +714,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.OtpisRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // A parse error is caught below and returned as a failed Result before anything is
@@ -812,13 +812,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.ObavijestONedolazakNaCijepljenjeRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 Result<CezdlihResponseWithStatusDTO> result;
@@ -905,13 +905,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.PrijavaNuspojaveCijepljenjaRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 #region deserializacija
@@ -1007,13 +1007,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.SlanjePlanaImunizacijeRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // A parse failure here is caught below and returned as a failed Result.
@@ -1103,13 +1103,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.PreuzimanjeOtpremniceRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 // The result is typed to the dispatch-note reply. Failures are still returned as
@@ -1198,13 +1198,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.PreuzimanjePlanaImunizacijeRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 Result<CezdlihResponsePlanImunizacijeDTO> result;
@@ -1290,13 +1290,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.UpitOCijepnomKartonuOsobeRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 Result<CezdlihResponseUpitOCijepnomKartonuOsobeDTO> result;
@@ -1392,13 +1392,13 @@ namespace SolriVik.Cezdlih
             {
                 //priprema
                 var newStorageRequest = StorageAdapter.OtkazivanjeObavijestOCijepljenjeRequestToStorageRequest(message, _context.UserId);
-                var storSmokeRequest = GetOrAddToStorage(newStorageRequest);
-                if (storSmokeRequest.Failure)
+                var storageResult = GetOrAddToStorage(newStorageRequest);
+                if (storageResult.Failure)
                 {
-                    _logger.LogError($"{op} {storSmokeRequest.Error}");
-                    return storSmokeRequest;
+                    _logger.LogError($"{op} {storageResult.Error}");
+                    return storageResult;
                 }
-                var storageRequest = storSmokeRequest.Value;
+                var storageRequest = storageResult.Value;
                 var stopWatch = new Stopwatch();
 
                 Result<CezdlihResponseWithStatusDTO> result;

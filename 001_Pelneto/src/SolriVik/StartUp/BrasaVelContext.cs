@@ -163,10 +163,10 @@ namespace SolriVik.StartUp
             Result<Dl3Secrets> configRes = FindDl3(cliOptions.ConfigFileNamePrefix.Unquote(), cardId, UserId, useCard);
             if (configRes.Success)
             {
-                Dl3Secrets dlc3 = configRes.Value;
-                Logger.LogInfo("Koristim postavke: " + dlc3.SecretsFileName);
-                CytaviaExitStatus rmqStatus = SetRmqParams(dlc3.Username, dlc3.Password,
-                    dlc3.Server, dlc3.Port, Dl3SecretConvention.String2Bool(dlc3.UseAmqps), dlc3.BrasaVelVHost, dlc3.CertPath, dlc3.CertPassPhrase);
+                Dl3Secrets dl3Secrets = configRes.Value;
+                Logger.LogInfo("Koristim postavke: " + dl3Secrets.SecretsFileName);
+                CytaviaExitStatus rmqStatus = SetRmqParams(dl3Secrets.Username, dl3Secrets.Password,
+                    dl3Secrets.Server, dl3Secrets.Port, Dl3SecretConvention.String2Bool(dl3Secrets.UseAmqps), dl3Secrets.BrasaVelVHost, dl3Secrets.CertPath, dl3Secrets.CertPassPhrase);
                 if (rmqStatus != CytaviaExitStatus.Completed)
                 {
                     return rmqStatus;
@@ -176,11 +176,11 @@ namespace SolriVik.StartUp
                 // one.
                 if (SmartCardType != SmartCardType.None)
                 {
-                    string cardPin = dlc3.Pin;
+                    string cardPin = dl3Secrets.Pin;
                     if (string.IsNullOrWhiteSpace(cardPin))
                     {
                         AlmReporter.WriteAlmReport("SECRET STORAGE: nije upisan pin kartice.", AlmCategory.Conventions | AlmCategory.Application | AlmCategory.IO,
-                            description: dlc3.SecretsFileName);
+                            description: dl3Secrets.SecretsFileName);
                         return CytaviaExitStatus.InvalidIniFile;
                     }
                     SmartCard.Initialize(cardPin);
@@ -240,7 +240,7 @@ namespace SolriVik.StartUp
             // The default port follows the scheme, 5671 for AMQPS and 5672 for plain AMQP. A
             // stored port that is missing, not numeric or above 65535 silently falls back to that
             // default.
-            ushort usPort = (ushort)(rmqTlsEnabled ? 5671 : 5672);
+            ushort usPort = rmqTlsEnabled ? DefaultConfigConvention.DefaultRabbitMqTlsPort : DefaultConfigConvention.DefaultRabbitMqPort;
             if (ushort.TryParse(rmqPort, out ushort rmqTcpPort))
             {
                 usPort = rmqTcpPort;

@@ -254,10 +254,10 @@ namespace FenmeNex.Startup
             // Default port is 5671 with TLS and 5672 without; a stored port that parses as UInt16
             // overrides it, so "5673" gives 5673 while an empty, non-numeric or over-65535 value
             // keeps the default.
-            var port = rmqTlsEnabled ? (ushort)5671 : (ushort)5672;
-            if (UInt16.TryParse(rmqPort, out var default5672))
+            var port = rmqTlsEnabled ? DefaultConfigConvention.DefaultRabbitMqTlsPort : DefaultConfigConvention.DefaultRabbitMqPort;
+            if (UInt16.TryParse(rmqPort, out var parsedPort))
             {
-                port = default5672;
+                port = parsedPort;
             }
 
             if (!rmqTlsEnabled)

@@ -430,12 +430,12 @@ namespace TaldaRio.Infrastructure.Rabbit
         {
             if (e.InnerException != null)
             {
-                Exception level1 = e.InnerException;
-                while (level1.InnerException != null)
+                Exception innermost = e.InnerException;
+                while (innermost.InnerException != null)
                 {
-                    level1 = level1.InnerException;
+                    innermost = innermost.InnerException;
                 }
-                if (level1.Message.Contains("closed"))
+                if (innermost.Message.Contains("closed"))
                 {
                     // The replaced bus still carries the consumer RmqConnector.Consume started on
                     // it (nothing starts it again), so its provider is only released in Dispose.

@@ -45,7 +45,7 @@ namespace CezihIk.IntegrationComponent {
 
         #region EntIkConfig
 
-        private readonly IEntIkConfig _entIk3Config;
+        private readonly IEntIkConfig _entIkConfig;
         private readonly IOrganizationConfig _organizationConfig;
         private readonly IProviderConfig _providerConfig;
         private readonly ISendingApplicationConfig _sendingApplicationConfig;
@@ -57,7 +57,7 @@ namespace CezihIk.IntegrationComponent {
             string hzzoCode,
             IEntIkConventions entIkConventions,
 
-            IEntIkConfig entIk3Config,
+            IEntIkConfig entIkConfig,
             IOrganizationConfig organizationConfig,
             IProviderConfig providerConfig,
             ISendingApplicationConfig sendingApplicationConfig,
@@ -71,7 +71,7 @@ namespace CezihIk.IntegrationComponent {
             _medicalActivity = medicalActivity;
             _hzzoCode = hzzoCode;
             _entIkConventions = entIkConventions;
-            _entIk3Config = entIk3Config;
+            _entIkConfig = entIkConfig;
             _organizationConfig = organizationConfig;
             _providerConfig = providerConfig;
             _sendingApplicationConfig = sendingApplicationConfig;
@@ -122,7 +122,7 @@ namespace CezihIk.IntegrationComponent {
                     cezihFtukAnswerReceiver,
                     cezihNjegaAnswersReceiver,
 
-                    _entIk3Config,
+                    _entIkConfig,
                     _organizationConfig,
                     _providerConfig,
                     _sendingApplicationConfig,

@@ -208,7 +208,7 @@ namespace CezihIk.IntegrationComponent
                              IXmlDigitalSignatureProviderExt xmlDigitalSigProvider,
                              IHCAgentAnswersNMW cezihAnswer_NMW_Receiver,
             IPomagalaAnswersReceiver ePomagalaAnswersReceiver,
-            ICezihFtukAnswersReceiver eFtukAnswersReceiver, INjegaAnswersReceiver eNjegaAnswersReceiver, IEntIkConfig cfg3, IOrganizationConfig organization,
+            ICezihFtukAnswersReceiver eFtukAnswersReceiver, INjegaAnswersReceiver eNjegaAnswersReceiver, IEntIkConfig entIkConfig, IOrganizationConfig organization,
                              IProviderConfig provider, ISendingApplicationConfig application, ILogger logger, string licenseFor,
                              string startupPath)
         {
@@ -225,7 +225,7 @@ namespace CezihIk.IntegrationComponent
             _hcAgent = new HCAgent { InstanceIdentifier = _entIkConventions.InstanceIdentifierPrefix + provider.ApplicationID };
             _hcAgent.OnHCAgentAlarm += HCAgentOnHCAgentAlarm;
 
-            SetHCAgentWsNMW(cfg3);
+            SetHCAgentWsNMW(entIkConfig);
 
             SetHCAgentOrganizationConfiguration(organization);
 
@@ -253,12 +253,12 @@ namespace CezihIk.IntegrationComponent
                                                  IPomagalaAnswersReceiver ePomagalaAnswersReceiver,
                                                  ICezihFtukAnswersReceiver eFtukAnswersReceiver,
                                                  INjegaAnswersReceiver eNjegaAnswersReceiver,
-                                                 IEntIkConfig cfg3, IOrganizationConfig organization,
+                                                 IEntIkConfig entIkConfig, IOrganizationConfig organization,
                                                  IProviderConfig provider,
                                                  ISendingApplicationConfig application, ILogger log, string medicalActivity, string licenceFolder)
         {
             return s_singleInstance ?? (s_singleInstance = new EntIkWrapper(
-                messageHub, entIkConventions, loginUserName, loginUserSurname, sslCertificateProvider, xmlDigitalSigProvider, cezihAnswer_NMW_Receiver, ePomagalaAnswersReceiver, eFtukAnswersReceiver, eNjegaAnswersReceiver, cfg3, organization, provider, application, log,
+                messageHub, entIkConventions, loginUserName, loginUserSurname, sslCertificateProvider, xmlDigitalSigProvider, cezihAnswer_NMW_Receiver, ePomagalaAnswersReceiver, eFtukAnswersReceiver, eNjegaAnswersReceiver, entIkConfig, organization, provider, application, log,
                                         medicalActivity, licenceFolder)
                                );
         }
@@ -450,59 +450,59 @@ namespace CezihIk.IntegrationComponent
         }
 
         /// <summary>
-        /// Copies every endpoint URL as given. A null or empty value in cfg3 is passed to the agent
+        /// Copies every endpoint URL as given. A null or empty value in entIkConfig is passed to the agent
         /// unchanged.
         /// </summary>
-        private void SetHCAgentWsNMW(IEntIkConfig cfg3)
+        private void SetHCAgentWsNMW(IEntIkConfig entIkConfig)
         {
-            Preconditions.CheckNotNull(cfg3, nameof(cfg3));
+            Preconditions.CheckNotNull(entIkConfig, nameof(entIkConfig));
 
-            _hcAgent.AccountingWebService_NMW_Url = cfg3.AccountingWebService_NMW_Url;
-            _hcAgent.CompletedTransactionsWebService_NMW_Url = cfg3.CompletedTransactionsWebService_NMW_Url;
-            _hcAgent.InjuryAndIllnessReport_NMW_Url = cfg3.InjuryAndIllnessReport_NMW_Url;
-            _hcAgent.MalignousIllnessReport_NMW_Url = cfg3.MalignousIllnessReport_NMW_Url;
-            _hcAgent.PatientCareProvisionReport_NMW_Url = cfg3.PatientCareProvisionReport_NMW_Url;
-            _hcAgent.PompidouReport_NMW_Url = cfg3.PompidouReport_NMW_Url;
-            _hcAgent.RefferalToMedicalCommitteeReport_NMW_Url = cfg3.RefferalToMedicalCommitteeReport_NMW_Url;
-            _hcAgent.SeriousInfectionNotification_NMW_Url = cfg3.SeriousInfectionNotification_NMW_Url;
-            _hcAgent.UnwantedImmunizationSideEffectsReport_NMW_Url = cfg3.UnwantedImmunizationSideEffectsReport_NMW_Url;
-            _hcAgent.PrescriptionHRV_NMW_Url = cfg3.PrescriptionHRV_NMW_Url;
-            _hcAgent.StornoMessage_NMW_Url = cfg3.StornoMessage_NMW_Url;
-            _hcAgent.PZZReferral2_NMW_Url = cfg3.PZZReferral2_NMW_Url;
-            _hcAgent.PZZReferral2SampleInformation_NMW_Url = cfg3.PZZReferral2SampleInformation_NMW_Url;
-            _hcAgent.SickleaveReport_NMW_Url = cfg3.SickleaveReport_NMW_Url;
-            _hcAgent.GPInsuranceCompanyEncounterReport_NMW_Url = cfg3.GPInsuranceCompanyEncounterReport_NMW_Url;
-            _hcAgent.DentistInsuranceCompanyEncounterReport_NMW_Url = cfg3.DentistInsuranceCompanyEncounterReport_NMW_Url;
+            _hcAgent.AccountingWebService_NMW_Url = entIkConfig.AccountingWebService_NMW_Url;
+            _hcAgent.CompletedTransactionsWebService_NMW_Url = entIkConfig.CompletedTransactionsWebService_NMW_Url;
+            _hcAgent.InjuryAndIllnessReport_NMW_Url = entIkConfig.InjuryAndIllnessReport_NMW_Url;
+            _hcAgent.MalignousIllnessReport_NMW_Url = entIkConfig.MalignousIllnessReport_NMW_Url;
+            _hcAgent.PatientCareProvisionReport_NMW_Url = entIkConfig.PatientCareProvisionReport_NMW_Url;
+            _hcAgent.PompidouReport_NMW_Url = entIkConfig.PompidouReport_NMW_Url;
+            _hcAgent.RefferalToMedicalCommitteeReport_NMW_Url = entIkConfig.RefferalToMedicalCommitteeReport_NMW_Url;
+            _hcAgent.SeriousInfectionNotification_NMW_Url = entIkConfig.SeriousInfectionNotification_NMW_Url;
+            _hcAgent.UnwantedImmunizationSideEffectsReport_NMW_Url = entIkConfig.UnwantedImmunizationSideEffectsReport_NMW_Url;
+            _hcAgent.PrescriptionHRV_NMW_Url = entIkConfig.PrescriptionHRV_NMW_Url;
+            _hcAgent.StornoMessage_NMW_Url = entIkConfig.StornoMessage_NMW_Url;
+            _hcAgent.PZZReferral2_NMW_Url = entIkConfig.PZZReferral2_NMW_Url;
+            _hcAgent.PZZReferral2SampleInformation_NMW_Url = entIkConfig.PZZReferral2SampleInformation_NMW_Url;
+            _hcAgent.SickleaveReport_NMW_Url = entIkConfig.SickleaveReport_NMW_Url;
+            _hcAgent.GPInsuranceCompanyEncounterReport_NMW_Url = entIkConfig.GPInsuranceCompanyEncounterReport_NMW_Url;
+            _hcAgent.DentistInsuranceCompanyEncounterReport_NMW_Url = entIkConfig.DentistInsuranceCompanyEncounterReport_NMW_Url;
             _hcAgent.PediatricianInsuranceCompanyEncounterReport_NMW_Url =
-                cfg3.PediatricianInsuranceCompanyEncounterReport_NMW_Url;
+                entIkConfig.PediatricianInsuranceCompanyEncounterReport_NMW_Url;
             _hcAgent.GynecologistInsuranceCompanyEncounterReport_NMW_Url =
-                cfg3.GynecologistInsuranceCompanyEncounterReport_NMW_Url;
-            _hcAgent.SKZZAndHOSReferral2_NMW_Url = cfg3.SKZZAndHOSReferral2_NMW_Url;
-            _hcAgent.SKZZAndHOSReferral2Response_NMW_Url = cfg3.SKZZAndHOSReferral2Response_NMW_Url;
-            _hcAgent.TakeoverSKZZAndHOSReferral2_NMW_Url = cfg3.TakeoverSKZZAndHOSReferral2_NMW_Url;
-            _hcAgent.RetrieveSKZZAndHOSReferral2_NMW_Url = cfg3.RetrieveSKZZAndHOSReferral2_NMW_Url;
-            _hcAgent.TakeoverPrescriptionHRV_NMW_Url = cfg3.TakeoverPrescriptionHRV_NMW_Url;
-            _hcAgent.PrescriptionHRVResponse_NMW_Url = cfg3.PrescriptionHRVResponse_NMW_Url;
-            _hcAgent.PrescriptionHRV_HIReport_NMW_Url = cfg3.PrescriptionHRV_HIReport_NMW_Url;
-            _hcAgent.PZZReferral2Response_NMW_Url = cfg3.PZZReferral2Response_NMW_Url;
-            _hcAgent.RetrievePrescriptionHRV_NMW_Url = cfg3.RetrievePrescriptionHRV_NMW_Url;
-            _hcAgent.RetrievePZZReferral2_NMW_Url = cfg3.RetrievePZZReferral2_NMW_Url;
-            _hcAgent.TakeoverPZZReferral2_NMW_Url = cfg3.TakeoverPZZReferral2_NMW_Url;
-            _hcAgent.CommunicationMessageUrl = cfg3.CommunicationMessageUrl;
+                entIkConfig.GynecologistInsuranceCompanyEncounterReport_NMW_Url;
+            _hcAgent.SKZZAndHOSReferral2_NMW_Url = entIkConfig.SKZZAndHOSReferral2_NMW_Url;
+            _hcAgent.SKZZAndHOSReferral2Response_NMW_Url = entIkConfig.SKZZAndHOSReferral2Response_NMW_Url;
+            _hcAgent.TakeoverSKZZAndHOSReferral2_NMW_Url = entIkConfig.TakeoverSKZZAndHOSReferral2_NMW_Url;
+            _hcAgent.RetrieveSKZZAndHOSReferral2_NMW_Url = entIkConfig.RetrieveSKZZAndHOSReferral2_NMW_Url;
+            _hcAgent.TakeoverPrescriptionHRV_NMW_Url = entIkConfig.TakeoverPrescriptionHRV_NMW_Url;
+            _hcAgent.PrescriptionHRVResponse_NMW_Url = entIkConfig.PrescriptionHRVResponse_NMW_Url;
+            _hcAgent.PrescriptionHRV_HIReport_NMW_Url = entIkConfig.PrescriptionHRV_HIReport_NMW_Url;
+            _hcAgent.PZZReferral2Response_NMW_Url = entIkConfig.PZZReferral2Response_NMW_Url;
+            _hcAgent.RetrievePrescriptionHRV_NMW_Url = entIkConfig.RetrievePrescriptionHRV_NMW_Url;
+            _hcAgent.RetrievePZZReferral2_NMW_Url = entIkConfig.RetrievePZZReferral2_NMW_Url;
+            _hcAgent.TakeoverPZZReferral2_NMW_Url = entIkConfig.TakeoverPZZReferral2_NMW_Url;
+            _hcAgent.CommunicationMessageUrl = entIkConfig.CommunicationMessageUrl;
 
-            _hcAgent.MedicalAidRequestUrl = cfg3.MedicalAidRequestUrl;
-            _hcAgent.RetrieveMedicalAidUrl = cfg3.RetrieveMedicalAidUrl;
-            _hcAgent.TakeoverMedicalAidUrl = cfg3.TakeoverMedicalAidUrl;
-            _hcAgent.MedicalAidDeliveryUrl = cfg3.MedicalAidDeliveryUrl;
+            _hcAgent.MedicalAidRequestUrl = entIkConfig.MedicalAidRequestUrl;
+            _hcAgent.RetrieveMedicalAidUrl = entIkConfig.RetrieveMedicalAidUrl;
+            _hcAgent.TakeoverMedicalAidUrl = entIkConfig.TakeoverMedicalAidUrl;
+            _hcAgent.MedicalAidDeliveryUrl = entIkConfig.MedicalAidDeliveryUrl;
 
-            _hcAgent.PhysicalTherapyRequestUrl = cfg3.PhysicalTherapyRequestUrl;
-            _hcAgent.PhysicalTherapyRetrieveUrl = cfg3.PhysicalTherapyRetrieveUrl;
-            _hcAgent.PhysicalTherapyResultUrl = cfg3.PhysicalTherapyResultUrl;
+            _hcAgent.PhysicalTherapyRequestUrl = entIkConfig.PhysicalTherapyRequestUrl;
+            _hcAgent.PhysicalTherapyRetrieveUrl = entIkConfig.PhysicalTherapyRetrieveUrl;
+            _hcAgent.PhysicalTherapyResultUrl = entIkConfig.PhysicalTherapyResultUrl;
 
-            _hcAgent.HomeHealthCareRequestUrl = cfg3.HomeHealthCareRequestUrl;
-            _hcAgent.HomeHealthCareResultUrl = cfg3.HomeHealthCareResultUrl;
-            _hcAgent.HomeHealthCareRetrieveUrl = cfg3.HomeHealthCareRetrieveUrl;
-            _hcAgent.HomeHealthCareTakeoverUrl = cfg3.HomeHealthCareTakeoverUrl;
+            _hcAgent.HomeHealthCareRequestUrl = entIkConfig.HomeHealthCareRequestUrl;
+            _hcAgent.HomeHealthCareResultUrl = entIkConfig.HomeHealthCareResultUrl;
+            _hcAgent.HomeHealthCareRetrieveUrl = entIkConfig.HomeHealthCareRetrieveUrl;
+            _hcAgent.HomeHealthCareTakeoverUrl = entIkConfig.HomeHealthCareTakeoverUrl;
         }
 
         /// <summary>

@@ -193,12 +193,12 @@ namespace Pelneto.Core.Alm
             {
                 return MinFileSize;
             }
-            var reality = MinFileSize;
-            while (contentLength > reality)
+            var encryptedLength = MinFileSize;
+            while (contentLength > encryptedLength)
             {
-                reality += 1024;
+                encryptedLength += 1024;
             }
-            return reality;
+            return encryptedLength;
         }
 
         private string GetDestinationFolder(AlmReportEnum reportType)

@@ -55,7 +55,7 @@ namespace Pelneto.Security.Dl3
                 // Prvo postojeće specifične dl3 datoteke
                 var reader = new Dl3SecretsReader(logger);
 
-                var veryStrangeList = new List<FileInfo>();
+                var filesWithoutUserIdSuffix = new List<FileInfo>();
 
                 foreach(var fileInfo in dl3Files)
                 {
@@ -64,7 +64,7 @@ namespace Pelneto.Security.Dl3
 
                     if(Path.GetFileNameWithoutExtension(fileInfo.Name).EndsWith(userId, StringComparison.Ordinal) == false)
                     {
-                        veryStrangeList.Add(fileInfo);
+                        filesWithoutUserIdSuffix.Add(fileInfo);
                         continue;
                     }
 
@@ -103,7 +103,7 @@ namespace Pelneto.Security.Dl3
                     }
                 }
 
-                foreach(var fileInfo in veryStrangeList)
+                foreach(var fileInfo in filesWithoutUserIdSuffix)
                 {
                     try
                     {

@@ -419,13 +419,13 @@ namespace Pelneto.Util.Config
             string subsection = string.Empty;
             // "[a:b]" becomes subsection b inside section a. A leading ':' (index 0) keeps the
             // whole text as the section name.
-            int wellIndex = currentSectionDefinition.IndexOf(":", StringComparison.OrdinalIgnoreCase);
-            if (wellIndex > 0)
+            int colonIndex = currentSectionDefinition.IndexOf(":", StringComparison.OrdinalIgnoreCase);
+            if (colonIndex > 0)
             {
-                section = currentSectionDefinition.Substring(0, wellIndex).Trim();
+                section = currentSectionDefinition.Substring(0, colonIndex).Trim();
                 // The subsection part also has comments stripped and is trimmed, while the section
                 // part is only trimmed.
-                subsection = StripComment(currentSectionDefinition.Substring(wellIndex + 1));
+                subsection = StripComment(currentSectionDefinition.Substring(colonIndex + 1));
             }
             var currentSection = (Hashtable)_configHash[section];
             if (currentSection == null)

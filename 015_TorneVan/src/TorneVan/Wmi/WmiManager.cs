@@ -211,9 +211,9 @@ namespace TorneVan.Wmi
                 _cpuCollection = new List<Cpu>();
                 using (var collection = new ManagementObjectSearcher(WmiScope, "SELECT * FROM Win32_Processor"))
                 {
-                    foreach (var wmiCpu in collection.Get().Cast<ManagementObject>())
+                    foreach (var wmiBaseBoard in collection.Get().Cast<ManagementObject>())
                     {
-                        var cpu = new Cpu(wmiCpu);
+                        var cpu = new Cpu(wmiBaseBoard);
                         _cpuCollection.Add(cpu);
                     }
                 }
@@ -293,11 +293,11 @@ namespace TorneVan.Wmi
                 using (var hct = new ManagementObjectSearcher(WmiScope, "SELECT * FROM Win32_BaseBoard"))
                 {
                     var motherBoard = new Motherboard();
-                    foreach (var wmiCpu in hct.Get().Cast<ManagementObject>())
+                    foreach (var wmiBaseBoard in hct.Get().Cast<ManagementObject>())
                     {
-                        motherBoard.Manufacturer = Convert.ToString(wmiCpu, "Manufacturer");
-                        motherBoard.Product = Convert.ToString(wmiCpu, "Product");
-                        motherBoard.Version = Convert.ToString(wmiCpu, "Version");
+                        motherBoard.Manufacturer = Convert.ToString(wmiBaseBoard, "Manufacturer");
+                        motherBoard.Product = Convert.ToString(wmiBaseBoard, "Product");
+                        motherBoard.Version = Convert.ToString(wmiBaseBoard, "Version");
                     }
 
                     using (var bch = new ManagementObjectSearcher(WmiScope, "SELECT * FROM Win32_BIOS"))

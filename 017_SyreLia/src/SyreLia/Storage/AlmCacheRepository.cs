@@ -136,8 +136,8 @@ namespace SyreLia.Storage
             // A station row is written only when none exists for this machineGuid, so each machine
             // is recorded once, keyed by its first stationId; later calls with another stationId
             // leave the stored row unchanged.
-            Result<AlmStationDTO> jj = await ReadStationByGuidAsync(machineGuid);
-            if (jj.Failure)
+            Result<AlmStationDTO> storedStation = await ReadStationByGuidAsync(machineGuid);
+            if (storedStation.Failure)
             {
                 // The Result of this write is not checked, so a failed station insert does not
                 // stop the cache entry below from being written.

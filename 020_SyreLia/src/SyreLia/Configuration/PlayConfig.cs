@@ -226,15 +226,15 @@ namespace SyreLia.Configuration
                     // generic scheduled-job parser.
                     if (name == DefaultConfiguration.CytaviaBookmarkUpdaterJob)
                     {
-                        var als = new BookmarkUpdaterConfig(CytaviaUpdatePacket.CytaviaBookmarkUpdater, name, _configurationHelper);
-                        als.ParseBookmarkUpdaterConfig(iniSection);
-                        jobConfig[name] = als;
+                        var bookmarkUpdaterConfig = new BookmarkUpdaterConfig(CytaviaUpdatePacket.CytaviaBookmarkUpdater, name, _configurationHelper);
+                        bookmarkUpdaterConfig.ParseBookmarkUpdaterConfig(iniSection);
+                        jobConfig[name] = bookmarkUpdaterConfig;
                     }
                     else
                     {
-                        var als = new ScheduledJobConfig(CytaviaUpdatePacket.CytaviaBookmarkUpdater, name, _configurationHelper);
-                        als.ParseScheduledJobConfig(iniSection);
-                        jobConfig[name] = als;
+                        var bookmarkUpdaterConfig = new ScheduledJobConfig(CytaviaUpdatePacket.CytaviaBookmarkUpdater, name, _configurationHelper);
+                        bookmarkUpdaterConfig.ParseScheduledJobConfig(iniSection);
+                        jobConfig[name] = bookmarkUpdaterConfig;
                     }
                 }
             }

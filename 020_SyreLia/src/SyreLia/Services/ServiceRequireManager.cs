@@ -147,19 +147,19 @@ namespace SyreLia.Services
 
             // True when a UserId is set. In that case the dl3 is looked up by UserId and no
             // SmartCardVerifier is created.
-            var noUserCertificate = !string.IsNullOrWhiteSpace(_context.UserId);
+            var hasUserId = !string.IsNullOrWhiteSpace(_context.UserId);
             bool wasNull = false;
             lock (_smartCardVerifierLock)
             {
                 // Only the first call without a UserId finds no verifier. That call clears the
                 // cached secrets, so a later comparison against _cardId cannot match stale data.
-                wasNull = !noUserCertificate
+                wasNull = !hasUserId
                           && _smartCardVerifier == null;
                 if (wasNull)
                 {
                     _cardId = _jaldenoVHost = _signerVHost = _hzzoWsVHost = _cezdlihVHost 
                         = _cezihVhost = _cezihWsVHost = _certPath = string.Empty;
-                    if (!noUserCertificate)
+                    if (!hasUserId)
                     {
                         _smartCardVerifier = new SmartCardVerifier(_smartcardCheckInterval, _messageHub,
                             _context.Logger, _ct);
@@ -170,7 +170,7 @@ namespace SyreLia.Services
 
             if (_ct.IsCancellationRequested) return false;
 
-            if (!noUserCertificate)
+            if (!hasUserId)
             {
                 if (!_smartCardVerifier.IsCardOk())
                 {
@@ -610,7 +610,7 @@ namespace SyreLia.Services
                 if (_currentSmartCardRetry < -60)
                 {
                     DeleteSecretData();
-                    _currentSmartCardRetry = (int)SmartCardMaxRetry;
+                    _currentSmartCardRetry = SmartCardMaxRetry;
                 }
                 else
                 {

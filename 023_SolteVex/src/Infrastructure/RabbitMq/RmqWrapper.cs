@@ -328,12 +328,12 @@ namespace SolteVex.Infrastructure.RabbitMq
         /// </summary>
         private void CheckRmqServer(Exception e)
         {
-            Exception level1 = e;
-            while (level1.InnerException != null)
+            Exception innermost = e;
+            while (innermost.InnerException != null)
             {
-                level1 = level1.InnerException;
+                innermost = innermost.InnerException;
             }
-            if (level1 != e && level1.Message.Contains("closed"))
+            if (innermost != e && innermost.Message.Contains("closed"))
             {
                 GetBus(true);
             }

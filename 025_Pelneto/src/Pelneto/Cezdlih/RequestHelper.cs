@@ -124,7 +124,7 @@ public static class RequestHelper
 		for (int i = 0; i < izdanaCjepiva.Count; i++)
 		{
 			var cjepivoDTO = izdanaCjepiva[i];
-			var etoObrni = new ArrayOfSlanjeOtpremniceZahtjevIzdanoCjepivoIzdanoCjepivo
+			var izdanoCjepivo = new ArrayOfSlanjeOtpremniceZahtjevIzdanoCjepivoIzdanoCjepivo
 			{
 				JedinstvenaSifraCjepiva = cjepivoDTO.JedinstvenaSifraCjepiva,
 				ZasticenoImeCjepiva = cjepivoDTO.ZasticenoImeCjepiva,
@@ -143,7 +143,7 @@ public static class RequestHelper
 				IndikatorZamrzavanja = cjepivoDTO.IndikatorZamrzavanja,
 				VVMStatus = cjepivoDTO.VVMStatus
 			};
-			podaciIzdanihCjepiva[i] = etoObrni;
+			podaciIzdanihCjepiva[i] = izdanoCjepivo;
 		}
 
 		return podaciIzdanihCjepiva;
@@ -162,7 +162,7 @@ public static class RequestHelper
 		for (int i = 0; i < lager.Count; i++)
 		{
 			var lagerDTO = lager[i];
-			var etoObrni = new SlanjeLagerSlanjeLagerRequestLager
+			var stavkaLagera = new SlanjeLagerSlanjeLagerRequestLager
 			{
 				HalmedSifraCjepiva = lagerDTO.HalmedSifraCjepiva,
 				KolicinaCjepiva = lagerDTO.KolicinaCjepiva,
@@ -170,7 +170,7 @@ public static class RequestHelper
 				SifraVrsteCjepiva = lagerDTO.SifraVrsteCjepiva,
 				RokUporabe = lagerDTO.RokUporabe
 			};
-			podaciLagera[i] = etoObrni;
+			podaciLagera[i] = stavkaLagera;
 		}
 
 		return podaciLagera;
