@@ -55,7 +55,7 @@ namespace CalraVex.Tests
     }
 
     [Fact]
-    public void C1_MessageForCezihIsStoredSentThroughTheComponentAndReportedAsSent()
+    public void MessageForCezihIsStoredSentThroughTheComponentAndReportedAsSent()
     {
       using (var run = new CalraVexRun())
       {
@@ -75,7 +75,7 @@ namespace CalraVex.Tests
     }
 
     [Fact]
-    public void C2_AnswerOfTheComponentIsStoredPublishedSentAgainUntilAckedAndMarkedByTheAck()
+    public void AnswerOfTheComponentIsStoredPublishedSentAgainUntilAckedAndMarkedByTheAck()
     {
       using (var run = new CalraVexRun())
       {
@@ -105,7 +105,7 @@ namespace CalraVex.Tests
     }
 
     [Fact]
-    public void C3_ConfigSyncStatusReportAndQuitWithClientStatusUpAndDown()
+    public void ConfigSyncStatusReportAndQuitWithClientStatusUpAndDown()
     {
       using (var run = new CalraVexRun())
       {
@@ -129,7 +129,7 @@ namespace CalraVex.Tests
     }
 
     [Fact]
-    public void C4_PollDeliversAnswersAndRetriesAMessageTheComponentCouldNotDeliver()
+    public void PollDeliversAnswersAndRetriesAMessageTheComponentCouldNotDeliver()
     {
       using (var run = new CalraVexRun())
       {

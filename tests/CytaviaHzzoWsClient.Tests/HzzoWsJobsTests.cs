@@ -16,7 +16,7 @@ namespace CytaviaHzzoWsClient.Tests
       "<Glavarina><Djelatnost>OM</Djelatnost><SifraLijecnika>L2</SifraLijecnika><DatumOd>2024-01-01</DatumOd><DatumDo></DatumDo></Glavarina></Glavarine></Osoba>";
 
     [Fact]
-    public void H1_OsiginfoQueriesAreAnsweredFromTheInsuredPersonsHeld()
+    public void OsiginfoQueriesAreAnsweredFromTheInsuredPersonsHeld()
     {
       using (var run = new HzzoWsRun())
       {
@@ -50,7 +50,7 @@ namespace CytaviaHzzoWsClient.Tests
     // Mono's WCF cannot build InfoOthers' WSHttpBinding (TransportWithMessageCredential): the client's own
     // error path answers -111 with that message, SyreLia gets the problem, and nothing reaches the service.
     [Fact]
-    public void H2_InfoOthersAuthorizationAndStornoAnswerTheWcfFailureUnderMono()
+    public void InfoOthersAuthorizationAndStornoAnswerTheWcfFailureUnderMono()
     {
       using (var run = new HzzoWsRun())
       {
@@ -67,7 +67,7 @@ namespace CytaviaHzzoWsClient.Tests
     }
 
     [Fact]
-    public void H3_StatsQuitAndBadRequestsAnsweredWithTheirCodes()
+    public void StatsQuitAndBadRequestsAnsweredWithTheirCodes()
     {
       using (var run = new HzzoWsRun())
       {

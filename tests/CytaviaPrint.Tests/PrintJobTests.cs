@@ -12,7 +12,7 @@ namespace CytaviaPrint.Tests
   public class PrintJobTests
   {
     /// <summary>
-    /// P1: each cytavia_&lt;type&gt;_*.pdf dropped in the folder is printed on its type's CUPS queue
+    /// Each cytavia_&lt;type&gt;_*.pdf dropped in the folder is printed on its type's CUPS queue
     /// and reported to the manager; a type with no queue and an unknown type are not printed.
     /// </summary>
     [Fact]
@@ -44,7 +44,7 @@ namespace CytaviaPrint.Tests
     }
 
     /// <summary>
-    /// P2: at start the newest -K documents of each type and those younger than -E stay, older ones
+    /// At start the newest -K documents of each type and those younger than -E stay, older ones
     /// go; on the -C timer a printed document past both rules is deleted, never an unprinted one.
     /// </summary>
     [Fact]
@@ -74,7 +74,7 @@ namespace CytaviaPrint.Tests
     }
 
     /// <summary>
-    /// P3: SyreLia's stats request is answered with the print stats sent to the manager address;
+    /// SyreLia's stats request is answered with the print stats sent to the manager address;
     /// its quit ends the program, which says stop and exits with 0.
     /// </summary>
     [Fact]

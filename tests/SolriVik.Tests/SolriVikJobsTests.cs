@@ -19,7 +19,7 @@ namespace SolriVik.Tests
   public class SolriVikJobsTests
   {
     [Fact]
-    public void S2_ListOfBookedPatientsIsAnsweredForTheInstitutionAndDay()
+    public void ListOfBookedPatientsIsAnsweredForTheInstitutionAndDay()
     {
       using (var run = new SolriVikRun())
       {
@@ -54,7 +54,7 @@ namespace SolriVik.Tests
     }
 
     [Fact]
-    public void S4_ControlActionsLoginUnknownAndQuit()
+    public void ControlActionsLoginUnknownAndQuit()
     {
       using (var run = new SolriVikRun())
       {
@@ -80,13 +80,13 @@ namespace SolriVik.Tests
     }
 
     /// <summary>
-    /// S3 as it runs under Mono: the test reaches the importer, which checks and keeps it, but
+    /// As it runs under Mono: the test reaches the importer, which checks and keeps it, but
     /// Mono's WCF cannot read the importer's ImportTestaResponse (it looks for a wrapper named after
     /// the Task method, ImportTestaAsyncResponse), so the call counts as failed: three tries, 2 s and
     /// 4 s apart, then the answer carries Greska with the last error.
     /// </summary>
     [Fact]
-    public void S3_CovidTestImportReachesTheImporterAndIsAnsweredAfterThreeTries()
+    public void CovidTestImportReachesTheImporterAndIsAnsweredAfterThreeTries()
     {
       using (var run = new SolriVikRun(https: true))
       {
@@ -109,14 +109,14 @@ namespace SolriVik.Tests
     }
 
     /// <summary>
-    /// S1 as it runs under Mono: a CEZDLIH (Lager) and an eVac (ObavijestOCijepljenju) request are
+    /// As it runs under Mono: a CEZDLIH (Lager) and an eVac (ObavijestOCijepljenju) request are
     /// stored, but the signed binding cannot be built (Mono's SecurityBindingElement has no
     /// EnableUnsecuredResponse), so nothing reaches the service, the request stays marked unsent
     /// and no StandardResponse goes out. The stored, unsent request that comes again (the office's
     /// resend) is tried again, not refused as sent; a quit between its tries ends the run at once.
     /// </summary>
     [Fact]
-    public void S1_CezdlihAndEVacRequestsAreStoredAndNotAnsweredWhenTheCallFails()
+    public void CezdlihAndEVacRequestsAreStoredAndNotAnsweredWhenTheCallFails()
     {
       using (var run = new SolriVikRun(https: true))
       {
@@ -160,7 +160,7 @@ namespace SolriVik.Tests
     }
 
     [Fact]
-    public void S4_AnAnswerStoredButNotDeliveredIsSentAgainAtStart()
+    public void AnAnswerStoredButNotDeliveredIsSentAgainAtStart()
     {
       using (var run = new SolriVikRun())
       {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SolteVex.Tests
 {
-  /// <summary>The checks X1 rests on, through a running SolteVex.exe: each turned-away header or part,
+  /// <summary>The checks signing rests on, through a running SolteVex.exe: each turned-away header or part,
   /// a join or signature that fails, and the wait for the office's acks (-Q).</summary>
   [Collection("SolteVex")]
   public class ErrorTests

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SolteVex.Tests
 {
-  /// <summary>X1 through mono SolteVex.exe against RabbitMQ; the test is the office software and SyreLia.</summary>
+  /// <summary>Signing through mono SolteVex.exe against RabbitMQ; the test is the office software and SyreLia.</summary>
   [Collection("SolteVex")]
   public class SignTests
   {

@@ -9,12 +9,12 @@ using Xunit;
 
 namespace SyreLia.Tests
 {
-  // Y6: the VPN problem dialog of SyreLia.exe, and the card data window its tray menu opens.
+  // The VPN problem dialog of SyreLia.exe, and the card data window its tray menu opens.
   [Collection(nameof(TestDisplay))]
   public class CardAndVpnTests
   {
     [Fact]
-    public void Y6_TheVpnDialogComesFirstRetryAsksAgainAndIgnoreStartsTheServices()
+    public void TheVpnDialogComesFirstRetryAsksAgainAndIgnoreStartsTheServices()
     {
       using (var run = VpnRun())
       {
@@ -30,7 +30,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y6_AbortInTheVpnDialogEndsSyreLiaBeforeAnyServiceStarts()
+    public void AbortInTheVpnDialogEndsSyreLiaBeforeAnyServiceStarts()
     {
       using (var run = VpnRun())
       {
@@ -75,7 +75,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y6_TheCardWindowWithNoCardShowsNoReaderAndNoActions()
+    public void TheCardWindowWithNoCardShowsNoReaderAndNoActions()
     {
       var display = TestDisplay.X;
       string[] state = null;

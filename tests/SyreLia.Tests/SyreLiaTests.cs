@@ -26,7 +26,7 @@ namespace SyreLia.Tests
     private const int Blocked = -7 & 0xFF;
 
     [Fact]
-    public void Y1_StartsWithItsMachineIdLocalConfigAlmSettingsAndMenu()
+    public void StartsWithItsMachineIdLocalConfigAlmSettingsAndMenu()
     {
       using (var run = new SyreLiaRun("VallaNia"))
       {
@@ -48,7 +48,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y1_ABadCommandLineOrAUserWithNoCertificateEndsWithItsOwnStatus()
+    public void ABadCommandLineOrAUserWithNoCertificateEndsWithItsOwnStatus()
     {
       using (var run = new SyreLiaRun("VallaNia"))
       {
@@ -67,7 +67,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y2_StartsTheInstalledServicesWatchesThemAndStopsThemOnExit()
+    public void StartsTheInstalledServicesWatchesThemAndStopsThemOnExit()
     {
       // SolteVex (a RabbitMQ service) gets its own IPC port and SyreLia's address from its section.
       using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\nservice_check_interval = 1s\n"))
@@ -122,7 +122,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y4_TheServicesSecretsAreDownloadedFromTheAlmAssetsCheckedAndPutInPlace()
+    public void TheServicesSecretsAreDownloadedFromTheAlmAssetsCheckedAndPutInPlace()
     {
       using (var run = new SyreLiaRun("VallaNia, SolteVex", $"\n[service:SolteVex]\nmq_port = {SyreLiaRun.FreePort()}\nprogram_args = -m {{manager}}\n"))
       {
@@ -142,7 +142,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y4_AProblemSyreLiaReportsIsCollectedSentToTheAlmAndItsAlmIdKept()
+    public void AProblemSyreLiaReportsIsCollectedSentToTheAlmAndItsAlmIdKept()
     {
       using (var run = new SyreLiaRun("VallaNia, SolteVex", managerIni: "alm_report_sleep_period = 2s\n"))
       {
@@ -163,7 +163,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y3_ANewerPackageIsInstalledByJalroNexAndTheServiceRunsItsNewVersion()
+    public void ANewerPackageIsInstalledByJalroNexAndTheServiceRunsItsNewVersion()
     {
       using (var run = new SyreLiaRun("VallaNia", managerIni: "on_start_update_sequence = VallaNia\n"))
       {
@@ -182,7 +182,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y5_JobsRunByTheirRulesWithTheRunCountKeptAndAChangedAlmSettingIsApplied()
+    public void JobsRunByTheirRulesWithTheRunCountKeptAndAChangedAlmSettingIsApplied()
     {
       using (var run = new SyreLiaRun("VallaNia", "\n[job:Hello]\npath = /bin/true\nrepeat_after = 1s\nmax_run_count = 2\n"))
       {
@@ -210,7 +210,7 @@ namespace SyreLia.Tests
     }
 
     [Fact]
-    public void Y7_IpcMessagesOfARunningServiceChangeItsStateAndItGetsQuitOnExit()
+    public void IpcMessagesOfARunningServiceChangeItsStateAndItGetsQuitOnExit()
     {
       // TelriVia is checked once at the start (it is not installed), then left to its IPC messages.
       using (var run = new SyreLiaRun("VallaNia, TelriVia", "\n[service:TelriVia]\nservice_check_interval = 1h\n"))

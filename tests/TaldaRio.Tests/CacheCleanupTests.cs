@@ -7,7 +7,7 @@ namespace TaldaRio.Tests
   public class CacheCleanupTests
   {
     /// <summary>
-    /// T4: at start the cache loses files older than -F and empty files, and subfolders left empty;
+    /// At start the cache loses files older than -F and empty files, and subfolders left empty;
     /// newer files, their folders and the cache folder itself stay.
     /// </summary>
     [Fact]

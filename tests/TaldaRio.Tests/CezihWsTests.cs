@@ -10,7 +10,7 @@ namespace TaldaRio.Tests
   public class CezihWsTests
   {
     /// <summary>
-    /// T1: a processing result on the CEZIH WS is listed, fetched and streamed back to the office in
+    /// A processing result on the CEZIH WS is listed, fetched and streamed back to the office in
     /// 1 KB parts with acks, then archived; an answer of an operation that gives no file is not
     /// streamed; Login at start, Logout at SyreLia's quit.
     /// </summary>

@@ -14,7 +14,7 @@ namespace TaldaRio.Tests
     private const string Ts = "2026-01-01T00:00:00Z";
 
     /// <summary>
-    /// T2: a file sent in three parts (out of order, one first with a wrong hash) is acked part by
+    /// A file sent in three parts (out of order, one first with a wrong hash) is acked part by
     /// part, joined in part order, signed by the pkcs7 filter with the -M certificate, uploaded and
     /// answered; a file with an unknown filter gets ERR_UNKNOWN_FILTER_FOR_FILE.
     /// </summary>

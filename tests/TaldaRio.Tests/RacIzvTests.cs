@@ -16,7 +16,7 @@ namespace TaldaRio.Tests
     private const string Ts = "2026-01-01T00:00:00Z";
 
     /// <summary>
-    /// T3: the five RacIzv operations are stored, sent to the RacIzv service (SOAP 1.2 over HTTPS with
+    /// The five RacIzv operations are stored, sent to the RacIzv service (SOAP 1.2 over HTTPS with
     /// the user's client certificate), answered in parts of
     /// -X KB with acks (the invoice itself arrives in two parts, joined in order; two invoices of one
     /// part each, sent back to back, reach the service each with its own content) and marked sent;

@@ -3,7 +3,7 @@ using Xunit;
 namespace TelriVia.Tests
 {
   /// <summary>
-  /// R1-R4: each ITI request sent over RabbitMQ is answered on from_user-USER with its response type.
+  /// Each ITI request sent over RabbitMQ is answered on from_user-USER with its response type.
   /// Under Mono the XDS.b clients get no binding from TelriVia.exe.config (Mono's CustomBinding(name)
   /// reads no configuration; README), so after its three attempts TelriVia answers with the error.
   /// </summary>
@@ -29,25 +29,25 @@ namespace TelriVia.Tests
     }
 
     [Fact]
-    public void R1StoredQueryIsAnsweredWithAnAdhocQueryResponse()
+    public void StoredQueryIsAnsweredWithAnAdhocQueryResponse()
     {
       Job("JaldenoITI18Request", new { ServerId = "srv-1", SignerMbo = "1", MessageITI18 = Xml.AdhocQuery }, "JaldenoAdhocQueryResponse");
     }
 
     [Fact]
-    public void R2ProvideAndRegisterIsAnsweredWithAClientResponse()
+    public void ProvideAndRegisterIsAnsweredWithAClientResponse()
     {
       Job("JaldenoITI41Request", new { ServerId = "srv-1", SignerMbo = "1", MessageITI41 = Xml.ProvideAndRegister, MessageCDA = Xml.Cda, DocumentEntryUUID = "d1" }, "JaldenoClientResponse");
     }
 
     [Fact]
-    public void R3RetrieveIsAnsweredWithAClientResponse()
+    public void RetrieveIsAnsweredWithAClientResponse()
     {
       Job("JaldenoITI43Request", new { ServerId = "srv-1", SignerMbo = "1", MessageITI43 = Xml.DocumentRequest }, "JaldenoClientResponse");
     }
 
     [Fact]
-    public void R4UpdateIsAnsweredWithAClientResponse()
+    public void UpdateIsAnsweredWithAClientResponse()
     {
       Job("JaldenoITI57Request", new { ServerId = "srv-1", SignerMbo = "1", MessageITI57 = Xml.SubmitObjects }, "JaldenoClientResponse");
     }

@@ -10,7 +10,7 @@ namespace VallaNia.Tests
   public class CleanTests
   {
     /// <summary>
-    /// V1: one clean run on a made-up tree with files on both sides of each cut-off: what is
+    /// One clean run on a made-up tree with files on both sides of each cut-off: what is
     /// deleted, what moves to history\...\yyyy\mm, which month folders become 7z archives.
     /// </summary>
     [Fact]

@@ -9,7 +9,7 @@ namespace VallaNia.Tests
   public class ReviewTests
   {
     /// <summary>
-    /// V2: the workstation report is built (WMI and the registry give what Mono has), POSTed to
+    /// The workstation report is built (WMI and the registry give what Mono has), POSTed to
     /// the ALM review resource (the stand-in, set by -Q) and saved as review.&lt;id&gt;.txt only when
     /// the answer is 200 with the X-aplilegion header.
     /// </summary>
