@@ -1,4 +1,4 @@
-// Stand-in for the ALM server's asset resources, worked out from 020_SyreLia's AssetStoreProxy. The
+// Stand-in for the ALM server's asset resources, worked out from SyreLia's AssetStoreProxy. The
 // assets are the files in <data>/assets/<AssetType>/<card>/ (an asset kept for no card:
 // <data>/assets/<AssetType>/):
 // - assets_info {StationId, MachineGuid, AssetType, Server, Card, AssetName}: {ts, asset_type,

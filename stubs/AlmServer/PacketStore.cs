@@ -1,5 +1,5 @@
 // Stand-in for the package store resources packet_details, packet_download and packet_update_ok,
-// worked out from 024_JalroNex's CytaviaStore proxy. Every answer is computed from the .apf files in
+// worked out from JalroNex's CytaviaStore proxy. Every answer is computed from the .apf files in
 // the packets folder, named
 //   <Project>[.<tech>].<version>.full.apf            a whole version
 //   <Project>[.<tech>].<new>_<current>.diff.apf      the files that changed from <current> to <new>

@@ -1,4 +1,4 @@
-// Stand-in for the ALM server's packets resource, worked out from 020_SyreLia's AlmProxy.GetPacketsInfoAsync:
+// Stand-in for the ALM server's packets resource, worked out from SyreLia's AlmProxy.GetPacketsInfoAsync:
 // POST {StationId, MachineGuid} is answered {ts, packets: ["<Name>=<version>", ...]}, the newest version
 // of each package in the packets folder (the .apf files PacketStore serves), with the X-aplilegion header.
 using System;

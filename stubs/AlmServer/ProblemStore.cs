@@ -1,4 +1,4 @@
-// Stand-in for the ALM server's problem resource, worked out from 020_SyreLia's AlmProblemReporter:
+// Stand-in for the ALM server's problem resource, worked out from SyreLia's AlmProblemReporter:
 // the report (AlmReportUploadDTO as JSON) is stored as <data>/problem/<n>.json, n counting up, and
 // answered "id=<n>" with the X-aplilegion header.
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the ALM server's review resource, worked out from 007_VallaNia's ReviewSender: the
+// Stand-in for the ALM server's review resource, worked out from VallaNia's ReviewSender: the
 // workstation report arrives as a JSON POST {ReviewId, StationId, MachineGuid, Os, Windows, Net,
 // Cpu, Network, Storage, Printer, Version}; it is stored as <data>/review/<ReviewId>.json and
 // answered with HTTP 200 and the X-aplilegion header, which the sender needs to count it as sent.

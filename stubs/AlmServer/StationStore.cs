@@ -1,4 +1,4 @@
-// Stand-in for the ALM server's station resources, worked out from 020_SyreLia's AlmProxy:
+// Stand-in for the ALM server's station resources, worked out from SyreLia's AlmProxy:
 // - stations_insert {StationId, MachineGuid}: registers the station for that machine as
 //   <data>/stations/<MachineGuid> (the first one registered stays) and answers "station_id=<id>";
 // - alm_info {StationId, MachineGuid}: {ts, station (the one registered for the machine, or ""),

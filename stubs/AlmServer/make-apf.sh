@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds a package (.apf) for the AlmServer stand-in's packets folder: a 7z archive of a program's
-# files with <Program>.manifest.txt in ManifestManager's format (014_Pelneto/src/Manifest), hashes
+# files with <Program>.manifest.txt in ManifestManager's format (Pelneto.Core/src/Manifest), hashes
 # in SHA-256 lowercase hex, the hash JalroNex checks with (InstallManager.MyHashType).
 #   make-apf.sh full <Program> <tech|-> <version> <dir> <outdir>
 #   make-apf.sh diff <Program> <tech|-> <version> <dir> <outdir> <fromVersion> <fromDir>

@@ -1,5 +1,5 @@
 // A small stand-in for the outside library PdfiumViewer, written from its caller in this repo
-// (022_CytaviaPrint): load a PDF and give a PrintDocument that prints its pages. The pages are
+// (CytaviaPrint): load a PDF and give a PrintDocument that prints its pages. The pages are
 // rendered by pdftoppm (Debian package poppler-utils) instead of the native pdfium.
 using System;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Stand-in for the CEZIH integration component (HCAgent): the enums 012_CezihIk uses.
+// Stand-in for the CEZIH integration component (HCAgent): the enums Pelneto.CezihIk uses.
 namespace com.ericsson.healthcare
 {
     public enum HCAgentAlarmCode

@@ -1,4 +1,4 @@
-// Stand-in for the CEZIH integration component (HCAgent): the interfaces 012_CezihIk reads or implements.
+// Stand-in for the CEZIH integration component (HCAgent): the interfaces Pelneto.CezihIk reads or implements.
 using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;

@@ -16,7 +16,7 @@ using Tests.Shared;
 namespace CytaviaPrint.Tests
 {
   /// <summary>
-  /// One run of CytaviaPrint.exe on a watched folder of its own, with the test as SyreLia: 026's
+  /// One run of CytaviaPrint.exe on a watched folder of its own, with the test as SyreLia: Pelneto.Services.Common's
   /// SyreLiaMessageServer on a free port receives start/ready/event/stats/stop and sends quit.
   /// </summary>
   internal sealed class PrintRun : IDisposable

@@ -18,7 +18,7 @@ namespace TelriVia.Tests
         var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TelriVia.exe");
         var common = $"\"{exe}\" -a 127.0.0.1:1 -m 127.0.0.1:2 -s station-1 -P -d \"{root}\" -l \"{root}\"";
         var (code, output) = ProgramRun.Start(root, "mono", common + " -I card-1");
-        Assert.True(code == (-4001 & 0xff), output); // SmartCardProblem: 009 finds no card
+        Assert.True(code == (-4001 & 0xff), output); // SmartCardProblem: Pelneto.CezihCard finds no card
         (code, output) = ProgramRun.Start(root, "mono", common);
         Assert.True(code == (-1104 & 0xff), output); // CommandLineParserProblem: neither -I nor -M
       }
