@@ -218,8 +218,7 @@ namespace CezihSqlite.Repository
             .AddStringParameter("param_value", paramValue);
           // Success means exactly one row was changed, so duplicate rows with this name make an
           // update report false.
-          bool result = 1 == ExecuteTransactionNonQuery(cmd);
-          return result;
+          return 1 == ExecuteTransactionNonQuery(cmd);
         }
       }
     }
@@ -232,8 +231,7 @@ namespace CezihSqlite.Repository
           cmd.AddStringParameter("name", tableName);
           long count = ExecuteScalar<long>(cmd);
           // COUNT() is returned as a 64-bit integer, so it is read as long.
-          bool result = 0 < count;
-          return result;
+          return 0 < count;
         }
       }
     }
@@ -244,8 +242,7 @@ namespace CezihSqlite.Repository
         using (SQLiteCommand cmd = new SQLiteCommand(IsEmptyDbSql, connection))
         {
           long count = ExecuteScalar<long>(cmd);
-          bool result = (count == 0);
-          return result;
+          return (count == 0);
         }
       }
     }

@@ -53,8 +53,7 @@ namespace Pelneto.Config
             // has been read.
             using (Process thisProc = Process.GetCurrentProcess())
             {
-                int procID = thisProc.Id;
-                return procID;
+                return thisProc.Id;
             }
         }
 

@@ -85,8 +85,7 @@ namespace Pelneto.Converter
             {
                 // Replacement fallbacks turn unencodable characters and undecodable bytes into "?"
                 // instead of throwing during conversion.
-                var enc = Encoding.GetEncoding(name, new EncoderReplacementFallback("?"), new DecoderReplacementFallback("?"));
-                return enc;
+                return Encoding.GetEncoding(name, new EncoderReplacementFallback("?"), new DecoderReplacementFallback("?"));
             }
             catch (Exception ex)
             {

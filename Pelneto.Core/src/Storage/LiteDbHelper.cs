@@ -30,14 +30,12 @@ namespace Pelneto.Storage
 
         public static string MakeNonEncryptedFileName(string path, string baseFileName)
         {
-            string storageFileName = Path.Combine(path, baseFileName + "." + DefaultStorageExtension);
-            return storageFileName;
+            return Path.Combine(path, baseFileName + "." + DefaultStorageExtension);
         }
 
         public static string MakeEncryptedFileName(string path, string baseFileName)
         {
-            string estorageFileName = Path.Combine(path, baseFileName + "." + DefaultEncryptedStorageExtension);
-            return estorageFileName;
+            return Path.Combine(path, baseFileName + "." + DefaultEncryptedStorageExtension);
         }
 
         public static bool DeleteFile(string fileName)

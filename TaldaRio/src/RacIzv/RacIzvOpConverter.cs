@@ -15,8 +15,7 @@ namespace TaldaRio.RacIzv
         {
             try
             {
-                RacIzvOp racIzvOp = (RacIzvOp)Enum.Parse(typeof(RacIzvOp), enumString, true);
-                return racIzvOp;
+                return (RacIzvOp)Enum.Parse(typeof(RacIzvOp), enumString, true);
             }
             catch (ArgumentException) { }
             catch (OverflowException) { }

@@ -959,8 +959,7 @@ namespace Pelneto.CezihWebServices
 
             var dataFolder = PrepareDataFolder();
             fileName = MyCezihWsClientConvention.NeuspjesnoObradjeniRacuniFilePrefix + fileSuffix;
-            var fullFileName = Path.Combine(dataFolder, fileName);
-            return fullFileName;
+            return Path.Combine(dataFolder, fileName);
         }
 
         private string GetPatientsFileFullPath(
@@ -977,8 +976,7 @@ namespace Pelneto.CezihWebServices
             // The saved name is the convention prefix followed by the service's file name,
             // stripped of any folder part.
             var fileNameWithTime = MyCezihWsClientConvention.PatientsFilePrefix + Path.GetFileName(cezihName);
-            var fullFileName = Path.Combine(dataFolder, fileNameWithTime);
-            return fullFileName;
+            return Path.Combine(dataFolder, fileNameWithTime);
         }
 
         private string GetRezultatObradeFileFullPath(
@@ -993,8 +991,7 @@ namespace Pelneto.CezihWebServices
 
             var dataFolder = PrepareDataFolder();
             var fileNameWithTime = MyCezihWsClientConvention.RezultatObradeFilePrefix + Path.GetFileName(cezihName);
-            var fullFileName = Path.Combine(dataFolder, fileNameWithTime);
-            return fullFileName;
+            return Path.Combine(dataFolder, fileNameWithTime);
         }
 
         /// <summary>

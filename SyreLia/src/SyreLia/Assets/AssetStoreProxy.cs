@@ -321,8 +321,7 @@ namespace SyreLia.Assets
 
         private Result<Uri> CreateAssetOkUri()
         {
-            var uri = AlmHelper.CreateUri(AlmUri, "asset_ok", AlmVersion);
-            return uri;
+            return AlmHelper.CreateUri(AlmUri, "asset_ok", AlmVersion);
         }
 
         private Uri CreateDownloadUri(AssetType assetType, string assetName, string cardId, string server, string stationId, string machineGuid)
@@ -346,8 +345,7 @@ namespace SyreLia.Assets
 
         private Result<Uri> CreateGetInfoUri()
         {
-            var uri = AlmHelper.CreateUri(AlmUri, "assets_info", AlmVersion);
-            return uri;
+            return AlmHelper.CreateUri(AlmUri, "assets_info", AlmVersion);
         }
 
         private AssetInfoRequestDTO CreateAssetInfoRequest(AssetType assetType, string server, string card, string assetName = "")
