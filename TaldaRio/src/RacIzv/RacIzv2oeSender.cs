@@ -37,7 +37,7 @@ namespace TaldaRio.RacIzv
         private readonly CancellationToken _ct;
 
         private readonly BlockingCollection<RacIzvResponse> _responseQueue;
-        private readonly Dictionary<string, RacIzvResponse> _responseSendProgress;
+        private readonly ConcurrentDictionary<string, RacIzvResponse> _responseSendProgress;
         private readonly ManualResetEvent _runStopped;
 
         private readonly ManualResetEvent _headerAckReceived;
@@ -60,7 +60,7 @@ namespace TaldaRio.RacIzv
             _ct = token;
 
             _responseQueue = new BlockingCollection<RacIzvResponse>();
-            _responseSendProgress = new Dictionary<string, RacIzvResponse>();
+            _responseSendProgress = new ConcurrentDictionary<string, RacIzvResponse>();
             _runStopped = new ManualResetEvent(false);
 
             _headerAckReceived = new ManualResetEvent(false);
@@ -178,7 +178,7 @@ namespace TaldaRio.RacIzv
 
             // Acks are matched by response Id. An ack whose Id has no transfer in progress is
             // dropped.
-            if (!TryGetProgress(racIzv2oeHeaderAck.Id, out var response))
+            if (!_responseSendProgress.TryGetValue(racIzv2oeHeaderAck.Id, out var response))
             {
                 string infoe = $"RacIzv2oeHeaderAck for unknown transfer. Ignoriram ack. Id={racIzv2oeHeaderAck.Id}";
                 _logger.LogError(infoe);
@@ -207,7 +207,7 @@ namespace TaldaRio.RacIzv
         {
             Preconditions.CheckNotNull(racIzv2oeContentAck, nameof(racIzv2oeContentAck));
 
-            if (!TryGetProgress(racIzv2oeContentAck.Id, out RacIzvResponse response))
+            if (!_responseSendProgress.TryGetValue(racIzv2oeContentAck.Id, out RacIzvResponse response))
             {
                 string infoe = $"RacIzv2oeContentAck for unknown transfer. Ignoriram poruku. file_id: {racIzv2oeContentAck.Id}, part_id: {racIzv2oeContentAck.Part}";
                 _logger.LogError(infoe);
@@ -250,7 +250,7 @@ namespace TaldaRio.RacIzv
 
             // The response is registered before the header goes out, so an ack that arrives
             // quickly can find it. Acks from an earlier attempt with the same Id are cleared.
-            lock (_responseSendProgress) { _responseSendProgress[racIzvResponse.Id] = racIzvResponse; }
+            _responseSendProgress[racIzvResponse.Id] = racIzvResponse;
             racIzvResponse.ClearContentAcks();
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
@@ -325,7 +325,7 @@ namespace TaldaRio.RacIzv
             }
 
             // 4 - dohvati stigli header ack
-            lock (_responseSendProgress) { racIzvResponse = _responseSendProgress[racIzvResponse.Id]; }
+            racIzvResponse = _responseSendProgress[racIzvResponse.Id];
             if (racIzvResponse.HeaderAck == null)
             {
                 stopwatch.Stop();
@@ -421,7 +421,7 @@ namespace TaldaRio.RacIzv
             }
 
             // dohvati stigli content ack
-            lock (_responseSendProgress) { racIzvResponse = _responseSendProgress[racIzvResponse.Id]; }
+            racIzvResponse = _responseSendProgress[racIzvResponse.Id];
             // The ack is looked up by part number. If the event was set by an ack for another
             // part, this returns null and the transfer fails.
             RacIzv2oeContentAck racIzv2oeContentAcknowledge = racIzvResponse.GetContentAck(partNo);
@@ -446,16 +446,11 @@ namespace TaldaRio.RacIzv
         /// <param name="id"></param>
         private void DeleteFromQueue(string id)
         {
-            try { lock (_responseSendProgress) { _responseSendProgress.Remove(id); } }
+            try { _responseSendProgress.TryRemove(id, out _); }
             catch (Exception ex)
             {
                 _logger.LogException($"RacIzv2oeSender.DeleteFromQueue({id}", ex);
             }
-        }
-
-        private bool TryGetProgress(string id, out RacIzvResponse response)
-        {
-            lock (_responseSendProgress) { return _responseSendProgress.TryGetValue(id, out response); }
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace SolteVex.Infrastructure.RabbitMq
         private readonly ManualResetEvent _runStopped;
         private readonly ManualResetEvent _headerAckReceived;
         private readonly ManualResetEvent _contentAckReceived;
-        private readonly Dictionary<string, SignTaskData> _fileSendProgress;
+        private readonly ConcurrentDictionary<string, SignTaskData> _fileSendProgress;
         readonly IFileSplitter _fileSplitter;
         readonly IAlmReportFileHandler _almReporter;
         readonly IMessageHub _messageHub;
@@ -46,7 +46,7 @@ namespace SolteVex.Infrastructure.RabbitMq
             _runStopped = new ManualResetEvent(false);
             _headerAckReceived = new ManualResetEvent(false);
             _contentAckReceived = new ManualResetEvent(false);
-            _fileSendProgress = new Dictionary<string, SignTaskData>();
+            _fileSendProgress = new ConcurrentDictionary<string, SignTaskData>();
         }
 
         // ****** PUBLIC ******
@@ -169,7 +169,7 @@ namespace SolteVex.Infrastructure.RabbitMq
             Preconditions.CheckNotNull(signedHeaderAck, nameof(signedHeaderAck));
             // Acks are matched to transfers by file Id. An ack for an Id that is not registered is
             // logged and ignored.
-            if (!TryGetTransfer(signedHeaderAck.Id, out SignTaskData fileData))
+            if (!_fileSendProgress.TryGetValue(signedHeaderAck.Id, out SignTaskData fileData))
             {
                 string m1 = $"SignedHeaderAck for unknown transfer. Ignoriram SignedHeaderAck {signedHeaderAck.Id}";
                 _logger.LogError(m1);
@@ -190,7 +190,7 @@ namespace SolteVex.Infrastructure.RabbitMq
         public void SignedContentAckAction(SignedContentAck signedContentAck)
         {
             Preconditions.CheckNotNull(signedContentAck, nameof(signedContentAck));
-            if (!TryGetTransfer(signedContentAck.Id, out SignTaskData fileData))
+            if (!_fileSendProgress.TryGetValue(signedContentAck.Id, out SignTaskData fileData))
             {
                 string m1 = $"SignedContentAck for unknown transfer. Ignoriram SignedContentAck. file_id: {signedContentAck.Id}, part_id: {signedContentAck.Part}";
                 _logger.LogError(m1);
@@ -233,7 +233,7 @@ namespace SolteVex.Infrastructure.RabbitMq
             // Register the transfer before the header goes out, because the ack handlers find it
             // by Id. The ack map is replaced on every attempt, so acks from an earlier attempt are
             // never counted.
-            lock (_fileSendProgress) { _fileSendProgress[fileData.Id] = fileData; }
+            _fileSendProgress[fileData.Id] = fileData;
             fileData.SignedContentAcksReceived = new Dictionary<int, SignedContentAck>();
             var f = new FileInfoEx(fileData.SignedFileName);
             long fileLength = f.Length;
@@ -348,19 +348,11 @@ namespace SolteVex.Infrastructure.RabbitMq
         {
             try
             {
-                lock (_fileSendProgress) { _fileSendProgress.Remove(id); }
+                _fileSendProgress.TryRemove(id, out _);
             }
             catch (Exception x)
             {
                 _logger.LogException(nameof(RmqResponseSender) + "." + nameof(DeleteFromQueue) + "(" + id, x);
-            }
-        }
-
-        private bool TryGetTransfer(string id, out SignTaskData fileData)
-        {
-            lock (_fileSendProgress)
-            {
-                return _fileSendProgress.TryGetValue(id, out fileData);
             }
         }
 

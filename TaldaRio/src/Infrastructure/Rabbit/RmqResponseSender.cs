@@ -24,7 +24,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     private readonly ManualResetEvent _runStopped;
     private readonly ManualResetEvent _headerAckReceived;
     private readonly ManualResetEvent _contentAckReceived;
-    private readonly Dictionary<string, ToOeResponse> _fileSendProgress;
+    private readonly ConcurrentDictionary<string, ToOeResponse> _fileSendProgress;
     private readonly IFileSplitter _fileSplitter;
     private readonly IAlmReportFileHandler _almReporter;
     private readonly IMessageHub _messageHub;
@@ -54,7 +54,7 @@ namespace TaldaRio.Infrastructure.Rabbit
       _runStopped = new ManualResetEvent(false);
       _headerAckReceived = new ManualResetEvent(false);
       _contentAckReceived = new ManualResetEvent(false);
-      _fileSendProgress = new Dictionary<string, ToOeResponse>();
+      _fileSendProgress = new ConcurrentDictionary<string, ToOeResponse>();
     }
 
     public bool EnqueueResponse(ToOeResponse request)
@@ -132,7 +132,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     public void CezihWsFileHeaderAckAction(ResponseHeaderAck cezihWsFileHeaderAck)
     {
       cezihWsFileHeaderAck.CheckNotNull(nameof(cezihWsFileHeaderAck));
-      if (!TryGetProgress(cezihWsFileHeaderAck.Id, out ToOeResponse fileData))
+      if (!_fileSendProgress.TryGetValue(cezihWsFileHeaderAck.Id, out ToOeResponse fileData))
       {
         string msg = $"{nameof(ResponseHeaderAck)} for unknown transfer. Ignoriram poruku. file_id: {cezihWsFileHeaderAck.Id}";
         _logger.LogError(msg);
@@ -151,7 +151,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     public void CezihWsFileContentAckAction(ResponseContentAck cezihWsFileContentAck)
     {
       cezihWsFileContentAck.CheckNotNull(nameof(cezihWsFileContentAck));
-      if (!TryGetProgress(cezihWsFileContentAck.Id, out ToOeResponse fileData))
+      if (!_fileSendProgress.TryGetValue(cezihWsFileContentAck.Id, out ToOeResponse fileData))
       {
         string msg = $"{nameof(ResponseContentAck)} for unknown transfer. Ignoriram poruku. file_id: {cezihWsFileContentAck.Id}, part_id: {cezihWsFileContentAck.Part}";
         _logger.LogError(msg);
@@ -185,7 +185,7 @@ namespace TaldaRio.Infrastructure.Rabbit
     {
       string method = $"SendFile '{fileData.FileName}'";
       _logger.LogInfo($"{method} start");
-      lock (_fileSendProgress) { _fileSendProgress[fileData.Id] = fileData; }
+      _fileSendProgress[fileData.Id] = fileData;
 
       fileData.ClearCws2oeResponseContentAckReceived();
 
@@ -228,7 +228,7 @@ namespace TaldaRio.Infrastructure.Rabbit
       {
         return Result.Fail($"{method} stopped. {nameof(ResponseHeaderAck)} not received in {_rmqConventions.WaitOeHeaderAck} ms.");
       }
-      lock (_fileSendProgress) { fileData = _fileSendProgress[fileData.Id]; }
+      fileData = _fileSendProgress[fileData.Id];
       if (fileData.Cws2oeResponseHeaderAckReceived == null)
       {
         return Result.Fail($"{method} stopped. {nameof(ResponseHeaderAck)} is null ?!. file_id: {fileData.Id}");
@@ -270,7 +270,7 @@ namespace TaldaRio.Infrastructure.Rabbit
         {
           return Result.Fail($"{method} stopped. {nameof(ResponseContentAck)} not received in {_rmqConventions.WaitOeContentAck} ms. File: {fileData.FileName}, id: {fileData.Id}, part_no: {chunk.ChunkNo}");
         }
-        lock (_fileSendProgress) { fileData = _fileSendProgress[fileData.Id]; }
+        fileData = _fileSendProgress[fileData.Id];
         ResponseContentAck reponseContentAck = fileData.GetCws2oeResponseContentAckReceived(chunk.ChunkNo);
         if (reponseContentAck == null)
         {
@@ -290,17 +290,12 @@ namespace TaldaRio.Infrastructure.Rabbit
     {
       try
       {
-        lock (_fileSendProgress) { _fileSendProgress.Remove(id); }
+        _fileSendProgress.TryRemove(id, out _);
       }
       catch (Exception exc)
       {
         _logger.LogException($"{nameof(RmqResponseSender)}.{nameof(DeleteFromQueue)}({id}", exc);
       }
-    }
-
-    private bool TryGetProgress(string id, out ToOeResponse fileData)
-    {
-      lock (_fileSendProgress) { return _fileSendProgress.TryGetValue(id, out fileData); }
     }
 
     public void Dispose()
