@@ -232,9 +232,9 @@ namespace SyreLia.Configuration
                     }
                     else
                     {
-                        var bookmarkUpdaterConfig = new ScheduledJobConfig(CytaviaUpdatePacket.CytaviaBookmarkUpdater, name, _configurationHelper);
-                        bookmarkUpdaterConfig.ParseScheduledJobConfig(iniSection);
-                        jobConfig[name] = bookmarkUpdaterConfig;
+                        var scheduledJobConfig = new ScheduledJobConfig(CytaviaUpdatePacket.CytaviaBookmarkUpdater, name, _configurationHelper);
+                        scheduledJobConfig.ParseScheduledJobConfig(iniSection);
+                        jobConfig[name] = scheduledJobConfig;
                     }
                 }
             }

@@ -211,9 +211,9 @@ namespace TorneVan.Wmi
                 _cpuCollection = new List<Cpu>();
                 using (var collection = new ManagementObjectSearcher(WmiScope, "SELECT * FROM Win32_Processor"))
                 {
-                    foreach (var wmiBaseBoard in collection.Get().Cast<ManagementObject>())
+                    foreach (var wmiCpu in collection.Get().Cast<ManagementObject>())
                     {
-                        var cpu = new Cpu(wmiBaseBoard);
+                        var cpu = new Cpu(wmiCpu);
                         _cpuCollection.Add(cpu);
                     }
                 }
