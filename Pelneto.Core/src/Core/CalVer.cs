@@ -292,8 +292,8 @@ namespace Pelneto.Core
                     }
 
                     // Numeric only when both are all digits, so "2" precedes "10", at any length.
-                    // A mixed pair compares ordinally,
-                    // so "10" precedes "a" because digits sort before letters.
+                    // A mixed pair compares ordinally, so "10" precedes "a" because digits sort
+                    // before letters.
                     string val = identifierParts[i];
                     string val2 = identifier2Parts[i];
 
@@ -429,8 +429,8 @@ namespace Pelneto.Core
                 result = (result * 37) + int.Parse(Minor);
                 result = (result * 37) + int.Parse(Patch);
                 // Prerelease and Build are never null.
-                result = null != Prerelease ? (result * 37) + Prerelease.GetHashCode() : result;
-                result = null != Build ? (result * 37) + Build.GetHashCode() : result;
+                result = (result * 37) + Prerelease.GetHashCode();
+                result = (result * 37) + Build.GetHashCode();
                 return result;
             }
         }

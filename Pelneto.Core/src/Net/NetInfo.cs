@@ -74,7 +74,7 @@ namespace Pelneto.Net
 			// network is down every entry costs a full timeout.
 			foreach (string server in _pingKnownServers)
 			{
-				if (DefaultPingTimeout > 0 ? PingOk(server, DefaultPingTimeout) : PingOkPlatformTimeout(server))
+				if (PingOk(server))
 				{
 					return true;
 				}

@@ -110,46 +110,6 @@ namespace Pelneto.ProblemReporter
             return string.Join(ParamsDelimiter, strValues);
         }
 
-        /// <summary>
-        /// URL-encodes the payload, leaving the characters '?', '=' and '&amp;' unencoded.
-        /// </summary>
-        /// <param name="payload">Formed data.</param>
-        /// <returns>Encoded payload.</returns>
-        private static string EncodeUrl(string payload)
-        {
-            // '?', '=' and '&' are copied unchanged so the key=value&... layout survives, while
-            // every other run goes through UrlEncode. "e=a b&s=1" becomes "e=a+b&s=1", and an
-            // empty payload yields an empty string.
-            var stringBuilder = new StringBuilder();
-            // not eacaped characters
-            char[] charactersToEscapte = { '?', '=', '&' };
-            int index = 0;
-            int numberOfEscapedChar = charactersToEscapte.Length;
-            while (index < payload.Length)
-            {
-                int indexOfSpecialChars = payload.IndexOfAny(charactersToEscapte, index);
-
-                if (indexOfSpecialChars == -1)
-                {
-                    stringBuilder.Append(HttpUtility.UrlEncode(payload.Substring(
-                        index, payload.Length - index)));
-                    break;
-                }
-
-                // append sting to string builder
-                stringBuilder.Append(HttpUtility.UrlEncode(payload
-                    .Substring(index, indexOfSpecialChars - index)));
-
-                // append escaped character
-                stringBuilder.Append(payload.Substring(indexOfSpecialChars, 1));
-
-                // This reduces to indexOfSpecialChars + 1, stepping past the one kept character.
-                // With three kept characters, i + 3 - 2 = i + 1.
-                index = indexOfSpecialChars + numberOfEscapedChar - (numberOfEscapedChar - 1);
-            }
-            return stringBuilder.ToString();
-        }
-
         private async Task<HttpWebRequest> MakeRequestAsync(string payload, string op)
         {
             HttpWebRequest request;
