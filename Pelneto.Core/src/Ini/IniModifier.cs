@@ -99,8 +99,8 @@ namespace Pelneto.Ini
     
     /// <summary>
     /// Copies the input line by line and replaces the keys listed in valuesToSet. Blank lines, ';'
-    /// comments, multi-line blocks of keys that are not replaced, and sections that are not listed, are written as they are. Listed
-    /// sections that are never found are appended at the end.
+    /// comments, multi-line blocks of keys that are not replaced, and sections that are not listed,
+    /// are written as they are. Listed sections that are never found are appended at the end.
     /// </summary>
     private Result SetParams(TextReader inTextReader, TextWriter outTextWriter, Dictionary<SectionDefinition, Dictionary<string, string>> valuesToSet)
     {

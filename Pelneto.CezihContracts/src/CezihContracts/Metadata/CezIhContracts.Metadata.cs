@@ -69,8 +69,8 @@ namespace CezihContracts.Metadata
         ENjegaUKuciOdgovorNaDohvat = 51,
         ENjegaSinkroniOdgovorNaRezervaciju = 52,
         ENjegaUKuciIzvrsenje = 53,
-        // Names the Pelneto.CezihClient/Pelneto.CezihIk code uses for the answers above (same codes); ObavijestONjezi, which
-        // three different answers share, has a code of its own.
+        // Names the Pelneto.CezihClient/Pelneto.CezihIk code uses for the answers above (same
+        // codes); ObavijestONjezi, which three different answers share, has a code of its own.
         PodaciOPacijentu = OdgovorNaInfoOPacijentu,
         PrimljenaObavijestOUputniciHZZO_upitna = PreliminarniOdgovorNaUputnicuLijecnickomPovjerenstvu,
         ObavijestOUputniciHZZO_potpuna = KonacniOdgovorNaUputnicuLijecnickomPovjerenstvu,
@@ -167,7 +167,8 @@ namespace CezihContracts.Metadata
         ENjegaUKuciDohvat = 42,
         ENjegaUKuciRezervacija = 43,
         ENjegaUKuciIzvrsenje = 44,
-        // Names the Pelneto.CezihClient/Pelneto.CezihIk code uses for the messages above (same codes).
+        // Names the Pelneto.CezihClient/Pelneto.CezihIk code uses for the messages above (same
+        // codes).
         HrvRecepti = ReceptHRV,
         TumorPrijava = PrijavaMaligneNeoplazme,
         OzljedaPrijava = PrijavaOzljedeBolesti,
