@@ -82,12 +82,16 @@ namespace CalraVex.Tests
         Started(run);
         run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("m2"));
         var ikMsgId = (string)run.Messages.Next("sent", Wait)["IkMessageId"];
+        run.Messages.Send(run.Station + ".msg", "MessageForCezih", Message("p2", 9));   // SkraceniPompidouObrazac
+        var pompidouMsgId = (string)run.Messages.Next("sent", Wait)["IkMessageId"];
 
         // The result event follows on the component's poll and carries the sent message's id.
         var answer = run.Messages.Next("answer", PollWait, a => (string)a["IkMessageId"] == ikMsgId);
         var ikAnswerId = (string)answer["IkAnswerId"];
         Assert.Equal(26, (int)answer["CezihAnswerType"]);   // OdgovorNaIzvjesceOPosjetuLijecnikuOpceMedicine
         Assert.Equal("AA", (string)answer["AckCode"]);
+        var pompidou = run.Messages.Next("answer", PollWait, a => (string)a["IkMessageId"] == pompidouMsgId);
+        Assert.Equal(11, (int)pompidou["CezihAnswerType"]);   // OdgovorNaSkraceniPompidouObrazac
         // The office links the answer to its message by the message's ServerMsgId, here as in the store.
         Assert.Equal("m2", (string)answer["ServerMsgId"]);
         var row = run.Query("answer", "SELECT ik_answer_id, server_msg_id FROM answers WHERE ik_msg_id='" + ikMsgId + "'").Single();

@@ -65,6 +65,11 @@ namespace TaldaRio.Tests
         office.Next("Error");
         var written = Assert.Single(Directory.GetFiles(run.Root, "c.xml", SearchOption.AllDirectories));
         Assert.Equal(DateTime.UtcNow.ToString("yyyyMMdd"), Path.GetFileName(Path.GetDirectoryName(written)));
+
+        // An Id with a folder part would name the parts' folder: it is refused.
+        office.Send(new OdooRequestHeader { Id = "../f4", Name = "d.xml", UserId = TaldaRioRun.UserId, CurrentTs = Ts,
+          Size = "1000", PartSize = "600", FileFilters = "zip" });
+        Assert.Equal("ERR_CANT_CREATE_TEMP_FOLDER", office.Next("OdooFileHeaderAck").S("ErrorCode"));
         run.Quit();
       }
     }

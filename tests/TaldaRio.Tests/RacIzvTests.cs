@@ -58,9 +58,23 @@ namespace TaldaRio.Tests
         Assert.True(status.Length > 1024);
         Assert.Equal(racunId, JsonDocument.Parse(status).RootElement[0].S("id"));
 
-        var report = JsonDocument.Parse(Ask(run.Office, "z1", "ZaprimanjeIzvjestaja", "{\"godina\":2026}", 700)).RootElement.S("id");
+        // A request in one part whose header carries no data: the data follows as part 1.
+        var year = Encoding.UTF8.GetBytes("{\"godina\":2026}");
+        run.Office.Send(new Oe2RacIzvHeader { Id = "z1", RacIzvOp = "ZaprimanjeIzvjestaja", UserId = TaldaRioRun.UserId, CurrentTs = Ts,
+          Size = year.Length.ToString(), PartSize = "700" });
+        Assert.Equal("", run.Office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
+        run.Office.Send(new Oe2RacIzvContent { Id = "z1", Part = "1", Data = Convert.ToBase64String(year), Hash = Sha256(year) });
+        Assert.Equal("", run.Office.Next("Oe2RacIzvContentAck").S("ErrorCode"));
+        var (reportRequest, reportAnswer) = Answer(run.Office, "ZaprimanjeIzvjestaja");
+        Assert.Equal("z1", reportRequest);
+        var report = JsonDocument.Parse(reportAnswer).RootElement.S("id");
         Ask(run.Office, "p1", "PromjenaPostojecegIzvjestaja", $"{{\"id\":\"{report}\",\"godina\":2027}}", 700);
         Assert.Equal("PROMIJENJEN", JsonDocument.Parse(Ask(run.Office, "i1", "StatusIzvjestaja", report)).RootElement.S("status"));
+
+        // An Id with a folder part would name the request's folder and files: it is refused.
+        run.Office.Send(new Oe2RacIzvHeader { Id = "../x1", RacIzvOp = "ZaprimanjeRacuna", UserId = TaldaRioRun.UserId, CurrentTs = Ts,
+          Size = "1000", PartSize = "700", Data = Convert.ToBase64String(year), Hash = Sha256(year) });
+        Assert.Equal("ERR_CANT_CREATE_FOLDER", run.Office.Next("Oe2RacIzvHeaderAck").S("ErrorCode"));
 
         // The office takes these two answers' headers but never acks them: they stay unsent.
         Request(run.Office, "i2", "StatusIzvjestaja", report);

@@ -36,9 +36,9 @@ public static class FileEx
         MyFileImpl.AppendAllText(path, contents);
     }
 
-    public static void AppendText(string path)
+    public static StreamWriter AppendText(string path)
     {
-        MyFileImpl.AppendText(path);
+        return MyFileImpl.AppendText(path);
     }
 
     public static void Copy(string sourceFilename, string destFilename, bool overwrite)

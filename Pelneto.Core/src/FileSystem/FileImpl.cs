@@ -22,9 +22,9 @@ namespace Pelneto.FileSystem
             File.AppendAllText(path, contents);
         }
 
-        public void AppendText(string path)
+        public StreamWriter AppendText(string path)
         {
-            File.AppendText(path);
+            return File.AppendText(path);
         }
 
         public void Copy(string sourceFilename, string destFilename, bool overwrite)

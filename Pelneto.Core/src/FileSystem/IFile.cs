@@ -14,7 +14,7 @@ namespace Pelneto.FileSystem
     {
         void AppendAllText(string path, string contents, Encoding encoding);
         void AppendAllText(string path, string contents);
-        void AppendText(string path);
+        StreamWriter AppendText(string path);
         void Copy(string sourceFilename, string destFilename, bool overwrite);
         void Copy(string sourceFilename, string destFilename);
         FileStream Create(string path, int bufferSize, FileOptions options);

@@ -161,7 +161,11 @@ namespace TaldaRio.RacIzv
 
             var dateFolder = Path.Combine(_dataPath, DateTimeHelper.IsoDateUtcNow("yyyyMMdd"));
             var messageFolder = totalPartsInt > 1 ? GetMessageFolder(dateFolder, header.Id) : dateFolder;
-            var fileResult = FileSystemWrapper.DirectoryCreate(messageFolder);
+            // The Id names the request's folder and files: one that is not a plain file name is
+            // refused like a folder that cannot be made.
+            var fileResult = Path.GetFileName(header.Id) == header.Id
+                ? FileSystemWrapper.DirectoryCreate(messageFolder)
+                : Result.Fail("Id");
 
             if (fileResult.Failure)
             {
@@ -215,7 +219,8 @@ namespace TaldaRio.RacIzv
 
             _logger.LogInfo($"{op} Received OK.");
 
-            if (totalPartsInt > 1)
+            // A header without data waits for its data in the content messages, even in one part.
+            if (totalPartsInt > 1 || string.IsNullOrWhiteSpace(header.Data))
             {
                 _oeRequests[header.Id] = racIzvRequest;
                 _rmqAckSender.SendRacIzvHeaderAck(header.UserId, header.Id, header.RacIzvOp, "", "");

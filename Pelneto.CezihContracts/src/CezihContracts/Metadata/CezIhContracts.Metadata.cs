@@ -70,7 +70,7 @@ namespace CezihContracts.Metadata
         ENjegaSinkroniOdgovorNaRezervaciju = 52,
         ENjegaUKuciIzvrsenje = 53,
         // Names the Pelneto.CezihClient/Pelneto.CezihIk code uses for the answers above (same
-        // codes); ObavijestONjezi, which three different answers share, has a code of its own.
+        // codes); ObavijestONjezi, which two different answers share, has a code of its own.
         PodaciOPacijentu = OdgovorNaInfoOPacijentu,
         PrimljenaObavijestOUputniciHZZO_upitna = PreliminarniOdgovorNaUputnicuLijecnickomPovjerenstvu,
         ObavijestOUputniciHZZO_potpuna = KonacniOdgovorNaUputnicuLijecnickomPovjerenstvu,

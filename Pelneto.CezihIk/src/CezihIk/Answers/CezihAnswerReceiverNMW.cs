@@ -789,7 +789,7 @@ namespace CezihIk.Answers {
 			e.CheckNotNull(nameof(e));
 
 			//tekuci odgovor
-			CezihAnswer currentCezihAnswer = CezihAnswer.ObavijestONjezi;
+			CezihAnswer currentCezihAnswer = CezihAnswer.OdgovorNaSkraceniPompidouObrazac;
 			var ikAnswerType = currentCezihAnswer.ToString();
 
 			HcService.IPompidouReportResult_NMW result = null;

@@ -63,7 +63,7 @@ namespace Pelneto.Rabbit
             };
             // Logs before sending, so a failed send still leaves a trace of the attempt.
             _logger.LogInfo($"RmqConnector prije poruke Login UserId={login.UserId}");
-            // Control messages use expiration 3 and exchange type 0, unlike data messages whose
+            // Control messages go without expiration and with 3 retries, unlike data messages whose
             // expiration is ToServerMessageExpirationTimeout; the returned Result reports the
             // outcome instead of throwing.
             return await _rmqWrapper.SendMessageAsync(login,

@@ -73,19 +73,23 @@ namespace SyreLia.Restart
     //----------------
     private void ServiceManager_RegisterForRestart(RegisterForRestartMessage message)
     {
-      _restartCandidates.Add(message);
-      // The periodic task is started once, on the first registration; later registrations only
-      // join the list it scans.
-      if (_perdiodicCheckRestartCandidatesTask == null)
+      // The lock of the check keeps a registration from changing the list while it is scanned.
+      lock (_checkRestartCandidatesLock)
       {
-        _perdiodicCheckRestartCandidatesTask = PeriodicTaskFactory.Start(() =>
+        _restartCandidates.Add(message);
+        // The periodic task is started once, on the first registration; later registrations only
+        // join the list it scans.
+        if (_perdiodicCheckRestartCandidatesTask == null)
         {
-          if (_ct.IsCancellationRequested) return;
-          Pelneto.Config.DefaultConfigSimple.SetDefaultCurrentThreadName("RestartServiceManager");
-          CheckRestartCandidates();
-        },
-          (int) RestartCheckInterval.TotalMilliseconds, cancelToken: _ct, synchronous: true,
-          taskCreationOptions: TaskCreationOptions.LongRunning);
+          _perdiodicCheckRestartCandidatesTask = PeriodicTaskFactory.Start(() =>
+          {
+            if (_ct.IsCancellationRequested) return;
+            Pelneto.Config.DefaultConfigSimple.SetDefaultCurrentThreadName("RestartServiceManager");
+            CheckRestartCandidates();
+          },
+            (int) RestartCheckInterval.TotalMilliseconds, cancelToken: _ct, synchronous: true,
+            taskCreationOptions: TaskCreationOptions.LongRunning);
+        }
       }
     }
 

@@ -95,7 +95,8 @@ namespace TaldaRio.Infrastructure.Rabbit
       if (totalParts > 1)
       {
         tempFolder = Path.Combine(dataFolder, fileReq.Id);
-        if (FileSystemWrapper.DirectoryCreate(tempFolder).Failure)
+        // An Id that is not a plain file name would put the folder elsewhere.
+        if (Path.GetFileName(fileReq.Id) != fileReq.Id || FileSystemWrapper.DirectoryCreate(tempFolder).Failure)
         {
           string msg = $"{logPrefix} OK. Ne mogu napraviti temp folder '{tempFolder}' problem. Ignoriram poruku. FileName: {fileReq.Name}";
           _rmqAckSender.SendFileHeaderAck(fileReq.UserId, fileReq.Id, "ERR_CANT_CREATE_TEMP_FOLDER", msg);
