@@ -163,11 +163,7 @@ namespace TaldaRio.RacIzv
             var messageFolder = totalPartsInt > 1 ? GetMessageFolder(dateFolder, header.Id) : dateFolder;
             // The Id names the request's folder and files: one that is not a plain file name is
             // refused like a folder that cannot be made.
-            var fileResult = Path.GetFileName(header.Id) == header.Id
-                ? FileSystemWrapper.DirectoryCreate(messageFolder)
-                : Result.Fail("Id");
-
-            if (fileResult.Failure)
+            if (Path.GetFileName(header.Id) != header.Id || FileSystemWrapper.DirectoryCreate(messageFolder).Failure)
             {
                 var message = op + $" Problem. Ne mogu napraviti messageFolder='{messageFolder}'.{IgnoreMessage}";
                 _rmqAckSender.SendRacIzvHeaderAck(header.UserId, header.Id, header.RacIzvOp, "ERR_CANT_CREATE_FOLDER", message);
